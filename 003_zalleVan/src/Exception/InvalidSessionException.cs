@@ -1,0 +1,22 @@
+using System;
+using sSI = teldaRex.Common.ServerStringID;
+
+namespace zalleVan.Exception
+{
+    /// <summary>
+    /// This is a general exception class that is throwed when the system validation fails.
+    /// It has 3 major elements: sErrType, sRemark and sMsg
+    /// Since sErrType and sRemark is to be passed to the end users, its value should be encapsulated.
+    /// sMsg contains the exception message for debugging purposes.
+    /// </summary>
+    public class InvalidSessionException : System.Exception
+    {
+        /// <summary>
+        /// The setters are private, so only this class can assign these three values. Other code
+        /// can only read them.
+        /// </summary>
+        public string sErrType { get; private set; }
+        public string sRemark { get; private set; }
+        public string sMsg { get; private set; }
+    }
+}

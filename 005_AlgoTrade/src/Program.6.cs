@@ -1,0 +1,534 @@
+using AlgoTrade.Interface;
+using iFX.IntegrationLab.Model;
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+
+namespace AlgoTrade
+{
+    public abstract partial class Program
+    {
+        /// <summary>
+        /// A static constructor runs once per AppDomain, before the first static member is used or
+        /// the first instance is created. NoInlining keeps this and every method below as its own
+        /// frame in stack traces.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        static Program()
+        {
+            // These two calls must stay ahead of the rand assignment, so they run before any
+            // static state is set here.
+            AIo8SOUSs2CWIUQGAva();
+            r4HiSsUsGYmwoWGGa6j();
+            // The fixed seed of 1 makes every run produce the same random sequence. The field is
+            // static, so all strategy instances in the AppDomain draw from one shared generator.
+            // Random is not thread-safe, so concurrent use from timers or several instances can
+            // corrupt its state.
+            rand = new Random(1);
+        }
+
+
+        /// <summary>
+        /// This and the members below each forward to the host through function and convert the
+        /// result to the M wrapper types.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt GetPeriod() =>
+            (MInt)function.GetPeriod();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MBool ReloadCachedQuote() =>
+            (MBool)function.ReloadCachedQuote();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MString GetProductDesc() =>
+            (MString)function.GetProductDesc();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt GetExecutorBarsCount() =>
+            (MInt)function.GetExecutorBarsCount();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MString GetExecutorAlgoName() =>
+            (MString)function.GetExecutorAlgoName();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt GetExecutorByStudy(MString name) =>
+            (MInt)function.GetExecutorByStudy(name);
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt GetExecutorFirstVisibleBar() =>
+            (MInt)function.GetExecutorFirstVisibleBar();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt GetExecutorHandle(MString product, MInt period)
+        {
+            // A null product means "current symbol": it is replaced by SelectedProductDesc before
+            // the host lookup, so the host never receives a null product here.
+            if (product == (MString)(string)null)
+            {
+                product = SelectedProductDesc;
+            }
+            return (MInt)function.GetExecutorHandle(product, period);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MBool IsExecutorVisible(MInt index) =>
+            (MBool)function.IsExecutorVisible(index);
+        /// <summary>
+        /// Obsolete members make any caller get a compiler warning. They still forward to the host.
+        /// </summary>
+        [Obsolete][System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt WindowOnDropped_NotSupport() =>
+            (MInt)function.WindowOnDropped_NotSupport();
+        /// <summary>
+        /// An omitted index becomes 0 before the call, so the host always receives a concrete
+        /// index.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MDouble GetExecutorMaxPrice(MInt? index = null) =>
+            function.GetExecutorMaxPrice(index ?? (MInt)0);
+        /// <summary>
+        /// Same default as GetExecutorMaxPrice: an omitted index is sent as 0.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MDouble GetExecutorMinPrice(MInt? index = null) =>
+            function.GetExecutorMinPrice(index ?? (MInt)0);
+        [Obsolete][System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MDouble WindowPriceOnDropped_NotSupport() =>
+            (MDouble)function.WindowPriceOnDropped_NotSupport();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public void RefreshExecutor() =>
+            function.RefreshExecutor();
+        /// <summary>
+        /// Any of start_bar, chart_scale or chart_mode left out is sent as -1, so the host receives
+        /// three concrete values. For example, SnapshotExecutor(f, 800, 600) passes (f, 800, 600,
+        /// -1, -1, -1).
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MBool SnapshotExecutor(MString filename, MInt size_x, MInt size_y, MInt? start_bar = null, MInt? chart_scale = null, MInt? chart_mode = null) =>
+            (MBool)function.SnapshotExecutor(filename, size_x, size_y, start_bar ?? (MInt)(-1), chart_scale ?? (MInt)(-1), chart_mode ?? (MInt)(-1));
+        [Obsolete][System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MDateTime WindowTimeOnDropped_NotSupport() =>
+            (MDateTime)function.WindowTimeOnDropped_NotSupport();
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt GetExecutorStudyCount() =>
+            (MInt)function.GetExecutorStudyCount();
+        [Obsolete][System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt WindowXOnDropped_NotSupport() =>
+            (MInt)function.WindowXOnDropped_NotSupport();
+        [Obsolete][System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public MInt WindowYOnDropped_NotSupport() =>
+            (MInt)function.WindowYOnDropped_NotSupport();
+        /// <summary>
+        /// The duration is passed through as a raw Int64, with no M wrapper, unlike the other
+        /// getters.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public Int64 GetTimerDuration() =>
+            (Int64)function.GetTimerDuration();
+        /// <summary>
+        /// isSubscribe and duration go to the host unchanged. Nothing here checks the range of
+        /// duration.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetTimer(bool isSubscribe, Int64 duration) =>
+            function.SetTimer(isSubscribe, duration);
+
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int ToInt(MInt value)
+        {
+            // This uses MInt's explicit conversion to int.
+            return (int)value;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MString ToMString(object a)
+        {
+            // The cast to string throws InvalidCastException for any non-string object. A null
+            // reference passes through as a null string into the MString conversion.
+            return (MString)(string)a;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool ReturnTrue()
+        {
+            return true;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool ReturnFalse()
+        {
+            return false;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object ConcatObjects(object a, object b)
+        {
+            // string.Concat(object, object) treats a null argument as an empty string. For
+            // example, ConcatObjects(null, 5) yields "5" and never throws.
+            return (object)string.Concat(a, b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object AppendInt(object a, int b)
+        {
+            // a must be a StringBuilder, or the cast throws. The same builder is returned after
+            // appending, so calls can be chained on one instance.
+            return (object)((System.Text.StringBuilder)a).Append((int)b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object InsertChar(object a, int b, char c)
+        {
+            // Insert throws ArgumentOutOfRangeException when b is negative or greater than the
+            // builder's current Length. b equal to Length appends at the end.
+            return (object)((System.Text.StringBuilder)a).Insert((int)b, (char)c);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int GetBuilderLength(object a)
+        {
+            // Length counts chars, not bytes.
+            return (int)((System.Text.StringBuilder)a).Length;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Double RoundDouble(double a, int b)
+        {
+            // Math.Round(double, int) uses banker's rounding (MidpointRounding.ToEven). For
+            // example, RoundDouble(2.5, 0) is 2, RoundDouble(3.5, 0) is 4, and RoundDouble(1.005,
+            // 2) can give 1.0 because of binary representation. b outside 0..15 throws
+            // ArgumentOutOfRangeException.
+            return (Double) Math.Round((Double)a, (Int32)b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble ToMDouble(Double value)
+        {
+            return (MDouble)value;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt ToMInt(int value)
+        {
+            return (MInt)value;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetInvariantDateFormat()
+        {
+            // The invariant format keeps date text independent of the machine's culture, so values
+            // written and parsed under different locales stay consistent.
+            return System.Globalization.DateTimeFormatInfo.InvariantInfo;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDateTime ToMDateTime(DateTime value)
+        {
+            return (MDateTime)value;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static DateTime GetUtcNow()
+        {
+            // This returns UTC, not local time. Callers comparing it with local or server times
+            // must convert first.
+            return DateTime.UtcNow;
+        }
+
+        /// <summary>
+        /// Each Call helper below takes the host as object and casts it to IAlgoTradeFunction.
+        /// Passing anything else throws InvalidCastException, and passing null throws
+        /// NullReferenceException when the method is invoked.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MString CallGetAcctClientCode(object a)
+        {
+            return (MString)((IAlgoTradeFunction)a).GetAcctClientCode();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MString CallGetAcctUsername(object a)
+        {
+            return (MString)((IAlgoTradeFunction)a).GetAcctUsername();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MString CallGetLoginChannel(object a)
+        {
+            return (MString)((IAlgoTradeFunction)a).GetLoginChannel();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MString CallGetAcctCompany(object a)
+        {
+            return (MString)((IAlgoTradeFunction)a).GetAcctCompany();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MString CallGetAcctCurrencyDesc(object a)
+        {
+            return (MString)((IAlgoTradeFunction)a).GetAcctCurrencyDesc();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetAcctBalance(object a)
+        {
+            return (MDouble)((IAlgoTradeFunction)a).GetAcctBalance();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetAcctValue(object a)
+        {
+            return (MDouble)((IAlgoTradeFunction)a).GetAcctValue();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetAcctCredit(object a)
+        {
+            return (MDouble)((IAlgoTradeFunction)a).GetAcctCredit();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetAcctMargin(object a)
+        {
+            return (MDouble)((IAlgoTradeFunction)a).GetAcctMargin();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetAcctPL(object a)
+        {
+            return (MDouble)((IAlgoTradeFunction)a).GetAcctPL();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetAcctTradingPower(object a)
+        {
+            return (MDouble)((IAlgoTradeFunction)a).GetAcctTradingPower();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetAcctMarginType(object a)
+        {
+            // The margin type is returned as MDouble, not MInt, matching the host method's return
+            // conversion.
+            return (MDouble)((IAlgoTradeFunction)a).GetAcctMarginType();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool MStringEquals(MString v1, MString v2)
+        {
+            // Equality goes through MString's == operator, so null handling and comparison rules
+            // are whatever that operator defines.
+            return v1 == v2;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallCheckAcctTradingPower(object a, MString product, MInt cmd, MDouble volume)
+        {
+            // cmd and volume are passed unchanged. Any check on them belongs to the host.
+            return (MDouble)((IAlgoTradeFunction)a).CheckAcctTradingPower(product, cmd, volume);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallAccountStopoutMode(object a)
+        {
+            return (MInt)((IAlgoTradeFunction)a).AccountStopoutMode_NotSupport();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallGetHistoricalData(object a, object b)
+        {
+            // b must be an Array, or the cast throws InvalidCastException. The same rule applies
+            // to every array helper below.
+            return (MBool)((IAlgoTradeFunction)a).GetHistoricalData((Array)b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallArrayInitWithDouble(object a, object b, MDouble value)
+        {
+            // The three ArrayInitWith overloads differ only in the element value type. Overload
+            // resolution on the host interface picks the matching one from the static type of
+            // value.
+            return (MInt)((IAlgoTradeFunction)a).ArrayInitWithValue((Array)b, (MDouble)value);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallArrayInitWithInt(object a, object b, MInt value)
+        {
+            return (MInt)((IAlgoTradeFunction)a).ArrayInitWithValue((Array)b, (MInt)value);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallArrayInitWithBool(object a, object b, MBool value)
+        {
+            return (MInt)((IAlgoTradeFunction)a).ArrayInitWithValue((Array)b, (MBool)value);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallArrayFill(object a, object b, MInt start, MInt count, object c)
+        {
+            ((IAlgoTradeFunction)a).ArrayFill((Array)b, (MInt)start, (MInt)count, c);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsDynamicSizeArray(object a, object b)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsDynamicSizeArray((Array)b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsHistoricalDataOrder(object a, object b)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsHistoricalDataOrder((Array)b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallArrayLengthAtDimension(object a, object b, MInt range_index)
+        {
+            // range_index selects the dimension. Valid values depend on the array's rank.
+            return (MInt)((IAlgoTradeFunction)a).ArrayLengthAtDimension((Array)b, (MInt)range_index);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallArrangeHistoricalDataOrder(object a, object b, MBool flag)
+        {
+            return (MBool)((IAlgoTradeFunction)a).ArrangeHistoricalDataOrder((Array)b, (MBool)flag);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallArrayLength(object a, object b)
+        {
+            return (MInt)((IAlgoTradeFunction)a).ArrayLength((Array)b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallArrayDimension(object a, object b)
+        {
+            return (MInt)((IAlgoTradeFunction)a).ArrayDimension((Array)b);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallGetLastTradeError(object a)
+        {
+            return (MInt)((IAlgoTradeFunction)a).GetLastTradeError();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MString CallGetLastTradeErrorMessage(object a)
+        {
+            return (MString)((IAlgoTradeFunction)a).GetLastTradeErrorMessage();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallGetLastExecuteError(object a)
+        {
+            return (MInt)((IAlgoTradeFunction)a).GetLastExecuteError();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsConnected(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsConnected();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsDemo(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsDemo();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsAllowingDLL(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsAllowingDLL();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsAlgoTradeEnabled(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsAlgoTradeEnabled();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsAllowingLibraries(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsAllowingLibraries();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsOptimizingMode(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsOptimizingMode();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsStopped(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsStopped();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsTestingMode(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsTestingMode();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsAllowingTrade(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsAllowingTrade();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsTradeContextBusy(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsTradeContextBusy();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallIsVisualMode(object a)
+        {
+            return (MBool)((IAlgoTradeFunction)a).IsVisualMode_NotSupported();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallGetUninitReason(object a)
+        {
+            return (MInt)((IAlgoTradeFunction)a).GetUninitReason();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallGetEnvironmentTickCount(object a)
+        {
+            // The tick count comes from the host, not from Environment.TickCount.
+            return (MInt)((IAlgoTradeFunction)a).GetEnvironmentTickCount();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MDouble CallGetCurrentQuote(object a, MString product, MInt type)
+        {
+            // type selects which quote the host returns for product.
+            return (MDouble)((IAlgoTradeFunction)a).GetCurrentQuote(product, (MInt)type);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallPlaySound(object a, MString filename)
+        {
+            ((IAlgoTradeFunction)a).PlaySound(filename);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSendMail(object a, MString subject, MString some_text)
+        {
+            ((IAlgoTradeFunction)a).SendMail(subject, some_text);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallSendNotification(object a, MString message)
+        {
+            return (MBool)((IAlgoTradeFunction)a).SendNotification_NotSupport(message);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void SleepFor(int a)
+        {
+            // Thread.Sleep blocks the calling thread. -1 waits forever, and any other negative
+            // value throws ArgumentOutOfRangeException. Calling this on the UI thread freezes the
+            // Windows Forms window for the duration.
+            System.Threading.Thread.Sleep(a);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallHideTestIndicators(object a, MBool hide)
+        {
+            ((IAlgoTradeFunction)a).HideTestIndicators(hide);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MBool CallAddAdditionalBuffer(object a, MInt count)
+        {
+            // The host's result says whether the additional buffers were added.
+            return (MBool)((IAlgoTradeFunction)a).AddAdditionalBuffer(count);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static MInt CallGetStudyRecalcIndex(object a)
+        {
+            return (MInt)((IAlgoTradeFunction)a).GetStudyRecalcIndex();
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetStudyDecimal(object a, MInt digits)
+        {
+            ((IAlgoTradeFunction)a).SetStudyDecimal(digits);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetStudyShortName(object a, MString name)
+        {
+            ((IAlgoTradeFunction)a).SetStudyShortName(name);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetIndexArrow(object a, MInt index, MInt code)
+        {
+            ((IAlgoTradeFunction)a).SetIndexArrow(index, (MInt)code);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetIndexDrawBegin(object a, MInt index, MInt begin)
+        {
+            ((IAlgoTradeFunction)a).SetIndexDrawBegin(index, (MInt)begin);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetIndexEmptyValue(object a, MInt index, MDouble value)
+        {
+            ((IAlgoTradeFunction)a).SetIndexEmptyValue(index, (MDouble)value);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetIndexLabel(object a, MInt index, MString text)
+        {
+            ((IAlgoTradeFunction)a).SetIndexLabel(index, text);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetIndexShift(object a, MInt index, MInt shift)
+        {
+            ((IAlgoTradeFunction)a).SetIndexShift(index, (MInt)shift);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CallSetIndexStyle(object a, MInt index, MInt type, MInt style, MInt width, MColor clr)
+        {
+            ((IAlgoTradeFunction)a).SetIndexStyle(index, type, style, width, clr);
+        }
+    }
+}

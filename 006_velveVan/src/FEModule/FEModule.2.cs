@@ -1,0 +1,144 @@
+using velveVan.APIData;
+using velveVan.APIData.SwitchAccount;
+using velveVan.Conn;
+using velveVan.FEModule.FESlave;
+using velveVan.Trade;
+using velveVan.Trade.Listener;
+using velveVan.Util;
+using zalviVo;
+using zalleVan.Common;
+using belriNo;
+using briraRaUtil;
+using System;
+using System.Collections.Generic;
+
+namespace velveVan.FEModule
+{
+    public static partial class FEModule
+    {
+        internal partial class MSConnectionStateHandler : IFEMarketControlManagerListener
+        {
+            /// <summary>
+            /// Starts at 1 and changes only through SetRequestID. GetRequestID returns the last
+            /// value set.
+            /// </summary>
+            private int nRequestID = 1;
+
+            /// <summary>
+            /// This is async void, so the caller cannot await it and exceptions from NotifyAsync
+            /// are not returned to it. The status is set before listeners are notified, so a
+            /// listener that reads MSConnStatus already sees Connected.
+            /// </summary>
+            public async void OnConnected()
+            {
+                FEModule.MSConnStatus = FEConnectionStatus.Connected;
+                await FEModule.StateListenerManager.NotifyAsync((listener) => listener.OnMSConnected());
+            }
+
+            /// <summary>
+            /// A SwitchServerLogin value of 1 marks a drop caused by a deliberate server switch.
+            /// That drop is absorbed once, by resetting the value to -1, and listeners are not
+            /// told. Any later loss is reported as usual.
+            /// </summary>
+            public async void OnConnectionLost()
+            {
+                if (FEControlManager.FEInstance.SwitchServerLogin == 1)
+                {
+                    FEControlManager.FEInstance.SwitchServerLogin = -1;
+                    return;
+                }
+                // MSConnStatus is left unchanged here, so it still reads Connected after a loss.
+                // Only OnConnected writes it.
+                await FEModule.StateListenerManager.NotifyAsync((listener) => listener.OnMSConnectionLost());
+
+            }
+
+            public string GetLangCode()
+            {
+                return "LangCode";
+            }
+
+            public int GetRequestID()
+            {
+                return nRequestID;
+            }
+
+            public void OnConnectionFailed()
+            {
+
+            }
+            /// <summary>
+            /// The chart query callbacks below return the fixed value 1. The chart and news results
+            /// they lead to are ignored.
+            /// </summary>
+            public int GetMarketCode()
+            {
+                return 1;
+            }
+
+            public int GetInterval()
+            {
+                return 1;
+            }
+
+            public int GetPoint()
+            {
+                return 1;
+            }
+
+            public long GetLastChartTime()
+            {
+                return 1;
+            }
+
+            public void OnChartDataPublication(bool fullUpdate, ChartData data)
+            {
+            }
+
+            public void OnSubscribeChartFail()
+            {
+            }
+
+            public void OnUnsubscribeChartAck()
+            {
+            }
+
+            public void SetRequestID(int requestID)
+            {
+                this.nRequestID = requestID;
+            }
+
+            public void OnNewsHeadlines(bool fullUpdate, bool latestNews, IList<NewsItem> headlineList)
+            {
+
+            }
+
+            public void OnNewsStory(NewsStoryItem story)
+            {
+
+            }
+            public void OnNewsStoryFail(string error)
+            {
+
+            }
+
+            public void OnSubscribeFail()
+            {
+            }
+
+            public void OnNewsUnsubscribeAck()
+            {
+            }
+
+            public void OnNewsRequest(IList<NewsItem> reqHeadlineList)
+            {
+            }
+
+            public void OnNewsRequestFailed()
+            {
+            }
+        }
+
+
+    }
+}

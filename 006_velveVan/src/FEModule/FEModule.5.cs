@@ -1,0 +1,44 @@
+using System;
+using briraRaUtil;
+using velveVan.Trade;
+using velveVan.Trade.Listener;
+using zalleVan;
+using velveVan.Trade.Console;
+using velveVan.Trade.Simple;
+using velveVan.Trade.Externel;
+
+using velveVan.Trade.RequestChannel;
+using velveVan.Trade.ReportChannel;
+
+namespace velveVan.FEModule
+{
+    public static partial class FEModule
+    {
+        private partial class QSConnectionStateHandler : QuoteListener
+        {
+            /// <summary>
+            /// Overrides are async void, so the feed's caller does not wait for listeners; the
+            /// status field is set before the first await, so it changes even if notification later
+            /// throws.
+            /// </summary>
+            public async override void OnConnected()
+            {
+                // Status is written before notifying so listeners reading QSConnStatus see the new
+                // state.
+                FEModule.QSConnStatus = FEConnectionStatus.Connected;
+                await StateListenerManager.NotifyAsync(c => c.OnQSConnected());
+            }
+            public async override void OnConnecting()
+            {
+                FEModule.QSConnStatus = FEConnectionStatus.Connecting;
+                await StateListenerManager.NotifyAsync(c => c.OnQSConnecting());
+            }
+            public async override void OnDisconnected()
+            {
+                FEModule.QSConnStatus = FEConnectionStatus.Disconnected;
+                await StateListenerManager.NotifyAsync(c => c.OnQSConnectionLost());
+            }
+
+        }
+    }
+}

@@ -1,0 +1,143 @@
+using System;
+using teldaRex.Cmd;
+using teldaRex.Messages;
+using teldaRex.Rec;
+using QuoteClient.Message;
+using System.Threading.Tasks;
+using jaldaNia;
+using belriNo;
+using belriNo.Abstractmodel;
+using iFXRS;
+using iFXRS.Models;
+using velveVan;
+using velveVan.Trade;
+using velveVan.Message;
+
+namespace velveVan
+{
+	/// <summary>
+	/// 處理Client端的要求
+	/// </summary>
+	public partial class RequestManager
+	{
+        /// <summary>
+        /// 結算訂單
+        /// </summary>
+        /// <param name="openOrder">訂單</param>
+		/// <param name="nSize">結算倉位</param>
+		/// <param name="numPrice">結算價格</param>
+        /// <returns>結算回應</returns>
+        public async Task<FXResponse> SettleMarketOrder(FXOrderOpen openOrder, decimal nSize, decimal? numPrice, string sRefID, int nPriceDev, int nPriceType, bool blockUntilOrdersUpdate, int nSourceOrderType, string sRemark)
+        {
+			// Settles an open market order and wraps the server reply in an FXResponse whose
+			// ObjResponse is a MarketOrderReply. Refused with Reply -1 while either the agent or
+			// the user password still has to be changed.
+			FXResponse response = new FXResponse();
+            if (m_bAgentPassword == true || m_bUserPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+                return response;
+            }
+
+            MarketOrderReply objResponse = new MarketOrderReply();
+
+            // The call sends the order's nID, nMarketCode and nSide with .Value, so an open order
+            // missing any of them throws InvalidOperationException before anything reaches the
+            // server.
+            NResultSet rs = await MarketOrderWorker.SettleMarketOrder(ControlManager, ControlManager.SessionID, ControlManager.UserInfo.bAgent, openOrder.nID.Value, openOrder.sClientCode,
+                                                                    ControlManager.BranchCode, openOrder.nMarketCode.Value, openOrder.nSide.Value, nSize, numPrice,
+                                                                    true, null, null, sRefID, nPriceDev, nPriceType, nSourceOrderType, sRemark);
+            // Only the first record is read; every reply field is looked up by tag on that one
+            // record, and an absent tag leaves its field null, or -1 for nReply.
+            rs.Next();
+            NRecord rec = rs.Rec();
+            string sMessage = rec.ContainsTag("sMessage") ? (string)rec.GetStringValueByTag("sMessage") : null;
+	        // A positive reply code is replaced by the client-side text for that code, with the
+	        // server message passed along to it.
+	        int nReply = rec.ContainsTag("nReply") ? (int)rec.GetIntValueByTag("nReply") : -1;
+	        //Client端需要分別做提示
+            sMessage = (nReply > 0) ? OrderReplyMessage.GetOrderReplyMessage(nReply, sMessage) : sMessage;
+	        int? nLimitVariation = rec.ContainsTag("nLimitVariation") ? (int?)rec.GetIntValueByTag("nLimitVariation") : null;
+	        // The "%1" placeholder takes the limit variation, for example 5 turns "%1 pips" into
+	        // "5 pips", and is removed when the record has none. A null message here throws
+	        // NullReferenceException.
+	        if (nLimitVariation != null) sMessage = sMessage.Replace("%1", nLimitVariation.ToString());
+            else sMessage = sMessage.Replace("%1", "");
+
+	        objResponse.Message = sMessage;
+	        objResponse.Result = rec.ContainsTag("nResult") ? (int?)rec.GetIntValueByTag("nResult") : null;
+            objResponse.Manual = rec.ContainsTag("bManual") ? (bool?)rec.GetBooleanValueByTag("bManual") : null;
+            objResponse.Reply = nReply;
+	        objResponse.Order = rec.ContainsTag("nOrder") ? (int?)rec.GetIntValueByTag("nOrder") : null;
+	        objResponse.SettlePrice = rec.ContainsTag("numSettlePrice") ? (decimal?)rec.GetDecimalValueByTag("numSettlePrice") : null;
+            objResponse.ID = rec.ContainsTag("nID") ? (long?)rec.GetLongValueByTag("nID") : null;
+            objResponse.Ticket = rec.ContainsTag("nTicket") ? (int?)rec.GetIntValueByTag("nTicket") : null;
+	        objResponse.LimitVariation = nLimitVariation;
+
+            response.Reply = nReply;
+            response.Message = sMessage;
+            response.ObjType = "MarketOrderReply";
+	        response.ObjResponse = objResponse;
+
+            // Orders are refreshed only after the response is built, and blockUntilOrdersUpdate
+            // decides whether this call waits for that refresh.
+            ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
+
+            return response;
+        }
+		#region ConsolidateOrder
+		/// <summary>
+		/// Settles a consolidated order. Only the agent password flag blocks it, and that early
+		/// response carries no Reply or ObjType.
+		/// </summary>
+		public async Task<FXResponse> SettleConsolidateOrder(FXOrderConsolidate consolidateOrder, decimal nSize, decimal? numPrice, bool? bLimitStopCancel, string sLimitStopIDs, string sReduceToSizes, string sRefID, int nPriceDev, int nPriceType, bool blockUntilOrdersUpdate, int nSourceOrderType, string sRemark)
+		{
+			FXResponse response = new FXResponse();
+			if ( m_bAgentPassword == true )
+			{
+				response.Message = "Please Change Password First";
+				return response;
+			}
+
+			response.Reply = -1;
+			response.ObjType = "String";
+
+			MarketOrderReply objResponse = new MarketOrderReply();
+
+			NResultSet rs = await MarketOrderWorker.SettleConsolidateOrder(ControlManager, ControlManager.SessionID, consolidateOrder.nID.Value, consolidateOrder.sClientCode,
+																	ControlManager.BranchCode, nSize, numPrice,
+																	true, bLimitStopCancel, sLimitStopIDs, sReduceToSizes, sRefID, nPriceDev, nPriceType, nSourceOrderType, sRemark);
+			// Every field here calls rs.Next() again, so each value is taken from the next record
+			// in turn, not from one shared record; the order of these lines decides which record
+			// each value comes from.
+			string sMessage = rs.Next() ? (string)rs.Rec().GetStringValueByTag( "sMessage" ) : null;
+			int nReply = rs.Next() ? (int)rs.Rec().GetIntValueByTag( "nReply" ) : -1;
+			//Client端需要分別做提示
+			sMessage = ( nReply > 0 ) ? OrderReplyMessage.GetOrderReplyMessage( nReply, sMessage ) : sMessage;
+			int? nLimitVariation = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nLimitVariation" ) : null;
+			// Unlike the market path, the "%1" placeholder stays in the message when no limit
+			// variation arrives.
+			if ( nLimitVariation != null ) sMessage = sMessage.Replace( "%1", nLimitVariation.ToString() );
+
+			objResponse.Message = sMessage;
+			objResponse.Result = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nResult" ) : null;
+			objResponse.Manual = rs.Next() ? (bool?)rs.Rec().GetBooleanValueByTag( "bManual" ) : null;
+			objResponse.Reply = nReply;
+			objResponse.Order = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nOrder" ) : null;
+			objResponse.SettlePrice = rs.Next() ? (decimal?)rs.Rec().GetDecimalValueByTag( "numSettlePrice" ) : null;
+			objResponse.ID = rs.Next() ? (long?)rs.Rec().GetLongValueByTag( "nID" ) : null;
+			objResponse.Ticket = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nTicket" ) : null;
+			objResponse.LimitVariation = nLimitVariation;
+
+			// Reply stays -1 and ObjType stays "String" here even though ObjResponse is a
+			// MarketOrderReply, and no order refresh is forced.
+			response.ObjResponse = objResponse;
+
+			return response;
+		}
+		#endregion
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using belriNo;
+using teldaRex.Common;
+using teldaRex.G2.Account;
+using System.Data.Common;
+using teldaRex.Rec;
+using velveVan.Modules;
+using System.Security.Principal;
+using iFXRS;
+using MarketData.QuoteClient;
+using MarketData.QuoteClient.QuoteServer.iQuoteClient.Chart.ChartBase.Object;
+
+namespace velveVan
+{
+    public partial class RequestManager
+    {
+        public async Task<Trade.FXResponse> GetAccountOutstanding(
+            string sClientCode,
+            DateTime date)
+        {
+            Trade.FXResponse response = new Trade.FXResponse();
+
+            if (m_bAgentPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+            }
+            else if (m_bUserPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+            }
+            else
+            {
+                List<FXOrderOpen> outstanding = await AccountWorker.GetAccountOutstandingOrder(
+                    ControlManager,
+                    sClientCode,
+                    ControlManager.BranchCode,
+                    date);
+
+                response.Reply = WorkerConstant.SUCCESS_CODE;
+                response.Message = WorkerConstant.SUCCESS_MESSAGE;
+                response.ObjType = "List<object><FXOrderConsolidate>";
+                response.ObjResponse = outstanding;
+            }
+            return response;
+        }
+
+        public async Task<Trade.FXResponse> GetAccountOutstanding(
+            string sClientCode,
+            int nBranchCode,
+            DateTime date)
+        {
+            Trade.FXResponse response = new Trade.FXResponse();
+
+            if (m_bAgentPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+            }
+            else if (m_bUserPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+            }
+            else
+            {
+                List<FXOrderOpen> outstanding = await AccountWorker.GetAccountOutstandingOrder(
+                    ControlManager,
+                    sClientCode,
+                    nBranchCode,
+                    date);
+
+                response.Reply = WorkerConstant.SUCCESS_CODE;
+                response.Message = WorkerConstant.SUCCESS_MESSAGE;
+                response.ObjType = "List<object><FXOrderOpen>";
+                response.ObjResponse = outstanding;
+            }
+            return response;
+        }
+
+        public async Task<Trade.FXResponse> GetAccountConsolidateOutstanding(
+            string sClientCode,
+            DateTime date)
+        {
+            Trade.FXResponse response = new Trade.FXResponse();
+
+            if (m_bAgentPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+            }
+            else if (m_bUserPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+            }
+            else
+            {
+                List<FXOrderConsolidate> outstanding = await AccountWorker.GetAccountConsolidateOutstandingOrder(
+                    ControlManager,
+                    sClientCode,
+                    ControlManager.BranchCode,
+                    date);
+
+                response.Reply = WorkerConstant.SUCCESS_CODE;
+                response.Message = WorkerConstant.SUCCESS_MESSAGE;
+                response.ObjType = "List<object><FXOrderOpen>";
+                response.ObjResponse = outstanding;
+            }
+            return response;
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Threading.Tasks;
+using belriNo;
+using teldaRex;
+using teldaRex.Rec;
+using velveVan.Trade;
+
+namespace velveVan
+{
+    public partial class RequestManager
+    {
+        public async Task<FXResponse> AmendLimitSettle(long nID, int nLimitStopID, string sClientCode, int nBranchCode, int nMarketCode, int nOpenSide, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrdersUpdate, string sReference, int nSourceOrderType, string sRemark)
+        {
+            FXResponse response = new FXResponse();
+            NResultSet oRes;
+            int nReply;
+            string sReply;
+
+            // The agent and user checks answer differently: the agent case sets Reply 1 and
+            // Message, the user case sets only ObjType and ObjResponse and leaves Reply at its
+            // default.
+            if (m_bAgentPassword == true)
+            {
+                response.Reply = 1;
+                response.Message = "Please Change Password First";
+                return response;
+            }
+            else if (m_bUserPassword == true)
+            {
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+                return response;
+            }
+            else
+            {
+                oRes = await ControlManager.LimitOrderWorker.AmendLimitSettle(ControlManager.SessionID, ControlManager.UserInfo.bAgent, nID, nLimitStopID, sClientCode, nBranchCode, nMarketCode, nOpenSide, nSize, nOrderType, numLimitPrice, numStopPrice, sReference, nSourceOrderType, sRemark);
+                // An empty record set leaves the response at its defaults, yet the client refresh
+                // below still runs.
+                if (oRes.RecordSet.Count > 0)
+                {
+                    NRecord oRec = (NRecord)oRes.RecordSet[0];
+                    // The reply code is the first field of the first record; other records are
+                    // ignored.
+                    nReply = Convert.ToInt32(oRec.tbl[0]);
+
+                    sReply = OrderReplyMessage.GetOrderReplyMessage(nReply, "");
+                    response.Reply = nReply;
+                    response.Message = sReply;
+                    response.ObjType = "String";
+                    response.ObjResponse = sReply;
+                }
+
+                // Runs after every server call, whatever the reply code, so the client's order
+                // data is refreshed even after a rejected amend.
+                ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
+                return response;
+            }
+        }
+
+        public async Task<FXResponse> AmendLimitSettle(FXLimitOrderSettle order, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrdersUpdate, string sReference, int nSourceOrderType, string sRemark)
+        {
+            return await AmendLimitSettle((long)order.nID, (int)order.nLimitStopID, (string)order.GetClientCode(), ControlManager.BranchCode, (int)order.nMarketCode,
+                (int)order.nOpenSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrdersUpdate, sReference, nSourceOrderType, sRemark);
+        }
+
+        /// <summary>
+        /// Converts a consolidated order to the main overload. For a limit-settle row the side is
+        /// flipped, so the server gets the side of the open position being settled; other rows pass
+        /// their side unchanged.
+        /// </summary>
+        public async Task<FXResponse> AmendLimitSettle(FXOrderConsolidate order, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrderUpdate, string sReference, int nSourceOrderType, string sRemark)
+        {
+            int nSide;
+            // Side 0 becomes 1 and any other value becomes 0, so only 0 and 1 survive the flip.
+            if ((int)order.nSide == 0)
+                nSide = 1;
+            else
+                nSide = 0;
+
+            // This overrides the flip above, so the flip only takes effect when IsLimitSettle is
+            // true.
+            if(order.IsLimitSettle == false)
+            nSide = (int)order.nSide;
+
+            return await AmendLimitSettle((long)order.nID, (int)order.nLimitStopID, (string)order.sClientCode, ControlManager.BranchCode, (int)order.nMarketCode,nSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrderUpdate, sReference, nSourceOrderType, sRemark);
+        }
+
+        public async Task<FXResponse> CancelLimitSettle(FXOrderConsolidate order, bool blockUntilOrdersUpdate)
+        {
+            FXResponse response = new FXResponse();
+            int nReply;
+            string sReply;
+
+            // Unlike the amend path, both password cases return Reply -1 with the message in both
+            // fields.
+            if (m_bAgentPassword == true || m_bUserPassword == true)
+            {
+                response.Reply = -1;
+                response.Message = "Please Change Password First";
+                response.ObjType = "String";
+                response.ObjResponse = "Please Change Password First";
+                return response;
+            }
+            else
+            {
+                nReply = await LimitOrderWorker.CancelLimitStop(ControlManager, ControlManager.SessionID, ControlManager.UserInfo.bAgent, (long)order.nID, (int)order.nLimitStopID, (string)order.sClientCode, ControlManager.BranchCode);
+
+                sReply = OrderReplyMessage.GetOrderReplyMessage(nReply, "");
+                response.Reply = nReply;
+                response.Message = sReply;
+                response.ObjType = "String";
+                response.ObjResponse = sReply;
+
+                // Refreshes order data whatever the cancel reply code was.
+                ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
+                return response;
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Runtime.CompilerServices;
+
+using zalviVo;
+using zalviVo.ChartDetail;
+using zalviVo.ChartMainPanel;
+
+using pelraTro.Data;
+
+namespace pelraTro.Study
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    internal class FXTAStudyAD
+    {
+    }
+}

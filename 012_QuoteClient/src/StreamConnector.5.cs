@@ -1,0 +1,356 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace QuoteClient
+{
+    public partial class StreamConnector
+    {
+        private partial class AsyncEventDispatcher
+        {
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal AsyncEventDispatcher(StreamConnector enclosing)
+            {
+                _enclosing = enclosing;
+                cancelSource = new System.Threading.CancellationTokenSource();
+                // dynamically initialise the task
+                task = new System.Threading.Tasks.Task(RunDispatcherTask, ((System.Threading.CancellationTokenSource)cancelSource).Token);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            private void RunDispatcherTask()
+            {
+                Run();
+                ((System.Threading.CancellationTokenSource)cancelSource).Dispose();
+                cancelSource = null;
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            private void DispatchQuoteServerResume(AsyncEvent e)
+            {
+                lock (((StreamConnector)_enclosing).listenerList)
+                {
+                    for (int i = 0; i < ((StreamConnector)_enclosing).listenerList.Count; i++)
+                    {
+                        ((StreamConnector)_enclosing).listenerList[i].OnQuoteServerResumeSuccess();
+                    }
+                }
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            private void DispatchInvalidChange(AsyncEvent e)
+            {
+                lock (((StreamConnector)_enclosing).listenerList)
+                {
+                    for (int i = 0; i < ((StreamConnector)_enclosing).listenerList.Count; i++)
+                    {
+                        ((StreamConnector)_enclosing).listenerList[i].OnInvalidChange((string)e.param1);
+                    }
+                }
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            private void DispatchProductChange(AsyncEvent e)
+            {
+                lock (((StreamConnector)_enclosing).feedListenerList)
+                {
+                    for (int i = 0; i < ((StreamConnector)_enclosing).feedListenerList.Count; i++)
+                    {
+                        ((StreamConnector)_enclosing).feedListenerList[i].OnFeedProductChange((List<ProductUpdate>)e.param1, (List<VendorUpdate>)e.param2);
+                    }
+                }
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            private void DispatchVendorChange(AsyncEvent e)
+            {
+                lock (((StreamConnector)_enclosing).feedListenerList)
+                {
+                    for (int i = 0; i < ((StreamConnector)_enclosing).feedListenerList.Count; i++)
+                    {
+                        ((StreamConnector)_enclosing).feedListenerList[i].OnFeedStatusChange((List<VendorUpdate>)e.param1);
+                    }
+                }
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            private void DispatchFeedQuoteChange(AsyncEvent e)
+            {
+                lock (((StreamConnector)_enclosing).feedListenerList)
+                {
+                    for (int i = 0; i < ((StreamConnector)_enclosing).feedListenerList.Count; i++)
+                    {
+                        ((StreamConnector)_enclosing).feedListenerList[i].OnFeedQuoteChange(long.Parse((string)e.param1), (List<FeedPriceUpdate>)e.param2, (List<EnginePriceUpdate>)e.param3);
+                    }
+                }
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            public void Run()
+            {
+                ((StreamConnector)_enclosing).LogInfo("Event Dispatcher was started");
+
+                while (!((StreamConnector)_enclosing).wantStop)
+                {
+                    try
+                    {
+                        AsyncEvent e = ((StreamConnector)_enclosing).eventQueue.RemoveFirst();
+                        switch (e.eventType)
+                        {
+                            case 50:
+                                {
+                                    DispatchStreamStartReply(e);
+                                }
+                                break;
+
+                            case 100:
+                                {
+                                    DispatchHeartBeat(e);
+                                }
+                                break;
+
+                            case 300:
+                                {
+                                    DispatchQuoteServerLost(e);
+                                }
+                                break;
+
+                            case 400:
+                                {
+                                    DispatchQuoteServerResume(e);
+                                }
+                                break;
+
+                            case 500:
+                                {
+                                    DispatchInvalidChange(e);
+                                }
+                                break;
+
+                            case 200:
+                                {
+                                    DispatchQuoteDataChange(e);
+                                }
+                                break;
+
+                            case 600:
+                                {
+                                    DispatchProductChange(e);
+                                }
+                                break;
+
+                            case 700:
+                                {
+                                    DispatchVendorChange(e);
+                                }
+                                break;
+
+                            case 800:
+                                {
+                                    DispatchFeedQuoteChange(e);
+                                }
+                                break;
+
+                            default:
+                                break;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        ((StreamConnector)_enclosing).LogInfo("Error dispatching event ", e);
+                    }
+                }
+
+                ((StreamConnector)_enclosing).LogInfo("Event Dispatcher was stopped");
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void StartTask(object b)
+            {
+                ((System.Threading.Tasks.Task)b).Start();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void CancelSource(object b)
+            {
+                ((System.Threading.CancellationTokenSource)b).Cancel();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void NotifyStreamStartReply(object b, bool in_status)
+            {
+                ((StreamListener)b).OnStreamStartReply(in_status);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static int GetListenerCount(object b)
+            {
+                return ((List<StreamListener>)b).Count;
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void ReleaseLock(object b)
+            {
+                System.Threading.Monitor.Exit(b);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void NotifyHeartBeat3(object b)
+            {
+                ((StreamListener)b).OnHeartBeat();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void NotifyQuoteServerLost(object b)
+            {
+                ((StreamListener)b).OnQuoteServerLost();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void NotifyQuoteServerResumed(object b)
+            {
+                ((StreamListener)b).OnQuoteServerResumeSuccess();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void NotifyInvalidChange(object b, object in_e)
+            {
+                ((StreamListener)b).OnInvalidChange((string)in_e);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static int GetFeedListenerCount(object b)
+            {
+                return ((List<StreamFeedListener>)b).Count;
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static long ParseLong(object b)
+            {
+                return long.Parse((string)b);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void LogInfoMessage(object b, object in_e)
+            {
+                ((StreamConnector)b).LogInfo(in_e);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void LogInfoWithException(object b, object in_e, object in_o)
+            {
+                ((StreamConnector)b).LogInfo(in_e, (Exception)in_o);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static System.Threading.CancellationToken GetCancellationToken(object b)
+            {
+                return ((System.Threading.CancellationTokenSource)b).Token;
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void DisposeCancelSource(object b)
+            {
+                ((System.Threading.CancellationTokenSource)b).Dispose();
+            }
+        }
+
+        [StructLayout(LayoutKind.Auto)]
+        private struct AsyncStateData : System.Runtime.CompilerServices.IAsyncStateMachine
+        {
+            public int State;
+            public System.Runtime.CompilerServices.AsyncVoidMethodBuilder MethodBuilder;
+            public StreamConnector Connector;
+            private System.Runtime.CompilerServices.TaskAwaiter awaiter;
+            private object pending;
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            void System.Runtime.CompilerServices.IAsyncStateMachine.MoveNext()
+            {
+                System.Runtime.CompilerServices.TaskAwaiter localTA;
+                try
+                {
+                    if (State == 0)
+                    {
+                        localTA = awaiter;
+                        awaiter = default(System.Runtime.CompilerServices.TaskAwaiter);
+                        State = -1;
+                    }
+                    else
+                    {
+                        localTA = Connector.Run().GetAwaiter();
+                        if (!localTA.IsCompleted)
+                        {
+                            State = 0;
+                            awaiter = localTA;
+                            MethodBuilder.AwaitUnsafeOnCompleted(ref localTA, ref this);
+                            return;
+                        }
+                    }
+
+                    localTA.GetResult();
+                    localTA = default(System.Runtime.CompilerServices.TaskAwaiter);
+                    ((System.Threading.CancellationTokenSource)Connector.cancelSource).Dispose();
+                    Connector.cancelSource = null;
+                }
+                catch (Exception e)
+                {
+                    State = -2;
+                    MethodBuilder.SetException(e);
+                    return;
+                }
+
+                State = -2;
+                MethodBuilder.SetResult();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            [DebuggerHidden]
+            void System.Runtime.CompilerServices.IAsyncStateMachine.SetStateMachine(System.Runtime.CompilerServices.IAsyncStateMachine param0)
+            {
+                MethodBuilder.SetStateMachine(param0);
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static object InvokeRun(object b)
+            {
+                return ((StreamConnector)b).Run();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static System.Runtime.CompilerServices.TaskAwaiter GetTaskAwaiter(object b)
+            {
+                return ((System.Threading.Tasks.Task)b).GetAwaiter();
+            }
+
+            [MethodImplAttribute(MethodImplOptions.NoInlining)]
+            internal static void DisposeTokenSource(object b)
+            {
+                ((System.Threading.CancellationTokenSource)b).Dispose();
+            }
+        }
+
+        [StructLayout(LayoutKind.Auto)]
+        private partial struct ChangeSettingState : System.Runtime.CompilerServices.IAsyncStateMachine
+        {
+            public int State;
+            public System.Runtime.CompilerServices.AsyncTaskMethodBuilder MethodBuilder;
+            public StreamConnector Connector;
+            public int targetBranch;
+            public int quoteType;
+            public string extraProducts;
+            public string productType;
+            public long streamInterval;
+            public bool Enabled;
+            public int Index;
+            public System.Text.StringBuilder Text;
+            public System.IO.StreamWriter Writer;
+            public bool Active;
+            public StreamConnector Parent;
+            private System.Runtime.CompilerServices.TaskAwaiter awaiter;
+            private object pending;
+        }
+    }
+}

@@ -1,0 +1,86 @@
+namespace QuoteClient
+{
+    using System;
+    using jaldaNia;
+
+    public class VendorUpdate : QSDataItem
+    {
+        public const int FIELD_VENDOR_ID = 0x0;
+        public const int FIELD_QS_DESCRIPTION = 0x1;
+        public const int FIELD_STATUS = 0x2;
+
+        private int nV;
+        private string sVd;
+        private string sS;
+        private long cTs;
+
+        public int nVendorID
+        {
+            get { return nV; }
+            set { nV = value; }
+        }
+
+        public string sVendorDescription
+        {
+            get { return sVd; }
+            set { sVd = value; }
+        }
+
+        public string sStatus
+        {
+            get { return sS; }
+            set { sS = value; }
+        }
+
+        public long changeTimestamp
+        {
+            get { return cTs; }
+            set { cTs = value; }
+        }
+
+        /// <summary>
+        /// Fields are matched by position: 0 is the id, 1 the description, 2 the status. Extra
+        /// tokens are ignored, and a row with fewer tokens leaves the missing fields unchanged.
+        /// </summary>
+        private void SetData(string vendorDataRow)
+        {
+            String[] tokens = vendorDataRow.Split('|');
+
+            for (int i = 0, count = tokens.Length; i < count; i++)
+            {
+                int fieldId = i;
+                String fieldValue = tokens[i];
+
+                switch (fieldId)
+                {
+                    case FIELD_VENDOR_ID:
+                        // Non-numeric text throws FormatException here, before the timestamp below
+                        // is updated.
+                        this.nVendorID = Convert.ToInt32(fieldValue);
+                        break;
+
+                    case FIELD_QS_DESCRIPTION:
+                        this.sVendorDescription = fieldValue;
+                        break;
+
+                    case FIELD_STATUS:
+                        this.sStatus = fieldValue;
+                        break;
+
+                    default:
+                        break;
+                }
+            }
+
+            this.changeTimestamp = DateTimeHelper.CurrentMillisecond();
+        }
+
+        public virtual String GetChangeTime()
+        {
+            // Takes characters 11 to 18 of the culture-formatted string. With a "MM/dd/yyyy
+            // HH:mm:ss" layout this is "HH:mm:ss". Any other layout gives other characters, and a
+            // string shorter than 19 characters throws.
+            return DateTimeHelper.DateTimeFromMillisecond(this.changeTimestamp).ToString().Substring(11, 8);
+        }
+    }
+}
