@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Runtime.Remoting.Messaging;
 
-using briraRaUtil;
+using jaldaNia;
 using teldaRex;
 using teldaRex.Rec;
 using zalleVan.Common;

@@ -1,7 +1,7 @@
 using teldaRex;
 using teldaRex.Rec;
 using zalleVan.Common;
-using briraRaUtil;
+using jaldaNia;
 using QuoteClient;
 using System;
 using System.IO;

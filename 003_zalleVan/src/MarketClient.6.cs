@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using zalleVan.Common;
 using System.Collections.Concurrent;
-using briraRaUtil;
+using jaldaNia;
 using System.IO;
 using System.Runtime.CompilerServices;
 using teldaRex;

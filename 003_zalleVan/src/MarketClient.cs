@@ -6,7 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using teldaRex;
 using teldaRex.Rec;
-using briraRaUtil;
+using jaldaNia;
 using System.Collections.Generic;
 using zalleVan.Common;
 

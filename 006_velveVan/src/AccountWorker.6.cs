@@ -1,7 +1,7 @@
 using zalviVo;
 using teldaRex;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System;
 using System.Threading.Tasks;

@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 using teldaRex;
 using teldaRex.Rec;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using QuoteClient;
 

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using velveVan.Conn;
 using velveVan.Model;
 using belriNo;
-using briraRaUtil;
+using jaldaNia;
 using teldaRex;
 
 namespace velveVan

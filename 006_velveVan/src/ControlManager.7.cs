@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Runtime;
 
 using belriNo;
-using briraRaUtil;
+using jaldaNia;
 
 
 namespace velveVan

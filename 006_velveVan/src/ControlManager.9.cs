@@ -5,7 +5,7 @@ using BRIRARAGenInterface;
 using velveVan.Conn.Client;
 using Quote.Client;
 using System.Threading.Tasks;
-using briraRaUtil;
+using jaldaNia;
 
 /**
 * Core classes providing connectivity and handling messages for the C# API

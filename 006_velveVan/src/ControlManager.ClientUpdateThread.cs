@@ -16,7 +16,7 @@ namespace velveVan
             /// </summary>
             private async Task Run()
             {
-                m_ctrlMgr.Log(briraRaUtil.EventLogLevel.Debug, "ClientUpdateThread started");
+                m_ctrlMgr.Log(jaldaNia.EventLogLevel.Debug, "ClientUpdateThread started");
                 // The interval is read once at startup, so later changes to
                 // nMinClientUpdateInterval do not reach a running loop.
                 var nClientUpdateInterval = FEServerProperties.FEInstance.nMinClientUpdateInterval;
@@ -34,7 +34,7 @@ namespace velveVan
                         // Sleep and wait for wakeup signals
                         try
                         {
-                            m_ctrlMgr.Log(briraRaUtil.EventLogLevel.Info, string.Format("ClientUpdateThread is sleeping for {0} msec ...", nClientUpdateInterval));
+                            m_ctrlMgr.Log(jaldaNia.EventLogLevel.Info, string.Format("ClientUpdateThread is sleeping for {0} msec ...", nClientUpdateInterval));
 
                             // A fresh wake-up source is made on every pass, so a wake-up requested
                             // before this point only affects a source that is then replaced.
@@ -53,7 +53,7 @@ namespace velveVan
                                 task.Wait(linkedCTS.Token);
                             }
 
-                            m_ctrlMgr.Log(briraRaUtil.EventLogLevel.Info, "ClientUpdateThread just woke up!");
+                            m_ctrlMgr.Log(jaldaNia.EventLogLevel.Info, "ClientUpdateThread just woke up!");
                         }
                         catch (TaskCanceledException)
                         {
@@ -81,10 +81,10 @@ namespace velveVan
                     catch (Exception ex)
                     {
                         // The loop continues straight away, with no sleep.
-                        m_ctrlMgr.Log(briraRaUtil.EventLogLevel.Error, "ClientUpdateThread error", ex);
+                        m_ctrlMgr.Log(jaldaNia.EventLogLevel.Error, "ClientUpdateThread error", ex);
                     }
                 }
-                m_ctrlMgr.Log(briraRaUtil.EventLogLevel.Debug, "ClientUpdateThread stopped");
+                m_ctrlMgr.Log(jaldaNia.EventLogLevel.Debug, "ClientUpdateThread stopped");
             }
 
             /// <summary>

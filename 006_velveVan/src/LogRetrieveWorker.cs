@@ -1,7 +1,7 @@
 using teldaRex;
 using teldaRex.Rec;
 using belriNo;
-using briraRaUtil;
+using jaldaNia;
 using System;
 using System.Threading.Tasks;
 

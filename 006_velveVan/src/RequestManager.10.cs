@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using jaldaNia;
 using belriNo;
 using belriNo.Abstractmodel;
-using iFXRS;
+using RS = Localization.Localizer;
 using iFXRS.Models;
 using velveVan;
 using velveVan.Trade;

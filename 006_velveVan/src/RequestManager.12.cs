@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using teldaRex.Rec;
-using iFXRS;
+using RS = Localization.Localizer;
 
 #endregion
 

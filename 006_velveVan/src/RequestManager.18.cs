@@ -7,7 +7,7 @@ using belriNo.Abstractmodel;
 using iFXRS.Error;
 using System;
 using System.Threading.Tasks;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using iFXRS.Pub;
 

@@ -6,7 +6,7 @@ using iFXException;
 using teldaRex;
 using zalleVan;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;

@@ -1,7 +1,7 @@
 using velveVan.Trade;
 using teldaRex.Rec;
-using iFXRS;
-using briraRaUtil;
+using RS = Localization.Localizer;
+using jaldaNia;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

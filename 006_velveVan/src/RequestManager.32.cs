@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Timers;
 using belriNo.Concrete;
 using belriNo.Abstract;
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace velveVan
 {
@@ -68,9 +68,9 @@ namespace velveVan
 					// A negative order number marks a reply that carried only a ticket; the order
 					// is still being processed, not yet filled.
 					if (oOrderReply.Order < 0)
-						iFXRS.RS.T("Processing");
+						Localization.Localizer.T("Processing");
 					else
-						iFXRS.RS.T("Sucess");
+						Localization.Localizer.T("Sucess");
 				}
 				else
 				{
@@ -105,9 +105,9 @@ namespace velveVan
 
 				// A failure shows a server-down text followed by the reply code, such as "(5)".
 				if (nReply != WorkerConstant.SUCCESS_CODE)
-					sMsg = iFXRS.RS.T("Err_Application_Server_Down") + "(" + nReply + ")";
+					sMsg = Localization.Localizer.T("Err_Application_Server_Down") + "(" + nReply + ")";
 				else
-					sMsg = iFXRS.RS.T(WorkerConstant.SUCCESS_MESSAGE);
+					sMsg = Localization.Localizer.T(WorkerConstant.SUCCESS_MESSAGE);
 
 				oResponse.Reply = nReply;
 				oResponse.Message = sMsg;

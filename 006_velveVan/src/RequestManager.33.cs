@@ -7,7 +7,7 @@ using velveVan.Trade;
 using System;
 using belriNo.ConstantField;
 using teldaRex;
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace velveVan
 {

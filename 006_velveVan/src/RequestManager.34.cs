@@ -7,7 +7,7 @@ using belriNo;
 using jaldaNia;
 using QuoteClient;
 using velveVan.Trade;
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace velveVan
 {

@@ -8,7 +8,7 @@ using System.Data.Common;
 using teldaRex.Rec;
 using velveVan.Modules;
 using System.Security.Principal;
-using iFXRS;
+using RS = Localization.Localizer;
 using MarketData.QuoteClient;
 using MarketData.QuoteClient.QuoteServer.iQuoteClient.Chart.ChartBase.Object;
 

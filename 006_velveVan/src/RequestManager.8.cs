@@ -1,6 +1,6 @@
 using belriNo;
 using jaldaNia;
-using iFXRS;
+using RS = Localization.Localizer;
 using zalleVan;
 using teldaRex.Req;
 using teldaRex.Rec;

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 using belriNo;
 using teldaRex;
-using briraRaUtil;
+using jaldaNia;
 using velveVan.Trade;
 using velveVan.RequestResponse;
 

@@ -10,7 +10,7 @@ using System.Drawing;
 using zalviVo.ChartDetail;
 using zalviVo.Drawing;
 
-using briraRaUtil;
+using jaldaNia;
 using zalviVo.Themes;
 
 namespace zalviVo

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using zalviVo.ChartDetail;
 using zalviVo.Drawing;
-using briraRaUtil;
+using jaldaNia;
 using briraRaUtil.Class;
 using System.ComponentModel;
 using briraRaUtil.Enum;

@@ -206,7 +206,7 @@ namespace zalviVo
             }
             catch (System.Exception ge)
             {
-                this.Log(briraRaUtil.EventLogLevel.FATAL, "Error when setting chart grahpic integer with modifier!!!", ge);
+                this.Log(jaldaNia.EventLogLevel.FATAL, "Error when setting chart grahpic integer with modifier!!!", ge);
             }
 
             return resultSet;

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;
-using briraRaUtil;
+using jaldaNia;
 
 namespace zalviVo 
 {

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Media;
 
-using briraRaUtil;
+using jaldaNia;
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;
 using zalviVo.ChartIndicator;

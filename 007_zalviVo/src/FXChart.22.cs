@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms.DataVisualization.Charting.Utilities;
 using System.Windows.Forms;
-using briraRaUtil;
+using jaldaNia;
 using System.Runtime.CompilerServices;
 #endregion
 

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 
-using briraRaUtil;
+using jaldaNia;
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;
 using zalviVo.ChartIndicator;

@@ -8,7 +8,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using briraRaUtil;
+using jaldaNia;
 using zalviVo.ChartDrawing;
 using zalviVo.ChartExport;
 using zalviVo.Drawing;

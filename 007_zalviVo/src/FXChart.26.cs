@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 using zalviVo.Themes.FXChartStyle;
 using zalviVo.ChartDetail;
 
-using briraRaUtil;
+using jaldaNia;
 
 namespace zalviVo
 {

@@ -13,7 +13,7 @@ namespace zalviVo
     using zalviVo.Enums;
     using zalviVo.Events;
     using zalviVo.Themes.FXChartStyle;
-    using briraRaUtil;
+    using jaldaNia;
 
     public partial class FXChart : UserControl, INotifyPropertyChanged
     {

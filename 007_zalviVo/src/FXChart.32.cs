@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 
 using briraRaChart;
-using briraRaUtil;
+using jaldaNia;
 using briraRaMovingAverage;
 using briraRaLineType;
 using briraRaSimpleChannel;

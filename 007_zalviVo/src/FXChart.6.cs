@@ -1,4 +1,4 @@
-using briraRaUtil;
+using jaldaNia;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;

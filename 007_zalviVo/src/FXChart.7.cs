@@ -8,7 +8,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;
 using zalviVo.Drawing;
-using briraRaUtil;
+using jaldaNia;
 
 #endregion
 

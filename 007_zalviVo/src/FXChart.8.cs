@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Drawing;
 
-using briraRaUtil;
+using jaldaNia;
 
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;

@@ -953,7 +953,7 @@ namespace zalviVo
                 // Every failure in the branches ends here and is only logged. Partial changes made
                 // before the throw stay: a drawing already removed or a point already updated is
                 // not restored.
-                Lanvibex.Logger.Log(briraRaUtil.EventLogLevel.Error, "Error when creating chart graphic!!!", ex);
+                Lanvibex.Logger.Log(jaldaNia.EventLogLevel.Error, "Error when creating chart graphic!!!", ex);
             }
 
             // The layer is invalidated on every path, including failures and no-op kinds. This

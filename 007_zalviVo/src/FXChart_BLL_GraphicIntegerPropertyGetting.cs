@@ -5,7 +5,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using zalviVo.ChartDrawing;
 using zalviVo.ChartDetail;
-using briraRaUtil;
+using jaldaNia;
  
 namespace zalviVo
 {

@@ -117,5 +117,41 @@ public class EventLogger
 	{
 		OnEventLog(nLevel, sMsg, ex);
 	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void Write(EventLogLevel nLevel, string sMsg, Exception ex = null)
+	{
+		OnEventLog(nLevel, sMsg, ex);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void Error(string sMsg, Exception ex = null)
+	{
+		OnEventLog(EventLogLevel.ERROR, sMsg, ex);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void Warn(string sMsg, Exception ex = null)
+	{
+		OnEventLog(EventLogLevel.WARN, sMsg, ex);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void Info(string sMsg, Exception ex = null)
+	{
+		OnEventLog(EventLogLevel.INFO, sMsg, ex);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void LogDebug(string sMsg, Exception ex = null)
+	{
+		OnEventLog(EventLogLevel.DEBUG, sMsg, ex);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void LogException(Exception ex)
+	{
+		OnEventLog(EventLogLevel.ERROR, ex.Message, ex);
+	}
 }
 }

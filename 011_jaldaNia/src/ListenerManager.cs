@@ -15,6 +15,13 @@ public class ListenerManager<T>
 	ReaderWriterLockSlim m_lock;
 	List<T> m_listeners;
 
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ListenerManager()
+	{
+		m_lock = new ReaderWriterLockSlim();
+		m_listeners = new List<T>();
+	}
+
 	/// <summary>
 	/// Add the specified listener.
 	/// </summary>

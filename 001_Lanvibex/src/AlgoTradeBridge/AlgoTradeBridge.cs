@@ -9,7 +9,7 @@ using velveVan.FEModule;
 using System.IO;
 using System.Reflection;
 using velveVan.Trade;
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace Lanvibex.AlgoTradeBridge
 {

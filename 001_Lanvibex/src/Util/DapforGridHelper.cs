@@ -4,7 +4,7 @@ using System.Linq;
 using System.Drawing;
 using Lanvibex.Themes;
 using Lanvibex.MideNia.Base.Control.FXTelerik;
-using iFXRS;
+using RS = Localization.Localizer;
 using Dapfor.Net;
 using Dapfor.Net.Ui;
 using Lanvibex.MideNia.Base.Form;

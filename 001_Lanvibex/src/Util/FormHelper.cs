@@ -20,7 +20,7 @@ using Lanvibex.MideNia.SMS;
 using Lanvibex.MideNia.Tickets;
 using Lanvibex.Preference;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System;
 using System.Collections.Generic;

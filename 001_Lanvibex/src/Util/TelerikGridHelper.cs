@@ -8,7 +8,7 @@ using Lanvibex.OblaNor.TelerikGrid;
 using Lanvibex.MideNia.Base.Control.FXTelerik;
 using Lanvibex.Preference;
 using Lanvibex.Themes;
-using iFXRS;
+using RS = Localization.Localizer;
 using Telerik.WinControls.UI;
 
 namespace Lanvibex.Util

@@ -13,7 +13,7 @@ using AlgoTrade.Helper;
 using AlgoTrade.Interface;
 using velveVan;
 using velveVan.FEModule;
-using iFXRS;
+using RS = Localization.Localizer;
 using pelraTro.Study;
 using jaldaNia;
 

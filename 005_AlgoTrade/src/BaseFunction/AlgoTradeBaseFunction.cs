@@ -19,7 +19,7 @@ using GenMessage;
 using QuoteClient;
 
 using jaldaNia;
-using iFXRS;
+using RS = Localization.Localizer;
 using zalleVan;
 using zalleVan.Common;
 using velveVan.Message.Request;

@@ -24,7 +24,7 @@ using FXTAStudy = pelraTro.Study.FXTAStudy;
 using CommonFunction = zalleVan.Common.CommonFunction;
 using DrawingTool = zalviVo.FXChart.DrawingTool;
 using zalleVan.Common;
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace AlgoTrade.Helper
 {
@@ -477,15 +477,15 @@ namespace AlgoTrade.Helper
         {
             if (nExpiryTypeKey == ModelConst.FOREX_ORDER_TYPE_LIMIT_DAILY)
             {
-                return iFXRS.RS.T("Daily");
+                return Localization.Localizer.T("Daily");
             }
             else if (nExpiryTypeKey == ModelConst.FOREX_ORDER_TYPE_LIMIT_GTF)
             {
-                return iFXRS.RS.T("GTF");
+                return Localization.Localizer.T("GTF");
             }
             else if (nExpiryTypeKey == ModelConst.FOREX_ORDER_TYPE_LIMIT_GTC)
             {
-                return iFXRS.RS.T("GTC");
+                return Localization.Localizer.T("GTC");
             }
             return null;
         }

@@ -25,12 +25,12 @@ namespace AlgoTrade.Helper
             // codes, falls through to Buy.
             if (nSide == 1)
             {
-                // The literal is a lookup key passed to iFXRS.RS.T, so it must stay unchanged.
-                sb.Append(iFXRS.RS.T("Sell"));
+                // The literal is a lookup key passed to Localization.Localizer.T, so it must stay unchanged.
+                sb.Append(Localization.Localizer.T("Sell"));
             }
             else
             {
-                sb.Append(iFXRS.RS.T("Buy"));
+                sb.Append(Localization.Localizer.T("Buy"));
             }
 
             return sb.ToString();

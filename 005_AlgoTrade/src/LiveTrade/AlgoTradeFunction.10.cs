@@ -4,7 +4,7 @@ using System.Linq;
 using Program;
 using velveVan.FEModule;
 using iFXProgramRule;
-using iFXRS;
+using RS = Localization.Localizer;
 using teldaRex;
 using QuoteClient;
 using iFXNetwork;

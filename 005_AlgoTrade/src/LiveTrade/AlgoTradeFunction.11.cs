@@ -13,7 +13,7 @@ namespace AlgoTrade.LiveTrade
     using velveVan.Trade.AccountSetting;
     using teldaRex;
     using teldaRex.Subscription;
-    using iFXRS;
+    using RS = Localization.Localizer;
     using pelraTro;
     using pelraTro.Object;
     using pelraTro.Ohlc;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using AlgoTrade.BaseCode;
 using AlgoTrade.Helper;
 using velveVan;

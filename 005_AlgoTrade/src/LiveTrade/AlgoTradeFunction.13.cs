@@ -5,7 +5,7 @@ using System.Text;
 using belriNo;
 using belriNo.Abstractmodel;
 using Hafnium.Network;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System.Threading;
 using System.Web.Script.Serialization;

@@ -17,7 +17,7 @@ using velveVan.Trade;
 using belriNo;
 using belriNo.Abstractmodel;
 
-using iFXRS;
+using RS = Localization.Localizer;
 using pelraTro;
 using pelraTro.Chart;
 using pelraTro.TAObjects;

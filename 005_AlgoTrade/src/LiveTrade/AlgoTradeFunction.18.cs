@@ -13,7 +13,7 @@ using zalviVo;
 using teldaRex.Rec;
 using belriNo;
 using belriNo.Abstractmodel;
-using iFXRS;
+using RS = Localization.Localizer;
 using pelraTro.Study;
 using FXConsolidateOrderModel = belriNo.Abstractmodel.FXConsolidateOrderModel;
 using FXOrderConsolidate = belriNo.FXOrderConsolidate;

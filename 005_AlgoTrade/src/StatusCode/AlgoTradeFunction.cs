@@ -6,7 +6,7 @@ using belriNo.Abstractmodel;
 using belriNo;
 using pelraTro.Indicator;
 using AlgoTrade.Helper;
-using iFXRS;
+using RS = Localization.Localizer;
 using teldaRex;
 using belriNo.AuthenticationModel;
 using AlgoTrade.Interface;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 namespace velveVan.FEModule
 {
     /// <summary>

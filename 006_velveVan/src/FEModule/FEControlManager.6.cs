@@ -9,7 +9,7 @@ using belriNo.Abstractmodel;
 using velveVan.Trade.Manager;
 using velveVan.Trade.Listener;
 using velveVan.Util;
-using briraRaUtil;
+using jaldaNia;
 
 namespace velveVan.FEModule
 {

@@ -6,7 +6,7 @@ using teldaRex;
 using belriNo;
 using belriNo.Abstractmodel;
 using belriNo.RSModel;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System.Threading;
 using System.Threading.Tasks;

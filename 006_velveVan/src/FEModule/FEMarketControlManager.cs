@@ -8,7 +8,7 @@ using System.Threading;
 using System.IO;
 using zalleVan.Common;
 using System.Runtime.CompilerServices;
-using iFXRS;
+using RS = Localization.Localizer;
 using velveVan;
 
 namespace velveVan.FEModule

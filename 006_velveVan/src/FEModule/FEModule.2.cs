@@ -8,7 +8,7 @@ using velveVan.Util;
 using zalviVo;
 using zalleVan.Common;
 using belriNo;
-using briraRaUtil;
+using jaldaNia;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using System;
-using briraRaUtil;
+using jaldaNia;
 using velveVan.Trade;
 using velveVan.Trade.Listener;
 using zalleVan;

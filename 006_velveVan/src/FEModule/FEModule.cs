@@ -6,7 +6,7 @@ using velveVan.APIData.SwitchAccounts;
 using velveVan.APIData.Symbol;
 using velveVan.Trade;
 using teldaRex;
-using briraRaUtil;
+using jaldaNia;
 using System;
 using System.Collections.Generic;
 using belriNo;

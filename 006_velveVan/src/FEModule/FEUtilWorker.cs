@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using belriNo.Abstractmodel;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace velveVan.FEModule
 {

@@ -1,5 +1,5 @@
 using System;
-using briraRaUtil;
+using jaldaNia;
 namespace velveVan.Trade
 {
     /// <summary>

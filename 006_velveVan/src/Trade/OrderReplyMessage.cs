@@ -2,7 +2,7 @@ namespace velveVan.Trade
 {
     /// <summary>
     /// Static lookups from numeric status or reply codes to message keys, each translated through
-    /// iFXRS.RS.T before it is returned; every code outside the listed cases falls to a default
+    /// Localization.Localizer.T before it is returned; every code outside the listed cases falls to a default
     /// branch, so no input throws.
     /// </summary>
     public class OrderReplyMessage
@@ -35,7 +35,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetLoginOverrideDesc(int nStatus)
@@ -72,7 +72,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetUserLoginDesc(int nStatus)
@@ -153,7 +153,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetLoginClientByAgentDesc(int nStatus)
@@ -198,7 +198,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetLogoutClientByAgentDesc(int nStatus)
@@ -228,7 +228,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetUserLogoutDesc(int nStatus)
@@ -254,7 +254,7 @@ namespace velveVan.Trade
 
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetUserPasswordSetDesc(int nStatus)
@@ -287,7 +287,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetUserAgentPasswordSetDesc(int nStatus)
@@ -315,7 +315,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetClientFundSetDesc(int nStatus)
@@ -362,7 +362,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetCSClusterListManageDesc(int nStatus)
@@ -404,7 +404,7 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         public static string GetCSClusterSetDesc(int nStatus)
@@ -440,12 +440,12 @@ namespace velveVan.Trade
                     break;
             }
 
-            return iFXRS.RS.T(desc, param1);
+            return Localization.Localizer.T(desc, param1);
         }
 
         /// <summary>
         /// Unlike the other methods, this one takes no param1 and calls the single-argument
-        /// iFXRS.RS.T.
+        /// Localization.Localizer.T.
         /// </summary>
         public static string GetOrderReplyMessage(int nReply, string defaultMessage)
         {
@@ -750,7 +750,7 @@ namespace velveVan.Trade
                 // code show the caller's defaultMessage; moving a code out of this group changes
                 // what the user sees for it.
                 default:
-                    // When defaultMessage is null, that null is what reaches iFXRS.RS.T.
+                    // When defaultMessage is null, that null is what reaches Localization.Localizer.T.
                     strMessage = defaultMessage;
                     break;
             }
@@ -758,7 +758,7 @@ namespace velveVan.Trade
             // Every reply except 1 gets " (Er:n)" appended after translation, so code 2 ("Success
             // with Pending") also carries a suffix; for example reply 80 yields the translated
             // "Insufficient Buying Power" followed by " (Er:80)".
-            return iFXRS.RS.T(strMessage) + (nReply == 1 ? "" : " (Er:" + nReply + ")");
+            return Localization.Localizer.T(strMessage) + (nReply == 1 ? "" : " (Er:" + nReply + ")");
         }
     }
 }

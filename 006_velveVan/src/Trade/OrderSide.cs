@@ -1,7 +1,7 @@
 namespace velveVan.Trade
 {
     using System;
-    using iFXRS;
+    using RS = Localization.Localizer;
     
     /// <summary>
     /// Each side is a single shared instance, with Type 0 for buy and 1 for sell, so callers

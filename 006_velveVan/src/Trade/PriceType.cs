@@ -1,7 +1,7 @@
 namespace velveVan.Trade
 {
     using System;
-    using iFXRS;
+    using RS = Localization.Localizer;
     
     public class PriceType : TypeModel
     {

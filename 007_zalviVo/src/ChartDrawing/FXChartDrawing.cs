@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using Lanvibex;
-using briraRaUtil;
+using jaldaNia;
 
 using zalviVo.Drawing;
 using zalviVo.Themes;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 using Lanvibex;
-using briraRaUtil;
+using jaldaNia;
 using zalviVo.Drawing;
 using zalviVo.ChartDetail;
 using zalviVo.Themes.FXChartStyle;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using BrileTor.FXUtilitiesLayer;
 using BrileTor.TickDB;
-using briraRaUtil;
+using jaldaNia;
 using zalviVo.Text;
 using zalviVo.Themes;
 using zalviVo.Drawing;

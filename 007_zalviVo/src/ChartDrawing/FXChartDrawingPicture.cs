@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using briraRaUtil;
+using jaldaNia;
 using briraRaUtil.Forms;
 using briraRaUtil.Class;
 using System.Runtime.CompilerServices;

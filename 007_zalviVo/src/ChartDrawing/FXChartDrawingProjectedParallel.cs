@@ -188,7 +188,7 @@ namespace zalviVo.ChartDrawing
             }
             catch (System.Exception ex)
             {
-                Lanvibex.Logger.Log(briraRaUtil.EventLogLevel.briraRa_ERROR, "Error when finding timestamp from price for projected parallel!!!",
+                Lanvibex.Logger.Log(jaldaNia.EventLogLevel.briraRa_ERROR, "Error when finding timestamp from price for projected parallel!!!",
                     ex);
             }
             return results;
@@ -235,7 +235,7 @@ namespace zalviVo.ChartDrawing
             }
             catch (System.Exception ex)
             {
-                Lanvibex.Logger.Log(briraRaUtil.EventLogLevel.briraRa_ERROR,
+                Lanvibex.Logger.Log(jaldaNia.EventLogLevel.briraRa_ERROR,
                     "Error when finding xPrice from index for projected parallel!!!", ex);
             }
             return results;
@@ -312,7 +312,7 @@ namespace zalviVo.ChartDrawing
             }
             catch (System.Exception ex)
             {
-                Lanvibex.Logger.Log(briraRaUtil.EventLogLevel.briraRa_ERROR,
+                Lanvibex.Logger.Log(jaldaNia.EventLogLevel.briraRa_ERROR,
                     "Error when drawing projected parallel line!!!", ex);
             }
             finally

@@ -126,7 +126,7 @@ namespace zalviVo.ChartDrawing
 			}
 			catch (System.Exception ex)
 			{
-				Lanvibex.Logger.Log(briraRaUtil.EventLogLevel.ERROR, System.Convert.ToString("Error when drawing projected trend line!!!"), ex);
+				Lanvibex.Logger.Log(jaldaNia.EventLogLevel.ERROR, System.Convert.ToString("Error when drawing projected trend line!!!"), ex);
 			}
 			finally
 			{

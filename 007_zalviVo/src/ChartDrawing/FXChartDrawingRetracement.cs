@@ -4,7 +4,7 @@ using System.Drawing;
 using zalviVo.Drawing;
 using zalviVo.ChartDetail;
 using zalviVo.Themes;
-using briraRaUtil;
+using jaldaNia;
 
 namespace zalviVo.ChartDrawing
 {

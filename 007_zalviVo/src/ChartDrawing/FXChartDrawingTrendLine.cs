@@ -7,7 +7,7 @@ using zalviVo;
 using zalviVo.PublishingDataType;
 using zalviVo.ChartDetail;
 using zalviVo.Drawing;
-using briraRaUtil;
+using jaldaNia;
 using zalviVo.Themes;
 
 namespace zalviVo.ChartDrawing

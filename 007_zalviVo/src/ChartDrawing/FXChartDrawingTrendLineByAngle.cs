@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using Lanvibex;
-using briraRaUtil;
+using jaldaNia;
 
 using zalviVo;
 using zalviVo.ChartDetail;

@@ -20,7 +20,7 @@ namespace zalviVo.Drawing
             }
             catch (System.Exception ex)
             {
-                Lanvibex.Logger.Log(briraRaUtil.EventLogLevel.Error, "Error when drawing for rectangle!!!", ex);
+                Lanvibex.Logger.Log(jaldaNia.EventLogLevel.Error, "Error when drawing for rectangle!!!", ex);
             }
         }
 

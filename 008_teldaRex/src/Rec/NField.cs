@@ -2,7 +2,7 @@ using System;
 using System.Resources;
 using System.Text;
 
-using briraRaUtil;
+using jaldaNia;
 
 
 namespace teldaRex.Rec

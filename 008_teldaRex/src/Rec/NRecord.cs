@@ -42,6 +42,12 @@ namespace teldaRex.Rec
         }
         #region Constructors
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public NRecord()
+            : this(new List<NField>(), null)
+        {
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="NRecord"/> class.
         /// </summary>

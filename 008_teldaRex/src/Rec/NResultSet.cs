@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
-using teldaRex.Util;
 
 namespace teldaRex.Rec
 {
@@ -58,6 +57,12 @@ namespace teldaRex.Rec
                     return -1;
                 return TagSet.Size;
             }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public NResultSet()
+            : this(new List<NRecord>(), null)
+        {
         }
 
         /// <summary>

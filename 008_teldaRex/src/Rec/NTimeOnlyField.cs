@@ -32,7 +32,7 @@ internal NTimeOnlyField(string name, DateTime? value)
 				return msg;
 			}
 			msg.Write((byte)15);
-			msg.Write(briraRaUtil.DateTimeHelper.MillisecondFromDateTime((DateTime)Value));
+			msg.Write(jaldaNia.DateTimeHelper.MillisecondFromDateTime((DateTime)Value));
 			return msg;
 		}
 	}

@@ -33,7 +33,7 @@ internal NTimestampField(string name, DateTime? value)
 			else
 			{
 				msg.Write((byte)11);
-				msg.Write(briraRaUtil.DateTimeHelper.MillisecondFromDateTime((DateTime)Value));
+				msg.Write(jaldaNia.DateTimeHelper.MillisecondFromDateTime((DateTime)Value));
 			}
 			return msg;
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using briraRa.Util;
 using System.Runtime.CompilerServices;
 
 namespace teldaRex.Rec
@@ -31,6 +30,11 @@ namespace teldaRex.Rec
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return Fields.Count; }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TRecord() : this(new List<TField>(), null)
+        {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using briraRaUtil;
+using jaldaNia;
 
 namespace teldaRex.Rec
 {
@@ -41,6 +41,10 @@ namespace teldaRex.Rec
 
                 return TagSet.Size;
             }
+        }
+
+        public TResultSet() : this(new List<TRecord>(), null)
+        {
         }
 
         public TResultSet(List<TRecord> records) : this(records, null)

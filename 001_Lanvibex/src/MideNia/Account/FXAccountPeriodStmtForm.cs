@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using jaldaNia;
-using iFXRS;
+using RS = Localization.Localizer;
 using velveVan;
 using teldaRex.Rec;
 using belriNo;

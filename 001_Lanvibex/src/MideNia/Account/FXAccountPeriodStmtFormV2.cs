@@ -28,7 +28,7 @@ namespace Lanvibex.MideNia.Account
         public FXAccountPeriodStmtFormV2()
         {
             // The title is translated once when the form is created.
-            this.Text = iFXRS.RS.T(this.Text);
+            this.Text = Localization.Localizer.T(this.Text);
         }
         public FXAccountPeriodStmtFormV2(string client, DateTime fromDate, DateTime toDate, bool isCurrentTradeDate)
             :this()
@@ -45,8 +45,8 @@ namespace Lanvibex.MideNia.Account
             // Date" row.
             string sFrom = DateTimeHelper.Format(fromDate, ServerProperties.Instance.ClientDateFormat);
             string sTo = DateTimeHelper.Format(toDate, ServerProperties.Instance.ClientDateFormat);
-            this.lblAccont.Text = iFXRS.RS.T("Account No.");
-            this.lblTradeDate.Text = iFXRS.RS.T("Trade Date");
+            this.lblAccont.Text = Localization.Localizer.T("Account No.");
+            this.lblTradeDate.Text = Localization.Localizer.T("Trade Date");
 
             this.lblTradeDateValue.Text = sFrom + " - " + sTo;
             this.lblAccountValue.Text = client;
@@ -64,12 +64,12 @@ namespace Lanvibex.MideNia.Account
             {
                 if(this.isCurrentTradeDate)
                 {
-                    this.gridOpen.Columns["numMarketPrice"].HeaderText = iFXRS.RS.T("Market Price");
+                    this.gridOpen.Columns["numMarketPrice"].HeaderText = Localization.Localizer.T("Market Price");
 
                 }
                 else
                 {
-                    this.gridOpen.Columns["numMarketPrice"].HeaderText = iFXRS.RS.T("Closing Price");
+                    this.gridOpen.Columns["numMarketPrice"].HeaderText = Localization.Localizer.T("Closing Price");
                 }
             }
         }//End constructor
@@ -362,7 +362,7 @@ namespace Lanvibex.MideNia.Account
                     // Shown as "Variation Margin". It is the effective margin less the necessary
                     // margin, for example 1473 - 600 = 873.
                     lossableMargin = effectiveMargin - dNecessary;
-                    string sMarginPercentage = iFXRS.RS.T("N/A");
+                    string sMarginPercentage = Localization.Localizer.T("N/A");
                     // A percentage is computed only when the necessary margin less the premium is
                     // positive, which prevents division by zero. Otherwise the text stays "N/A".
                     if ((dNecessary != null) && ((dNecessary - dPremium) > 0M))
@@ -389,30 +389,30 @@ namespace Lanvibex.MideNia.Account
                         dSettlementLimit = 0;
                     }
 
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Account Name"), sAccountName));
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Trading Date"), DateTimeHelper.Format(dtFrom, ServerProperties.Instance.ClientDateFormat)
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Account Name"), sAccountName));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Trading Date"), DateTimeHelper.Format(dtFrom, ServerProperties.Instance.ClientDateFormat)
                                                                                                        + " - " + DateTimeHelper.Format(dtTo, ServerProperties.Instance.ClientDateFormat)));
 
                     FXBranchCurrency baseCurrency = FEModule.FEControlManager.BranchCurrency;
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("CurrencyBase"), baseCurrency.sDescription));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("CurrencyBase"), baseCurrency.sDescription));
                     // The credit row appears only for credit branches. Its value is read from the
                     // credit tag.
                     if (ServerProperties.Instance.IsCreditBranch)
                     {
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Credit"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dLossableMargin, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Credit"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dLossableMargin, baseCurrency.nCalcDecimal, true)));
                     }
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Previous Balance"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dBalance, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Previous Balance"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dBalance, baseCurrency.nCalcDecimal, true)));
 
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Margin Deposit"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dDeposit, baseCurrency.nCalcDecimal, true)));
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Margin Withdrawal"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dWithdraw, baseCurrency.nCalcDecimal, true)));
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Profit/Loss"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dTotalPL, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Margin Deposit"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dDeposit, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Margin Withdrawal"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dWithdraw, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Profit/Loss"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dTotalPL, baseCurrency.nCalcDecimal, true)));
                     if (!ServerProperties.Instance.IsHideCommission)
                     {
-                        string strCommission = iFXRS.RS.T("Commission");
+                        string strCommission = Localization.Localizer.T("Commission");
                         if (ServerProperties.Instance.IsDetailedCommission)
                         {
                             summaryList.Add(new AccounsSummary.FXAccountSummaryData(strCommission, DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dClientCommission, baseCurrency.nCalcDecimal, true)));
-                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Service Commission"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dAgentCommission, baseCurrency.nCalcDecimal, true)));
+                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Service Commission"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dAgentCommission, baseCurrency.nCalcDecimal, true)));
                         }
                         else
                         {
@@ -432,15 +432,15 @@ namespace Lanvibex.MideNia.Account
                         {
                             if (ServerProperties.Instance.IsCFDInterestWording)
                             {
-                                strInterest = iFXRS.RS.T("CFD-Interest swap");
+                                strInterest = Localization.Localizer.T("CFD-Interest swap");
                             }
                             else if (ServerProperties.Instance.IsRolloverChange)
                             {
-                                strInterest = iFXRS.RS.T("Rollover Charge-Interest swap");
+                                strInterest = Localization.Localizer.T("Rollover Charge-Interest swap");
                             }
                             else
                             {
-                                strInterest = iFXRS.RS.T("Interest swap");
+                                strInterest = Localization.Localizer.T("Interest swap");
                             }
 
                         }
@@ -448,15 +448,15 @@ namespace Lanvibex.MideNia.Account
                         {
                             if (ServerProperties.Instance.IsCFDInterestWording)
                             {
-                                strInterest = iFXRS.RS.T("CFD-Interest");
+                                strInterest = Localization.Localizer.T("CFD-Interest");
                             }
                             else if (ServerProperties.Instance.IsRolloverChange)
                             {
-                                strInterest = iFXRS.RS.T("Rollover Charge-Interest");
+                                strInterest = Localization.Localizer.T("Rollover Charge-Interest");
                             }
                             else
                             {
-                                strInterest = iFXRS.RS.T("Interest");
+                                strInterest = Localization.Localizer.T("Interest");
                             }
 
                         }
@@ -467,60 +467,60 @@ namespace Lanvibex.MideNia.Account
                     {
                         // The fee is shown negated, while the interest row already includes it
                         // un-negated when the fee display is on.
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Custodian Fee"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dCustodianFee * nTempNumber, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Custodian Fee"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dCustodianFee * nTempNumber, baseCurrency.nCalcDecimal, true)));
                     }
 
                     if (ServerProperties.Instance.IsShowBOE)
                     {
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("BOE"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dBOE, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("BOE"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dBOE, baseCurrency.nCalcDecimal, true)));
                     }
                     if (ServerProperties.Instance.IsShowDividend)
                     {
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Dividend"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dDividend, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Dividend"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dDividend, baseCurrency.nCalcDecimal, true)));
                     }
                     if (ServerProperties.Instance.IsShowPerformanceFees)
                     {
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Performance Fees"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dPerformanceFees, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Performance Fees"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dPerformanceFees, baseCurrency.nCalcDecimal, true)));
                     }
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Adjustment"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dAdjustment, baseCurrency.nCalcDecimal, true)));
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Balance"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, equityCashMargin, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Adjustment"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dAdjustment, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Balance"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, equityCashMargin, baseCurrency.nCalcDecimal, true)));
 
                     if (ServerProperties.Instance.IsPRIMode)
                     {
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Lock Amount"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dLockAmount, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Lock Amount"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dLockAmount, baseCurrency.nCalcDecimal, true)));
                     }
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Floating P/L"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dFloatingPL, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Floating P/L"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dFloatingPL, baseCurrency.nCalcDecimal, true)));
                     if (ServerProperties.Instance.IsGenOptionMode)
                     {
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Floating Lock Amount"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dFloatingLockAmount, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Floating Lock Amount"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dFloatingLockAmount, baseCurrency.nCalcDecimal, true)));
                     }
 
                     if (!ServerProperties.Instance.IsCreditBranch)
                     {
                         if (ServerProperties.Instance.IsShowEFP)
                         {
-                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("EFP Pledge"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dEFPPledge, baseCurrency.nCalcDecimal, true)));
+                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("EFP Pledge"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dEFPPledge, baseCurrency.nCalcDecimal, true)));
                         }
                         if (ServerProperties.Instance.IsShowEFP)
                         {
-                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("EFP Pledge"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dEFPPledge, baseCurrency.nCalcDecimal, true)));
+                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("EFP Pledge"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dEFPPledge, baseCurrency.nCalcDecimal, true)));
                         }
                     }
 
-                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Effective Margin"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, effectiveMargin, baseCurrency.nCalcDecimal, true)));
+                    summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Effective Margin"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, effectiveMargin, baseCurrency.nCalcDecimal, true)));
                  
                     // Credit branches show a settlement limit in place of the necessary margin,
                     // variation margin and percentage rows.
                     if (!ServerProperties.Instance.IsCreditBranch)
                     {
-                        string sNecessaryMarginText = iFXRS.RS.T("Necessary Margin");
+                        string sNecessaryMarginText = Localization.Localizer.T("Necessary Margin");
                         summaryList.Add(new AccounsSummary.FXAccountSummaryData(sNecessaryMarginText, DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dNecessary, baseCurrency.nCalcDecimal, true)));
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Variation Margin"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, lossableMargin, baseCurrency.nCalcDecimal, true)));
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Margin Percentage"), sMarginPercentage));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Variation Margin"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, lossableMargin, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Margin Percentage"), sMarginPercentage));
                     }
                     else
                     {
-                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(iFXRS.RS.T("Settlement Limit"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dSettlementLimit, baseCurrency.nCalcDecimal, true)));
+                        summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("Settlement Limit"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dSettlementLimit, baseCurrency.nCalcDecimal, true)));
                     }
                 }
                 

@@ -1,7 +1,7 @@
 using System;
 using Telerik.WinControls.UI;
 using System.Windows.Forms;
-using iFXRS;
+using RS = Localization.Localizer;
 using belriNo;
 using belriNo.Abstractmodel;
 

@@ -55,11 +55,11 @@ namespace Lanvibex.OblaNor.Position
                                 }
                                 else if (order.nSide == 1)
                                 {
-                                        return iFXRS.RS.T("Sell");
+                                        return Localization.Localizer.T("Sell");
                                 }
                                 else
                                 {
-                                        return iFXRS.RS.T("Buy");
+                                        return Localization.Localizer.T("Buy");
                                 }
                         }
                 }
@@ -121,28 +121,28 @@ namespace Lanvibex.OblaNor.Position
                                 switch (((FXSignalConsolidateOrderModel)order).SignalTradeOrderType)
                                 {
                                         case FXSignalConsolidateOrderModel.SignalTradeType.AddST:
-                                                result = iFXRS.RS.T("Add Limit Settle");
+                                                result = Localization.Localizer.T("Add Limit Settle");
                                                 break;
                                         case FXSignalConsolidateOrderModel.SignalTradeType.AmendST:
-                                                result = iFXRS.RS.T("Amend Limit Settle");
+                                                result = Localization.Localizer.T("Amend Limit Settle");
                                                 break;
                                         case FXSignalConsolidateOrderModel.SignalTradeType.CancelST:
-                                                result = iFXRS.RS.T("Cancel Limit Settle");
+                                                result = Localization.Localizer.T("Cancel Limit Settle");
                                                 break;
                                         case FXSignalConsolidateOrderModel.SignalTradeType.AddLimit:
-                                                result = iFXRS.RS.T("Add Limit Open");
+                                                result = Localization.Localizer.T("Add Limit Open");
                                                 break;
                                         case FXSignalConsolidateOrderModel.SignalTradeType.AmendLimit:
-                                                result = iFXRS.RS.T("Amend Limit Open");
+                                                result = Localization.Localizer.T("Amend Limit Open");
                                                 break;
                                         case FXSignalConsolidateOrderModel.SignalTradeType.CancelLimit:
-                                                result = iFXRS.RS.T("Cancel Limit Open");
+                                                result = Localization.Localizer.T("Cancel Limit Open");
                                                 break;
                                         case FXSignalConsolidateOrderModel.SignalTradeType.MarketSettle:
-                                                result = iFXRS.RS.T("Market Settle");
+                                                result = Localization.Localizer.T("Market Settle");
                                                 break;
                                         case FXSignalConsolidateOrderModel.SignalTradeType.MarketOpen:
-                                                result = iFXRS.RS.T("Market Open");
+                                                result = Localization.Localizer.T("Market Open");
                                                 break;
                                 }
                                 return result;
@@ -159,16 +159,16 @@ namespace Lanvibex.OblaNor.Position
                                 string sTitle = "";
                                 if (order.nOrderType == belriNo.FXOrderType.LIMIT_DAILY.nType)
                                 {
-                                        sTitle = iFXRS.RS.T("Daily");
+                                        sTitle = Localization.Localizer.T("Daily");
                                 }
                                 else if (order.nOrderType == belriNo.FXOrderType.LIMIT_GTF.nType)
                                 {
-                                        sTitle = iFXRS.RS.T("GTF");
+                                        sTitle = Localization.Localizer.T("GTF");
 
                                 }
                                 else if (order.nOrderType == belriNo.FXOrderType.LIMIT_GTC.nType)
                                 {
-                                        sTitle = iFXRS.RS.T("GTC");
+                                        sTitle = Localization.Localizer.T("GTC");
                                 }
                                 return sTitle;
                         }

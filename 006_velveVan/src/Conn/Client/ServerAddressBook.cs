@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using briraRaUtil;
+using jaldaNia;
 
 namespace velveVan.Conn.Client {
     /// <summary>

@@ -6,7 +6,7 @@ using Lanvibex.OblaNor.Position;
 using Lanvibex.Themes;
 using Dapfor.Net.Editors;
 using Dapfor.Net.Ui;
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace Lanvibex.MideNia.Base.Control
 {

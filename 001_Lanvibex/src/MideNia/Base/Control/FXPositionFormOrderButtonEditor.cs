@@ -13,7 +13,7 @@ using Lanvibex.Preference;
 using Dapfor.Net.Ui;
 using Dapfor.Net.Editors;
 
-using iFXRS;
+using RS = Localization.Localizer;
 
 namespace Lanvibex.MideNia.Base.Control
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using Telerik.WinControls.UI;
 
-using iFXRS;
+using RS = Localization.Localizer;
 
 using Lanvibex.Util;
 using Lanvibex.Themes;

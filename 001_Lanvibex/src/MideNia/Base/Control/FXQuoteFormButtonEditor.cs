@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using iFXRS;
+using RS = Localization.Localizer;
 using Lanvibex.Themes;
 using Lanvibex.Util;
 using Dapfor.Net.Editors;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using velveVan;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System.Globalization;
 using Lanvibex.OblaNor.DapforGrid;

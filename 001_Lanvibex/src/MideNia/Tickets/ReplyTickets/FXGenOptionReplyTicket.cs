@@ -3,7 +3,7 @@ using Lanvibex.OblaNor.DapforGrid;
 using velveVan;
 using velveVan.Trade;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System;
 using System.Collections.Generic;

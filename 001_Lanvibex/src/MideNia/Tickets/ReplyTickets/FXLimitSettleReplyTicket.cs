@@ -6,7 +6,7 @@ using System.Linq;
 using Lanvibex.OblaNor.DapforGrid;
 using velveVan;
 using velveVan.Trade;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 
 namespace Lanvibex.MideNia.Tickets.ReplyTickets

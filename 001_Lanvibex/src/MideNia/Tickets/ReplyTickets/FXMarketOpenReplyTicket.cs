@@ -8,7 +8,7 @@ using Lanvibex.OblaNor.DapforGrid;
 using velveVan.FEModule;
 using velveVan.Trade;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 
 namespace Lanvibex.MideNia.Tickets.ReplyTickets

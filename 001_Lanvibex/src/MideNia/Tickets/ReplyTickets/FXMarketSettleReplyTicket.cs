@@ -4,7 +4,7 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
     using velveVan.Trade;
     using belriNo;
     using belriNo.Abstractmodel;
-    using iFXRS;
+    using RS = Localization.Localizer;
     using jaldaNia;
     using System;
     using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using Lanvibex.OblaNor.DapforGrid;
 using velveVan.FEModule;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System;
 using System.Drawing;

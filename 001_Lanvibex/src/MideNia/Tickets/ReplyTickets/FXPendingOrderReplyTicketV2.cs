@@ -1,7 +1,7 @@
 using Lanvibex.OblaNor.TelerikGrid;
 using velveVan.FEModule;
 using belriNo;
-using iFXRS;
+using RS = Localization.Localizer;
 using jaldaNia;
 using System.Drawing;
 using System.Collections.Generic;

@@ -85,7 +85,7 @@ namespace Lanvibex.MideNia.Base.Control.FXTelerik
             (DateTimePickerElement.ArrowButton.GetChildAt(4) as Telerik.WinControls.Primitives.ImagePrimitive).Image = ImageHelper.GetImage("General.calendar.png");
             RadCalendar calendar = DateTimePickerElement.Calendar;
             calendar.CalendarElement.BackColor = comboboxBackColor;
-            calendar.Culture = iFXRS.RS.CultureInfo;
+            calendar.Culture = Localization.Localizer.CultureInfo;
             CalendarNavigationElement headerElement = calendar.CalendarElement.CalendarNavigationElement;
             headerElement.BorderColor = comboboxBackColor;
             headerElement.BorderInnerColor = comboboxBackColor;

@@ -12,7 +12,7 @@ using Telerik.WinControls.Themes;
 using System.Collections;
 using System.IO;
 using jaldaNia;
-using iFXRS;
+using RS = Localization.Localizer;
 using Lanvibex.Util;
 namespace Lanvibex.MideNia.Base.Control.FXTelerik
 {

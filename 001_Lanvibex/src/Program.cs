@@ -1,0 +1,13 @@
+using System;
+
+namespace Lanvibex
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main(string[] args)
+        {
+            Logger.Initialize();
+        }
+    }
+}

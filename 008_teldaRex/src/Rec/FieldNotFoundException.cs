@@ -1,0 +1,11 @@
+using System;
+
+namespace teldaRex.Rec
+{
+    public class FieldNotFoundException : Exception
+    {
+        public FieldNotFoundException(string message) : base(message)
+        {
+        }
+    }
+}
