@@ -1,6 +1,6 @@
 using AlgoTrade.AlgoTradeWrapper;
 using AlgoTrade.BaseFunction;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using Backtester.LanvibexAlgoTradeBacktest;
 using velveVan.FEModule;
 using velveVan.FEModule.ChartModule;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using System.Runtime.Remoting.Messaging;
 
 using jaldaNia;
 using teldaRex;
@@ -54,8 +53,8 @@ namespace zalleVan
             public const int BarTime = 2020;
             public const int BarHigh = 2021;
             public const int BarLow = 2022;
-            public const int BarClose = 2023;
-            public const int BarVolume = 2024;
+            public const int BarOpen = 2023;
+            public const int BarClose = 2024;
 
             public const int TickTime = 2040;
             public const int TickPrice = 2041;
@@ -68,13 +67,13 @@ namespace zalleVan
         /// <param name="full">If set to <c>true</c> full.</param>
         private void HandleNews(GMessage msg, bool full)
         {
-			var record = (TRecord)msg.Record;
+			var record = TRecord.ReadFrom(msg);
 			// Each cast unboxes a field and throws if the field is missing or holds a different
 			// type, for example a long where an int is expected.
-			int reqID = (int)record[RecordTags.RequestID];
-			string newsID = (string)record[RecordTags.NewsID];
-			string category = (string)record[RecordTags.Category];
-			int reason = (int)record[RecordTags.Reason];
+			int reqID = (int)record.GetValueByTag(RecordTags.RequestID);
+			string newsID = (string)record.GetValueByTag(RecordTags.NewsID);
+			string category = (string)record.GetValueByTag(RecordTags.Category);
+			int reason = (int)record.GetValueByTag(RecordTags.Reason);
 			bool recentUpdate = false;
 			byte[] binData = null;
 
@@ -86,30 +85,30 @@ namespace zalleVan
 				return;
 			}
 
-			binData = (byte[])record[RecordTags.NewsBin];
+			binData = (byte[])record.GetValueByTag(RecordTags.NewsBin);
 			var qbuf = new QuickByteBuffer(binData, binData.Length, true);
-			var rs = (TResultSet)ReadResultSetFrom(DecompressBuffer(qbuf));
+			var rs = ReadResultSetFrom(DecompressBuffer(qbuf));
 
 			// An empty result set is logged at Error level and reported to the listener with a
 			// null list, not an empty one.
-			if (rs.Count == 0) {
+			if (rs.RecordCount == 0) {
 				LogEvent(m_logger, EventLogLevel.Error, "Market Client, Handle News, OnNewsUpdate.", null);
 				listener.OnNewsUpdate(reqID, newsID, full, null);
 				return;
 			}
 
-			var news = new List<NewsItem>(rs.Count);
+			var news = new List<NewsItem>(rs.RecordCount);
 
-			for (int i = 0; i < rs.Count; ++i)
+			for (int i = 0; i < rs.RecordCount; ++i)
 			{
-				var indRecord = (TRecord)rs[i];
-				string id = (string)indRecord[RecordTags.NewsItemID];
-				DateTime publishTime = (DateTime)indRecord[RecordTags.PublishTime];
-				DateTime expiryTime = (DateTime)indRecord[RecordTags.ExpireTime];
-				string author = (string)indRecord[RecordTags.Publisher];
+				var indRecord = rs.GetRecord(i);
+				string id = (string)indRecord.GetValueByTag(RecordTags.NewsItemID);
+				DateTime publishTime = (DateTime)indRecord.GetValueByTag(RecordTags.PublishTime);
+				DateTime expiryTime = (DateTime)indRecord.GetValueByTag(RecordTags.ExpireTime);
+				string author = (string)indRecord.GetValueByTag(RecordTags.Publisher);
 				// Every item gets the newsID and category of the outer record and an ID2 of 0.
 				// Only the per-item fields come from each row.
-				recentUpdate = (bool)indRecord[RecordTags.RecentUpdate];
+				recentUpdate = (bool)indRecord.GetValueByTag(RecordTags.RecentUpdate);
 
 				news.Add(new NewsItem(id, publishTime, expiryTime, newsID, author, category, 0,
 						recentUpdate));
@@ -123,11 +122,11 @@ namespace zalleVan
         /// <param name="msg">Message.</param>
         private void HandleNewsUnsubscribeAck(GMessage msg)
         {
-			var record = (TRecord)msg.Record;
-			int reqID = (int)record[RecordTags.RequestID];
-			string newsID = (string)record[RecordTags.NewsID];
-            int reason = (int)record[RecordTags.Reason];
-            listener.OnNewsUnsubscribe(reqID, newsID, reason);
+			var record = TRecord.ReadFrom(msg);
+			int reqID = (int)record.GetValueByTag(RecordTags.RequestID);
+			string newsID = (string)record.GetValueByTag(RecordTags.NewsID);
+            int reason = (int)record.GetValueByTag(RecordTags.Reason);
+            listener.OnNewsUnsubscribeAck(reqID, newsID, reason);
         }
         /// <summary>
         /// Handles the news story.
@@ -135,11 +134,11 @@ namespace zalleVan
         /// <param name="msg">Message.</param>
         private void HandleNewsStory(GMessage msg)
         {
-			var record = (TRecord)msg.Record;
-			int reqID = (int)record[RecordTags.RequestID];
-			string newsID = (string)record[RecordTags.StoryID];
-			string encodingName = (string)record[RecordTags.StoryEncoding];
-			int reason = (int)record[RecordTags.Reason];
+			var record = TRecord.ReadFrom(msg);
+			int reqID = (int)record.GetValueByTag(RecordTags.RequestID);
+			string newsID = (string)record.GetValueByTag(RecordTags.StoryID);
+			string encodingName = (string)record.GetValueByTag(RecordTags.StoryEncoding);
+			int reason = (int)record.GetValueByTag(RecordTags.Reason);
 			byte[] binData = null;
 			StringReader textData = null;
 			string returnValue = null;
@@ -151,9 +150,9 @@ namespace zalleVan
 				return;
 			}
 
-			binData = (byte[])record[RecordTags.StoryData];
+			binData = (byte[])record.GetValueByTag(RecordTags.StoryData);
 			var qbuf = new QuickByteBuffer(binData, binData.Length, true);
-			var textBytes = (byte[])ToByteArrayShared(DecompressBuffer(qbuf));
+			var textBytes = ToByteArrayShared(DecompressBuffer(qbuf));
 			// Encoding.GetEncoding throws if the name is null or not a known encoding, so an
 			// unusable name ends this handler before the listener is called.
 			returnValue = Encoding.GetEncoding(encodingName).GetString(textBytes, 0, textBytes.Length);
@@ -187,7 +186,7 @@ namespace zalleVan
 			// Drops trailing whitespace, including the final line break added by WriteLine. For
 			// example, "\r\n  \r\nHello\r\n\r\n" becomes "Hello".
 			returnValue = returnValue.TrimEnd(null);
-            listener.OnNewsStoryFor(reqID, new NewsStoryItem(newsID, returnValue, encodingName));
+            listener.OnStoryReply(reqID, new NewsStoryItem(newsID, returnValue, encodingName));
         }
         /// <summary>
         /// Handles the request news.
@@ -195,10 +194,10 @@ namespace zalleVan
         /// <param name="msg">Message.</param>
         private void HandleRequestNews(GMessage msg)
         {
-			var record = (TRecord)msg.Record;
-			int reqID = (int)record[RecordTags.RequestID];
-			string newsID = (string)record[RecordTags.NewsID];
-			int found = (int)record[RecordTags.Reason];
+			var record = TRecord.ReadFrom(msg);
+			int reqID = (int)record.GetValueByTag(RecordTags.RequestID);
+			string newsID = (string)record.GetValueByTag(RecordTags.NewsID);
+			int found = (int)record.GetValueByTag(RecordTags.Reason);
 			byte[] binData;
 			int i;
 			
@@ -207,28 +206,28 @@ namespace zalleVan
 				return;
 			}
 
-			binData = (byte[])record[RecordTags.NewsBin];
+			binData = (byte[])record.GetValueByTag(RecordTags.NewsBin);
 			var qbuf = new QuickByteBuffer(binData, binData.Length, true);
-			var rs = (TResultSet)ReadResultSetFrom(DecompressBuffer(qbuf));
+			var rs = ReadResultSetFrom(DecompressBuffer(qbuf));
 
 			// An empty result set is reported with a null list, not an empty one.
-			if (rs.Count == 0) {
+			if (rs.RecordCount == 0) {
 				listener.OnNewsRequest(reqID, newsID, null);
 				return;
 			}
 
-			var news = new List<NewsItem>(rs.Count);
+			var news = new List<NewsItem>(rs.RecordCount);
 			
-			for (i = 0; i < rs.Count; ++i) {
-				var data = (TRecord)rs[i];
-				string id = (string)data[RecordTags.NewsItemID];
-				DateTime publishTime = (DateTime)data[RecordTags.PublishTime];
-				DateTime expiryTime = (DateTime)data[RecordTags.ExpireTime];
-				string publisher = (string)data[RecordTags.Publisher];
+			for (i = 0; i < rs.RecordCount; ++i) {
+				var data = rs.GetRecord(i);
+				string id = (string)data.GetValueByTag(RecordTags.NewsItemID);
+				DateTime publishTime = (DateTime)data.GetValueByTag(RecordTags.PublishTime);
+				DateTime expiryTime = (DateTime)data.GetValueByTag(RecordTags.ExpireTime);
+				string publisher = (string)data.GetValueByTag(RecordTags.Publisher);
 				// Unlike HandleNews, category and ID2 come from each item's own row.
-				string category = (string)data[RecordTags.Category];
-				int id2 = (int)data[RecordTags.ID2];
-				bool recentUpdate = (bool)data[RecordTags.RecentUpdate];
+				string category = (string)data.GetValueByTag(RecordTags.Category);
+				int id2 = (int)data.GetValueByTag(RecordTags.ID2);
+				bool recentUpdate = (bool)data.GetValueByTag(RecordTags.RecentUpdate);
 				
 				news.Add(new NewsItem(id, publishTime, expiryTime, newsID, publisher, category, id2,
 						recentUpdate));
@@ -248,13 +247,13 @@ namespace zalleVan
             const int CHART_NO_TABLE = 32767;
             const int CHART_MAX_EVENT = 31;
 
-            var record = (TRecord)msg.Record;
-            int reqID = (int)record[RecordTags.RequestID];
-            int tableID = (int)record[RecordTags.ChartTableID];
-            string tableName = (string)record[RecordTags.ChartTableName];
-            int period = (int)record[RecordTags.ChartPeriod];
-            int flags = (int)record[RecordTags.ChartFlags];
-            int reason = (int)record[RecordTags.Reason];
+            var record = TRecord.ReadFrom(msg);
+            int reqID = (int)record.GetValueByTag(RecordTags.RequestID);
+            int tableID = (int)record.GetValueByTag(RecordTags.ChartTableID);
+            string tableName = (string)record.GetValueByTag(RecordTags.ChartTableName);
+            int period = (int)record.GetValueByTag(RecordTags.ChartPeriod);
+            int flags = (int)record.GetValueByTag(RecordTags.ChartFlags);
+            int reason = (int)record.GetValueByTag(RecordTags.Reason);
 
             if (reason != 1)
             {
@@ -262,10 +261,10 @@ namespace zalleVan
                 return;
             }
 
-            var msgBytes = (byte[])record[RecordTags.ChartData];
+            var msgBytes = (byte[])record.GetValueByTag(RecordTags.ChartData);
             var qbuf = new QuickByteBuffer(msgBytes, msgBytes.Length, true);
-            var rs = (TResultSet)ReadResultSetFrom(DecompressBuffer(qbuf));
-            int resultLength = rs.Count, i;
+            var rs = ReadResultSetFrom(DecompressBuffer(qbuf));
+            int resultLength = rs.RecordCount, i;
 
             // An empty chart reply is passed on as null chart data.
             if (resultLength == 0)
@@ -297,37 +296,37 @@ namespace zalleVan
             }
 
             double[] time = new double[resultLength];
-            double[] close = new double[resultLength];
+            double[] open = new double[resultLength];
             double[] high = new double[resultLength];
             double[] low = new double[resultLength];
-            double[] volume = new double[resultLength];
+            double[] close = new double[resultLength];
 
             for (i = 0; i < time.Length; i++)
             {
                 // Arrays are filled in reverse record order, so index 0 holds the last record of
-                // the result set and the last index holds the first. For ticks, high, low and
-                // volume stay 0.
-                var record2 = (TRecord)rs[resultLength - i - 1];
+                // the result set and the last index holds the first. For ticks the price goes in
+                // open, as ChartDataForMS keeps it, and high, low and close stay 0.
+                var record2 = rs.GetRecord(resultLength - i - 1);
                 if (period <= 0)
                 {
                     // Tick times never use serverOffset; they get only the local base offset plus
                     // the daylight hour.
-                    time[i] = (long)record2[RecordTags.TickTime] + TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds + timeDiff;
+                    time[i] = (long)record2.GetValueByTag(RecordTags.TickTime) + TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds + timeDiff;
                     // Unboxing requires the stored value to be a boxed float; it is widened to
                     // double here.
-                    close[i] = (float)record2[RecordTags.TickPrice];
+                    open[i] = (float)record2.GetValueByTag(RecordTags.TickPrice);
                 }
                 else
                 {
-                    double barTime = (long)record2[RecordTags.BarTime];
+                    double barTime = (long)record2.GetValueByTag(RecordTags.BarTime);
                     time[i] = barTime + TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds - serverOffset + timeDiff;
-                    close[i] = (float)record2[RecordTags.BarClose];
-                    high[i] = (float)record2[RecordTags.BarHigh];
-                    low[i] = (float)record2[RecordTags.BarLow];
-                    volume[i] = (float)record2[RecordTags.BarVolume];
+                    open[i] = (float)record2.GetValueByTag(RecordTags.BarOpen);
+                    high[i] = (float)record2.GetValueByTag(RecordTags.BarHigh);
+                    low[i] = (float)record2.GetValueByTag(RecordTags.BarLow);
+                    close[i] = (float)record2.GetValueByTag(RecordTags.BarClose);
                 }
             }
-            var chartData = new ChartDataForMS(tableName, tableName, period, period.ToString(), time, close, high, low, volume);
+            var chartData = new ChartDataForMS(tableName, tableName, period, period.ToString(), time, open, high, low, close);
             NotifyChartUpdate(listener, reqID, full, chartData);
         }
 
@@ -337,12 +336,12 @@ namespace zalleVan
         /// <param name="msg">Message.</param>
         private void HandleChartUnsubscribeAck(GMessage msg)
 		{
-			var record = (TRecord)msg.Record;
-			int reqID = (int)record[RecordTags.RequestID];
-			int tableID = (int)record[RecordTags.ChartTableID];
-			int period = (int)record[RecordTags.ChartPeriod];
-			int flags = (int)record[RecordTags.ChartFlags];
-			int reason = (int)record[RecordTags.Reason];
+			var record = TRecord.ReadFrom(msg);
+			int reqID = (int)record.GetValueByTag(RecordTags.RequestID);
+			int tableID = (int)record.GetValueByTag(RecordTags.ChartTableID);
+			int period = (int)record.GetValueByTag(RecordTags.ChartPeriod);
+			int flags = (int)record.GetValueByTag(RecordTags.ChartFlags);
+			int reason = (int)record.GetValueByTag(RecordTags.Reason);
 
 			NotifyChartUnsubscribeAck(listener, reqID, tableID, period, flags, reason);
 		}
@@ -354,13 +353,65 @@ namespace zalleVan
 		/// <param name="msg">Message.</param>
 		private void HandleErrorReply(GMessage msg)
 		{
-			var record = (TRecord)msg.Record;
-			int reqID = (int)record[RecordTags.RequestID];
-			int errorType = (int)record[RecordTags.ErrorType];
+			var record = TRecord.ReadFrom(msg);
+			int reqID = (int)record.GetValueByTag(RecordTags.RequestID);
+			int errorType = (int)record.GetValueByTag(RecordTags.ErrorType);
 			
 			// Error replies are only logged; the listener is not notified.
-			LogEvent(m_logger, EventLogLevel.Error, "Error reply found: ReqestID-" + reqID + ", errorType-" + errorType + ", errorMsg-" + (string)record[RecordTags.ErrorMessage], null);
+			LogEvent(m_logger, EventLogLevel.Error, "Error reply found: ReqestID-" + reqID + ", errorType-" + errorType + ", errorMsg-" + (string)record.GetValueByTag(RecordTags.ErrorMessage), null);
 		}
 
+        private static void NotifyNewsSubscribeFailed(MarketListener listener, int requestID, string langCode, int resultType)
+        {
+            listener.OnNewsSubscribeFailed(requestID, langCode, resultType);
+        }
+
+        private static void NotifyNewsRequestFailed(MarketListener listener, int requestID, string langCode, int resultType)
+        {
+            listener.OnNewsRequestFailed(requestID, langCode, resultType);
+        }
+
+        private static void NotifyStoryRequestFailed(MarketListener listener, int requestID, string newsID, int resultType)
+        {
+            listener.OnStoryRequestFailed(requestID, newsID, resultType);
+        }
+
+        private static void NotifyChartSubscribeFailed(MarketListener listener, int requestID, int marketCode, int interval, int points, int resultType)
+        {
+            listener.OnChartSubscribeFailed(requestID, marketCode, interval, points, resultType);
+        }
+
+        private static void NotifyChartUpdate(MarketListener listener, int requestID, bool fullUpdate, ChartData chartData)
+        {
+            listener.OnChartUpdate(requestID, fullUpdate, chartData);
+        }
+
+        private static void NotifyChartUnsubscribeAck(MarketListener listener, int requestID, int marketCode, int interval, int points, int resultType)
+        {
+            listener.OnChartUnsubscribeAck(requestID, marketCode, interval, points, resultType);
+        }
+
+        private static void LogEvent(EventLogger logger, EventLogLevel level, string msg, System.Exception ex)
+        {
+            logger.Log(level, msg, ex);
+        }
+
+        /// <summary>
+        /// The news, story and chart blobs are Deflate-compressed (QuickByteBuffer.Compress).
+        /// </summary>
+        private static QuickByteBuffer DecompressBuffer(QuickByteBuffer buff)
+        {
+            return buff.Decompress();
+        }
+
+        private static TResultSet ReadResultSetFrom(QuickByteBuffer buff)
+        {
+            return TResultSet.ReadFrom(buff);
+        }
+
+        private static byte[] ToByteArrayShared(QuickByteBuffer buff)
+        {
+            return buff.Size == buff.Capacity ? buff.ToByteArrayShare() : buff.ToByteArray();
+        }
     }
 }

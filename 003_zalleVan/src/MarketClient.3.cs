@@ -2,10 +2,8 @@ using teldaRex;
 using teldaRex.Rec;
 using zalleVan.Common;
 using jaldaNia;
-using QuoteClient;
 using System;
 using System.IO;
-using System.Linq;
 using System.Net.Sockets;
 
 namespace zalleVan
@@ -60,7 +58,7 @@ namespace zalleVan
             /// <summary>
             /// FQDN or IP
             /// </summary>
-            internal object host;
+            internal string host;
 
             /// <summary>
             /// Port Number
@@ -133,50 +131,50 @@ namespace zalleVan
             try
             {
                 // A login acknowledgement is also reported to the listener as a heartbeat.
-                if (msg.Header == MessageHeader.LoginAck)
+                if (msg.Header == Header.BYTE_CONTROL)
                 {
                     listener.OnHeartBeat();
 
                     return true;
                 }
-                else if (msg.Header == MessageHeader.HeartBeat)
+                else if (msg.Header == Header.BYTE_HEARTBEAT)
                 {
                     return true;
                 }
-                else if (msg.Header == MessageHeader.PublishNews || msg.Header == MessageHeader.PublicationNews)
+                else if (msg.Header == Header.BYTE_NEWS_FULL || msg.Header == Header.BYTE_NEWS_PARTIAL)
                 {
-                    // The flag is true only for PublishNews and false for PublicationNews. Both go
+                    // The flag is true only for a full news reply and false for a partial one. Both go
                     // to the same handler.
-                    this.HandleNews(msg, msg.Header == MessageHeader.PublishNews);
+                    this.HandleNews(msg, msg.Header == Header.BYTE_NEWS_FULL);
                     return true;
                 }
-                else if (msg.Header == MessageHeader.NewsUnsubscribeAck)
+                else if (msg.Header == Header.BYTE_NEWS_UNSUBSCRIBE_ACK)
                 {
                     this.HandleNewsUnsubscribeAck(msg);
                     return true;
                 }
-                else if (msg.Header == MessageHeader.RequestNewsAck)
+                else if (msg.Header == Header.BYTE_NEWS_REQUEST)
                 {
                     this.HandleRequestNews(msg);
                     return true;
                 }
-                else if (msg.Header == MessageHeader.RequestStoryAck)
+                else if (msg.Header == Header.BYTE_STORY)
                 {
                     this.HandleNewsStory(msg);
                     return true;
                 }
-                else if (msg.Header == MessageHeader.PublishChart || msg.Header == MessageHeader.PublicationChart)
+                else if (msg.Header == Header.BYTE_CHART_FULL || msg.Header == Header.BYTE_CHART_PARTIAL)
                 {
-                    // The flag is true only for PublishChart and false for PublicationChart.
-                    this.HandleChartPublication(msg, msg.Header == MessageHeader.PublishChart);
+                    // The flag is true only for a full chart reply and false for a partial one.
+                    this.HandleChartPublication(msg, msg.Header == Header.BYTE_CHART_FULL);
                     return true;
                 }
-                else if (msg.Header == MessageHeader.ChartUnsubscribeAck)
+                else if (msg.Header == Header.BYTE_CHART_UNSUBSCRIBE_ACK)
                 {
                     this.HandleChartUnsubscribeAck(msg);
                     return true;
                 }
-                else if (msg.Header == MessageHeader.ErrorReply)
+                else if (msg.Header == Header.BYTE_ERROR)
                 {
                     this.HandleErrorReply(msg);
                     return true;

@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using System.Net.Sockets;
 using System.IO;
 using teldaRex;
-using iFXGenQuote;
-using iFXGenHbt;
 using jaldaNia;
 using System.Threading;
 using System.Collections.Generic;
@@ -97,7 +95,7 @@ namespace zalleVan
                         }
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     // Any exception ends the run. It is logged only when no stop was requested.
                     if (cancelToken.IsCancellationRequested)
@@ -177,7 +175,7 @@ namespace zalleVan
                 return true;
 
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 m_logger.Log(EventLogLevel.INFORM, String.Format("Fail to connect to market server at: {0}: {1}.", this.currentHost, this.currentPort), e);
                 this.isConnected = false;

@@ -4,7 +4,6 @@ using teldaRex;
 using Rec = teldaRex.Rec;
 using jaldaNia;
 using zalleVan.Common;
-using zalleVan.Events;
 using System.IO;
 
 namespace zalleVan
@@ -38,7 +37,7 @@ namespace zalleVan
             }
         }
 
-        public async Task SendClientInfo()
+        public async Task SendInfo()
         {
             // Checked before building the record, so nothing is built when disconnected.
             if (!isConnected)
@@ -52,8 +51,8 @@ namespace zalleVan
             rec.Add(5, loginID);
             rec.Add(4, branchCode);
 
-            GMessage msg = new GMessage(false, false, true, true);
-            SetGMessageHeader(msg, TIfxGMessageType.RECCMD);
+            GMessage msg = new GMessage(false, false, true, true, 128, 128, 128);
+            SetGMessageHeader(msg, RequestHeader.BYTE_INFO);
             rec.WriteTo(msg);
             msg.Pack();
 
@@ -71,13 +70,13 @@ namespace zalleVan
             }
             
             Rec.TRecord rec = (Rec.TRecord)CreateRecCmd(requestID);
-            rec.Add((int)ngvalues.A_LANG_CODE, langCode);
-            rec.Add((int)ngvalues.A_NEWS_HOURBEFORE, hourBefore);
-            rec.Add((int)ngvalues.A_NEWS_TIME_FROM, timeFrom);
-            rec.Add((int)ngvalues.A_NEWS_IS_FIFO, isFIFO);
+            rec.Add(NewsTag.LANG_CODE, langCode);
+            rec.Add(NewsTag.HOUR_BEFORE, hourBefore);
+            rec.Add(NewsTag.TIME_FROM, timeFrom);
+            rec.Add(NewsTag.FLAG_FIFO, isFIFO);
 
-            GMessage msg = new GMessage(false, false, true, true);
-            SetGMessageHeader(msg, TIfxGMessageType.NEWSREQ);
+            GMessage msg = new GMessage(false, false, true, true, 128, 128, 128);
+            SetGMessageHeader(msg, RequestHeader.BYTE_NEWS_SUBSCRIBE);
             rec.WriteTo(msg);
             msg.Pack();
 

@@ -7,7 +7,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using teldaRex;
 using teldaRex.Rec;
-using Com.Integral.FX.Quote;
 
 
 namespace zalleVan
@@ -18,7 +17,7 @@ namespace zalleVan
         /// Sends an unsubscribe for this request ID and language. When not connected it throws
         /// IOException and sends nothing.
         /// </summary>
-        public async Task unSubscribeNews(int requestID, string langCode)
+        public async Task UnsubscribeNews(int requestID, string langCode)
         {
             GMessage tMessage;
             TRecord reqRecord;
@@ -46,7 +45,7 @@ namespace zalleVan
         /// <summary>
         /// Requests one story by news ID for the language. Throws IOException when not connected.
         /// </summary>
-        public async Task requestStory(int requestID, string langCode, string newsID) {
+        public async Task RequestStory(int requestID, string langCode, string newsID) {
             GMessage tMessage;
             TRecord rec;
             if (isConnected)
@@ -70,7 +69,7 @@ namespace zalleVan
         /// timeFrom and timeTo go out as separate fields and are not checked against each other
         /// here.
         /// </summary>
-        public async Task addNewsTimeRange(int requestID, string langCode, long timeFrom, long timeTo)
+        public async Task RequestNews(int requestID, string langCode, long timeFrom, long timeTo)
         {
             GMessage tMessage;
             TRecord rec;

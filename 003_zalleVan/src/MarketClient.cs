@@ -49,6 +49,23 @@ namespace zalleVan
         private GParser parser;
         #endregion
 
+        public MarketClient(string[] hosts, int[] portFrom, int[] portTo, int socketTimeout, long reconnectInterval,
+            string sessionID, int branchCode, int userType, string loginID, MarketListener listener)
+        {
+            this.m_logger = new EventLogger("MarketClient");
+            this.hosts = hosts;
+            this.portFrom = portFrom;
+            this.portTo = portTo;
+            this.socketTimeout = socketTimeout;
+            this.reconnectInterval = reconnectInterval;
+            this.sessionID = sessionID;
+            this.branchCode = branchCode;
+            this.userType = userType;
+            this.loginID = loginID;
+            this.listener = listener;
+            this.retryHostList = new List<RetryHost>();
+        }
+
         private void RandomizeHost()
         {
             retryHostList.Clear();
@@ -85,198 +102,6 @@ namespace zalleVan
 
         #region Connection operations
 
-        private async Task Run()
-        {
-            // Keeps looping while a connect attempt is still running, even after a stop, so that
-            // attempt can finish.
-            while (isStopped == false || isConnecting == true)
-            {
-                if (isConnected == false)
-                {
-                    await Connect();
-                }
-
-                await Task.Delay(RETRY_CHECK_INTERVAL);
-            }
-        }
-
-        private async Task<bool> Connect()
-        {
-            try
-            {
-                if (isStopped == false)
-                {
-                    isConnecting = true;
-                    NotifyConnecting();
-
-                    Disconnect();
-
-                    Exception err = null;
-                    bool connect = false;
-
-                    RetryHost found = null;
-                    // retryCount is the number of hosts left in the current pass. When it is zero,
-                    // the host list is reshuffled and the failure notice is armed again.
-                    if (retryCount == 0 || currentHost == null)
-                    {
-                        RandomizeHost();
-                        notifiedConnectionFailed = false;
-                        // An empty host list makes this index throw. The outer catch logs it and
-                        // Connect returns false.
-                        found = retryHostList[0];
-                        retryCount = retryHostList.Count;
-                    }
-                    else
-                    {
-                        // Hosts are tried in the shuffled order, one per call. With 3 hosts,
-                        // retryCount goes 3, 2, 1 across the pass, giving idx 0, 1, 2. The range
-                        // check starts a new pass if the list has changed size.
-                        int idx = retryHostList.Count - retryCount;
-                        if (idx < 0 || idx >= retryHostList.Count)
-                        {
-                            RandomizeHost();
-                            notifiedConnectionFailed = false;
-                            found = retryHostList[0];
-                            retryCount = retryHostList.Count;
-                        }
-                        else
-                        {
-                            found = retryHostList[idx];
-                        }
-                    }
-
-                    currentHost = found.Host;
-                    currentPort = found.Port;
-                    // Decremented after the pick, so retryCount reaches 0 right after the last
-                    // host of a pass is tried.
-                    retryCount--;
-
-                    try
-                    {
-                        IPAddress ip;
-                        // A literal address skips DNS. Otherwise the first resolved address is
-                        // used, and the socket family at 155 follows it.
-                        if (!IPAddress.TryParse(currentHost, out ip))
-                        {
-                            IPHostEntry hostinfo = Dns.GetHostEntry(currentHost);
-                            if (hostinfo == null || hostinfo.AddressList == null || hostinfo.AddressList.Length == 0)
-                                throw new FormatException("Invalid host");
-
-                            ip = hostinfo.AddressList[0];
-                        }
-
-                        IPEndPoint ipe = new IPEndPoint(ip, currentPort);
-                        socket = new Socket(ip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
-                        // A zero socketTimeout means receives never time out. Sends are capped at
-                        // 2000 ms.
-                        socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, this.socketTimeout);
-                        socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 2000);
-                        // Turns off Nagle batching so small command records are sent at once.
-                        socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.NoDelay, 1);
-
-                        // The socket is passed as the async state so that ConnectCallback can call
-                        // EndConnect on it.
-                        Task t = Task.Factory.FromAsync(socket.BeginConnect(ipe, null, socket), ConnectCallback);
-                        await t;
-                        connect = t.IsCompleted;
-                    }
-                    catch (Exception ex)
-                    {
-                        err = ex;
-                    }
-
-                    if (connect)
-                    {
-                        try
-                        {
-                            parser = new GParser();
-                            parser.Initialize(this, true, false);
-
-                            // Set before the receive loop starts, because both the loop condition
-                            // and SendMessage check it.
-                            isConnected = true;
-                            isConnecting = false;
-
-                            // The receive loop runs on the thread pool, and awaiting it keeps
-                            // Connect from returning while the link is up. This stops Run from
-                            // starting a second connection.
-                            await Task.Run(() =>
-                            {
-                                while (isConnected == true && isStopped == false)
-                                {
-                                    try
-                                    {
-                                        // A negative result means the stream has ended. Clearing
-                                        // isConnected and continuing lets the while condition end
-                                        // the loop.
-                                        if (ReceiveData(socket, ref parser) < 0)
-                                        {
-                                            isConnected = false;
-                                            continue;
-                                        }
-                                    }
-                                    catch (Exception ex)
-                                    {
-                                        m_logger.Error("Fail while receiving message from server!", ex);
-                                        isConnected = false;
-                                    }
-                                }
-
-                                // Close has already torn the connection down when stopped.
-                                if (isStopped == false)
-                                    Disconnect();
-
-                                isConnecting = false;
-                            });
-                        }
-                        catch (Exception ex)
-                        {
-                            err = ex;
-                        }
-                    }
-
-                    if (isConnected == false)
-                    {
-                        Disconnect();
-                        isConnecting = false;
-
-                        // Reports failure once per pass, only after every host in the pass has
-                        // failed.
-                        if (retryCount == 0 && notifiedConnectionFailed == false)
-                        {
-                            notifiedConnectionFailed = true;
-                            NotifyConnectionFailed(err);
-                        }
-
-                        // Waits the longer interval between passes and the shorter one between
-                        // hosts within a pass.
-                        await Task.Delay(retryCount == 0 ? DEFAULT_RETRY_INTERVAL : DEFAULT_RETRY_INTERVAL_MIN);
-                    }
-                    else
-                    {
-                        // Re-armed after a success, so a later failed pass is reported again.
-                        notifiedConnectionFailed = false;
-
-                        if (err != null)
-                        {
-                            m_logger.Error("Connect failed! [" + err.Message + "]");
-                        }
-                        else
-                        {
-                            m_logger.Info("Connection established");
-                        }
-                    }
-                }
-
-            }
-            catch (Exception ex)
-            {
-                m_logger.Error("Fail to connect!", ex);
-            }
-
-            return isConnected;
-        }
-
         private void ConnectCallback(IAsyncResult ar)
         {
             try
@@ -288,7 +113,7 @@ namespace zalleVan
 
                 Console.WriteLine("Socket connected to {0}", s.RemoteEndPoint.ToString());
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 m_logger.Error("Fail to end market server connection", ex);
             }
@@ -296,7 +121,7 @@ namespace zalleVan
 
         private void Disconnect()
         {
-            // Does nothing when not connected, so NotifyConnectionLost fires only for a link that
+            // Does nothing when not connected, so OnConnectionLost fires only for a link that
             // was up.
             if (isConnected == false)
             {
@@ -315,9 +140,9 @@ namespace zalleVan
                         socket = null;
                     }
 
-                    listener.NotifyConnectionLost();
+                    listener.OnConnectionLost();
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     m_logger.Error("Fail to close socket!", ex);
                 }
@@ -328,17 +153,6 @@ namespace zalleVan
                 socket = null;
             }
         }
-
-        private async Task SendMessage(GMessage msg)
-        {
-            // Commands are dropped without a log entry while disconnected. Only SendInfo and
-            // RequestStory warn first.
-            if (msg != null && isConnected == true)
-            {
-                await SendData(socket, msg);
-            }
-        }
-
 
         public virtual void Close()
         {
@@ -359,8 +173,7 @@ namespace zalleVan
         #region Send Message to server
 
         /// <summary>
-        /// Every command starts with the session fields, with the caller's sequence number under
-        /// tag 2. This is separate from BaseTags.REQUEST_ID.
+        /// Every command starts with the session fields, with the caller's request ID under tag 2.
         /// </summary>
         private TRecord CreateRecCmd(int requestID)
         {
@@ -380,128 +193,8 @@ namespace zalleVan
             return recCmd;
         }
 
-        public virtual async Task SendInfo()
-        {
-            if (isConnected == false)
-            {
-                m_logger.Warn("Not connected! [" + this.currentHost + ":" + this.currentPort + "]");
-                return;
-            }
-
-            // Post-increment, so this record takes the current msgSeq and leaves the next value
-            // for the following command.
-            TRecord msg = CreateRecCmd(msgSeq++);
-
-            msg.Add(BaseTags.MSG_ID, BaseTags.RECSTR_INFO_CMD);
-
-            msg.Add(BaseTags.LIST1, 2, BaseTags.INFO_HEARTBEAT_INTERVAL, HEARTBEAT_INTERVAL);
-
-            if (ClientType != null && ClientType != "")
-            {
-                msg.Add(BaseTags.LIST1, 1, BaseTags.INFO_CLIENT_TYPE, ClientType);
-            }
-
-            // The version is sent only together with a client type, joined as "type version".
-            if (Version != null && Version != "" && ClientType != null && ClientType != "")
-            {
-                msg.Add(BaseTags.LIST1, 2, BaseTags.INFO_CLIENT_VERSION, ClientType + " " + Version);
-            }
-
-            await SendMessage(msg);
-
-            m_logger.Info("Sent Info");
-        }
-
-        public virtual async Task SubscribeNews(int requestID, string langCode, int hourBefore, long timeFrom, bool isFIFO = true)
-        {
-
-            TRecord recCmd = CreateRecCmd(msgSeq++);
-            recCmd.Add(BaseTags.MSG_ID, BaseTags.RECSTR_NEWS_SUBSCRIBE_CMD);
-            recCmd.Add(BaseTags.REQUEST_ID, requestID);
-            recCmd.Add(BaseTags.LANG_CODE, langCode);
-            recCmd.Add(BaseTags.HOURS_BEFORE, hourBefore);
-            recCmd.Add(BaseTags.TIME_FROM, timeFrom);
-            recCmd.Add(BaseTags.IS_FIFO, isFIFO);
-
-            await SendMessage(recCmd);
-
-        }
-
-        public virtual async Task UnsubscribeNews(int requestID, string langCode)
-        {
-            TRecord recCmd = CreateRecCmd(msgSeq++);
-            recCmd.Add(BaseTags.MSG_ID, BaseTags.RECSTR_NEWS_UNSUBSCRIBE_CMD);
-            recCmd.Add(BaseTags.REQUEST_ID, requestID);
-            recCmd.Add(BaseTags.LANG_CODE, langCode);
-
-            await SendMessage(recCmd);
-
-        }
-
-        public virtual async Task RequestStory(int requestID, string langCode, string newsID)
-        {
-            if (this.isConnected == false)
-            {
-                m_logger.Warn("Not connected! [" + this.currentHost + ":" + this.currentPort + "]");
-                return;
-            }
-
-            TRecord recCmd = CreateRecCmd(msgSeq++);
-            recCmd.Add(BaseTags.MSG_ID, BaseTags.RECSTR_STORY_REQUEST_CMD);
-            recCmd.Add(BaseTags.REQUEST_ID, requestID);
-            recCmd.Add(BaseTags.LANG_CODE, langCode);
-            recCmd.Add(BaseTags.NEWS_TYPE, newsID);
-
-            await SendMessage(recCmd);
-
-        }
-
-        public virtual async Task RequestNews(int requestID, string langCode, long timeFrom, long timeTo)
-        {
-            TRecord recCmd = CreateRecCmd(msgSeq++);
-            recCmd.Add(BaseTags.MSG_ID, BaseTags.RECSTR_NEWS_GET_CMD);
-            recCmd.Add(BaseTags.REQUEST_ID, requestID);
-            recCmd.Add(BaseTags.LANG_CODE, langCode);
-            recCmd.Add(BaseTags.TIME_FROM, timeFrom);
-            recCmd.Add(BaseTags.TIME_TO, timeTo);
-
-            await SendMessage(recCmd);
-        }
-
-        public virtual async Task SubscribeChart(int requestID, int marketCode, int interval, int points, long timeFrom)
-        {
-            TRecord recCmd = this.CreateRecCmd(msgSeq++);
-
-            recCmd.Add(BaseTags.MSG_ID, BaseTags.RECSTR_CHART_SUBSCRIBE_CMD);
-            recCmd.Add(BaseTags.REQUEST_ID, requestID);
-            recCmd.Add(BaseTags.MARKET_CODE, marketCode);
-            recCmd.Add(BaseTags.INTERVAL, interval);
-            recCmd.Add(BaseTags.POINTS, points);
-            recCmd.Add(BaseTags.TIME_FROM, timeFrom);
-
-            await SendMessage(recCmd);
-        }
-
-        public virtual async Task UnsubscribeChart(int requestID, int marketCode, int interval, int points)
-        {
-            TRecord recCmd = this.CreateRecCmd(msgSeq++);
-
-            recCmd.Add(BaseTags.MSG_ID, BaseTags.RECSTR_CHART_UNSUBSCRIBE_CMD);
-            recCmd.Add(BaseTags.REQUEST_ID, requestID);
-            recCmd.Add(BaseTags.MARKET_CODE, marketCode);
-            recCmd.Add(BaseTags.INTERVAL, interval);
-            recCmd.Add(BaseTags.POINTS, points);
-
-            await SendMessage(recCmd);
-        }
         #endregion
 
         #endregion
-
-
-        public virtual async Task NotifyDisconnection()
-        {
-            listener?.OnMarketConnectionUpdated(++msgSeq, 0, this.currentHost, false);
-        }
     }
 }

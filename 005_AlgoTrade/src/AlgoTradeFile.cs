@@ -466,8 +466,8 @@ namespace AlgoTrade
 
         static StreamReader GetStreamReader(object input)
         {
-            // bufferSizeは引き数でいじれるので必要。
-            var defaultBufferSize = (int)typeof(StreamReader).GetProperty("DefaultBufferSize", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(null, null);
+            // The overload with leaveOpen needs a buffer size: the framework's default, 1024.
+            var defaultBufferSize = 1024;
             // Detecting a BOM or assuming UTF-8 on read goes with BOM-less UTF-8 on write, so a
             // file written here reads back the same text.
             return new StreamReader((Stream)input, Encoding.UTF8, true, defaultBufferSize, true);
@@ -475,8 +475,8 @@ namespace AlgoTrade
 
         static StreamWriter GetStreamWriter(object output)
         {
-            // bufferSizeは引き数でいじれるので必要。
-            var defaultBufferSize = (int)typeof(StreamWriter).GetProperty("DefaultBufferSize", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(null, null);
+            // The overload with leaveOpen needs a buffer size: the framework's default, 1024.
+            var defaultBufferSize = 1024;
             return new StreamWriter((Stream)output, new UTF8Encoding(false), defaultBufferSize, true);
         }
 

@@ -1,6 +1,7 @@
 using AlgoTrade.BaseFunction;
 using AlgoTrade.LiveTrade;
-using Program;
+using AlgoTrade.Helper;
+using static AlgoTrade.Program;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -23,12 +24,12 @@ namespace AlgoTrade
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 add
                 {
-                    cy += value;
+                    _doSignalOrderDidChangedHandler += value;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 remove
                 {
-                    cy -= value;
+                    _doSignalOrderDidChangedHandler -= value;
                 }
             }
 
@@ -54,9 +55,9 @@ namespace AlgoTrade
                 bool result = SignalOrderList.Remove(order);
                 // Listeners are told only when an item was actually removed, and they receive the
                 // live list rather than a copy.
-                if (result && cy != null)
+                if (result && _doSignalOrderDidChangedHandler != null)
                 {
-                    cy(SignalOrderList);
+                    _doSignalOrderDidChangedHandler(SignalOrderList);
                 }
                 return result;
             }
@@ -65,9 +66,9 @@ namespace AlgoTrade
             private void AddSignalOrder(FXConsolidateOrderModel order)
             {
                 SignalOrderList.Add(order);
-                if (cy != null)
+                if (_doSignalOrderDidChangedHandler != null)
                 {
-                    cy(SignalOrderList);
+                    _doSignalOrderDidChangedHandler(SignalOrderList);
                 }
             }
 
@@ -122,9 +123,9 @@ namespace AlgoTrade
                 FXTAResult result = this.GetCachedTAResult(key);
                 if (result == null)
                 {
-                    FXTAStudy.StudyMovingAverageMethod ma_methodValue = ConvertToStudyMAType(ma_method);
+                    FXTAStudy.StudyMovingAverageMethod ma_methodValue = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(ma_method);
 
-                    FXTAStudy.StudyCalculationPrice applied_priceValue = ConvertToStudyCalculationPrice(applied_price);
+                    FXTAStudy.StudyCalculationPrice applied_priceValue = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
 
                     result = FXTAStudySD.Compute(chartData, ma_period, 0, ma_methodValue, applied_priceValue);
                     if (result == null)
@@ -170,7 +171,7 @@ namespace AlgoTrade
                     }
                 }
 
-                FXTAStudy.StudyMovingAverageMethod ma_methodValue = ConvertToStudyMAType(ma_method);
+                FXTAStudy.StudyMovingAverageMethod ma_methodValue = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(ma_method);
 
                 FXTAResult result = FXTAStudySD.Compute(arrayChartData, ma_period, 0,
                     ma_methodValue, default(FXTAStudy.StudyCalculationPrice));
@@ -213,7 +214,7 @@ namespace AlgoTrade
                 FXTAResult result = this.GetCachedTAResult(key);
                 if (result == null)
                 {
-                    FXTAStudy.StudyMovingAverageMethod methodValue = ConvertToStudyMAType(method);
+                    FXTAStudy.StudyMovingAverageMethod methodValue = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(method);
 
                     result = FXTAStudyFSTO.Compute(chartData, kperiod, dperiod, showing, methodValue, 0);
                     if (result == null)

@@ -7,6 +7,14 @@ namespace AlgoTrade {
 public abstract partial class Program
 {
     public partial struct MDouble : MValue   {
+        /// <summary>
+        /// The small whole numbers the hosts compare order commands against.
+        /// </summary>
+        public static readonly MDouble Zero = 0, One = 1, Two = 2, Three = 3, Four = 4, Five = 5, Six = 6, Seven = 7;
+        /// <summary>
+        /// Eval on each M type turns a CLR value into that type through its implicit conversions.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.AggressiveInlining)] public static MDouble Eval( MDouble value )                     { return value; }
         [MethodImpl(MethodImplOptions.AggressiveInlining)] public static implicit operator MDouble( MDateTime value )    { return new MDouble(value);}
         [MethodImpl(MethodImplOptions.AggressiveInlining)] public static implicit operator MDouble( DateTime value )      { return new MDouble(value);}
         [MethodImpl(MethodImplOptions.AggressiveInlining)] public static implicit operator MDouble( MColor value )        { return new MDouble(value);}
@@ -65,6 +73,7 @@ public abstract partial class Program
     }
     public struct MBool : MValue    {
         public bool csBool;
+        [MethodImpl(MethodImplOptions.AggressiveInlining)] public static MBool Eval(MBool value)                        { return value; }
         /// <summary>
         /// Only a positive count is true, so -1 and 0 both give false. This differs from MDouble,
         /// whose true operator treats any nonzero value as true.
@@ -142,6 +151,8 @@ public abstract partial class Program
     }
     public partial struct MString : MValue   {
         public string csString;
+        [MethodImpl(MethodImplOptions.AggressiveInlining)] public static MString Eval(MString value)                    { return value; }
+        public string Value                                                                                           { get { return csString; } }
         [MethodImpl(MethodImplOptions.AggressiveInlining)] public MString(MInt i)       { csString = i.csInt.ToString(); }
         [MethodImpl(MethodImplOptions.AggressiveInlining)] public MString(int i)        { csString = i.ToString(); }
         /// <summary>

@@ -148,12 +148,40 @@ namespace AlgoTrade
             }
 
             /// <summary>
+            /// Numbers, flags and times go through their MInt value (truncated double, 1/0, epoch
+            /// seconds).
+            /// </summary>
+            public MColor(double d) : this(new MInt(d).csInt)
+            {
+            }
+
+            public MColor(MBool b) : this(b.csBool ? 1 : 0)
+            {
+            }
+
+            public MColor(bool b) : this(b ? 1 : 0)
+            {
+            }
+
+            public MColor(DateTime d) : this(new MInt(d).csInt)
+            {
+            }
+
+            /// <summary>
             /// Strips alpha and returns the 24-bit RGB value, so opaque red 0xffff0000 yields
             /// 0xff0000, which is 16711680.
             /// </summary>
             public static int color2int(System.Drawing.Color c)
             {
                 return c.ToArgb() & 0xffffff;
+            }
+
+            /// <summary>
+            /// The colour as an unsigned ARGB value, alpha included.
+            /// </summary>
+            public uint ToUInt32()
+            {
+                return unchecked((uint)csColor.ToArgb());
             }
 
             public static implicit operator MColor(MInt value)
@@ -417,6 +445,21 @@ namespace AlgoTrade
             public MDateTime(DateTime d)
             {
                 csDatetime = d;
+            }
+
+            /// <summary>
+            /// A flag is 1 or 0 seconds after the origin, a colour its RGB value in seconds.
+            /// </summary>
+            public MDateTime(MBool b) : this(b.csBool ? 1 : 0)
+            {
+            }
+
+            public MDateTime(bool b) : this(b ? 1 : 0)
+            {
+            }
+
+            public MDateTime(System.Drawing.Color c) : this(MColor.color2int(c))
+            {
             }
         }
     }

@@ -5,6 +5,9 @@ namespace AlgoTrade
 {
     public abstract partial class Program {
         public partial struct MDateTime : MValue {
+            public static MDateTime Eval(MDateTime value) {
+                return value;
+            }
             public static implicit operator MDateTime(MInt value) {
                 return new MDateTime(value);
             }
@@ -30,7 +33,7 @@ namespace AlgoTrade
                 return ((MInt)value).csInt;
             }
             public static implicit operator MDateTime(MColor value) {
-                return new MDateTime(value);
+                return new MDateTime(value.csColor);
             }
             public static implicit operator MDateTime(Color value) {
                 return new MDateTime(value);

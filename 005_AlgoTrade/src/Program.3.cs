@@ -105,48 +105,48 @@ namespace AlgoTrade
         /// one of them does not change the other.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool RemoveChartGraphic( MInt chartID, MString name ) { return this.CallRemoveChartGraphicOnChart( this.function, chartID, name ); }
+        public MBool RemoveChartGraphic( MInt chartID, MString name ) { return CallRemoveChartGraphic( this.function, chartID, name ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool RemoveChartGraphic( MString name ) { return this.CallRemoveChartGraphic( this.function, name ); }
+        public MBool RemoveChartGraphic( MString name ) { return CallRemoveChartGraphic( this.function, name ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MString GetChartGraphicDesc( MString name ) { return this.CallGetChartGraphicDesc( this.function, name ); }
+        public MString GetChartGraphicDesc( MString name ) { return CallGetChartGraphicDesc( this.function, name ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MInt FindChartGraphic( MInt chartID, MString name ) { return this.CallFindChartGraphicOnChart( this.function, chartID, name ); }
+        public MInt FindChartGraphic( MInt chartID, MString name ) { return CallFindChartGraphic( this.function, chartID, name ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MInt FindChartGraphic( MString name ) { return this.CallFindChartGraphic( this.function, name ); }
+        public MInt FindChartGraphic( MString name ) { return CallFindChartGraphic( this.function, name ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MDouble GetChartGraphic( MString name, MInt index ) { return this.CallGetChartGraphic( this.function, name, index ); }
+        public MDouble GetChartGraphic( MString name, MInt index ) { return CallGetChartGraphic( this.function, name, index ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MString GetChartGraphicFiboDesc( MString name, MInt index ) { return this.CallGetChartGraphicFiboDesc( this.function, name, index ); }
+        public MString GetChartGraphicFiboDesc( MString name, MInt index ) { return CallGetChartGraphicFiboDesc( this.function, name, index ); }
         
         /// <summary>
         /// The price-to-bar lookup here and the bar-to-price lookup in
         /// GetChartGraphicPriceByBarIndex take no chart ID and pass straight through to the host.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MInt GetChartGraphicBarIndexByPrice( MString name, MDouble value ) { return this.CallGetChartGraphicBarIndexByPrice( this.function, name, value ); }
+        public MInt GetChartGraphicBarIndexByPrice( MString name, MDouble value ) { return CallGetChartGraphicBarIndexByPrice( this.function, name, value ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MDouble GetChartGraphicPriceByBarIndex( MString name, MInt shift ) { return this.CallGetChartGraphicPriceByBarIndex( this.function, name, shift ); }
+        public MDouble GetChartGraphicPriceByBarIndex( MString name, MInt shift ) { return CallGetChartGraphicPriceByBarIndex( this.function, name, shift ); }
         
         /// <summary>
         /// The point argument chooses which anchor of the object is moved to the new time and
         /// price.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool MoveChartGraphic( MInt chartID, MString name, MInt point, MDateTime time, MDouble price ) { return this.CallMoveChartGraphicOnChart( this.function, chartID, name, point, time, price ); }
+        public MBool MoveChartGraphic( MInt chartID, MString name, MInt point, MDateTime time, MDouble price ) { return CallMoveChartGraphic( this.function, chartID, name, point, time, price ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool MoveChartGraphic( MString name, MInt point, MDateTime time, MDouble price ) { return this.CallMoveChartGraphic( this.function, name, point, time, price ); }
+        public MBool MoveChartGraphic( MString name, MInt point, MDateTime time, MDouble price ) { return CallMoveChartGraphic( this.function, name, point, time, price ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MString GetChartGraphicName( MInt index ) { return this.CallGetChartGraphicName( this.function, index ); }
+        public MString GetChartGraphicName( MInt index ) { return CallGetChartGraphicName( this.function, index ); }
         
         /// <summary>
         /// Removes drawing objects from one chart, limited by window and type only when those are
@@ -185,10 +185,10 @@ namespace AlgoTrade
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicAttr( MString name, MInt index, MDouble value ) { return this.CallSetChartGraphicAttr( this.function, name, index, value ); }
+        public MBool SetChartGraphicAttr( MString name, MInt index, MDouble value ) { return CallSetChartGraphicAttr( this.function, name, index, value ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicFiboDesc( MString name, MInt index, MString text ) { return this.CallSetChartGraphicFiboDesc( this.function, name, index, text ); }
+        public MBool SetChartGraphicFiboDesc( MString name, MInt index, MString text ) { return CallSetChartGraphicFiboDesc( this.function, name, index, text ); }
         
         /// <summary>
         /// Sets the text of a named drawing object, with optional size, font and color. Each
@@ -227,7 +227,7 @@ namespace AlgoTrade
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MInt GetChartGraphicType( MString name ) { return this.CallGetChartGraphicType( this.function, name ); }
+        public MInt GetChartGraphicType( MString name ) { return CallGetChartGraphicType( this.function, name ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public MDateTime GetChartGraphicTimeByValue( MInt chartID, MString name, MDouble value, MInt? lineID = default( MInt? ) )
@@ -248,26 +248,26 @@ namespace AlgoTrade
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicDouble( MInt chartID, MString name, MInt propID, MDouble propValue ) { return this.CallSetChartGraphicDouble( this.function, chartID, name, propID, propValue ); }
+        public MBool SetChartGraphicDouble( MInt chartID, MString name, MInt propID, MDouble propValue ) { return CallSetChartGraphicDouble( this.function, chartID, name, propID, propValue ); }
         
         /// <summary>
         /// The modifier overloads call separate WithModifier paths rather than reusing the plain
         /// setter with a default, so a caller needing modifier 0 must use this form explicitly.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicDouble( MInt chartID, MString name, MInt propID, MInt propModifier, MDouble propValue ) { return this.CallSetChartGraphicDoubleWithModifier( this.function, chartID, name, propID, propModifier, propValue ); }
+        public MBool SetChartGraphicDouble( MInt chartID, MString name, MInt propID, MInt propModifier, MDouble propValue ) { return CallSetChartGraphicDouble( this.function, chartID, name, propID, propModifier, propValue ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicInteger( MInt chartID, MString name, MInt propID, MInt propValue ) { return this.CallSetChartGraphicInteger( this.function, chartID, name, propID, propValue ); }
+        public MBool SetChartGraphicInteger( MInt chartID, MString name, MInt propID, MInt propValue ) { return CallSetChartGraphicInteger( this.function, chartID, name, propID, propValue ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicInteger( MInt chartID, MString name, MInt propID, MInt propModifier, MInt propValue ) { return this.CallSetChartGraphicIntegerWithModifier( this.function, chartID, name, propID, propModifier, propValue ); }
+        public MBool SetChartGraphicInteger( MInt chartID, MString name, MInt propID, MInt propModifier, MInt propValue ) { return CallSetChartGraphicInteger( this.function, chartID, name, propID, propModifier, propValue ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicString( MInt chartID, MString name, MInt propID, MString propValue ) { return this.CallSetChartGraphicString( this.function, chartID, name, propID, propValue ); }
+        public MBool SetChartGraphicString( MInt chartID, MString name, MInt propID, MString propValue ) { return CallSetChartGraphicString( this.function, chartID, name, propID, propValue ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public MBool SetChartGraphicString( MInt chartID, MString name, MInt propID, MInt propModifier, MString propValue ) { return this.CallSetChartGraphicStringWithModifier( this.function, chartID, name, propID, propModifier, propValue ); }
+        public MBool SetChartGraphicString( MInt chartID, MString name, MInt propID, MInt propModifier, MString propValue ) { return CallSetChartGraphicString( this.function, chartID, name, propID, propModifier, propValue ); }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public MDouble GetChartGraphicDouble( MInt chartID, MString name, MInt propID, MInt? propModifier = default( MInt? ) )

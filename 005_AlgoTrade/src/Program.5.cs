@@ -4,10 +4,6 @@ namespace AlgoTrade
 {
     using AlgoTrade.BaseFunction;
     using AlgoTrade.Interface;
-    using global::AlgoTrade.AlgoTradeDef;
-    using global::AlgoTrade.Backtest;
-    using global::AlgoTrade.Indicator;
-    using pelraTro.Const;
     using pelraTro.Study;
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.CompilerServices;
@@ -146,10 +142,10 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // Only a FXTAStudyCustom host carries a panel setting; for any other host, or a
-                // null host, this reports false, and so does indicator_separate_window, so both
-                // can be false at once.
-                return function is FXTAStudyCustom && !((FXTAStudyCustom)function).bShowInExtraPanel;
+                // Only a host with a custom indicator carries a panel setting; otherwise this
+                // reports false, and so does indicator_separate_window, so both can be false at
+                // once.
+                return function is AlgoTradeBaseFunction host && host.CustomIndicator != null && !host.CustomIndicator.bShowInExtraPanel;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -158,11 +154,10 @@ namespace AlgoTrade
                 // records that the script asked for a window type, not that the setting was
                 // applied.
                 bSetWindowType = true;
-                // With a null host the request is kept only in the flag. A non-null host that is
-                // not a FXTAStudyCustom makes the cast throw InvalidCastException.
-                if (function != null)
+                // Without a custom indicator on the host the request is kept only in the flag.
+                if (function is AlgoTradeBaseFunction host && host.CustomIndicator != null)
                 {
-                    ((FXTAStudyCustom)function).bShowInExtraPanel = !value;
+                    host.CustomIndicator.bShowInExtraPanel = !value;
                 }
             }
         }
@@ -175,17 +170,16 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return function is FXTAStudyCustom && ((FXTAStudyCustom)function).bShowInExtraPanel;
+                return function is AlgoTradeBaseFunction host && host.CustomIndicator != null && host.CustomIndicator.bShowInExtraPanel;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                // Same rule as indicator_chart_window: the flag is set before the host check, and
-                // a host of another type makes the cast throw.
+                // Same rule as indicator_chart_window: the flag is set before the host check.
                 bSetWindowType = true;
-                if (function != null)
+                if (function is AlgoTradeBaseFunction host && host.CustomIndicator != null)
                 {
-                    ((FXTAStudyCustom)function).bShowInExtraPanel = value;
+                    host.CustomIndicator.bShowInExtraPanel = value;
                 }
             }
         }
@@ -207,7 +201,7 @@ namespace AlgoTrade
                 // even if the forward throws; the forward needs an AlgoTradeBaseFunction host or
                 // the cast throws.
                 _indicator_buffers = value;
-                ((AlgoTradeBaseFunction)function).Indicator_Buffers((int)_indicator_buffers);
+                ((AlgoTradeBaseFunction)function).SetStudyBufferSize((int)_indicator_buffers);
             }
         }
 
@@ -224,10 +218,10 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             protected set
             {
-                // The two -1 arguments pass no level index and no level value, so only the colour
-                // is sent to the host.
+                // The two -1 arguments pass no line style and no width, so only the colour is
+                // sent to the host.
                 _indicator_levelcolor = value;
-                ((AlgoTradeBaseFunction)function).IndicateLevel(-1, -1, value);
+                ((AlgoTradeBaseFunction)function).SetLevelStyle(-1, -1, value);
             }
         }
 
@@ -245,7 +239,7 @@ namespace AlgoTrade
             protected set
             {
                 _indicator_levelwidth = value;
-                ((AlgoTradeBaseFunction)function).IndicateProperty((int)EIndicatorProperty.IP_LEVELWIDTH, value);
+                ((AlgoTradeBaseFunction)function).SetStudyInteger((int)EIndicatorProperty.IP_LEVELWIDTH, value);
             }
         }
 
@@ -263,7 +257,7 @@ namespace AlgoTrade
             protected set
             {
                 _indicator_levelstyle = value;
-                ((AlgoTradeBaseFunction)function).IndicateProperty((int)EIndicatorProperty.IP_LEVELSTYLE, value);
+                ((AlgoTradeBaseFunction)function).SetStudyInteger((int)EIndicatorProperty.IP_LEVELSTYLE, value);
             }
         }
 
@@ -275,7 +269,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return function.Ask();
+                return function.Ask;
             }
         }
 
@@ -287,7 +281,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return function.Bid();
+                return function.Bid;
             }
         }
 
@@ -299,7 +293,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return function.Bars();
+                return function.Bars;
             }
         }
 
@@ -311,7 +305,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return function.Point();
+                return function.Point;
             }
         }
 
@@ -323,7 +317,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return function.Digits();
+                return function.Digits;
             }
         }
 
@@ -335,7 +329,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDateTime[])function.Time();
+                return (MDateTime[])function.Time;
             }
         }
 
@@ -347,7 +341,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Open();
+                return (MDouble[])function.Open;
             }
         }
 
@@ -359,7 +353,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Close();
+                return (MDouble[])function.Close;
 
             }
         }
@@ -372,7 +366,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.High();
+                return (MDouble[])function.High;
             }
         }
 
@@ -384,7 +378,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Low();
+                return (MDouble[])function.Low;
             }
         }
 
@@ -396,7 +390,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Volume();
+                return (MDouble[])function.Volume;
             }
         }
 

@@ -1,5 +1,4 @@
 using AlgoTrade.Interface;
-using iFX.IntegrationLab.Model;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -17,10 +16,6 @@ namespace AlgoTrade
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         static Program()
         {
-            // These two calls must stay ahead of the rand assignment, so they run before any
-            // static state is set here.
-            AIo8SOUSs2CWIUQGAva();
-            r4HiSsUsGYmwoWGGa6j();
             // The fixed seed of 1 makes every run produce the same random sequence. The field is
             // static, so all strategy instances in the AppDomain draw from one shared generator.
             // Random is not thread-safe, so concurrent use from timers or several instances can
@@ -127,6 +122,15 @@ namespace AlgoTrade
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         public void SetTimer(bool isSubscribe, Int64 duration) =>
             function.SetTimer(isSubscribe, duration);
+
+        /// <summary>
+        /// I, S and T wrap the plain arguments of the generated overloads; T gives a time as epoch
+        /// seconds, and Shift turns such seconds back into the time the host's overloads take.
+        /// </summary>
+        internal static MInt I(int value) => value;
+        internal static MString S(string value) => value;
+        internal static MInt T(DateTime value) => new MInt(value);
+        internal static MDateTime Shift(MInt seconds) => new MDateTime((int)seconds);
 
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ToInt(MInt value)

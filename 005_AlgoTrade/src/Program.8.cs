@@ -499,20 +499,6 @@ namespace AlgoTrade
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void CallSetLevelStyle(System.Object baseFunction, Program.MInt draw_style, Program.MInt line_width, Program.MColor clr)
-		{
-			((AlgoTrade.BaseFunction.AlgoTradeBaseFunction)baseFunction).SetLevelStyle(draw_style, line_width, clr);
-		}
-
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static System.Boolean CallSetStudyInteger(System.Object baseFunction, Program.MInt prop_id, Program.MInt prop_value)
-		{
-			// The Boolean result from SetStudyInteger is returned as is. prop_id is not checked
-			// against known ids here.
-			return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction)baseFunction).SetStudyInteger(prop_id, prop_value);
-		}
-
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static Program.MDouble CallAsk(System.Object function)
 		{
 			// The property is read on each call. Nothing is cached in this wrapper.

@@ -168,6 +168,14 @@ namespace AlgoTrade
 		}
 
 		/// <summary>
+		/// Marks the script value types (MInt, MDouble, MBool, MString, MColor, MDateTime), the
+		/// only field types offered as input parameters.
+		/// </summary>
+		public interface MValue
+		{
+		}
+
+		/// <summary>
 		/// Integer value type used by strategy scripts; bool, double, dates and colours all convert
 		/// to it implicitly.
 		/// </summary>
@@ -434,6 +442,17 @@ namespace AlgoTrade
 			}
 
 			public int csInt;
+			public int Value
+			{
+				get { return csInt; }
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public static MInt Eval(MInt value)
+			{
+				return value;
+			}
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public MInt(object o)
 			{
@@ -446,6 +465,15 @@ namespace AlgoTrade
 			public MInt(int i)
 			{
 				csInt = i;
+			}
+
+			/// <summary>
+			/// A long is cut to its low 32 bits, as the C# cast does.
+			/// </summary>
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public MInt(long l)
+			{
+				csInt = (int)l;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

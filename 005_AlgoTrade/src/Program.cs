@@ -1,8 +1,4 @@
-using AlgoTrade.Annotations;
-using AlgoTrade.DataModel;
-using AlgoTrade.Expectations;
 using AlgoTrade.Interface;
-using AlgoTrade.Util;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -274,6 +270,12 @@ namespace AlgoTrade
         private MColor _indicator_levelcolor;
         private MInt _indicator_levelwidth;
         private MInt _indicator_levelstyle;
+        // Backing fields of function, bSetWindowType, Link, Copyright and Description.
+        private IAlgoTradeFunction ai;
+        private bool aj;
+        private MString ak;
+        private MString al;
+        private MString am;
 
         #region MarketInfo related functions
         /// <summary>

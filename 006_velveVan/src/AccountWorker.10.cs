@@ -2,10 +2,7 @@ using System;
 using System.Threading.Tasks;
 using teldaRex.Rec;
 using zalleVan;
-using zalviVo.Msg;
 using belriNo;
-using iFXMsg;
-using iFXMarketMsg = zalleVan.Msg;
 using jaldaNia;
 
 namespace velveVan

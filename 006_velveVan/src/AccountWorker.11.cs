@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using fxClientMarket;
 using belriNo;
 using teldaRex;
-using iFXCommonMessage;
 
 
 namespace velveVan

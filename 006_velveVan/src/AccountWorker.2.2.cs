@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using teldaRex;
 using teldaRex.Rec;
 using belriNo;
-using iFXMarketMsg = zalleVan.Msg;
-using belriNo.Hdr;
 using jaldaNia;
 
 namespace velveVan

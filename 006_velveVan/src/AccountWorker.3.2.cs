@@ -1,12 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using System.Globalization;
-using velveVan.Model;
 using teldaRex;
 using teldaRex.Rec;
 using belriNo;
-using iFXMarketMsg = zalleVan.Msg;
-using belriNo.Hdr;
 
 namespace velveVan
 {

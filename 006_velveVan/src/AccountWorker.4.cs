@@ -1,4 +1,3 @@
-using ZalviVo.DataObject;
 using teldaRex;
 using teldaRex.Rec;
 using belriNo;
@@ -21,7 +20,7 @@ namespace velveVan
         /// </summary>
         public async static Task<NResultSet> GetAccountStatementOpenPositionMonthly(this ControlManager controlMgr, string sClientCode, int nBranchCode, DateTime sDateFrom, DateTime sDateTo)
         {
-            CommandBuilder cmb = new CommandBuilder("GET_ACCOUNT_OUTSTANDING_ORDER_MONTHLY");
+            CommandBuilder cmb = new CommandBuilder("GET_ACCOUNT_OUTSTANDING_ORDER_MONTHLY", 2);
             // The command fields are positional, so the order of these Add calls must match what
             // the server expects for this command; it differs from the settle-order commands.
             cmb.Add(sDateFrom.ToString(SERVER_DATE_FORMAT, CultureInfo.InvariantCulture) + TIME_START);            
@@ -39,7 +38,7 @@ namespace velveVan
         /// </summary>
         public async static Task<List<FXOrderClose>> GetClosedPosition(this ControlManager controlMgr, string sClientCode, int nBranchCode, DateTime sSelectDate)
         {
-            CommandBuilder cmb = new CommandBuilder("GET_ACCOUNT_STATEMENT_SETTLE_ORDER"); 
+            CommandBuilder cmb = new CommandBuilder("GET_ACCOUNT_STATEMENT_SETTLE_ORDER", 2); 
             cmb.Add(sClientCode);                 
             cmb.Add(nBranchCode);                          
             cmb.Add(sSelectDate.ToString(SERVER_DATE_FORMAT, CultureInfo.InvariantCulture) + TIME_START);          
@@ -62,7 +61,7 @@ namespace velveVan
 
         public async static Task<List<FXOrderConsolidateHistorical>> GetClosedPositionHistorical(this ControlManager controlMgr, string sClientCode, int nBranchCode, DateTime sSelectDate)
         {
-            CommandBuilder cmb = new CommandBuilder("GET_ACCOUNT_STATEMENT_CONSOLIDATE_SETTLE_ORDER");
+            CommandBuilder cmb = new CommandBuilder("GET_ACCOUNT_STATEMENT_CONSOLIDATE_SETTLE_ORDER", 2);
             cmb.Add(sClientCode);
             cmb.Add(nBranchCode);
             cmb.Add(sSelectDate.ToString(SERVER_DATE_FORMAT, CultureInfo.InvariantCulture) + TIME_START);

@@ -1,7 +1,5 @@
-using iFXChartEngine;
 using teldaRex;
 using teldaRex.Rec;
-using iFXLog;
 using zalleVan;
 using belriNo;
 using jaldaNia;

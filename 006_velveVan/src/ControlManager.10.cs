@@ -8,7 +8,6 @@ using belriNo;
 using velveVan.Exceptions;
 using velveVan.FEModule;
 using jaldaNia;
-using velveVan.Utils;
 using System.Collections.Concurrent;
 
 namespace velveVan

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using velveVan.Conn;
-using velveVan.Model;
 using belriNo;
 using jaldaNia;
 using teldaRex;
@@ -21,7 +20,7 @@ namespace velveVan
         {
             // Cancels any pending attempt first so that repeated loss events leave a single
             // scheduled reconnect.
-            await CancelScheduleToConnectAS();
+            await CancelReconnectTask();
 
             if (m_asStateMgr.State == default(ASConnectionState))
                 return;
@@ -43,7 +42,7 @@ namespace velveVan
             {
                 // The incremented count is passed along, so each retry knows its attempt number
                 // (1, 2, 3...).
-                await ScheduleToConnectAS(Interlocked.Increment(ref this.m_nASReconnectCount));
+                await CtxMgr_ConnectionDown(Interlocked.Increment(ref this.m_nASReconnectCount));
             }
             else
             {
@@ -53,7 +52,7 @@ namespace velveVan
 
         private async Task ResumeAppServerConnection()
         {
-            await CancelScheduleToConnectAS();
+            await CancelReconnectTask();
 
             bool failed = false;
             try
@@ -84,7 +83,7 @@ namespace velveVan
             }
         }
 
-        private async Task OnASLoggedIn()
+        internal async Task OnASLoggedIn()
         {
             Log(EventLogLevel.Info, "ControlManager OnASLoggedIn");
 

@@ -1,5 +1,4 @@
 using jaldaNia;
-using zalleVan.v1;
 using velveVan.Conn;
 using velveVan.Exceptions;
 using System;
@@ -10,7 +9,7 @@ namespace velveVan
 {
     public partial class ControlManager
     {
-        async void OnASOverrided(FXSessionException se, int onUserSessionInvalid)
+        internal async void OnASOverrided(FXSessionException se, int onUserSessionInvalid = -1)
         {
             Log(EventLogLevel.Info, "OnASOverrided", null);
             // The session ID is cleared and marked expired before listeners are notified.
@@ -27,7 +26,7 @@ namespace velveVan
             await this.Close();
         }
 
-        async Task OnASResumed(bool endingSession)
+        internal async Task OnASResumed(bool endingSession)
         {
             // State None means no session, so there is nothing to resume.
             if (m_asStateMgr.State == ASConnectionState.None)
@@ -52,14 +51,14 @@ namespace velveVan
                 StartClientUpdateThread();
         }
 
-        async void OnASTerminated(Exception ex)
+        internal async void OnASTerminated(Exception ex)
         {
             Log(EventLogLevel.Info, "OnASTerminated", ex);
             await this.Close();
             m_asStateMgr.EnterTerminated(ex);
         }
 
-        async Task OnASSuspended()
+        internal async Task OnASSuspended()
         {
             if (m_asStateMgr.State == ASConnectionState.None)
                 return;

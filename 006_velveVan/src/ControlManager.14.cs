@@ -37,8 +37,8 @@ namespace velveVan
                                 {
                                     continue;
                                 }
-                                else if (consolidateOrder.nOptionType == (int)teldaRex.OPTION_TYPE.OPTION_TYPE_PUT
-                                    && consolidateOrder.nSide == (int)BUYSELL.BUYSELL_BUY)
+                                else if (consolidateOrder.nOptionType == ModelConst.OPTION_STRATEGY_PUT
+                                    && consolidateOrder.nSide == ModelConst.ORDER_SIDE_BUY)
                                 {
                                     // One bought put is enough to need the refresh, so the scan
                                     // stops at the first match.
@@ -53,7 +53,7 @@ namespace velveVan
                                 // balance fetch. Each fetch is awaited in turn, so clients are
                                 // refreshed one after another.
                                 FXClientAccountBackDate accountBalance
-                                    = await this.GetAccountBalance(clientId, this.BranchCode, (DateTime)this.ServerTradeDate);
+                                    = await AccountWorker.ComputeAccountBalance(this, clientId, this.BranchCode, (DateTime)this.ServerTradeDate);
                                 var clientData = accountBalance;
                                 (FEModule.FEModule.FEControlManager as FEControlManager).UpdateNM(clientId, clientData);
 
@@ -102,7 +102,7 @@ namespace velveVan
 
             this.StopClientUpdateThread();
             // Pending reconnect attempts are cancelled before the connection is closed.
-            await CancelScheduleToConnectAS();
+            await CancelReconnectTask();
             this.CloseASConnection();
         }
 

@@ -2,22 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using FX_CoreServices.Library;
-using FXMarketClient.Database.Core;
-using velveVan.lib;
 using teldaRex.Rec;
 using belriNo;
 using jaldaNia;
-using MarketClient;
-using MarketClient.Database.Core;
-using MarketClient.Rec;
 namespace velveVan {
     public partial class ControlManager {
         
         /// <summary>
         /// poll for price updates (if necessary)
         /// </summary>
-        private async Task PollClose(object state) {
+        internal async Task PollClose(object state) {
             Dictionary<String, Object> map = null;
             try {
                 // Each fetch has its own try, so a failure in one leaves the other two to run. The
@@ -88,7 +82,7 @@ namespace velveVan {
                     //reset the timestamp
                     m_dtLastCloseExRateUpdate = val;
                     //re-assign the close ex rate dictionary
-                    m_closeExRateDictionary = new Dictionary<String, CloseExRate>(closeExRateMap.ToDictionary(p => p.Key, p => ModelHelper.CompressIntToCloseExRate((Int32)p.Value)));
+                    m_closeExRateDictionary = new Dictionary<String, CloseExRate>(closeExRateMap.ToDictionary(p => p.Key, p => (CloseExRate)p.Value));
                 }
             } finally {
                 // Released in finally, so a bad cast or conversion inside the block cannot leave
@@ -100,7 +94,7 @@ namespace velveVan {
         /// <summary>
         /// poll for progression updates (if necessary)
         /// </summary>
-        private async Task PollProgression(MarketContext context, Object state) {
+        internal async Task PollProgression(Object state) {
             // Nothing catches errors here, so a failed refresh goes to the caller and every cache
             // keeps its current value.
             NRecord rec = await MiscellaneousWorker.RefreshProductSetting(this, SessionID, this.UserInfo.bAgent, this.BranchCode);
@@ -151,9 +145,9 @@ namespace velveVan {
                     m_matrixRebaseMap = new Dictionary<MatrixRebaseKey, MatrixRebase>(rebaseMap);
                 }
                 if (closeExRateMap != null) {
-                    // Each value must be an Int32. Otherwise the cast throws inside the lock, and
+                    // Each value must be a CloseExRate. Otherwise the cast throws inside the lock, and
                     // the caches already assigned above stay replaced.
-                    m_closeExRateDictionary = new Dictionary<String, CloseExRate>(closeExRateMap.ToDictionary(p => p.Key, p => ModelHelper.CompressIntToCloseExRate((Int32)p.Value)));
+                    m_closeExRateDictionary = new Dictionary<String, CloseExRate>(closeExRateMap.ToDictionary(p => p.Key, p => (CloseExRate)p.Value));
                 }
             } finally { 
                 m_priceLock.ReleaseWriterLock();

@@ -3,27 +3,17 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 
 
-using Status = iFXUtil.Status;
-using DateTimeFormatter = iFXUtil.DateTimeFormatter;
 
-using enumApp = velveVan.Trade.Environment.enumApp;
-using PriceRateAuxiliary = velveVan.Trade.Listener.Chart.PriceRateAuxiliary;
 
 using belriNo;
 using teldaRex;
-using teldaRex.Body;
-using teldaRex.Body.Array;
 using System.Runtime.CompilerServices;
 using System.Collections.Concurrent;
 using velveVan.Trade.Listener;
+using velveVan.FEModule;
 using System.Linq;
 using jaldaNia;
 
-using enumCRUD = velveVan.Trade.Environment.enumCRUD;
-using enumBuySell = velveVan.Trade.Environment.enumBuySell;
-using enumBuysell = velveVan.Trade.Environment.enumBuysell;
-using enumOrderType = velveVan.Trade.Environment.enumOrderType;
-using enumOrderExecutionCondition = velveVan.Trade.Environment.enumOrderExecutionCondition;
 
 namespace velveVan
 {
@@ -33,16 +23,6 @@ namespace velveVan
     public partial class ControlManager
     {
         #region OnApplicationServerTerminated
-        /// <summary>
-        /// Called when the application server terminates. It runs one forced, blocking update check
-        /// first, so listeners get the latest state before they hear the session is gone. The -1
-        /// passed on is the session-invalid code.
-        /// </summary>
-        internal async void OnASTerminated(Exception ex)
-        {
-            await this.ForceCheckClientUpdateTask(true);
-            this.NotifyUserSessionInvalid(-1);
-        }
         #endregion
 
         #region ForceCheckClientUpdate
@@ -212,7 +192,7 @@ namespace velveVan
             {
                 foreach (ClientUpdateListener listener in this.m_clientUpdateListenerList)
                 {
-                    listener.OnConsolidateHistoricalPositionChanged();
+                    listener.OnOrderConsolidateHistChanged();
                 }
             }
             finally
@@ -479,7 +459,7 @@ namespace velveVan
         /// </summary>
         public async void NotifyOptionNMChanged()
         {
-            await this.parseOptionNMResponseTask();
+            this.OnActiveClientUpdate();
         }
         #endregion
 
@@ -493,12 +473,12 @@ namespace velveVan
         {
             if (this.m_clientUpdateThread == null
                 || !this.m_clientUpdateThread.IsAlive
-                || this.m_clientUpdateThread.IsStopping)
+                || this.m_clientUpdateThread.IsStopped)
             {
                 this.m_clientUpdateThread = new ClientUpdateThread(this);
                 // All three polling timestamps are set to the current time in milliseconds. This
                 // means each polling interval counts from this start, not from an earlier run.
-                this.m_lastOpenClosingPolling = this.m_lastOrderPolling = this.m_lastOptionNMPolling = DateTimeFormatter.GetInstance().CurrentTimeMillis();
+                this.m_lastOpenClosingPolling = this.m_lastOrderPolling = this.m_lastOptionNMPolling = DateTimeHelper.CurrentMillisecond();
                 // The timestamps are set before Start, so the new thread never reads stale values.
                 this.m_clientUpdateThread.Start();
             }
@@ -513,7 +493,7 @@ namespace velveVan
         {
             if (this.m_clientUpdateThread != null)
             {
-                if (this.m_clientUpdateThread.IsAlive && !this.m_clientUpdateThread.IsStopping)
+                if (this.m_clientUpdateThread.IsAlive && !this.m_clientUpdateThread.IsStopped)
                 {
                     this.m_clientUpdateThread.Stop();
                 }
@@ -529,9 +509,9 @@ namespace velveVan
         {
             if (this.m_clientUpdateThread != null)
             {
-                if (this.m_clientUpdateThread.IsAlive && !this.m_clientUpdateThread.IsStopping)
+                if (this.m_clientUpdateThread.IsAlive && !this.m_clientUpdateThread.IsStopped)
                 {
-                    this.m_clientUpdateThread.Interrupt();
+                    this.m_clientUpdateThread.WakeUp();
                 }
             }
         }

@@ -4,12 +4,8 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using velveVan.Trade.Listener;
-using MarketClient.Event;
-using QuoteClient.Map;
 using velveVan.Conn.Client;
-using velveVan.Chart;
 using System.Threading;
-using velveVan.Chart.http;
 using System.Collections;
 using zalleVan;
 using belriNo;
@@ -48,7 +44,7 @@ namespace velveVan
         {
             if (m_qsMgr != null)
             {
-                m_qsMgr.AddQuoteListener(listener);
+                m_qsMgr.AddListener(listener);
             }
             m_qsListenerList.Add(listener);
         }
@@ -58,7 +54,7 @@ namespace velveVan
         {
             if (m_qsMgr != null)
             {
-                m_qsMgr.RemoveQuoteListener(listener);
+                m_qsMgr.RemoveListener(listener);
             }
             m_qsListenerList.Remove(listener);
         }
@@ -68,15 +64,15 @@ namespace velveVan
         {
             if (m_qsMgr != null)
             {
-                m_qsMgr.ExitThread();
+                m_qsMgr.Close();
             }
             m_qsMgr = null;
 
             m_qsMgr = new QSManager(this, sQuoteIP, nQuoteFromPort,
                 nQuoteToPort, m_qsListenerList);
 
-            m_qsMgr.Start();
-            m_qsMgr.AutoReconnect(IsQSAutoReconnect);
+            m_qsMgr.IsEnableAutoReconnect = IsQSAutoReconnect;
+            m_qsMgr.StartStreamConnector();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -85,236 +81,7 @@ namespace velveVan
 #if DEBUG
             Debug.WriteLine("ControlManager Close called");
 #endif
-            await m_clientConn.Close();
-        }
-
-        /// <summary>
-        /// Expects to be invoked when app goes to background
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async public Task OnAppSuspended()
-        {
-        }
-
-        /// <summary>
-        /// Expects to be invoked when app comes to foreground
-        /// </summary>
-        /// <param name="isSuspendedForLongTime">is device/process suspended for long time</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async public Task OnAppResumed(bool isSuspendedForLongTime)
-        {
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async public Task RefreshPriceRateUpdateMap()
-        {
-            try
-            {
-                HashSet<int> marketCodeSet = null;
-                m_productLock.AcquireReaderLock(-1);
-                try
-                {
-                    marketCodeSet = new HashSet<int>();
-
-                    if (m_productList != null)
-                    {
-                        foreach (Product product in m_productList)
-                        {
-                            int productType = product.nProductType;
-
-                            if (productType == (int)APIProductType.PRODUCT_TYPE_FX)
-                            {
-                                marketCodeSet.Add((int)belriNo.ModelConst.MarketCode.MARKET_CODE_FXCASH);
-                                marketCodeSet.Add((int)belriNo.ModelConst.MarketCode.MARKET_CODE_FXMARGIN);
-                            }
-                            else
-                            {
-                                marketCodeSet.Add((int)product.MarketCode);
-                            }
-                        }
-                    }
-                }
-                finally
-                {
-                    m_productLock.ReleaseReaderLock();
-                }
-
-                var payload = new List<KeyValuePair<string, object>>();
-
-                payload.Add(new KeyValuePair<string, object>(Constant.GenConst.GenConstFx.PARAM_NAME_RATE_ID, m_nRateID));
-
-                payload.Add(new KeyValuePair<string, object>(Constant.GenConst.GenConstFx.PARAM_NAME_ACCOUNT_CODE, this.m_username));
-
-                payload.Add(new KeyValuePair<string, object>(Constant.GenConst.GenConstFx.PARAM_NAME_MARKET_CODE_SET, Util.ArrayListToJsonString(new ArrayList(new List<int>(marketCodeSet)))));
-
-                Message committed = new Message(new MessageSocketMode[] { MessageSocketMode.PUBLIC, MessageSocketMode.PRIVATE }, MessageType.COMMAND);
-                committed.SetValue(MessageStructure.COMMAND_CODE, Constant.GenConst.GenConstMessage.COMMAND_CODE_REFRESHRATE);
-                committed.SetValue(MessageStructure.REFERENCE, m_clientConn.GetReferenceCounter().IncrementAndGet());
-                committed.SetValue(MessageStructure.PAYLOAD, payload);
-
-                string commitResult = await this.m_clientConn.SendRequest(SocketModeCode.Private, committed, 5000);
-
-                lock (m_priceLock)
-                {
-                    m_priceLock.AcquireWriterLock(-1);
-
-                    m_priceDictionary = new Dictionary<string, object>();
-                    m_openPriceDictionary = new Dictionary<string, object>();
-                    m_closeExRateDictionary = new Dictionary<string, CloseExRate>();
-
-                    var resultObj = ParseCommit(committed, commitResult);
-
-                    var rateList = (List<KeyValuePair<string, object>>)(resultObj[PAYLOAD]);
-                    var resultCode = (int)(resultObj[RESULT_CODE]);
-                    switch (resultCode)
-                    {
-                        case RESULT_SUCCEED:
-                            {
-                                CloseExRate closeEx = null;
-
-                                foreach (var rate in rateList)
-                                {
-                                    if (rate.Key.Equals(Constant.GenConst.GenConstFx.CLOSING_EXCHANGE_RATE))
-                                    {
-                                        closeEx = (CloseExRate)rate.Value;
-                                        continue;
-                                    }
-
-                                    if (rate.Key.Equals(Constant.GenConst.GenConstFx.TODAY_OPENING_PRICE))
-                                    {
-                                        Dictionary<string, object> openPriceMap = (Dictionary<string, object>)rate.Value;
-
-                                        foreach (KeyValuePair<string, object> entry in openPriceMap)
-                                        {
-                                            string marketCode = entry.Key;
-                                            string openPrice = (string)entry.Value;
-                                            //a lot of null opening price when market is close
-                                            if (openPrice != null)
-                                            {
-                                                m_openPriceDictionary.Add(marketCode, openPrice);
-                                            }
-
-                                        }
-
-                                        continue;
-                                    }
-
-                                    string marketDate = SecurityExt.GetMarketDate();
-
-                                    if (rate.Key.Equals(Constant.GenConst.GenConstFx.TODAY_OPENING_DATE))
-                                    {
-                                        Dictionary<string, object> openingDateMap = (Dictionary<string, object>)rate.Value;
-
-                                        foreach (KeyValuePair<string, object> entry in openingDateMap)
-                                        {
-                                            string marketCode = entry.Key;
-                                            string openingDate = (string)entry.Value;
-
-                                            if (openingDate != null)
-                                            {
-                                                if (!marketDate.Equals(openingDate))
-                                                {
-                                                    if (m_openPriceDictionary.ContainsKey(marketCode))
-                                                        m_openPriceDictionary.Remove(marketCode);
-                                                }
-                                            }
-                                        }
-
-                                        continue;
-                                    }
-
-                                    string[] rateValueList = (string[])rate.Value;
-                                    m_priceDictionary.Add(rate.Key, rateValueList);
-                                }
-
-
-                                if (closeEx != null)
-                                {
-                                    string[] rate_values = (string[])m_priceDictionary[closeEx.nMarketCode.ToString()];
-
-                                    string buy = rate_values[7];
-                                    string sell = rate_values[8];
-
-                                    CloseExRate obj;
-                                    m_closeExRateDictionary.TryGetValue(closeEx.nToMarketCode.ToString(), out obj);
-                                    if (obj != null)
-                                    {
-                                        closeEx.dToClosingBuyPrice = obj.dToClosingBuyPrice;
-                                        closeEx.dToClosingSellPrice = obj.dToClosingSellPrice;
-                                    }
-                                    closeEx.dClosingBuyPrice = decimal.Parse(buy);
-                                    closeEx.dClosingSellPrice = decimal.Parse(sell);
-
-                                    m_closeExRateDictionary.Add(closeEx.nMarketCode.ToString(), closeEx);
-                                }
-                            }
-                            break;
-
-                        case RESULT_SYSTEM_BUSY:
-                            {
-                                Log(EventLogLevel.Error, string.Format("Refresh price map failed: {0}", ErrCode.ERR_CODE_SERVER_BUSY));
-                            }
-                            break;
-
-                        case RESULT_SYSTEM_ERROR:
-                            {
-                                Log(EventLogLevel.Error, string.Format("Refresh price map failed: {0}", ErrCode.ERR_CODE_INTERNAL_ERROR));
-                            }
-                            break;
-
-                        case RESULT_ERROR:
-                            {
-                                String errorCode = (String)resultObj[ERROR_CODE];
-                                Log(EventLogLevel.Error, string.Format("Refresh price map failed: {0}", errorCode));
-                            }
-                            break;
-                    }
-                } //end-lock (m_priceLock)
-            }
-            catch (Exception e)
-            {
-                Log(EventLogLevel.Error, "Refresh price map failed", e);
-            }
-            finally
-            {
-                if (m_priceLock.IsWriterLockHeld)
-                {
-                    m_priceLock.ReleaseWriterLock();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Refreshes the server time and the cash and margin market open states
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async public Task RefreshProductSetting()
-        {
-            string productString = await m_clientConn.SendRequest(SocketModeCode.Private, (Message)MessageFactory.g_TRADE_MESSAGE_COMMAND_FX_REQUEST_PRODUCTTIME(), 5000);
-
-            if (string.Equals("ERROR", productString))
-            {
-                Log(EventLogLevel.Error, "Failed to refresh market & product");
-                return;
-            }
-            else if (!string.Equals("ERROR", productString))
-            {
-                System.Xml.XmlDocument xmldoc = new System.Xml.XmlDocument();
-                xmldoc.XmlResolver = null;
-                xmldoc.LoadXml(productString);
-
-                var Listproduct = xmldoc.SelectSingleNode("//product");
-
-                var servertimeChild = Listproduct.SelectSingleNode("ServerTime");
-
-                this.ServerTimeChanged(DateTime.Parse(servertimeChild.InnerText), QuoteClient.DecimalDate.getLongSystemTime(DateTime.Now));
-
-                var cashOpenChild = Listproduct.SelectSingleNode("CashOpen");
-                this.CashOpen = Boolean.Parse(cashOpenChild.InnerText);
-
-                var marginOpenChild = Listproduct.SelectSingleNode("MarginOpen");
-                this.MarginOpen = Boolean.Parse(marginOpenChild.InnerText);
-            }
+            await CloseClientUpdateThread();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

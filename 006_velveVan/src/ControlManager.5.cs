@@ -57,13 +57,6 @@ namespace velveVan
             {
                 this.m_ctsWakeUp.Cancel();
             }
-
-            internal async Task DelayTask(double delay)
-            {
-                // Once WakeUp has cancelled m_ctsWakeUp, every later delay throws
-                // TaskCanceledException at once, because the source is never replaced.
-                await Task.Delay(TimeSpan.FromMilliseconds(delay), m_ctsWakeUp.Token);
-            }
         }
     }
 }

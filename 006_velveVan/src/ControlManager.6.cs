@@ -1,15 +1,10 @@
 using velveVan.Conn;
-using velveVan.Connection;
 using velveVan.Exceptions;
-using velveVan.Order;
 using velveVan.Trade;
-using iFXChartSource;
-using iFXChartSource.Response.Trade;
 using teldaRex;
 using belriNo;
 using belriNo.Abstractmodel;
 using jaldaNia;
-using iFXUtil.Logger;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -17,17 +12,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
 using velveVan.FEModule;
-using belriNo.Abstractmodel.Admin;
-using belriNo.Abstractmodel.Quote;
-using belriNo.Abstractmodel.Trade;
-using iFXUtil.HttpClientWrapper;
-using iFXUtil.AppManager;
-using iFXChartSource.Data.Types;
-using teldaRex.Raw;
-using teldaRex.Raw.FieldTag;
-using belriNo.Abstractmodel.ChartModel;
-using iFXUtil.Constant;
-using PriceRate = belriNo.Abstractmodel.PriceRate;
 
 namespace velveVan
 {

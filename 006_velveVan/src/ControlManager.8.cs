@@ -73,7 +73,7 @@ namespace velveVan {
                         }
                     }
 
-                    m_mmModeList.Sort((FXPAMM mmA, FXPAMM mmB) => String.Compare(mmA.GetClientCode(), mmB.GetClientCode(), StringComparison.OrdinalIgnoreCase));
+                    m_mmModeList.Sort((FXPAMM mmA, FXPAMM mmB) => String.Compare(mmA.sClientCode, mmB.sClientCode, StringComparison.OrdinalIgnoreCase));
                 }
                 catch (Exception x) {
                     m_isMmModeListErr = true;
@@ -87,9 +87,9 @@ namespace velveVan {
                 try {
                     // The three strings are built from the same list in the same order, so
                     // position n in each refers to the same client.
-                    string strUpd = String.Join(";", mmModeListUpdate.Select(mm => mm.GetClientCode()));
-                    string strStatus = String.Join(";", mmModeListUpdate.Select(mm => mm.GetNStatus()));
-                    string strActive = String.Join(";", mmModeListUpdate.Select(mm => mm.GetNClientActive()));
+                    string strUpd = String.Join(";", mmModeListUpdate.Select(mm => mm.sClientCode));
+                    string strStatus = String.Join(";", mmModeListUpdate.Select(mm => (mm.GetBStatus() ? 1 : 0)));
+                    string strActive = String.Join(";", mmModeListUpdate.Select(mm => (mm.GetBClientActive() ? 1 : 0)));
                     CommandBuilder cmdBuilder = new CommandBuilder("SET_MMMODE", 2);
                     cmdBuilder.Add(SessionID);
                     cmdBuilder.Add(strUpd);
@@ -98,7 +98,7 @@ namespace velveVan {
                     GMessage gmsg = await SendRequestReplyInternal(cmdBuilder);
                     NResultSet rss = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
                     if (rss != null && rss.Next())
-                        nRet = (int)rss.Rec().GetIntValueByTag(0);
+                        nRet = (int)rss.Rec().GetValueByIndex(0);
 
                     // The caches are replaced only when the server returns a non-negative result;
                     // on failure they keep their old contents.
@@ -107,7 +107,7 @@ namespace velveVan {
                         m_mmModeList.AddRange(mmModeListNew);
                         m_mmModeMap.Clear();
                         foreach (FXPAMM MmMode in mmModeListNew)
-                            m_mmModeMap[MmMode.GetClientCode()] = MmMode;
+                            m_mmModeMap[MmMode.sClientCode] = MmMode;
                     }
                 }
                 catch (Exception x) {

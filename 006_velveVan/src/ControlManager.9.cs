@@ -1,9 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Threading;
-using BRIRARAGenInterface;
 using velveVan.Conn.Client;
-using Quote.Client;
 using System.Threading.Tasks;
 using jaldaNia;
 
@@ -55,7 +53,7 @@ namespace velveVan
         private async Task CtxMgr_ConnectionDown(int numOfRetries)
         {
             // Cancel previous attempt to reconnect
-            await CancelScheduleToConnectAS();
+            await CancelReconnectTask();
 
             // Backoff grows by one second per retry plus RETRY_INTERVAL after the first; retry 0
             // waits 0 ms, retry 3 waits 3000 + RETRY_INTERVAL, capped at MAX_RETRY_INTERVAL.

@@ -322,6 +322,11 @@ namespace velveVan
 		public string SessionID { get; internal set; }
 
 		/// <summary>
+		/// The login ID of the session, set when an account switch logs in again.
+		/// </summary>
+		public string LoginID { get; internal set; }
+
+		/// <summary>
 		/// 口座に紐づくログイン情報 取得
 		/// ※<code>AbstractApi.RetrieveUserInfo</code>において取得される情報。<br>
 		///   口座依存の通信を行う際に共通で使用する情報。
@@ -708,7 +713,7 @@ namespace velveVan
 		{
 			// The cast throws InvalidCastException if the factory returns an object of another
 			// type.
-			m_branchCurrency = (FXBranchCurrency)CreateFXBranchCurrency(sCurrencyDescription);
+			m_branchCurrency = ModelConst.BranchCurrency.GetByBranchCurrencyDesc(sCurrencyDescription);
 		}
 
 		/// <summary>

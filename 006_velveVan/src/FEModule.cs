@@ -4,18 +4,10 @@ using System.Threading.Tasks;
 using belriNo;
 using jaldaNia;
 
-using velveVan.LogManager;
 
 namespace velveVan
 {
     using Conn;
-    using Props;
-    using FEModule.FetchPriceManager;
-    using FEModule.FetchPriceManager.FixUp;
-    using FEModule.FetchPriceManager.FixUp.Impl;
-    using FEModule.ExecutionManager;
-    using FEModule.TradeBridgeManager;
-    using FEModule.OfflineModeManager;
     using System.Runtime.CompilerServices;
     using System.Diagnostics.CodeAnalysis;
 

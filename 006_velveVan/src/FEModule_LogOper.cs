@@ -2,12 +2,7 @@ using System;
 using System.Threading.Tasks;
 using zalleVan;
 using jaldaNia;
-using velveVan.Model;
-using velveVan.Model.MarketData;
 using velveVan.Trade;
-using velveVan.Repository;
-using belriNo.avro.MarketData;
-using belriNo.avro;
 using teldaRex;
 
 namespace velveVan

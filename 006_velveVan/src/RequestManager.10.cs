@@ -1,17 +1,12 @@
 using System;
-using teldaRex.Cmd;
-using teldaRex.Messages;
 using teldaRex.Rec;
-using QuoteClient.Message;
 using System.Threading.Tasks;
 using jaldaNia;
 using belriNo;
 using belriNo.Abstractmodel;
 using RS = Localization.Localizer;
-using iFXRS.Models;
 using velveVan;
 using velveVan.Trade;
-using velveVan.Message;
 
 namespace velveVan
 {
@@ -90,53 +85,11 @@ namespace velveVan
         }
 		#region ConsolidateOrder
 		/// <summary>
-		/// Settles a consolidated order. Only the agent password flag blocks it, and that early
-		/// response carries no Reply or ObjType.
+		/// Settles a consolidated order, as SettleMarketOrderAsync does.
 		/// </summary>
 		public async Task<FXResponse> SettleConsolidateOrder(FXOrderConsolidate consolidateOrder, decimal nSize, decimal? numPrice, bool? bLimitStopCancel, string sLimitStopIDs, string sReduceToSizes, string sRefID, int nPriceDev, int nPriceType, bool blockUntilOrdersUpdate, int nSourceOrderType, string sRemark)
 		{
-			FXResponse response = new FXResponse();
-			if ( m_bAgentPassword == true )
-			{
-				response.Message = "Please Change Password First";
-				return response;
-			}
-
-			response.Reply = -1;
-			response.ObjType = "String";
-
-			MarketOrderReply objResponse = new MarketOrderReply();
-
-			NResultSet rs = await MarketOrderWorker.SettleConsolidateOrder(ControlManager, ControlManager.SessionID, consolidateOrder.nID.Value, consolidateOrder.sClientCode,
-																	ControlManager.BranchCode, nSize, numPrice,
-																	true, bLimitStopCancel, sLimitStopIDs, sReduceToSizes, sRefID, nPriceDev, nPriceType, nSourceOrderType, sRemark);
-			// Every field here calls rs.Next() again, so each value is taken from the next record
-			// in turn, not from one shared record; the order of these lines decides which record
-			// each value comes from.
-			string sMessage = rs.Next() ? (string)rs.Rec().GetStringValueByTag( "sMessage" ) : null;
-			int nReply = rs.Next() ? (int)rs.Rec().GetIntValueByTag( "nReply" ) : -1;
-			//Client端需要分別做提示
-			sMessage = ( nReply > 0 ) ? OrderReplyMessage.GetOrderReplyMessage( nReply, sMessage ) : sMessage;
-			int? nLimitVariation = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nLimitVariation" ) : null;
-			// Unlike the market path, the "%1" placeholder stays in the message when no limit
-			// variation arrives.
-			if ( nLimitVariation != null ) sMessage = sMessage.Replace( "%1", nLimitVariation.ToString() );
-
-			objResponse.Message = sMessage;
-			objResponse.Result = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nResult" ) : null;
-			objResponse.Manual = rs.Next() ? (bool?)rs.Rec().GetBooleanValueByTag( "bManual" ) : null;
-			objResponse.Reply = nReply;
-			objResponse.Order = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nOrder" ) : null;
-			objResponse.SettlePrice = rs.Next() ? (decimal?)rs.Rec().GetDecimalValueByTag( "numSettlePrice" ) : null;
-			objResponse.ID = rs.Next() ? (long?)rs.Rec().GetLongValueByTag( "nID" ) : null;
-			objResponse.Ticket = rs.Next() ? (int?)rs.Rec().GetIntValueByTag( "nTicket" ) : null;
-			objResponse.LimitVariation = nLimitVariation;
-
-			// Reply stays -1 and ObjType stays "String" here even though ObjResponse is a
-			// MarketOrderReply, and no order refresh is forced.
-			response.ObjResponse = objResponse;
-
-			return response;
+			return await SettleMarketOrderAsync(consolidateOrder, nSize, numPrice, bLimitStopCancel, sLimitStopIDs, sReduceToSizes, sRefID, nPriceDev, nPriceType, blockUntilOrdersUpdate, nSourceOrderType, sRemark);
 		}
 		#endregion
     }

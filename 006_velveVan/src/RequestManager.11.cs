@@ -4,16 +4,12 @@ using System;
 using System.Threading.Tasks;
 using QuoteClient;
 using teldaRex;
-using iFXConst;
 using System.Linq;
 
 using System.Security.Cryptography;
 using belriNo;
 
-using zalleVan.MarketModel;
-using velveVan.Monitor;
 using teldaRex.Rec;
-using velveVan.AgentMonitor;
 using zalviVo;
 
 namespace velveVan
@@ -34,7 +30,7 @@ namespace velveVan
          *  @result : Return a FXResponse. FXResponse.Reply will define the reply result from Server. please refer to velveVan/Trade/OrderReplyMessage.cs for the detail return code
          *          
         */
-        public async Task<FXResponse> SettleMarketOrderAsync(FXOrderConsolidate consolidateOrder, decimal nSize, decimal? numPrice = null, bool? bLimitStopCancel = null, string sLimitStopIDs = "", string sReduceToSizes = "", string sRefID = "", int nPriceDev = 0, int nPriceType = 0, bool blockUntilOrdersUpdate = true, int nSourceOrderType = (int)TradeConstant.TradeOrderType.OPEN, string sRemark ="")
+        public async Task<FXResponse> SettleMarketOrderAsync(FXOrderConsolidate consolidateOrder, decimal nSize, decimal? numPrice = null, bool? bLimitStopCancel = null, string sLimitStopIDs = "", string sReduceToSizes = "", string sRefID = "", int nPriceDev = 0, int nPriceType = 0, bool blockUntilOrdersUpdate = true, int nSourceOrderType = SourceType.LANVIBEX, string sRemark ="")
         {
             FXResponse oResponse = new FXResponse();
             // Either pending password change refuses the request with Reply -1 before anything is

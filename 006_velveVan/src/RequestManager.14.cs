@@ -111,7 +111,7 @@ namespace velveVan
         /// Message is set, so Reply, ObjType and ObjResponse stay at whatever FXResponse defaults
         /// to, unlike the other two methods, which set Reply to -1.
         /// </summary>
-        public async Task<FXResponse> GetHistoricalTradingLogQ(string sClientCode, int nBranchCode, long nID, DateTime dtDateFrom, DateTime dtDateTo)
+        public async Task<FXResponse> GetHistoricalTradingLogQ(string sClientCode, int nBranchCode, long nID)
         {
             FXResponse response = new FXResponse();
             if (m_bUserPassword)
@@ -126,7 +126,7 @@ namespace velveVan
                 }
                 else
                 {
-                    NResultSet oResultSet = await LogRetrieveWorker.RetrieveHistoricalTradingLogQ(ControlManager, ControlManager.SessionID, ControlManager.UserInfo.bAgent, sClientCode, nBranchCode, nID, dtDateFrom, dtDateTo);
+                    NResultSet oResultSet = await LogRetrieveWorker.RetrieveHistoricalTradingLogByNID(ControlManager, ControlManager.SessionID, ControlManager.UserInfo.bAgent, sClientCode, nBranchCode, nID);
                     List<FXHistoricalOrder> list = new List<FXHistoricalOrder>(oResultSet.Size);
 
                     while (oResultSet.Next())

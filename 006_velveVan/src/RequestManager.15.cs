@@ -58,6 +58,19 @@ namespace velveVan
         }
 
 
+        public async Task<FXResponse> GetLimitOpenLog(DateTime dtDateFrom, DateTime dtDateTo)
+        {
+            if (m_bAgentPassword || m_bUserPassword)
+                return new FXResponse(-1, "Please Change Password First", "String", "Please Change Password First");
+            NResultSet rsRecord = await LogRetrieveWorker.RetrieveLimitOpenOrderHistory(ControlManager, ControlManager.SessionID, ControlManager.UserInfo.bAgent, dtDateFrom, dtDateTo);
+            List<FXLimitOrderOpen> oRequestItems = new List<FXLimitOrderOpen>(rsRecord.Size);
+            while (rsRecord.Next())
+            {
+                oRequestItems.Add(new FXLimitOrderOpen(rsRecord.Rec() as NRecord));
+            }
+            return new FXResponse(WorkerConstant.SUCCESS_CODE, WorkerConstant.SUCCESS_MESSAGE, "List<object><FXLimitOrderOpen>", oRequestItems);
+        }
+
         public async Task<FXResponse> GetLimitOrderSettleHistory(DateTime dtDateFrom, DateTime dtDateTo)
         {
             FXResponse oReturnValue = null;

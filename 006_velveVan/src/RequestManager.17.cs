@@ -126,7 +126,7 @@ namespace velveVan
         {
             // Identity fields come from the stored order, and each one must have a value or .Value
             // throws. The update is never awaited (false) on this path.
-            FXResponse res = await this.AmendLimitOpen(
+            FXResponse res = await this.SetLimitOpenWithSLTP(
                                                 order.nLimitOpenID.Value,
                                                 order.sClientCode,
                                                 this.ControlManager.BranchCode,
@@ -159,7 +159,7 @@ namespace velveVan
         {
             // Same as the other overload, but the caller decides whether to wait for the order
             // update.
-            FXResponse res = await this.AmendLimitOpen(
+            FXResponse res = await this.SetLimitOpenWithSLTP(
                                                 order.nLimitOpenID.Value,
                                                 order.sClientCode,
                                                 this.ControlManager.BranchCode,

@@ -1,15 +1,12 @@
-using velveVan.Model;
 using velveVan.Trade;
 using teldaRex;
 using teldaRex.Rec;
 using belriNo;
 using belriNo.Abstractmodel;
-using iFXRS.Error;
 using System;
 using System.Threading.Tasks;
 using RS = Localization.Localizer;
 using jaldaNia;
-using iFXRS.Pub;
 
 namespace velveVan
 {

@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using belriNo;
-using teldaRex.Common;
-using teldaRex.G2.Account;
 using System.Data.Common;
 using teldaRex.Rec;
-using velveVan.Modules;
 using System.Security.Principal;
 using RS = Localization.Localizer;
-using MarketData.QuoteClient;
-using MarketData.QuoteClient.QuoteServer.iQuoteClient.Chart.ChartBase.Object;
 
 namespace velveVan
 {
@@ -38,7 +33,7 @@ namespace velveVan
             }
             else
             {
-                List<FXOrderOpen> outstanding = await AccountWorker.GetAccountOutstandingOrder(
+                List<FXOrderOpen> outstanding = await AccountWorker.GetOutstandingOrders(
                     ControlManager,
                     sClientCode,
                     ControlManager.BranchCode,
@@ -75,7 +70,7 @@ namespace velveVan
             }
             else
             {
-                List<FXOrderOpen> outstanding = await AccountWorker.GetAccountOutstandingOrder(
+                List<FXOrderOpen> outstanding = await AccountWorker.GetOutstandingOrders(
                     ControlManager,
                     sClientCode,
                     nBranchCode,
@@ -111,7 +106,7 @@ namespace velveVan
             }
             else
             {
-                List<FXOrderConsolidate> outstanding = await AccountWorker.GetAccountConsolidateOutstandingOrder(
+                List<FXOrderConsolidate> outstanding = await AccountWorker.GetConsolidateOutstandingOrders(
                     ControlManager,
                     sClientCode,
                     ControlManager.BranchCode,

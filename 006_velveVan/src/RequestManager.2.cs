@@ -1,8 +1,4 @@
-using velveVan.Market;
 using velveVan.Trade;
-using iFXComFile;
-using iFXEnum;
-using iFXException;
 using teldaRex;
 using zalleVan;
 using belriNo;
@@ -11,7 +7,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using jaldaNia;
-using iFXChart;
 
 namespace velveVan
 {

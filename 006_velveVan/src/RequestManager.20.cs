@@ -1,14 +1,10 @@
 using velveVan.Trade;
 using teldaRex.Rec;
-using zalleVan.Worker;
 using belriNo;
 using belriNo.Abstractmodel;
-using belriNo.FXModel;
-using iFXRS.Model;
 using jaldaNia;
 using System;
 using System.Threading.Tasks;
-using belriNo.FXModel.Price;
 
 namespace velveVan
 {

@@ -9,57 +9,10 @@ namespace velveVan
 {
     public partial class RequestManager
     {
-        public async Task<FXResponse> AmendLimitSettle(long nID, int nLimitStopID, string sClientCode, int nBranchCode, int nMarketCode, int nOpenSide, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrdersUpdate, string sReference, int nSourceOrderType, string sRemark)
-        {
-            FXResponse response = new FXResponse();
-            NResultSet oRes;
-            int nReply;
-            string sReply;
-
-            // The agent and user checks answer differently: the agent case sets Reply 1 and
-            // Message, the user case sets only ObjType and ObjResponse and leaves Reply at its
-            // default.
-            if (m_bAgentPassword == true)
-            {
-                response.Reply = 1;
-                response.Message = "Please Change Password First";
-                return response;
-            }
-            else if (m_bUserPassword == true)
-            {
-                response.ObjType = "String";
-                response.ObjResponse = "Please Change Password First";
-                return response;
-            }
-            else
-            {
-                oRes = await ControlManager.LimitOrderWorker.AmendLimitSettle(ControlManager.SessionID, ControlManager.UserInfo.bAgent, nID, nLimitStopID, sClientCode, nBranchCode, nMarketCode, nOpenSide, nSize, nOrderType, numLimitPrice, numStopPrice, sReference, nSourceOrderType, sRemark);
-                // An empty record set leaves the response at its defaults, yet the client refresh
-                // below still runs.
-                if (oRes.RecordSet.Count > 0)
-                {
-                    NRecord oRec = (NRecord)oRes.RecordSet[0];
-                    // The reply code is the first field of the first record; other records are
-                    // ignored.
-                    nReply = Convert.ToInt32(oRec.tbl[0]);
-
-                    sReply = OrderReplyMessage.GetOrderReplyMessage(nReply, "");
-                    response.Reply = nReply;
-                    response.Message = sReply;
-                    response.ObjType = "String";
-                    response.ObjResponse = sReply;
-                }
-
-                // Runs after every server call, whatever the reply code, so the client's order
-                // data is refreshed even after a rejected amend.
-                ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
-                return response;
-            }
-        }
 
         public async Task<FXResponse> AmendLimitSettle(FXLimitOrderSettle order, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrdersUpdate, string sReference, int nSourceOrderType, string sRemark)
         {
-            return await AmendLimitSettle((long)order.nID, (int)order.nLimitStopID, (string)order.GetClientCode(), ControlManager.BranchCode, (int)order.nMarketCode,
+            return await SetLimitSettleR((long)order.nID, (int)order.nLimitStopID, (string)order.GetClientCode(), ControlManager.BranchCode, (int)order.nMarketCode,
                 (int)order.nOpenSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrdersUpdate, sReference, nSourceOrderType, sRemark);
         }
 
@@ -82,7 +35,7 @@ namespace velveVan
             if(order.IsLimitSettle == false)
             nSide = (int)order.nSide;
 
-            return await AmendLimitSettle((long)order.nID, (int)order.nLimitStopID, (string)order.sClientCode, ControlManager.BranchCode, (int)order.nMarketCode,nSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrderUpdate, sReference, nSourceOrderType, sRemark);
+            return await SetLimitSettleR((long)order.nID, (int)order.nLimitStopID, (string)order.sClientCode, ControlManager.BranchCode, (int)order.nMarketCode,nSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrderUpdate, sReference, nSourceOrderType, sRemark);
         }
 
         public async Task<FXResponse> CancelLimitSettle(FXOrderConsolidate order, bool blockUntilOrdersUpdate)

@@ -5,8 +5,6 @@ using QuoteClient;
 
 using velveVan;
 using velveVan.Trade;
-using velveVan.Quote;
-using velveVan.Account;
 using belriNo;
 using teldaRex.Rec;
 using jaldaNia;

@@ -14,7 +14,7 @@ namespace velveVan
 			// The AEPAMM list is refreshed before the client list is fetched.
 			await this.ControlManager.RefreshAEPAMMList();
 
-			var resultSet = await AccountWorker.GetClientListWithEffMarginByAgent(
+			var resultSet = await AccountWorker.GetClientListWithEffectiveMarginByAgent(
                 this.ControlManager, 
                 this.ControlManager.SessionID);
 

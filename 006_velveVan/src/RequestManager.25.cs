@@ -3,7 +3,7 @@
 using velveVan.Trade;
 using teldaRex;
 using belriNo;
-using belriNo.ModelConst;
+using static belriNo.ModelConst;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +35,7 @@ namespace velveVan {
                 objResp.ObjType = "String";
                 objResp.ObjResponse = "Client Account Not Secure, Please Change Password First";
 
-                FXLogin objLogin = await AccountWorker.LoginUserByFrontEnd(
+                FXLogin objLogin = await AccountWorker.LoginUserByFrontEndAsync(
                 ControlManager,
                 sLoginID,
                 sPassword,
@@ -87,7 +87,7 @@ namespace velveVan {
                 // Runs after both flags are set, since it reads them.
                 await SetLoginPassword();
 
-                bool bSwitched = await CheckAndAutoSwitch();
+                bool bSwitched = await SwitchAccountAsync();
                 if (!bSwitched) {
                     ControlManager.OnASTerminated(null);
                     return null;
@@ -109,9 +109,13 @@ namespace velveVan {
                 // the cast throws.
                 ControlManager.ClientList = ((List<object>)objLogin.clientList).Cast<FXClient>().ToList();
 
-                await ControlManager.ClientSBListRefresh();
+                await RefreshClientClusterView();
 
                 objFxResp = objResp;
+
+                // Starts the client update thread and tells the connection-state listeners (FEModule
+                // then starts quotes, the market link and P/L).
+                await ControlManager.OnASLoggedIn();
             }
             catch (Exception e) {
                 ControlManager.OnASTerminated(null);
@@ -124,6 +128,16 @@ namespace velveVan {
             }
 
             return objFxResp;
+        }
+
+        /// <summary>
+        /// Reads the password flags set at login; while either is set the order and account
+        /// requests answer "Please Change Password First".
+        /// </summary>
+        private Task SetLoginPassword() {
+            if (m_bAgentPassword || m_bUserPassword)
+                m_logger.Log(jaldaNia.EventLogLevel.Warning, string.Format("Password change required - agent: {0}, user: {1}", m_bAgentPassword, m_bUserPassword));
+            return Task.CompletedTask;
         }
     }
 }

@@ -80,7 +80,7 @@ namespace velveVan
 
                 belriNo.FXLogin _userInfo = null;
 
-                _userInfo = await AccountWorker.LoginUserByAutoSwitch(ControlManager, ControlManager.SessionID, loginID,
+                _userInfo = await AccountWorker.LoginUserByAutoSwitchAsync(ControlManager, ControlManager.SessionID, loginID,
                                                 ControlManager.UserInfo.bAgent, _curType, WorkerConstant.SOURCE_TYPE_LANVIBEX);
 
                 if ((_userInfo) != null)
@@ -97,10 +97,10 @@ namespace velveVan
                         ControlManager.SessionID = _userInfo.sSessionID;
 
                         // Value throws InvalidOperationException if the branch code is null.
-                        ControlManager.LogonSuccessful(_userInfo.nBranchCode.Value);
+                        ControlManager.BranchCode = _userInfo.nBranchCode.Value;
                         ControlManager.LoginID = _userInfo.sLoginID.Trim();
 
-                        await MiscellaneousWorker.RefreshSecuritySetting(ControlManager, ControlManager.SecuritySetting,
+                        await MiscellaneousWorker.RefreshSecuritySetting(ControlManager, ControlManager.BranchCode,
                                                 ControlManager.UserInfo.bAgent ? "Agent" : "Client");
 
                         await RefreshClientClusterView();

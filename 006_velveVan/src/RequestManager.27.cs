@@ -6,9 +6,6 @@ using belriNo;
 using System;
 using System.Linq;
 using jaldaNia;
-using ChartApp.ProtoBuffer;
-using velveVan.QuoteHistory;
-using ChartApp.Chart;
 
 namespace velveVan
 {
@@ -18,7 +15,7 @@ namespace velveVan
 		/// Switches the session to the account type's cluster and returns an FXResponse. Reply -1
 		/// and the "not secure" text stand unless the login call returns a user.
 		/// </summary>
-		private async Task<FXResponse> SwitchAccountServer (string sAccountType)
+		internal async Task<FXResponse> SwitchAccountServer (string sAccountType)
 		{
 			FXResponse fxResponse = new FXResponse ();
 			fxResponse.Reply = -1;
@@ -66,7 +63,7 @@ namespace velveVan
 			}
             FXLogin loggedUser = null;
 			// The old server name is passed, not the target one.
-			FXLogin loginResponse = await AccountWorker.LoginUserByAutoSwitch(ControlManager, ControlManager.SessionID, sLoginID, bAgent, sServerName, WorkerConstant.SOURCE_TYPE_LANVIBEX);				
+			FXLogin loginResponse = await AccountWorker.LoginUserByAutoSwitchAsync(ControlManager, ControlManager.SessionID, sLoginID, bAgent, sServerName, WorkerConstant.SOURCE_TYPE_LANVIBEX);				
 			loggedUser = loginResponse;
 			if (loggedUser != null) {
 				FXUserInfo userInfo = new FXUserInfo (loggedUser);
@@ -85,7 +82,7 @@ namespace velveVan
 						// second time as a bad reply.
 						int nLoginReply = 1;
 						try {
-							nLoginReply = await AccountWorker.LoginClientUserByAutoSwitch (ControlManager, loggedUser.sSessionID, clients, ControlManager.BranchCode);
+							nLoginReply = await AccountWorker.LoginUserClientByAutoSwitchAsync(ControlManager, loggedUser.sSessionID, clients, ControlManager.BranchCode);
 						}
 						catch (Exception e) {
 							ControlManager.Log (EventLogLevel.Error, "Err in login clients by auto switch in agent mode", e);
@@ -106,13 +103,13 @@ namespace velveVan
 				}	
 				// The error login type feeds the message lookup only for statuses 12 and 17.
 				// Otherwise it is -1.
-				fxResponse.Message = RESPONSE_MSG[loggedUser.nLoginStatus.Value, loggedUser.nSecurityStatus ??-1, (loggedUser.nLoginStatus == 12 || loggedUser.nLoginStatus == 17) ? loggedUser.nErrorLoginType??-1:-1];
+				fxResponse.Message = AccountWorkerReply.GetUserLoginReplyMessage(loggedUser.nLoginStatus.Value, loggedUser.nSecurityStatus ??-1, (loggedUser.nLoginStatus == 12 || loggedUser.nLoginStatus == 17) ? loggedUser.nErrorLoginType??-1:-1);
 				fxResponse.Reply = (int)loggedUser.nLoginStatus;
 				fxResponse.ObjType = "FXUserInfo";
 				fxResponse.ObjResponse = userInfo;
 			}
-			ControlManager.SetUpQSEnvironment ();
-			this.RefreshChartSetting ();
+			// The caller (FEModule.LoginUserByAutoSwitch) restarts the quotes and the market link
+			// for the new session.
 
 			return fxResponse;
 		}

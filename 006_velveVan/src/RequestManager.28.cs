@@ -1,12 +1,10 @@
 using velveVan.Exceptions;
 using velveVan.Trade;
 using teldaRex;
-using teldaRex.Req;
 using teldaRex.Rec;
 using belriNo;
 using belriNo.Abstractmodel;
 using jaldaNia;
-using iFXUtil.Care;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -98,8 +96,8 @@ namespace velveVan {
     	/// <param name="refernece"></param>
     	/// <param name="blockUntilOrdersUpdate">Determines if the method call should wait until the call to force a client update returns.</param>
         public async Task<int> Withdraw(bool bAgent, string sClientCode, int nBranchCode, decimal amount, string refernece,bool blockUntilOrdersUpdate) {
-            int result = await AccountWorker.Withdraw(this.ControlManager, bAgent, sClientCode, nBranchCode
-                , amount, refernece);
+            int result = await AccountWorker.AskAgentClientFundEx(this.ControlManager, bAgent, sClientCode, nBranchCode
+                , refernece, amount);
             // The refresh follows the withdrawal whatever result code the worker returned, and
             // does not run if the worker throws.
             this.ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
@@ -114,7 +112,7 @@ namespace velveVan {
             public async Task<teldaRex.Rec.NResultSet> CheckInternalTransfer(bool bAgent, string sClientCode,int nBranchCode) {
             // bAgent is accepted but not passed on to the worker, and no client refresh follows
             // this check.
-            return await AccountWorker.CheckInternalTransfer(this.ControlManager, sClientCode, nBranchCode);
+            return await AccountWorker.CheckInternalLink(this.ControlManager, sClientCode, nBranchCode);
         }
     }
 }

@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Timers;
-using belriNo.Concrete;
-using belriNo.Abstract;
 using RS = Localization.Localizer;
 
 namespace velveVan
@@ -99,7 +97,7 @@ namespace velveVan
 		{
 			Trade.FXResponse oResponse = new Trade.FXResponse();
 		
-				int nReply = await AccountWorker.SetSMSEnable(ControlManager, Constant.GetMachineValueCode(), bEnable);
+				int nReply = await AccountWorker.SetAgentClientParam(ControlManager, ControlManager.UserInfo.bAgent, bEnable);
 				
 				string sMsg;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using belriNo;
 using velveVan.Trade;
 using System;
-using belriNo.ConstantField;
 using teldaRex;
 using RS = Localization.Localizer;
 

@@ -22,7 +22,7 @@ namespace velveVan
         /// Returns one response per request key. When a password change is pending, no request is
         /// sent and every key in dict gets the same refusal with Reply -1.
         /// </summary>
-        public async Task<Dictionary<string, FXResponse>> SendDictionaryRequest(Dictionary<string, CommandBuilder> dict)
+        public async Task<Dictionary<string, FXResponse>> ActivateDeactivateDictRequest(Dictionary<string, CommandBuilder> dict)
         {
             Dictionary<string, FXResponse> result = new Dictionary<string, FXResponse>();
             if(m_bAgentPassword || m_bUserPassword)
@@ -38,7 +38,7 @@ namespace velveVan
                 }
                 return result;
             }
-            Dictionary<object, object> dictResp = await base.SendDictionaryRequest(dict);
+            Dictionary<object, object> dictResp = await this.SendDictionaryRequest(dict);
 
             foreach (KeyValuePair<object, object> val in dictResp)
             {

@@ -9,7 +9,7 @@ namespace velveVan
 		public async Task<FXResponse> SetAgentPassword(string sCurrentPassword, string sNewPassword)
 		{
 			FXResponse response = new FXResponse();
-			int nReply = await AccountWorker.SetUserAgentPassword(ControlManager, ControlManager.SessionID, sCurrentPassword, sNewPassword);
+			int nReply = await AccountWorker.SetAgentPassword(ControlManager, ControlManager.SessionID, sCurrentPassword, sNewPassword);
 			response.Reply = nReply;
 			response.Message = AccountWorkerReply.GetAgentPasswordSetMessage(nReply);
 			response.ObjType = "String";
@@ -61,7 +61,7 @@ namespace velveVan
 			{
 				// Runs even when the logout call, Close or the reply lookup throws, so account
 				// data is cleared on every exit path while the exception still reaches the caller.
-				ControlManager.AccountInfo = null;
+				ControlManager.LoginInfo = null;
 			}
 		}
 	}

@@ -14,7 +14,7 @@ namespace velveVan
         /// </summary>
         public async Task<int> GetLoginOverrideStatus(string sClientCodes)
         {
-            FXResultSet result = await AccountWorker.getUserSessionOverrideCheckByAgent(this.ControlManager, sClientCodes, this.ControlManager.BranchCode);
+            FXResultSet result = await AccountWorker.GetUserSessionOverrideCheckByAgent(this.ControlManager, sClientCodes, this.ControlManager.BranchCode);
             if ((result != null) && result.Next())
             {
                 // ContainsColumn returns a nullable bool and .Value is read directly, so a null
@@ -42,7 +42,7 @@ namespace velveVan
                 return response;
             }
             // On success ObjType names the payload type, so callers cast ObjResponse by it.
-            FXClientAccountBackDate balance = await AccountWorker.GetAccountBalance(this.ControlManager, sClientCode, this.ControlManager.BranchCode, date);
+            FXClientAccountBackDate balance = await AccountWorker.ComputeAccountBalance(this.ControlManager, sClientCode, this.ControlManager.BranchCode, date);
             response.Reply = WorkerConstant.SUCCESS_CODE;
             response.Message = WorkerConstant.SUCCESS_MESSAGE;
             response.ObjType = "FXClientAccountBackDate";
@@ -63,7 +63,7 @@ namespace velveVan
             }
             // The date range is passed through unchecked; a From later than To is left to the
             // worker.
-            NResultSet balances = await AccountWorker.GetAccountBalanceByPeriod(this.ControlManager, sClientCode, this.ControlManager.BranchCode, sDateFrom, sDateTo);
+            NResultSet balances = await AccountWorker.ComputeMonthlyBalance(this.ControlManager, sClientCode, this.ControlManager.BranchCode, sDateFrom, sDateTo);
             response.Reply = WorkerConstant.SUCCESS_CODE;
             response.Message = WorkerConstant.SUCCESS_MESSAGE;
             response.ObjType = "NResultSet";

@@ -2,15 +2,10 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 using belriNo;
-using teldaRex.Common;
-using teldaRex.G2.Account;
 using System.Data.Common;
 using teldaRex.Rec;
-using velveVan.Modules;
 using System.Security.Principal;
 using RS = Localization.Localizer;
-using MarketData.QuoteClient;
-using MarketData.QuoteClient.QuoteServer.iQuoteClient.Chart.ChartBase.Object;
 
 namespace velveVan
 {

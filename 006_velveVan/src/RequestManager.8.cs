@@ -2,7 +2,6 @@ using belriNo;
 using jaldaNia;
 using RS = Localization.Localizer;
 using zalleVan;
-using teldaRex.Req;
 using teldaRex.Rec;
 using velveVan.Trade;
 using System;
@@ -47,7 +46,7 @@ namespace velveVan
             {
                 // Any exception from the worker passes through the returned task; no FXResponse is
                 // built for it.
-                var resultSet = await AccountWorker.GetAccountOutstandingOrderByPeriod(ControlManager, sClientCode, ControlManager.BranchCode, sDateFrom, sDateTo);
+                var resultSet = await AccountWorker.GetAccountStatementOpenPositionMonthly(ControlManager, sClientCode, ControlManager.BranchCode, sDateFrom, sDateTo);
                 oFXResponse.Reply = SUCCESS_CODE;
                 oFXResponse.Message = SUCCESS_MESSAGE;
                 // "resultSet" is the ObjType tag callers check here, unlike the list type names
@@ -80,7 +79,7 @@ namespace velveVan
             }
             else
             {
-                var resultSet = await AccountWorker.GetAccountStatementSettleOrder(ControlManager, sClientCode, ControlManager.BranchCode, date);
+                var resultSet = await AccountWorker.GetClosedPosition(ControlManager, sClientCode, ControlManager.BranchCode, date);
                 oFXResponse.Reply = SUCCESS_CODE;
                 oFXResponse.Message = SUCCESS_MESSAGE;
                 // Callers are expected to cast ObjResponse by this tag; keep it in step with the
@@ -114,7 +113,7 @@ namespace velveVan
             }
             else
             {
-                var resultSet = await AccountWorker.GetAccountConsolidateOutstandingOrderByPeriod(ControlManager, sClientCode, ControlManager.BranchCode, sDateFrom, sDateTo);
+                var resultSet = await AccountWorker.GetMonthlyConsolidateOutstandingOrders(ControlManager, sClientCode, ControlManager.BranchCode, sDateFrom, sDateTo);
                 oFXResponse.Reply = SUCCESS_CODE;
                 oFXResponse.Message = SUCCESS_MESSAGE;
                 oFXResponse.ObjType = "resultSet";
@@ -147,7 +146,7 @@ namespace velveVan
             else
             {
                 // The explicit List type pins the result to the ObjType string set below.
-                List<FXOrderConsolidateHistorical> resultSet = await AccountWorker.GetAccountConsolidateHistoricalOrderByPeriod(ControlManager, sClientCode, ControlManager.BranchCode, date);
+                List<FXOrderConsolidateHistorical> resultSet = await AccountWorker.GetClosedPositionHistorical(ControlManager, sClientCode, ControlManager.BranchCode, date);
                 oFXResponse.Reply = SUCCESS_CODE;
                 oFXResponse.Message = SUCCESS_MESSAGE;
                 oFXResponse.ObjType = "List<object><FXOrderConsolidateHistorical>";

@@ -7,7 +7,6 @@ using belriNo;
 using teldaRex;
 using teldaRex.Rec;
 using zalleVan;
-using velveVan.MarketData;
 using velveVan.Trade;
 using jaldaNia;
 using zalviVo;

@@ -1,11 +1,7 @@
 using velveVan.Trade;
 using teldaRex.Rec;
-using zalleVan.Worker;
 using belriNo;
 using belriNo.Abstractmodel;
-using belriNo.FXModel;
-using belriNo.FXModel.Price;
-using iFXRS.Model;
 using System;
 using System.Threading.Tasks;
 

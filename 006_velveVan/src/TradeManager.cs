@@ -48,17 +48,17 @@ namespace velveVan
 
         public Task<Trade.FXResponse> ChangePassword(string sCurrentPassword, string sNewPassword)
         {
-            return m_reqMgr.ChangePassword(sCurrentPassword, sNewPassword);
+            return m_reqMgr.SetUserPassword(sCurrentPassword, sNewPassword);
         }
 
 		public Task<Trade.FXResponse> ChangeServicePassword(string sCurrentPassword, string sNewPassword)
 		{
-			return m_reqMgr.ChangeServicePassword (sCurrentPassword, sNewPassword);
+			return m_reqMgr.SetAgentPassword(sCurrentPassword, sNewPassword);
 		}
 
         public Task<Trade.FXResponse> LogoutUser()
         {
-            return m_reqMgr.LogoutUser();
+            return m_reqMgr.Logout();
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace velveVan
         public async Task<int> GetUserSessionOverrideCheckByAgent(string sClientCodes)
         {
             Task<int> taskInteger;
-            taskInteger = m_reqMgr.GetUserSessionOverrideCheckByAgent(sClientCodes);
+            taskInteger = m_reqMgr.GetLoginOverrideStatus(sClientCodes);
 
             return await taskInteger;
 
@@ -80,37 +80,37 @@ namespace velveVan
         
         public Task<Trade.FXResponse> GetPeriodAccountBalance(string sClientCode, DateTime sDateFrom, DateTime sDateTo)
         {
-            return m_reqMgr.GetPeriodAccountBalance(sClientCode, sDateFrom, sDateTo);
+            return m_reqMgr.GetAccountBalanceByPeriod(sClientCode, sDateFrom, sDateTo);
         }
 
         public Task<Trade.FXResponse> GetOpenPositionRecord(string sClientCode, DateTime date)
         {
-            return m_reqMgr.GetOpenPositionRecord(sClientCode, date);
+            return m_reqMgr.GetAccountOutstanding(sClientCode, date);
         }
 
         public Task<Trade.FXResponse> GetPeriodOpenPositionRecord(string sClientCode, DateTime sDateFrom, DateTime sDateTo)
         {
-            return m_reqMgr.GetPeriodOpenPositionRecord(sClientCode, sDateFrom, sDateTo);
+            return m_reqMgr.RequestOutstandingOrderByPeriod(sClientCode, sDateFrom, sDateTo);
         }
 
         public Task<Trade.FXResponse> GetOpenPositionRecord(string sClientCode, int nBranchCode, DateTime date)
         {
-            return m_reqMgr.GetOpenPositionRecord(sClientCode, nBranchCode, date);
+            return m_reqMgr.GetAccountOutstanding(sClientCode, nBranchCode, date);
         }
 
         public Task<Trade.FXResponse> GetConsolidateOpenPositionRecord(string sClientCode, DateTime date)
         {
-            return m_reqMgr.GetConsolidateOpenPositionRecord(sClientCode, date);
+            return m_reqMgr.GetAccountConsolidateOutstanding(sClientCode, date);
         }
 
         public Task<Trade.FXResponse> GetConsolidatePeriodOpenPositionRecord(string sClientCode, DateTime sDateFrom, DateTime sDateTo)
         {
-            return m_reqMgr.GetConsolidatePeriodOpenPositionRecord(sClientCode, sDateFrom, sDateTo);
+            return m_reqMgr.RequestConsolidateOutstandingOrderByPeriod(sClientCode, sDateFrom, sDateTo);
         }
 
         public Task<Trade.FXResponse> GetLiquidationRecord(string sClientCode, DateTime date)
         {
-            return m_reqMgr.GetLiquidationRecord(sClientCode, date);
+            return m_reqMgr.RequestStatementPeriodSettleOrder(sClientCode, date);
         }
 
         public Task<Trade.FXResponse> GetPeriodLiquidationRecord(string sClientCode, DateTime sDateFrom, DateTime sDateTo)
@@ -120,7 +120,7 @@ namespace velveVan
 
         public Task<Trade.FXResponse> GetConsolidateLiquidationRecord(string sClientCode, DateTime date)
         {
-            return m_reqMgr.GetConsolidateLiquidationRecord(sClientCode, date);
+            return m_reqMgr.RequestConsolidateHistoricalOrderByPeriod(sClientCode, date);
         }
 
         public Task<Trade.FXResponse> GetConsolidatePeriodLiquidationRecord(string sClientCode, DateTime sDateFrom, DateTime sDateTo)
@@ -133,28 +133,28 @@ namespace velveVan
 		/// receives plain codes, not the wrapper objects. nSourceOrderType defaults to the Android
 		/// source code when a caller omits it.
 		/// </summary>
-		public Task<Trade.FXResponse> OpenMarketOrder(string sProductName, decimal nSize, Trade.OrderSide nSide, string sClientCode, string sRefID, int nBatchID, decimal? numPrice, decimal? numLimitPrice, decimal? numStopPrice, DateTime? dtActivated, decimal? numUpperBarrier, decimal? numLowerBarrier, int nPriceDev, Trade.PriceType nPriceType, int nLimitSettleType, bool blockUntilOrderUpdate = false, int nSourceOrderType = (int)Trade.SourceOrderType.Android, string sRemark = null)
+		public Task<Trade.FXResponse> OpenMarketOrder(string sProductName, decimal nSize, Trade.OrderSide nSide, string sClientCode, string sRefID, int nBatchID, decimal? numPrice, decimal? numLimitPrice, decimal? numStopPrice, DateTime? dtActivated, decimal? numUpperBarrier, decimal? numLowerBarrier, int nPriceDev, Trade.PriceType nPriceType, int nLimitSettleType, bool blockUntilOrderUpdate = false, int nSourceOrderType = Trade.SourceType.LANVIBEX, string sRemark = null)
 		{
 				return m_reqMgr.OpenMarketOrder(sProductName, nSize, nSide.Type, sClientCode, sRefID, nBatchID, numPrice, numLimitPrice, numStopPrice, dtActivated, numUpperBarrier, numLowerBarrier, nPriceDev, nPriceType.Type, nLimitSettleType, blockUntilOrderUpdate, nSourceOrderType, sRemark);
 		}
 
-        public Task<Trade.FXResponse> CloseMarketOrder(belriNo.FXOrderOpen openOrder, decimal nSize, decimal? numPrice, string sRefID, int nPriceDev, Trade.PriceType nPriceType, bool blockUntilOrderUpdate = false, int nSourceOrderType = (int)Trade.SourceOrderType.Android, string sRemark = null)
+        public Task<Trade.FXResponse> CloseMarketOrder(belriNo.FXOrderOpen openOrder, decimal nSize, decimal? numPrice, string sRefID, int nPriceDev, Trade.PriceType nPriceType, bool blockUntilOrderUpdate = false, int nSourceOrderType = Trade.SourceType.LANVIBEX, string sRemark = null)
         {
-            return m_reqMgr.CloseMarketOrder(openOrder, nSize, numPrice, sRefID, nPriceDev, nPriceType.Type, blockUntilOrderUpdate, nSourceOrderType, sRemark);
+            return m_reqMgr.SettleMarketOrder(openOrder, nSize, numPrice, sRefID, nPriceDev, nPriceType.Type, blockUntilOrderUpdate, nSourceOrderType, sRemark);
         }
 
         /// <summary>
         /// The limit/stop IDs and reduce-to sizes are strings passed through as given. Any pairing
         /// between their entries is left to the manager.
         /// </summary>
-        public Task<Trade.FXResponse> CloseMarketOrder(belriNo.FXOrderConsolidate consolidateOrder, decimal nSize, decimal? numPrice, bool? bLimitStopCancel, string sLimitStopIDs, string sReduceToSizes, string sRefID, int nPriceDev, Trade.PriceType nPriceType, bool blockUntilOrderUpdate = false, int nSourceOrderType = (int)Trade.SourceOrderType.Android, string sRemark = null)
+        public Task<Trade.FXResponse> CloseMarketOrder(belriNo.FXOrderConsolidate consolidateOrder, decimal nSize, decimal? numPrice, bool? bLimitStopCancel, string sLimitStopIDs, string sReduceToSizes, string sRefID, int nPriceDev, Trade.PriceType nPriceType, bool blockUntilOrderUpdate = false, int nSourceOrderType = Trade.SourceType.LANVIBEX, string sRemark = null)
         {
-            return m_reqMgr.CloseMarketOrder(consolidateOrder, nSize, numPrice, bLimitStopCancel, sLimitStopIDs, sReduceToSizes, sRefID, nPriceDev, nPriceType.Type, blockUntilOrderUpdate, nSourceOrderType, sRemark);
+            return m_reqMgr.SettleConsolidateOrder(consolidateOrder, nSize, numPrice, bLimitStopCancel, sLimitStopIDs, sReduceToSizes, sRefID, nPriceDev, nPriceType.Type, blockUntilOrderUpdate, nSourceOrderType, sRemark);
         }
 
         public Task<List<Trade.FXResponse>> CombineSettleMarketOrder(string nIDs, string sClientCode, int nMarketCode, int nSide, string sSettleSizes, decimal? numSettlePrice, string sLimitStopCancels, string sReduceIDs, string sLimitStopIDs, string sReduceToSizes, int nMaxDevRange, int nPriceType)
         {
-            return m_reqMgr.CombineSettleMarketOrder(nIDs, sClientCode, nMarketCode, nSide, sSettleSizes, numSettlePrice, sLimitStopCancels, sReduceIDs, sLimitStopIDs, sReduceToSizes, nMaxDevRange, nPriceType);
+            return m_reqMgr.SettleMarketOrder(nIDs, sClientCode, nMarketCode, nSide, sSettleSizes, numSettlePrice, sLimitStopCancels, sReduceIDs, sLimitStopIDs, sReduceToSizes, nMaxDevRange, nPriceType, false);
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace velveVan
         {
             // The quote flag is fixed to false. A command built through this facade is never a
             // quote-only request.
-            return m_reqMgr.CreateCombineSettleMarketOrderCommand(nIDs, sClientCode, nMarketCode, nSide, sSettleSizes, numSettlePrice, sLimitStopCancels, sReduceIDs, sLimitStopIDs, sReduceToSizes, nBatchID, nMaxDevRange, nPriceType, bQuote:false);
+            return m_reqMgr.CreateCombineSettleMarketOrderCommand(nIDs, sClientCode, nMarketCode, nSide, sSettleSizes, numSettlePrice, sLimitStopCancels, sReduceIDs, sLimitStopIDs, sReduceToSizes, nBatchID, nMaxDevRange, nPriceType, false);
         }
 
         /// <summary>
@@ -176,27 +176,27 @@ namespace velveVan
                                 decimal? numSettleAskPrice, string nIDs, string sSettleSizes, string sLimitStopCancels,
                                 string sAllLimitStopIDs, string sAllReduceToSizes)
         {
-            return m_reqMgr.HedgeSettleOrder(sClientCode, nMarketCode, numSettleBidPrice, numSettleAskPrice, nIDs, sSettleSizes, sLimitStopCancels, sAllLimitStopIDs, sAllReduceToSizes);
+            return m_reqMgr.LimitOrderSettingAsync(sClientCode, nMarketCode, numSettleBidPrice, numSettleAskPrice, nIDs, sSettleSizes, sLimitStopCancels, sAllLimitStopIDs, sAllReduceToSizes, false, Trade.SourceType.LANVIBEX, null);
         }
 
         public Task<Trade.FXResponse> GetTradingHistoryRecord(DateTime dtDateFrom, DateTime dtDateTo)
         {
-            return m_reqMgr.GetTradingHistoryRecord(dtDateFrom, dtDateTo);
+            return m_reqMgr.GetHistoricalTradingLog(dtDateFrom, dtDateTo);
         }
 
         public Task<Trade.FXResponse> GetTradingHistoryRecordByNID(string sClientCode, int nBranchCode, long nID)
         {
-            return m_reqMgr.GetTradingHistoryRecordByNID(sClientCode, nBranchCode, nID);
+            return m_reqMgr.GetHistoricalTradingLogQ(sClientCode, nBranchCode, nID);
         }
 
 		public Task<Trade.FXResponse> GetLimitOpenRecord()
 		{
-			return m_reqMgr.GetLimitOpenRecord();
+			return m_reqMgr.QueryLimitOrderInformationAsync();
 		}
 
 		public Task<Trade.FXResponse> GetLimitSettleRecord()
 		{
-			return m_reqMgr.GetLimitSettleRecord();
+			return m_reqMgr.GetPriceLimitSettle();
 		}
 
 		public Task<Trade.FXResponse> GetLimitOpenLog(DateTime dtDateFrom, DateTime dtDateTo)
@@ -206,7 +206,7 @@ namespace velveVan
 
 		public Task<Trade.FXResponse> GetLimitSettleLog(DateTime dtDateFrom, DateTime dtDateTo)
 		{
-			return m_reqMgr.GetLimitSettleLog(dtDateFrom, dtDateTo);
+			return m_reqMgr.GetLimitOrderSettleHistory(dtDateFrom, dtDateTo);
 		}
 
         public Task<Trade.FXResponse> GetForexProductList(DateTime dtDateAdded)
@@ -221,12 +221,12 @@ namespace velveVan
 
         public Task<Trade.FXResponse> GetConsolidateOrderList()
         {
-            return m_reqMgr.GetConsolidateOrderList();
+            return m_reqMgr.RetrieveConsolidateOrder();
         }
 
         public Task<Trade.FXResponse> GetConsolidateHistoricalOrderList(DateTime dtDateFrom, DateTime dtDateTo)
         {
-            return m_reqMgr.GetConsolidateHistoricalOrderList(dtDateFrom, dtDateTo);
+            return m_reqMgr.RetrieveConsolidateHistorical(dtDateFrom, dtDateTo);
         }
 
         /// <summary>
@@ -243,10 +243,10 @@ namespace velveVan
 				decimal? numUpperBarrier, decimal? numLowerBarrier, 
 				string sReference = null, 
 				bool blockUntilOrderUpdate = false
-                , int nSourceOrderType = (int)Trade.SourceOrderType.Android
+                , int nSourceOrderType = Trade.SourceType.LANVIBEX
                 ,string sRemark = null)
 		{
-            	return m_reqMgr.SetLimitOpen(
+            	return m_reqMgr.OpenLimitWithSLTP(
 				sClientCode, 
 				sProductName, nSide.Type, 
 				nSize.Value,  nOrderType.Value,
@@ -300,7 +300,7 @@ namespace velveVan
 
         public Task<Trade.FXResponse> CancelLimitOpen(belriNo.FXOrderConsolidate consolidate, bool blockUntilOrderUpdate = false)
         {
-            return m_reqMgr.CancelLimitOpen(consolidate, blockUntilOrderUpdate);
+            return m_reqMgr.CancelLimit(consolidate, blockUntilOrderUpdate);
         }
 
         /// <summary>
@@ -311,7 +311,7 @@ namespace velveVan
                                                 decimal? numLimitPrice, decimal? numStopPrice, DateTime? dtActivated = null, 
                                                 decimal? nUpperBarrier = null, decimal? nLowerBarrier = null, 
                                                 bool blockUntilOrdersUpdate = false,
-                                                string sReference = null, int nSourceOrderType = (int)Trade.SourceOrderType.Android, string sRemark = null)
+                                                string sReference = null, int nSourceOrderType = Trade.SourceType.LANVIBEX, string sRemark = null)
         {
             return m_reqMgr.SetLimitSettle(order, nSize, nOrderType.Value, numLimitPrice, numStopPrice, dtActivated, nUpperBarrier, nLowerBarrier, blockUntilOrdersUpdate, 
                                             sReference, nSourceOrderType, sRemark);
@@ -324,7 +324,7 @@ namespace velveVan
                                                 decimal? numLimitPrice, decimal? numStopPrice, DateTime? dtActivated = null, 
                                                 decimal? nUpperBarrier = null, decimal? nLowerBarrier = null, 
                                                 bool blockUntilOrderUpdate = false,
-                                                string sReference = null, int nSourceOrderType = (int)Trade.SourceOrderType.Android, string sRemark = null)
+                                                string sReference = null, int nSourceOrderType = Trade.SourceType.LANVIBEX, string sRemark = null)
         {
             return m_reqMgr.SetLimitSettle(order, nSize, nOrderType.Value, numLimitPrice, numStopPrice, dtActivated, nUpperBarrier, nLowerBarrier, blockUntilOrderUpdate, 
                                             sReference, nSourceOrderType, sRemark);
@@ -334,7 +334,7 @@ namespace velveVan
         {
             // Always passes false for block-until-update. Only the consolidated overload lets the
             // caller wait.
-            return m_reqMgr.CancelLimitSettle(order, false);
+            return m_reqMgr.CancelLimitStop(order, false);
         }
 
         public Task<Trade.FXResponse> CancelLimitSettle(belriNo.FXOrderConsolidate order, bool blockUntilOrderUpdate = false)
@@ -343,13 +343,13 @@ namespace velveVan
         }
 
         public Task<Trade.FXResponse> AmendLimitSettle(belriNo.FXLimitOrderSettle order, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrdersUpdat = false,
-                                                       string sReferenc = null, int nSourceOrderTyp = (int)Trade.SourceOrderType.Android, string sRemark = null)
+                                                       string sReferenc = null, int nSourceOrderTyp = Trade.SourceType.LANVIBEX, string sRemark = null)
         {
             return m_reqMgr.AmendLimitSettle(order, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrdersUpdat, sReferenc, nSourceOrderTyp, sRemark);
         }
 
         public Task<Trade.FXResponse> AmendLimitSettle(belriNo.FXOrderConsolidate order, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrderUpdate = false,
-                                                       string sReference = null, int nSourceOrderType = (int)Trade.SourceOrderType.Android, string sRemark = null)
+                                                       string sReference = null, int nSourceOrderType = Trade.SourceType.LANVIBEX, string sRemark = null)
         {
             return m_reqMgr.AmendLimitSettle(order, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrderUpdate, sReference, nSourceOrderType, sRemark);
         }
@@ -358,7 +358,7 @@ namespace velveVan
         {
             // Always requests the non-async form of activation. GetActivateClientCommand builds
             // the command without sending it, for use in dictionary requests.
-            return m_reqMgr.ActivateClient(sClientCode, sPassword, isAsync:false);
+            return m_reqMgr.LoginClientR(sClientCode, sPassword, false);
         }
         public belriNo.CommandBuilder GetActivateClientCommand(string sClientCode, string sPassword)
         {
@@ -367,14 +367,14 @@ namespace velveVan
 
         public Task<Trade.FXResponse> GetAllClientInfoList()
         {
-            return m_reqMgr.GetAllClientInfoList();
+            return m_reqMgr.GetClientListWithEffMargin();
         }
 
         public Task<Trade.FXResponse> DeactivateClient(string sClientCode)
         {
             // Always requests the non-async form of deactivation. The command form below is meant
             // for ActivateDeactivateDictRequest.
-            return m_reqMgr.DeactivateClient(sClientCode, isAsync: false);
+            return m_reqMgr.ClientLogout(sClientCode);
         }
         public belriNo.CommandBuilder GetDeactivateClientCommand(string sClientCode)
         {
@@ -398,7 +398,7 @@ namespace velveVan
 
 		public Task AuthUser()
 		{
-			return m_reqMgr.AuthUser ();
+			return m_reqMgr.ReAuthUser();
 		}
 
         public void StartClientUpdateListener()
@@ -466,7 +466,7 @@ namespace velveVan
 
 		public Task<velveVan.Trade.FXResponse> LoginUserByAutoSwitch(string sAccountType)
 		{
-			return m_reqMgr.LoginUserByAutoSwitch(sAccountType);
+			return m_reqMgr.SwitchAccountServer(sAccountType);
 		}
 
         public Task<Trade.FXResponse> VerifyUserOTP(string sLoginID,
@@ -492,7 +492,7 @@ namespace velveVan
 
         public Task<teldaRex.Rec.NResultSet> GetInternalTransferLink(string sClientCode, int nBranchCode)
         {
-            return m_reqMgr.GetInternalTransfer(sClientCode, nBranchCode);
+            return m_reqMgr.CheckInternalTransfer(m_reqMgr.ControlManager.UserInfo.bAgent, sClientCode, nBranchCode);
         }
 
         /// <summary>
@@ -652,7 +652,7 @@ namespace velveVan
                         int? nPlanID, int? nStrategy,
                 int nMarketCode, int nOptionType, int nBranchCode)
         {
-            return m_reqMgr.GetOptionPlanReturnByTimeSpan(nPlanID, nStrategy, nMarketCode, nOptionType, nBranchCode);
+            return m_reqMgr.GetOptionPlan(nPlanID, nStrategy, nMarketCode, nOptionType, nBranchCode);
         }
 
         /// <summary>
@@ -693,7 +693,7 @@ namespace velveVan
         public Task<teldaRex.Rec.NResultSet> GetOptionPlanList(
                     int nMarketCode, int nOptionType, string sClientCode)
         {
-            return m_reqMgr.GetOptionPlanList(nMarketCode, nOptionType, sClientCode);
+            return m_reqMgr.GetOptionList(nMarketCode, nOptionType, sClientCode);
         }
 
 
@@ -797,7 +797,7 @@ namespace velveVan
         public async Task<teldaRex.Rec.NResultSet> GetOptionSettlePricing(belriNo.FXOrderConsolidate order, 
             decimal numSettleSize, decimal? numMarketBid, decimal? numMarketAsk)
         {
-            return await m_reqMgr.GetOptionSettlePricing(order.nBranchCode.Value, order.sClientCode, order.nID.Value,
+            return await m_reqMgr.SetOptionSettlePricing(order.nBranchCode.Value, order.sClientCode, order.nID.Value,
             numSettleSize, numMarketBid, numMarketAsk);
         }
 
@@ -835,7 +835,7 @@ namespace velveVan
 		}
 		public async Task<Dictionary<string, List<Trade.FXResponse>>> CombineSettleDictRequest(Dictionary<string, belriNo.CommandBuilder> dict)
 		{
-			var dictObj = await m_reqMgr.CombineSettleDictRequest(dict);
+			var dictObj = await m_reqMgr.SNG_ExtImSellBack(dict);
 			return dictObj;
 		}
 

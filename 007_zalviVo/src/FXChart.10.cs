@@ -36,7 +36,7 @@ namespace zalviVo
                 // since main chart can only release after form close, so only reset, not delete
                 FXChartDetail chartDetail = GetChartDetailByIdentifier(strKey);
                 if (chartDetail != null)
-                    chartDetail.ResetSeries(false);
+                    chartDetail.RemoveAllSeries(false);
             }
         }
 
@@ -109,12 +109,12 @@ namespace zalviVo
             if (numNewPrice > numOldPrice)
             {
                 lblLatestPrice.BackColor = lblLatestTime.BackColor = colorUp;
-                lblLatestPrice.ForeColor = lblLatestTime.ForeColor = Theme["CrossHairForeColorLight"];
+                lblLatestPrice.ForeColor = lblLatestTime.ForeColor = FXChartStyle.ColorForKey(Theme, "CrossHairForeColorLight");
             }
             else if (numNewPrice < numOldPrice)
             {
                 lblLatestPrice.BackColor = lblLatestTime.BackColor = colorDown;
-                lblLatestPrice.ForeColor = lblLatestTime.ForeColor = Theme["CrossHairForeColorLight"];
+                lblLatestPrice.ForeColor = lblLatestTime.ForeColor = FXChartStyle.ColorForKey(Theme, "CrossHairForeColorLight");
             }
             else
             {
@@ -124,7 +124,7 @@ namespace zalviVo
                     return;
 
                 lblLatestPrice.BackColor = lblLatestTime.BackColor = colorUnchange;
-                lblLatestPrice.ForeColor = lblLatestTime.ForeColor = Theme["CrossHairForeColorDark"];
+                lblLatestPrice.ForeColor = lblLatestTime.ForeColor = FXChartStyle.ColorForKey(Theme, "CrossHairForeColorDark");
             }
         }
 
@@ -147,15 +147,15 @@ namespace zalviVo
         {
             // MaxValue and MinValue here mean the axis view has no range yet, so there is no pixel
             // position to place the label at.
-            if (GetMainChartDetail().ChartSeries.ChartArea.AxisY.ScaleView.ViewMinimum == double.MaxValue
-                    || GetMainChartDetail().ChartSeries.ChartArea.AxisX.ScaleView.ViewMaximum == double.MinValue)
+            if (GetMainChartDetail().ChartArea.AxisY.ScaleView.ViewMinimum == double.MaxValue
+                    || GetMainChartDetail().ChartArea.AxisX.ScaleView.ViewMaximum == double.MinValue)
                 return;
 
             lblLatestPrice.Visible = true;
 
             try
             {
-                Axis axisY = GetMainChartDetail().ChartSeries.ChartArea.AxisY;
+                Axis axisY = GetMainChartDetail().ChartArea.AxisY;
 
                 Rectangle chartAreaBound = ChartAreaBound();
                 // The label is vertically centred on the latest bid's Y position and sits just
@@ -168,7 +168,7 @@ namespace zalviVo
             catch (Exception ex)
             {
                 lblLatestPrice.Visible = false;
-                ex.EventLogErrorMessage("Error when updating latest price label!!!");
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when updating latest price label!!!", ex);
             }
         }
 
@@ -186,8 +186,8 @@ namespace zalviVo
         {
             // The Y range check uses the last chart detail and the X position uses the main
             // chart's axis.
-            Axis axisY = GetLastChartDetail().ChartSeries.ChartArea.AxisY;
-            Axis axisX = GetMainChartDetail().ChartSeries.ChartArea.AxisX;
+            Axis axisY = GetLastChartDetail().ChartArea.AxisY;
+            Axis axisX = GetMainChartDetail().ChartArea.AxisX;
             if (axisY.ScaleView.ViewMinimum == double.MaxValue || axisX.ScaleView.ViewMaximum == double.MinValue)
                 return;
 
@@ -222,7 +222,7 @@ namespace zalviVo
             catch (Exception ex)
             {
                 lblLatestTime.Visible = false;
-                ex.EventLogErrorMessage("Error when updating latest time label!!!");
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when updating latest time label!!!", ex);
             }
         }
 
@@ -241,7 +241,7 @@ namespace zalviVo
             }
             catch (Exception ex)
             {
-                ex.EventLogErrorMessage("Error when resetting chart area!!!");
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when resetting chart area!!!", ex);
             }
         }
     }

@@ -160,7 +160,7 @@ namespace zalviVo
                         catch (Exception e)
                         {
                             result = false;
-                            logger.Log(EventLogLevel.ERROR, "Error when initing chart height setting!!!", e);
+                            Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when initing chart height setting!!!", e);
                         }
                     }
                 }

@@ -6,10 +6,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 using zalviVo.ChartDetail;
 using zalviVo.Drawing;
 using jaldaNia;
-using briraRaUtil.Class;
 using System.ComponentModel;
-using briraRaUtil.Enum;
-using briraRaUtil.Class.Chart;
 using zalviVo.Data;
 
 namespace zalviVo
@@ -26,7 +23,7 @@ namespace zalviVo
             {
                 // Measures sample text in the last area's x-axis title font to estimate the height
                 // the axis labels take below the plot.
-                var sizestr = "test".GetSize(chartContainer.ChartAreas.Last().AxisX.TitleFont);
+                var sizestr = TextRenderer.MeasureText("test", chartContainer.ChartAreas.Last().AxisX.TitleFont);
 
                 // Only the last area shows the x-axis, so only it reserves this band: text height,
                 // 20 px padding and the tick mark length.
@@ -39,16 +36,16 @@ namespace zalviVo
             // reuse the width computed from its price label.
             foreach (FXChartDetail fxChartDetail in dictChartDetails.Values)
             {
-                fxChartDetail.UpdateLayout();
+                fxChartDetail.UpdatePlotArea();
 
-                if (fxChartDetail.Identifier == FXChartConst.MAIN_CHART && fxChartDetail.ChartArea.AxisY2.Maximum > 0.0)
+                if (fxChartDetail.chartIdentifier == FXChartConst.MAIN_CHART && fxChartDetail.ChartArea.AxisY2.Maximum > 0.0)
                 {
                     fxChartDetail.ChartArea.AxisY2.PositionToValue(0.0);
                     double lastPrice = fxChartDetail.ChartArea.AxisY2.PositionToValue(0.0);
 
                     string text = lastPrice.ToString("n" + decimalPlace);
                     Font font = new Font("Arial", (float)fxChartDetail.ChartArea.AxisY2.LabelAutoFitMaxFontSize);
-                    Size size3 = text.GetSize(font);
+                    Size size3 = TextRenderer.MeasureText(text, font);
 
                     Size size2 = chartContainer.Size;
                     int num2 = size2.Width - size3.Width;
@@ -89,9 +86,8 @@ namespace zalviVo
             {
                 foreach (var d in dictChartDetails.Values)
                 {
-                    // Each detail gets its own copy of the data source, so redrawing one detail
-                    // works on separate data from the others.
-                    d.ReDrawSeries(ChartAreaBound(), DataSource.Copy());
+                    // Each detail's date labels and lines follow the new plot bounds.
+                    d.UpdateXAxis(ChartAreaBound(), DataSource.Count);
                 }
             }
 
@@ -101,7 +97,7 @@ namespace zalviVo
 
             // Runs after every inner plot position is set, so the draw layer gets the final
             // bounds.
-            drawLayer.ChartAreaBound = ChartAreaBound();
+            drawLayer.UpdateCrossHairBoundary(ChartAreaBound());
         }
 
         private void UpdateToTickChart(bool isTick)
@@ -110,10 +106,10 @@ namespace zalviVo
 
             // In tick mode only the line view is possible, so the candle, OHLC and line buttons
             // are disabled and the line button is shown as on.
-            this.btnCandle.Enable = !this.IsTick;
-            this.btnOHLC.Enable = !this.IsTick;
-            this.btnLine.IsOn = this.IsTick;
-            this.btnLine.Enable = !this.IsTick;
+            this.btnCandle.Enabled = !this.IsTick;
+            this.btnOHLC.Enabled = !this.IsTick;
+            this.btnLine.Selected = this.IsTick;
+            this.btnLine.Enabled = !this.IsTick;
         }
 
 
@@ -156,8 +152,8 @@ namespace zalviVo
             }
 
             mainChartDetail.UpdateChartType(chartType, shouldAddNewSeries);
-            mainChartDetail.InitChartDetail(this.DataSource, this.XField, this.DataSource, this.YFields);
-            mainChartDetail.RefreshChart();
+            mainChartDetail.UpdateDataBindXY(this.DataSource, this.XField, this.DataSource, this.YFields);
+            mainChartDetail.UpdateSeries();
 
             // A hit test at the origin makes the chart process its updated layout.
             this.chartContainer.HitTest(0, 0);
@@ -269,9 +265,9 @@ namespace zalviVo
             FXChartDetail lastChart = this.dictChartDetails[(from ca in this.chartContainer.ChartAreas
                                                              select ca.Name).Last<string>()];
 
-            string ci = lastChart.ChartAreaIdentifier;
+            string ci = lastChart.chartIdentifier;
 
-            lastChart.RaiseChartDidClose(false);
+            lastChart.RemoveAllSeries(false);
 
             // The es callback is told the identifier of the closed panel, but only when it is
             // non-empty.

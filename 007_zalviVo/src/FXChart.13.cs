@@ -8,9 +8,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;
-using zalviVo.Extensions;
 
-using zalviVo.ChartData.Common;
 
 using zalviVo.Drawing;
 using jaldaNia;
@@ -35,11 +33,11 @@ namespace zalviVo
             // enumerated again after it has been changed.
             foreach (FXChartDetail chartDetail in dictChartDetails.Values)
             {
-                if (chartDetail.identifier.Equals(identifier))
+                if (chartDetail.chartIdentifier.Equals(identifier))
                 {
                     chartContainer.ChartAreas.Remove(chartDetail.ChartArea);
                     dictChartDetails.Remove(identifier);
-                    drawLayer.RemoveAllDrawingElement(chartDetail);
+                    drawLayer.RemoveLegend(chartDetail);
 
                     //移除屬於此圖表的繪圖
                     int drawingIndex = 0;
@@ -57,7 +55,7 @@ namespace zalviVo
                             if (String.Equals(drawing.ChartIdentifier, identifier))
                             {
                                 if (selectedChartDrawing != null &&
-                                    String.Equals(selectedChartDrawing.ID, drawing.ID))
+                                    String.Equals(selectedChartDrawing.DrawingIdentifier, drawing.DrawingIdentifier))
                                 {
                                     selectedChartDrawing = null;
                                 }
@@ -116,16 +114,16 @@ namespace zalviVo
             }
             // "MainChart" sorts before the "SubChart" names, so it stays first and position 0
             // lines up with the main pane.
-            listChartDetail = listChartDetail.OrderBy(m => m.identifier).ToList();
+            listChartDetail = listChartDetail.OrderBy(m => m.chartIdentifier).ToList();
 
             // Every sub pane is taken out of the dictionary and its drawing elements are cleared.
             // Each is then added back under a key that matches its new position.
             foreach (FXChartDetail chartDetail in listChartDetail)
             {
-                if (chartDetail.identifier != "MainChart")
+                if (chartDetail.chartIdentifier != "MainChart")
                 {
-                    dictChartDetails.Remove(chartDetail.identifier);
-                    drawLayer.RemoveAllDrawingElement(chartDetail);
+                    dictChartDetails.Remove(chartDetail.chartIdentifier);
+                    drawLayer.RemoveLegend(chartDetail);
                 }
             }
 
@@ -137,7 +135,7 @@ namespace zalviVo
             foreach (FXChartDetail cd in listChartDetail)
             {
                 lName = "MainChart";
-                oldName = cd.identifier;
+                oldName = cd.chartIdentifier;
                 if (chartIndex > 0)
                 {
                     lName = "SubChart" + chartIndex;
@@ -145,13 +143,12 @@ namespace zalviVo
 
                 // The main pane keeps its key. The others become SubChart1, SubChart2, and so on,
                 // with no gaps. The drawings tied to each old name are moved to the new one.
-                if (cd.identifier != "MainChart")
+                if (cd.chartIdentifier != "MainChart")
                 {
-                    cd.identifier = lName;
+                    cd.UpdateChartIdentifier(lName);
                     dictChartDetails.Add(lName, cd);
                     valueDetails = dictChartDetails[lName];
-                    valueDetails.UpdateChartAreaName();
-                    UpdateDrawingChartIdentifier(oldName, valueDetails.identifier);
+                    UpdateDrawingChartIdentifier(oldName, valueDetails.chartIdentifier);
                 }
                 chartIndex++;
             }
@@ -311,7 +308,7 @@ namespace zalviVo
             if (chartDetail != null)
             {
                 // Returns false when the pane does not exist or when no line carries the tag.
-                removed = chartDetail.RemoveStripLinesByTag(tag);
+                removed = chartDetail.RemoveStripLineFromYAxis(tag);
             }
             return removed;
         }
@@ -321,7 +318,7 @@ namespace zalviVo
             FXChartDetail chartDetail = this.GetChartDetailByIdentifier(chartIdentifier);
             if (chartDetail != null)
             {
-                chartDetail.RemoveCustomLines();
+                chartDetail.RemoveAllStripLineFromYAxis();
             }
         }
         #endregion

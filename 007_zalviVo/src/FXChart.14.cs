@@ -8,7 +8,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 using System.ComponentModel;
 
 using jaldaNia;
-using zalviVo.ChartData;
 using zalviVo.ChartDetail;
 using zalviVo.Drawing;
 using zalviVo.ChartDrawing;
@@ -29,7 +28,7 @@ namespace zalviVo
 
             if (decodeMainChartDetail != null)
             {
-                price = getPriceByPointOnChart(decodeMainChartDetail, point.Y);
+                price = decodeMainChartDetail.YValueAt(point.Y);
             }
 
             return price;
@@ -40,8 +39,8 @@ namespace zalviVo
         {
             // The series are moved first and the area series second, so the area series ends up
             // drawn on top.
-            moveSeriesToForeGround(GetMainChartDetail());
-            moveAreaSeriesToForeGround(GetMainChartDetail());
+            GetMainChartDetail().BringMainSeriesToFront();
+            GetMainChartDetail().BringMainLegendToTop();
         }
 
         //获取日期（格林威治标准时间）所在主图的坐标（NaN代表不处在主图内）
@@ -58,16 +57,16 @@ namespace zalviVo
                 // logged and also give null.
                 if ((cd != null) && (chart_name != null))
                 {
-                    longDate = getChartDateTimeFromTime(cd, date);
-                    intLocationX = getLocationXFromOriginOfMainChart(cd, longDate);
-                    point = getPointFromPriceOnChart(cd, intLocationX, price);
+                    longDate = cd.DateTimeTransTimestamp(date);
+                    intLocationX = cd.FindXIndexForTimestamp(longDate);
+                    point = cd.PixelPointAt(intLocationX, price);
 
                     drawingPoint = new FXChartDrawingPoint(point, intLocationX, longDate, price, chart_name);
                 }
             }
             catch (Exception e)
             {
-                eventLogWrite(EventLogLevel.Error, "Error when converting date time to chart point!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when converting date time to chart point!!!", e);
             }
 
             return drawingPoint;
@@ -123,10 +122,10 @@ namespace zalviVo
 
                 // The location is set before the objects are added to drawLayer, using the same
                 // date and price.
-                indexPicture.setLocation(date, price);
+                indexPicture.TradeInfomation(date, price);
                 // If there is no main chart detail, null is passed on here, and any exception that
                 // follows is caught below, so the method returns false.
-                indexPicture.addDrawingObjs(drawLayer, date, price, decodeMainChartDetail);
+                indexPicture.DrawPicture(drawLayer, date, price, decodeMainChartDetail);
 
                 lock (lockObj)
                 {
@@ -144,7 +143,7 @@ namespace zalviVo
             }
             catch (Exception e)
             {
-                eventLogWrite(EventLogLevel.Error, "Error when adding index picture!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when adding index picture!!!", e);
             }
 
             return isAdded;
@@ -167,12 +166,12 @@ namespace zalviVo
                 {
                     // When tradeName is null, Equals(null) is false for any non-null drawing
                     // object, so nothing is found and false is returned.
-                    if (drawing.getDrawingObj().Equals(tradeName))
+                    if (drawing.ObjectName.Equals(tradeName))
                     {
                         indexPicture = (FXChartDrawingPicture)drawing;
                         // The marker's objects come off the draw layer before the list swap, so a
                         // marker is never left drawn after it has left the list.
-                        drawing.removeDrawingObjs(drawLayer);
+                        drawing.RemoveDrawnLineOnDrawyLayer(drawLayer);
                         break;
                     }
                 }
@@ -193,7 +192,7 @@ namespace zalviVo
             }
             catch (Exception e)
             {
-                eventLogWrite(EventLogLevel.Error, "Error when removing index picture!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when removing index picture!!!", e);
             }
 
             return isRemoveFinished;
@@ -208,7 +207,7 @@ namespace zalviVo
             {
                 foreach (FXChartDrawing drawing in listChartDrawing)
                 {
-                    if (drawing.getDrawingObj().Equals(tradeName))
+                    if (drawing.ObjectName.Equals(tradeName))
                     {
                         isUpdateFinished = true;
                         // Breaking right after the remove keeps this loop off the list that
@@ -228,7 +227,7 @@ namespace zalviVo
             }
             catch (Exception e)
             {
-                eventLogWrite(EventLogLevel.Error, "Error when updating index picture!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when updating index picture!!!", e);
             }
 
             return isUpdateFinished;

@@ -28,7 +28,7 @@ namespace zalviVo
 
             foreach (FXChartDrawing objDrawing in this.listChartDrawing)
             {
-                if (objDrawing.GetGraphicName() == objectName)
+                if (objDrawing.GetObjectName() == objectName)
                     return objDrawing;
             }
             return null;
@@ -43,7 +43,7 @@ namespace zalviVo
         {
             // The index goes straight into the list, so a value outside 0..Count-1 throws
             // ArgumentOutOfRangeException.
-            return this.listChartDrawing[objectIndex].GetGraphicName();
+            return this.listChartDrawing[objectIndex].GetObjectName();
         }
 
         /// <summary>
@@ -69,11 +69,11 @@ namespace zalviVo
                 foreach (FXChartDrawing objDrawing in listChartDrawing)
                 {
                     // Drawings without a name can never match and are skipped.
-                    if (objDrawing.GetGraphicName() == null)
+                    if (objDrawing.GetObjectName() == null)
                     {
                         continue;
                     }
-                    else if (objDrawing.GetGraphicName() == objectName)
+                    else if (objDrawing.GetObjectName() == objectName)
                     {
                         this.RemoveDrawingDetails(objDrawing);
                         this.drawLayer.Invalidate();
@@ -94,7 +94,7 @@ namespace zalviVo
             {
                 // Errors are logged and not rethrown, so the caller sees false, or true if the
                 // removal finished before the failure.
-                this.LogEvent(EventLogLevel.Error, "Error when removing chart grahpic!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when removing chart grahpic!!!", ex);
             }
 
             return retVal;
@@ -147,7 +147,7 @@ namespace zalviVo
                 {
                     foreach (FXChartDrawing objDrawing in listChartDrawingTemp)
                     {
-                        if (((int)objDrawing.GetDrawingTool() == objectType) || (objectType == -1))
+                        if (((int)objDrawing.DrawingTool == objectType) || (objectType == -1))
                         {
                             this.RemoveDrawingDetails(objDrawing);                           
                         }
@@ -166,7 +166,7 @@ namespace zalviVo
                     {
                         // An unrecognised subWindow leaves sChart empty, so nothing matches unless
                         // a drawing's panel name is itself empty.
-                        if ((objDrawing.GetSubChartName() == sChart))
+                        if ((objDrawing.ChartIdentifier == sChart))
                         {
                             this.RemoveDrawingDetails(objDrawing);
                         }
@@ -183,7 +183,7 @@ namespace zalviVo
                     {
                         // -1 is treated as "any type" here, so with a valid panel only the panel
                         // filter applies.
-                        if ((objDrawing.GetSubChartName() == sChart) && (((int)objDrawing.GetDrawingTool() == objectType) || (objectType == -1)))
+                        if ((objDrawing.ChartIdentifier == sChart) && (((int)objDrawing.DrawingTool == objectType) || (objectType == -1)))
                         {
                             this.RemoveDrawingDetails(objDrawing);                            
                         }
@@ -204,7 +204,7 @@ namespace zalviVo
                 // On an exception the caller gets -1, even if some drawings were already removed
                 // before the failure.
                 retCode = -1;
-                this.LogEvent(EventLogLevel.Error, "Error when removing all chart grahpics!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when removing all chart grahpics!!!", ex);
             }
             // The redraw runs after the try block, so the layer repaints even when removal failed
             // partway.
@@ -256,11 +256,11 @@ namespace zalviVo
                     }
                     foreach (FXChartDrawing objDrawing in listChartDrawingTemp)
                     {
-                        if (objDrawing.GetGraphicName() == null)
+                        if (objDrawing.GetObjectName() == null)
                         {
                             continue;
                         }
-                        else if (!objDrawing.GetGraphicName().StartsWith(prefix))
+                        else if (!objDrawing.GetObjectName().StartsWith(prefix))
                         {
                             continue;
                         }
@@ -269,7 +269,7 @@ namespace zalviVo
                             // With objectType 0, any type matches. In this overload -1 means a
                             // specific type value and is not a wildcard, unlike in the overload
                             // above.
-                            if ((subWindow == -1) || (objDrawing.GetSubChartName() == sChart))
+                            if ((subWindow == -1) || (objDrawing.ChartIdentifier == sChart))
                             {
                                 this.RemoveDrawingDetails(objDrawing);
                             }
@@ -281,9 +281,9 @@ namespace zalviVo
                         else if (objectType != 0)
                         {
                             // subchart specified
-                            if ((subWindow != -1) && ((int)objDrawing.GetDrawingTool() == objectType))
+                            if ((subWindow != -1) && ((int)objDrawing.DrawingTool == objectType))
                             {
-                                if (objDrawing.GetSubChartName() == sChart)
+                                if (objDrawing.ChartIdentifier == sChart)
                                 {
                                     this.RemoveDrawingDetails(objDrawing);
                                 }
@@ -293,7 +293,7 @@ namespace zalviVo
                                 }
                             }
                             // no subchart specified
-                            else if ((subWindow == -1) && ((int)objDrawing.GetDrawingTool() == objectType))
+                            else if ((subWindow == -1) && ((int)objDrawing.DrawingTool == objectType))
                             {
                                 this.RemoveDrawingDetails(objDrawing);
                             }
@@ -314,7 +314,7 @@ namespace zalviVo
             catch (Exception ex)
             {
                 retCode = -1;
-                this.LogEvent(EventLogLevel.Error, "Error when removing all chart grahpics with prefix!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when removing all chart grahpics with prefix!!!", ex);
             }
             this.drawLayer.Invalidate();
             return retCode;
@@ -337,16 +337,16 @@ namespace zalviVo
                 List<FXChartDrawing> listChartDrawing = this.listChartDrawing;
                 foreach (FXChartDrawing objDrawing in listChartDrawing)
                 {
-                    if (objDrawing.GetGraphicName() == null)
+                    if (objDrawing.GetObjectName() == null)
                     {
                         continue;
                     }
-                    else if (objDrawing.GetGraphicName() != objectName)
+                    else if (objDrawing.GetObjectName() != objectName)
                     {
                         continue;
                     }
 
-                    subChartName = objDrawing.GetSubChartName();
+                    subChartName = objDrawing.ChartIdentifier;
                     // These literals are expected to match the strings that FXChartConst uses for
                     // the panels. If a panel name is unrecognised, the drawing is found but the
                     // method still returns -1.
@@ -375,7 +375,7 @@ namespace zalviVo
             catch (Exception ex)
             {
                 retVal = -1;
-                this.LogEvent(EventLogLevel.Error, "Error when finding chart grahpic!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when finding chart grahpic!!!", ex);
             }
 
             return retVal;
@@ -406,16 +406,16 @@ namespace zalviVo
                 List<FXChartDrawing> listChartDrawing = this.listChartDrawing;
                 foreach (FXChartDrawing objDrawing in listChartDrawing)
                 {
-                    if (objDrawing.GetGraphicName() == null)
+                    if (objDrawing.GetObjectName() == null)
                     {
                         continue;
                     }
-                    else if (objDrawing.GetGraphicName() == objectName)
+                    else if (objDrawing.GetObjectName() == objectName)
                     {
                         // The detail of the drawing's own panel is used, so the price is converted
                         // on that panel's axis.
-                        chartDetail = this.GetChartDetailByIdentifier((string)objDrawing.GetSubChartName());
-                        drawingTool = objDrawing.GetDrawingTool();
+                        chartDetail = this.GetChartDetailByIdentifier((string)objDrawing.ChartIdentifier);
+                        drawingTool = objDrawing.DrawingTool;
 
                         switch (drawingTool)
                         {
@@ -474,7 +474,7 @@ namespace zalviVo
                 // On an exception the result is DateTime.MinValue, the same as "not found", so
                 // callers cannot tell the two apart.
                 retValue = DateTime.MinValue;
-                this.LogEvent(EventLogLevel.Error, "Error when getting chart grahpic time by value!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic time by value!!!", ex);
             }
 
             return retValue;

@@ -56,7 +56,7 @@ namespace zalviVo
                     {
                         // A drawing belongs to a window when its Identifier begins with that
                         // window's name; drawings on other windows are skipped.
-                        if (drawing.Identifier.StartsWith(chartWindow) == false)
+                        if (drawing.ChartIdentifier.StartsWith(chartWindow) == false)
                             continue;
 
                         // Both None and any tool value not above zero count every drawing in the
@@ -71,7 +71,7 @@ namespace zalviVo
             }
             catch (Exception exc)
             {
-                ChartLogger.Log(EventLogLevel.Error, "Error when getting chart grahpic count with subwindow!!!", exc);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic count with subwindow!!!", exc);
             }
 
             return result;
@@ -106,7 +106,7 @@ namespace zalviVo
             }
             catch (Exception exc)
             {
-                ChartLogger.Log(EventLogLevel.Error, "Error when getting chart grahpic count!!!", exc);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic count!!!", exc);
             }
 
             return result;
@@ -123,7 +123,7 @@ namespace zalviVo
             }
             catch (Exception exc)
             {
-                ChartLogger.Log(EventLogLevel.Error, "Error when getting chart grahpic count with no parameter!!!", exc);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic count with no parameter!!!", exc);
             }
 
             return result;
@@ -162,7 +162,7 @@ namespace zalviVo
                         // matching drawing; the loop then exits after that drawing.
                         if (index == -1)
                         {
-                            chartDetail = GetChartDetailByIdentifier(drawing.Identifier);
+                            chartDetail = GetChartDetailByIdentifier(drawing.ChartIdentifier);
                             startTick = GetDateTimeTicks(chartDetail, time);
                             index = GetPointIndexByTime(chartDetail, startTick);
                             curDrawingTool = GetDrawingTool(drawing);
@@ -202,7 +202,7 @@ namespace zalviVo
             catch (Exception exc)
             {
                 result = double.NaN;
-                ChartLogger.Log(EventLogLevel.Error, "Error when getting chart grahpic value by time!!!", exc);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic value by time!!!", exc);
             }
 
             return result;
@@ -300,7 +300,7 @@ namespace zalviVo
             catch (Exception exc)
             {
                 result = double.NaN;
-                ChartLogger.Log(EventLogLevel.Error, "Error when getting chart grahpic double!!!", exc);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic double!!!", exc);
             }
 
             return result;
@@ -323,7 +323,7 @@ namespace zalviVo
             catch (Exception exc)
             {
                 var = double.NaN;
-                ChartLogger.Log(EventLogLevel.Error, "Error when getting chart grahpic double with var reference parameter!!!", exc);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic double with var reference parameter!!!", exc);
             }
 
             return result;
@@ -365,7 +365,7 @@ namespace zalviVo
 
                             // The target chart is taken from the anchor's own Identifier, so the
                             // point stays on the window it was drawn on.
-                            chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[pointIndex].Identifier);
+                            chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[pointIndex].ChartIdentifier);
                             tick = GetDateTimeTicks(chartDetail, time);
                             index = GetPointIndexByTime(chartDetail, tick);
 
@@ -374,7 +374,7 @@ namespace zalviVo
                             // index that was resolved.
                             p = RetrievePointCoord(chartDetail, index, price);
 
-                            movedPoint = new FXChartDrawingPoint(p, index, tick, price, drawing.SelectedPoint[pointIndex].Identifier);
+                            movedPoint = new FXChartDrawingPoint(p, index, tick, price, drawing.SelectedPoint[pointIndex].ChartIdentifier);
 
                             this.drawLayer.MoveGraphicPoint(drawing, movedPoint, chartDetail);
 
@@ -388,7 +388,7 @@ namespace zalviVo
             }
             catch (Exception exc)
             {
-                ChartLogger.Log(EventLogLevel.Error, "Error when moving chart grahpic!!!", exc);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when moving chart grahpic!!!", exc);
             }
 
             return result;

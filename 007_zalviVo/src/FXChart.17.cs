@@ -1,6 +1,6 @@
 namespace zalviVo
 {
-    using FXChartEnumEx;
+    using static zalviVo.FXChartEnumEx;
     using zalviVo.ChartDetail;
     using zalviVo.ChartDrawing;
     using zalviVo.Drawing;
@@ -33,7 +33,7 @@ namespace zalviVo
             }
             catch (Exception e)
             {
-                WriteEventLog(EventLogLevel.Error, "Error when getting chart grahpic integer with var reference parameter!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic integer with var reference parameter!!!", e);
             }
             return r;
         }
@@ -56,13 +56,13 @@ namespace zalviVo
             // drawing with that name decides the result.
             foreach (var draw in listChartDrawing)
             {
-                if (draw.Name == null || draw.Name != objectName)
+                if (draw.ObjectName == null || draw.ObjectName != objectName)
                     continue;
 
                 switch(propID)
                 {
                     case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_NAME://return the Object Name of the Chart Drawing.
-                        r = draw.Name;
+                        r = draw.ObjectName;
                         break;
 
                     case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_TOOLTIP://return the mouse over tooltip of the Chart Drawing.
@@ -129,7 +129,7 @@ namespace zalviVo
             }
             catch (Exception e)
             {
-                WriteEventLog(EventLogLevel.Error, "Error when getting chart grahpic string with stringVar reference parameter!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart grahpic string with stringVar reference parameter!!!", e);
             }
             return r;
         }
@@ -159,7 +159,7 @@ namespace zalviVo
                     case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE:
                         foreach (var draw in listChartDrawing)
                         {
-                            if (draw.Name == null || draw.Name != objectName)
+                            if (draw.ObjectName == null || draw.ObjectName != objectName)
                                 continue;
                             // Cycle lines are skipped. Their points cannot be set by price through
                             // this property.
@@ -173,10 +173,10 @@ namespace zalviVo
                             // moves.
                             draw.EditingPoint = propModifier;
                             tmp = draw.SelectedPoint[propModifier];//get original chart point
-                            detail = GetChartDetailByIdentifier(tmp.DetailIdentifier);
+                            detail = GetChartDetailByIdentifier(tmp.ChartIdentifier);
                             // propValue replaces the price slot of the point. Index, time and
                             // detail identifier are kept.
-                            tmp = new FXChartDrawingPoint(tmp.index, tmp.time, tmp.price, propValue, tmp.DetailIdentifier);//new chart point by changing double value
+                            tmp = new FXChartDrawingPoint(tmp.XValue, tmp.Timestamp, tmp.YValue, propValue, tmp.ChartIdentifier);//new chart point by changing double value
                             ConvertPointFromViewToDrawing(draw, drawLayer, tmp, detail);
                             ConvertPointFromDrawingToView(draw, detail);
                             ClearDrawingEditingPoint(draw);
@@ -191,7 +191,7 @@ namespace zalviVo
                     case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_LEVELVALUE://set modifier-specific Retracement Line and FanLine Text Suffix and its level value
                         foreach (var draw in listChartDrawing)
                         {
-                            if (draw.Name == null || draw.Name != objectName)
+                            if (draw.ObjectName == null || draw.ObjectName != objectName)
                                 continue;
                             if (propModifier < 0)
                                 continue;
@@ -246,7 +246,7 @@ namespace zalviVo
                     case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_ANGLE: //set the angle of the Trending Line by Angle.
                         foreach (var draw in listChartDrawing)
                         {
-                            if (draw.Name == null || draw.Name != objectName)
+                            if (draw.ObjectName == null || draw.ObjectName != objectName)
                                 continue;
                             if (draw.DrawingTool != DrawingTool.TrendLineByAngle)
                                 continue;
@@ -256,7 +256,7 @@ namespace zalviVo
                             {
                                 // The chart detail comes from point 1. A drawing with fewer than
                                 // two points throws here, and the catch below logs it.
-                                FXChartDetail chartDetail = GetChartDetailByIdentifier(draw.SelectedPoint[1].DetailIdentifier);
+                                FXChartDetail chartDetail = GetChartDetailByIdentifier(draw.SelectedPoint[1].ChartIdentifier);
 
                                 ModifyChartTrendLineByAngle((FXChartDrawingTrendLineByAngle)draw, propValue, drawLayer, chartDetail);
                                 r = true;
@@ -267,7 +267,7 @@ namespace zalviVo
             }
             catch (Exception e)
             {
-                WriteEventLog(EventLogLevel.Error, "Error when setting chart grahpic double with modifier!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when setting chart grahpic double with modifier!!!", e);
             }
 
             //update view
@@ -295,7 +295,7 @@ namespace zalviVo
                     case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE: //set the first price of the Chart Drawing
                         foreach (var draw in listChartDrawing)
                         {
-                            if (draw.Name == null || draw.Name != objectName)
+                            if (draw.ObjectName == null || draw.ObjectName != objectName)
                                 continue;
                             // Only these single-point tools accept an unindexed price. Any other
                             // tool, or any other property, returns false.
@@ -311,7 +311,7 @@ namespace zalviVo
                                 // Only the first point is replaced, keeping its index, time and
                                 // detail identifier. No repaint is requested here beyond
                                 // UpdateLineDrawing.
-                                draw.SelectedPoint[0] = (new FXChartDrawingPoint(p.index, p.time, p.price, propValue, p.DetailIdentifier));
+                                draw.SelectedPoint[0] = (new FXChartDrawingPoint(p.XValue, p.Timestamp, p.YValue, propValue, p.ChartIdentifier));
                                 UpdateLineDrawing();
                                 r = true;
                                 // Stops at the first matching drawing of a supported tool.
@@ -323,7 +323,7 @@ namespace zalviVo
             }
             catch (Exception e)
             {
-                WriteEventLog(EventLogLevel.Error, "Error when setting chart grahpic double!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when setting chart grahpic double!!!", e);
             }
             return r;
         }

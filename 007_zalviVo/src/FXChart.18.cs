@@ -19,8 +19,6 @@ namespace zalviVo
     /// </summary>
     public partial class FXChart : System.Windows.Forms.UserControl,INotifyPropertyChanged
     {
-        private FXDrawLayerControl drawLayer;     //UserControl for drawing management.
-        private List<FXChartDrawing> listChartDrawing;  //A list of drawing graphic objects.
 
         #region "  FXChart Graphic Object Set Function  "
 
@@ -63,7 +61,7 @@ namespace zalviVo
                 foreach (FXChartDrawing drawing in this.listChartDrawing)
                 {
                     //The graphic is found.
-                    if (drawing.name == objectName)
+                    if (drawing.ObjectName == objectName)
                     {
                         //Update the requested graphic propery.
                         switch (propID)
@@ -71,14 +69,14 @@ namespace zalviVo
                             //The requested property is to move an anchor point of the graphic to a new time.
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_TIME:
                                 //The horizontal line has no time anchor.
-                                if (drawing.tool == DrawingTool.HorizontalLine)
+                                if (drawing.DrawingTool == DrawingTool.HorizontalLine)
                                     break;
 
                                 // Valid anchor indices run from 0 to SelectedPoint.Count - 1. A
                                 // drawing with two anchors accepts only 0 and 1; anything else
                                 // skips the update and the method returns false.
                                 retIdx = drawing.SelectedPoint.Count;
-                                chartDetail = GetChartDetailByIdentifier(drawing.chartIdentifier);
+                                chartDetail = GetChartDetailByIdentifier(drawing.ChartIdentifier);
 
                                 if (propModifier >= retIdx || propModifier < 0)
                                     break;
@@ -88,11 +86,11 @@ namespace zalviVo
                                 // so only the time axis moves.
                                 DateTime time = new DateTime(propValue);
                                 long candleTime = chartDetail.GetCandleTime(time);      //Get the candle starting time for the requested time.
-                                int candleIdx = chartDetail.GetCandleIndex(candleTime); //Get the candle index corresponding to the candle time.
-                                double price = drawing.SelectedPoint[propModifier].price;
-                                Point p = chartDetail.GetPointFromCandle(candleIdx, price);   //Get the point corrsponding to the candle.
+                                int candleIdx = chartDetail.FindXIndexForTimestamp(candleTime); //Get the candle index corresponding to the candle time.
+                                double price = drawing.SelectedPoint[propModifier].YValue;
+                                Point p = chartDetail.PixelPointAt(candleIdx, price);   //Get the point corrsponding to the candle.
 
-                                point = new FXChartDrawingPoint(p, candleIdx, candleTime, price, drawing.chartIdentifier);
+                                point = new FXChartDrawingPoint(p, candleIdx, candleTime, price, drawing.ChartIdentifier);
 
                                 //Move the requested anchor point and anchor the graphic again.
                                 drawing.EditingPoint = propModifier;
@@ -112,7 +110,7 @@ namespace zalviVo
                             // Level colour, style and width apply only to retracement and fan
                             // drawings. Any other tool leaves resultSet false.
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELCOLOR:
-                                if (drawing.tool == DrawingTool.RetracementLine)
+                                if (drawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
                                     // The number of levels comes from the drawing's gap, so the
                                     // valid level indices are 0 up to that count minus one. The
@@ -131,7 +129,7 @@ namespace zalviVo
                                         resultSet = true;
                                     }
                                 }
-                                else if (drawing.tool == DrawingTool.FanLine)
+                                else if (drawing.DrawingTool == DrawingTool.FanLine)
                                 {
                                     retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingFanLine)drawing).gap);
 
@@ -144,7 +142,7 @@ namespace zalviVo
                                 }
                                 break;
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELSTYLE:
-                                if (drawing.tool == DrawingTool.RetracementLine)
+                                if (drawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
                                     retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingRetracement)drawing).gap);
 
@@ -158,7 +156,7 @@ namespace zalviVo
                                         resultSet = true;
                                     }
                                 }
-                                else if (drawing.tool == DrawingTool.FanLine)
+                                else if (drawing.DrawingTool == DrawingTool.FanLine)
                                 {
                                     retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingFanLine)drawing).gap);
 
@@ -171,7 +169,7 @@ namespace zalviVo
                                 }
                                 break;
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELWIDTH:
-                                if (drawing.tool == DrawingTool.RetracementLine)
+                                if (drawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
                                     retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingRetracement)drawing).gap);
 
@@ -186,7 +184,7 @@ namespace zalviVo
                                         resultSet = true;
                                     }
                                 }
-                                else if (drawing.tool == DrawingTool.FanLine)
+                                else if (drawing.DrawingTool == DrawingTool.FanLine)
                                 {
                                     retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingFanLine)drawing).gap);
 
@@ -206,7 +204,7 @@ namespace zalviVo
             }
             catch (System.Exception ge)
             {
-                this.Log(jaldaNia.EventLogLevel.FATAL, "Error when setting chart grahpic integer with modifier!!!", ge);
+                Lanvibex.Logger.Log(jaldaNia.EventLogLevel.FATAL, "Error when setting chart grahpic integer with modifier!!!", ge);
             }
 
             return resultSet;

@@ -68,7 +68,7 @@ namespace zalviVo
 
                                     selectedChartDrawing = chartDrawing;
 
-                                    StartDrawingEditMode(selectedChartDrawing.GetDrawingId());
+                                    StartDrawingEditMode(selectedChartDrawing.DrawingIdentifier);
                                 }
                                 else
                                 {
@@ -115,11 +115,11 @@ namespace zalviVo
                                 // Size applies only to pictures and the four trade tools, which
                                 // are all cast to FXChartDrawingPicture. For any other tool the
                                 // size value is ignored.
-                                if (chartDrawing.ChartTool == DrawingTool.Picture ||
-                                    chartDrawing.ChartTool == DrawingTool.OpenBuyTool ||
-                                    chartDrawing.ChartTool == DrawingTool.OpenSellTool ||
-                                    chartDrawing.ChartTool == DrawingTool.SettleBuyTool ||
-                                    chartDrawing.ChartTool == DrawingTool.SettleSellTool)
+                                if (chartDrawing.DrawingTool == DrawingTool.Picture ||
+                                    chartDrawing.DrawingTool == DrawingTool.OpenBuyTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.OpenSellTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.SettleBuyTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.SettleSellTool)
                                 {
                                     ((FXChartDrawingPicture)chartDrawing).SetPictureHeight((Int32)propValue);
 
@@ -131,11 +131,11 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_XSIZE:
                             {
-                                if (chartDrawing.ChartTool == DrawingTool.Picture ||
-                                    chartDrawing.ChartTool == DrawingTool.OpenBuyTool ||
-                                    chartDrawing.ChartTool == DrawingTool.OpenSellTool ||
-                                    chartDrawing.ChartTool == DrawingTool.SettleBuyTool ||
-                                    chartDrawing.ChartTool == DrawingTool.SettleSellTool)
+                                if (chartDrawing.DrawingTool == DrawingTool.Picture ||
+                                    chartDrawing.DrawingTool == DrawingTool.OpenBuyTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.OpenSellTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.SettleBuyTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.SettleSellTool)
                                 {
                                     ((FXChartDrawingPicture)chartDrawing).SetPictureWidth((Int32)propValue);
 
@@ -150,30 +150,30 @@ namespace zalviVo
                                 // The chart detail is looked up before the tool check. If no chart
                                 // detail matches, the range check below throws, and the handler
                                 // above logs the exception.
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                if (chartDrawing.ChartTool != DrawingTool.Picture &&
-                                    chartDrawing.ChartTool != DrawingTool.OpenBuyTool &&
-                                    chartDrawing.ChartTool != DrawingTool.OpenSellTool &&
-                                    chartDrawing.ChartTool != DrawingTool.SettleBuyTool &&
-                                    chartDrawing.ChartTool != DrawingTool.SettleSellTool)
+                                if (chartDrawing.DrawingTool != DrawingTool.Picture &&
+                                    chartDrawing.DrawingTool != DrawingTool.OpenBuyTool &&
+                                    chartDrawing.DrawingTool != DrawingTool.OpenSellTool &&
+                                    chartDrawing.DrawingTool != DrawingTool.SettleBuyTool &&
+                                    chartDrawing.DrawingTool != DrawingTool.SettleSellTool)
                                     break;
 
                                 // The offset is a pixel row inside the chart area: Top is included
                                 // and Bottom is excluded. Rows outside that range are ignored
                                 // without raising an error.
-                                if (propValue < chartDetail.ChartRectangle.Top ||
-                                    propValue >= chartDetail.ChartRectangle.Bottom)
+                                if (propValue < chartDetail.GetChartBound().Top ||
+                                    propValue >= chartDetail.GetChartBound().Bottom)
                                     break;
 
                                 // The vertical move keeps the time of the first anchor point and
                                 // takes only a new price from the pixel row. The location is then
                                 // rebuilt from the bar index and that price, so the drawn point
                                 // lines up with the bar rather than with the raw pixel.
-                                long time = chartDrawing.SelectedPoint[0].Time;
-                                Int32 index = chartDetail.GetBarIndexByTime(time);
-                                double price = chartDetail.GetPriceByY((Int32)propValue);
-                                Point location = chartDetail.GetPointByIndexAndPrice(index, price);
+                                long time = chartDrawing.SelectedPoint[0].Timestamp;
+                                Int32 index = chartDetail.FindXIndexForTimestamp(time);
+                                double price = chartDetail.YValueAt((Int32)propValue);
+                                Point location = chartDetail.PixelPointAt(index, price);
                                 String text = chartDrawing.SelectedPoint[0].Text;
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
@@ -187,30 +187,30 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_XOFFSET:
                             {
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                if (chartDrawing.ChartTool != DrawingTool.Picture &&
-                                    chartDrawing.ChartTool != DrawingTool.OpenBuyTool &&
-                                    chartDrawing.ChartTool != DrawingTool.OpenSellTool &&
-                                    chartDrawing.ChartTool != DrawingTool.SettleBuyTool &&
-                                    chartDrawing.ChartTool != DrawingTool.SettleSellTool)
+                                if (chartDrawing.DrawingTool != DrawingTool.Picture &&
+                                    chartDrawing.DrawingTool != DrawingTool.OpenBuyTool &&
+                                    chartDrawing.DrawingTool != DrawingTool.OpenSellTool &&
+                                    chartDrawing.DrawingTool != DrawingTool.SettleBuyTool &&
+                                    chartDrawing.DrawingTool != DrawingTool.SettleSellTool)
                                     break;
 
                                 // Left is included and Right is excluded. Columns outside the
                                 // chart area leave the drawing where it is.
-                                if (propValue < chartDetail.ChartRectangle.Left ||
-                                    propValue >= chartDetail.ChartRectangle.Right)
+                                if (propValue < chartDetail.GetChartBound().Left ||
+                                    propValue >= chartDetail.GetChartBound().Right)
                                     break;
 
                                 // The horizontal move is the mirror of the vertical one: the time
                                 // comes from the pixel column and the price of the first point is
                                 // kept. For example, an x value inside the area gives a time, then
                                 // a bar index, then a location for that bar at the old price.
-                                long time = chartDetail.GetTimeByX((Int32)propValue);
-                                Int32 index = chartDetail.GetBarIndexByTime(time);
-                                double price = chartDrawing.SelectedPoint[0].Price;
+                                long time = chartDetail.XValueAt((Int32)propValue);
+                                Int32 index = chartDetail.FindXIndexForTimestamp(time);
+                                double price = chartDrawing.SelectedPoint[0].YValue;
                                 String text = chartDrawing.SelectedPoint[0].Text;
-                                Point location = chartDetail.GetPointByIndexAndPrice(index, price);
+                                Point location = chartDetail.PixelPointAt(index, price);
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
 
@@ -223,12 +223,12 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ANCHOR:
                             {
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                if (chartDrawing.ChartTool == DrawingTool.OpenBuyTool ||
-                                    chartDrawing.ChartTool == DrawingTool.OpenSellTool ||
-                                    chartDrawing.ChartTool == DrawingTool.SettleBuyTool ||
-                                    chartDrawing.ChartTool == DrawingTool.SettleSellTool)
+                                if (chartDrawing.DrawingTool == DrawingTool.OpenBuyTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.OpenSellTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.SettleBuyTool ||
+                                    chartDrawing.DrawingTool == DrawingTool.SettleSellTool)
                                 {
                                     // Anchor values from 0 to 2 are accepted for trade tool
                                     // pictures. The anchor is stored before UpdateAnchorPosition
@@ -244,7 +244,7 @@ namespace zalviVo
                                         result = true;
                                     }
                                 }
-                                else if (chartDrawing.ChartTool == DrawingTool.Text &&
+                                else if (chartDrawing.DrawingTool == DrawingTool.Text &&
                                          propValue >= 0 && propValue < 3)
                                 {
                                     ((FXChartDrawingText)chartDrawing).SetArrowAnchor((FXChartEnumEx.ENUM_ARROW_ANCHOR)(Int32)propValue);
@@ -307,7 +307,7 @@ namespace zalviVo
                                 // reference.
                                 if (selectedChartDrawing != null &&
                                     propValue == Convert.ToInt64(false) &&
-                                    String.Equals(chartDrawing.GetDrawingId(), selectedChartDrawing.GetDrawingId()))
+                                    String.Equals(chartDrawing.DrawingIdentifier, selectedChartDrawing.DrawingIdentifier))
                                 {
                                     EndSelectDrawingMode();
                                 }
@@ -320,22 +320,22 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_XDISTANCE:
                             {
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                if (chartDrawing.ChartTool != DrawingTool.Text) break;
+                                if (chartDrawing.DrawingTool != DrawingTool.Text) break;
 
-                                if (propValue < chartDetail.ChartRectangle.Left ||
-                                    propValue >= chartDetail.ChartRectangle.Right)
+                                if (propValue < chartDetail.GetChartBound().Left ||
+                                    propValue >= chartDetail.GetChartBound().Right)
                                     break;
 
                                 // For text drawings the distance is handled like the picture X
                                 // offset. The stored text is carried into the new point, so moving
                                 // the drawing never loses its label.
                                 String text = chartDrawing.SelectedPoint[0].Text;
-                                long time = chartDetail.GetTimeByX((Int32)propValue);
-                                Int32 index = chartDetail.GetBarIndexByTime(time);
-                                double price = chartDrawing.SelectedPoint[0].Price;
-                                Point location = chartDetail.GetPointByIndexAndPrice(index, price);
+                                long time = chartDetail.XValueAt((Int32)propValue);
+                                Int32 index = chartDetail.FindXIndexForTimestamp(time);
+                                double price = chartDrawing.SelectedPoint[0].YValue;
+                                Point location = chartDetail.PixelPointAt(index, price);
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
 
@@ -348,21 +348,21 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_YDISTANCE:
                             {
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                if (chartDrawing.ChartTool != DrawingTool.Text) break;
+                                if (chartDrawing.DrawingTool != DrawingTool.Text) break;
 
-                                if (propValue < chartDetail.ChartRectangle.Top ||
-                                    propValue >= chartDetail.ChartRectangle.Bottom)
+                                if (propValue < chartDetail.GetChartBound().Top ||
+                                    propValue >= chartDetail.GetChartBound().Bottom)
                                     break;
 
                                 // The time and text of the first point are kept, and only the
                                 // price is recomputed from the pixel row.
                                 String text = chartDrawing.SelectedPoint[0].Text;
-                                long time = chartDrawing.SelectedPoint[0].Time;
-                                Int32 index = chartDetail.GetBarIndexByTime(time);
-                                double price = chartDetail.GetPriceByY((Int32)propValue);
-                                Point location = chartDetail.GetPointByIndexAndPrice(index, price);
+                                long time = chartDrawing.SelectedPoint[0].Timestamp;
+                                Int32 index = chartDetail.FindXIndexForTimestamp(time);
+                                double price = chartDetail.YValueAt((Int32)propValue);
+                                Point location = chartDetail.PixelPointAt(index, price);
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
 
@@ -375,7 +375,7 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELS:
                             {
-                                if (chartDrawing.ChartTool == DrawingTool.RetracementLine)
+                                if (chartDrawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
                                     // A level count of zero or less is ignored. Only retracement
                                     // and fan tools take levels, and any other tool leaves the
@@ -389,7 +389,7 @@ namespace zalviVo
 
                                     result = true;
                                 }
-                                else if (chartDrawing.ChartTool == DrawingTool.FanLine)
+                                else if (chartDrawing.DrawingTool == DrawingTool.FanLine)
                                 {
                                     if (propValue <= 0) break;
 
@@ -423,7 +423,7 @@ namespace zalviVo
                 // failure keep their new values, and the method returns the result reached so far,
                 // which can be true. A drawing whose tool does not match the cast type, or a null
                 // chart detail, ends up here.
-                FXLogger.WriteLog(EventLogLevel.Error,
+                Lanvibex.Logger.Log(EventLogLevel.Error,
                     "Error when setting chart grahpic integer!!!",
                     ex);
             }

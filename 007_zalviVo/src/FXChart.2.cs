@@ -96,7 +96,7 @@ namespace zalviVo
         {
             if (Theme != null)
             {
-                var color = Theme["BgColor"];
+                var color = FXChartStyle.ColorForKey(Theme, "BgColor");
                 if (chartContainer != null)
                 {
                     chartContainer.BackColor = color;
@@ -104,22 +104,22 @@ namespace zalviVo
                 this.BackColor = color;
                 if (drawLayer != null)
                 {
-                    drawLayer.UpdateCanvasStyle(Theme);
+                    drawLayer.UpdateColorTheme(Theme);
                 }
                 if (dictChartDetails != null)
                 {
                     foreach (FXChartDetail d in dictChartDetails.Values)
                     {
-                        d.UpdateCanvasStyle(Theme);
+                        d.UpdateColorTheme(Theme);
                     }
                 }
                 if (listChartDrawing != null)
                 {
                     // This value is assigned but not read again in this method.
-                    color = Theme["FgColor"];
+                    color = FXChartStyle.ColorForKey(Theme, "FgColor");
                     foreach (FXChartDrawing d in listChartDrawing)
                     {
-                        d.UpdateCanvasStyle(Theme);
+                        d.UpdateColorTheme(Theme);
                     }
                 }
             }

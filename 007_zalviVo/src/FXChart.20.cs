@@ -37,12 +37,12 @@ namespace zalviVo
                 List<FXChartDrawing> chartDrawingsSnapshot = this.listChartDrawing;
                 foreach (FXChartDrawing cd in chartDrawingsSnapshot)
                 {
-                    if (cd.Name == null)
+                    if (cd.ObjectName == null)
                     {
                         continue;
                     }
 
-                    if (!cd.Name.Equals(objectName))
+                    if (!cd.ObjectName.Equals(objectName))
                     {
                         continue;
                     }
@@ -85,7 +85,7 @@ namespace zalviVo
             }
             catch (Exception exceptionObj)
             {
-                MQL4Utilities.Log(EventLogLevel.ERROR, "Error when setting chart grahpic string!!!", exceptionObj);
+                Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when setting chart grahpic string!!!", exceptionObj);
             }
 
             return func_success;
@@ -114,17 +114,17 @@ namespace zalviVo
 
             foreach (FXChartDrawing cd in tempListChartDrawing)
             {
-                if (cd.Name == null)
+                if (cd.ObjectName == null)
                 {
                     continue;
                 }
 
-                if (!cd.Name.Equals(objectName))
+                if (!cd.ObjectName.Equals(objectName))
                 {
                     continue;
                 }
 
-                if (cd.GetDrawingTool() == DrawingTool.RetracementLine)
+                if (cd.DrawingTool == DrawingTool.RetracementLine)
                 {
                     // For a retracement, the index must fall within strgap; an out-of-range index
                     // skips this drawing and the search moves on to the next one with the same
@@ -146,7 +146,7 @@ namespace zalviVo
                     break;
                 }
 
-                if (cd.GetDrawingTool() == DrawingTool.FanLine)
+                if (cd.DrawingTool == DrawingTool.FanLine)
                 {
                     gapCount = ((FXChartDrawingFanLine)cd).strgap.Length;
                     if (propModifier >= gapCount)
@@ -282,7 +282,7 @@ namespace zalviVo
             }
             catch (Exception exceptionObj)
             {
-                MQL4Utilities.Log(EventLogLevel.ERROR, "Error when setting chart grahpic text font!!!", exceptionObj);
+                Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when setting chart grahpic text font!!!", exceptionObj);
             }
 
             return func_success;
@@ -354,7 +354,7 @@ namespace zalviVo
             }
             catch (Exception exceptionObj)
             {
-                MQL4Utilities.Log(EventLogLevel.ERROR, "Error when outputting text!!!", exceptionObj);
+                Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when outputting text!!!", exceptionObj);
             }
 
             return func_success;
@@ -387,7 +387,7 @@ namespace zalviVo
             }
             catch (Exception exceptionObj)
             {
-                MQL4Utilities.Log(EventLogLevel.ERROR, "Error when getting chart graphic text size!!!", exceptionObj);
+                Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when getting chart graphic text size!!!", exceptionObj);
             }
 
             return func_success;
@@ -407,7 +407,7 @@ namespace zalviVo
             {
                 foreach (FXChartDrawing chartDrawing in this.listChartDrawing)
                 {
-                    if (!chartDrawing.Name.Equals(objectName))
+                    if (!chartDrawing.ObjectName.Equals(objectName))
                     {
                         continue;
                     }
@@ -418,7 +418,7 @@ namespace zalviVo
             }
             catch (Exception exceptionObj)
             {
-                MQL4Utilities.Log(EventLogLevel.ERROR, "Error when getting chart graphic desc!!!", exceptionObj);
+                Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when getting chart graphic desc!!!", exceptionObj);
             }
 
             return result;

@@ -14,9 +14,6 @@ using System.Media;
 using jaldaNia;
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;
-using zalviVo.ChartIndicator;
-using zalviVo.ChartDataPoint;
-using zalviVo.ChartWindowManager;
 
 #endregion Using namespace
 
@@ -45,8 +42,8 @@ namespace zalviVo {
 				// The loop does not stop at the first match, so if several drawings share the
 				// identifier, the last one that sets result wins.
 				foreach(FXChartDrawing chartDrawing in listChartDrawing) {
-					if (chartDrawing.Identifier != null)
-						if (chartDrawing.Identifier==objectName) {
+					if (chartDrawing.ObjectName != null)
+						if (chartDrawing.ObjectName==objectName) {
 							switch (index) {
 								case 0:
 								case 2:
@@ -57,7 +54,7 @@ namespace zalviVo {
 									count = chartDrawing.SelectedPoint.Count;
 									if (pointIndex >= 0 && pointIndex < count) {
 										pChart = GetChartDetailByIdentifier(chartDrawing.SelectedPoint[pointIndex].ChartIdentifier);
-										DateTime pointTime = GetDateTimeByTimeStamp(pChart, chartDrawing.SelectedPoint[pointIndex].TimeStamp);
+										DateTime pointTime = GetDateTimeByTimeStamp(pChart, chartDrawing.SelectedPoint[pointIndex].Timestamp);
 										result = pointTime.Ticks;
 									}
 									break;
@@ -69,7 +66,7 @@ namespace zalviVo {
 									// for the check to protect the read.
 									count = chartDrawing.SelectedPointName.Length;
 									if (pointIndex >= 0 && pointIndex < count) {
-										result = chartDrawing.SelectedPoint[pointIndex].Price;
+										result = chartDrawing.SelectedPoint[pointIndex].YValue;
 									}
 									break;
 								// Only the two parallel-line tools have a third price; every other
@@ -109,17 +106,17 @@ namespace zalviVo {
 									if (chartDrawing.DrawingTool == DrawingTool.Text ) {
 										// Assumes a text drawing has at least one selected point;
 										// if not, the exception makes the result NaN.
-										barIndex = GetIndexByTimeStamp(pChart, chartDrawing.SelectedPoint[0].TimeStamp);
-										Point pointX = GetPointByIndexAndPrice(pChart, barIndex, chartDrawing.SelectedPoint[0].Price);
-										result = pointX.X - pChart.ChartRectangle.Left;
+										barIndex = GetIndexByTimeStamp(pChart, chartDrawing.SelectedPoint[0].Timestamp);
+										Point pointX = GetPointByIndexAndPrice(pChart, barIndex, chartDrawing.SelectedPoint[0].YValue);
+										result = pointX.X - pChart.GetChartBound().Left;
 									}
 									break;
 								case 102:
 									pChart = GetChartDetailByIdentifier(chartDrawing.Horizontal);
 									if (chartDrawing.DrawingTool == DrawingTool.Text ) {
-										barIndex = GetIndexByTimeStamp(pChart, chartDrawing.SelectedPoint[0].TimeStamp);
-										Point pointY = GetPointByIndexAndPrice(pChart, barIndex, chartDrawing.SelectedPoint[0].Price);
-										result = pointY.Y - pChart.ChartRectangle.Top;
+										barIndex = GetIndexByTimeStamp(pChart, chartDrawing.SelectedPoint[0].Timestamp);
+										Point pointY = GetPointByIndexAndPrice(pChart, barIndex, chartDrawing.SelectedPoint[0].YValue);
+										result = pointY.Y - pChart.GetChartBound().Top;
 									}
 									break;
 								case 200:
@@ -213,7 +210,7 @@ namespace zalviVo {
 				// Any failure, such as an invalid cast or a missing point, is logged and reported
 				// as NaN, not rethrown to the scripted caller.
 				result = double.NaN;
-				EventLogManager.AddLog(EventLogLevel.LOG1, "Error when getting chart graphic!!!",ex);
+				Lanvibex.Logger.Log(EventLogLevel.LOG1, "Error when getting chart graphic!!!",ex);
 			} 
 			return result; 
 		}
@@ -233,7 +230,7 @@ namespace zalviVo {
 				foreach(FXChartDrawing chartDrawing in listChartDrawing) {
 				    // Unlike GetChartGraphic, there is no separate null check on Identifier, and
 				    // the search stops at the first match.
-				    if (chartDrawing.Identifier==objectName) {
+				    if (chartDrawing.ObjectName==objectName) {
 						switch (chartDrawing.DrawingTool) {
 						    case DrawingTool.TrendLine:
 						    case DrawingTool.ProjectedTrendLine:
@@ -262,7 +259,7 @@ namespace zalviVo {
 				}
 			}catch (Exception ex){
 				result = -1;
-				EventLogManager.AddLog(EventLogLevel.LOG1, "Error when getting chart graphic bar index by price!!!",ex);
+				Lanvibex.Logger.Log(EventLogLevel.LOG1, "Error when getting chart graphic bar index by price!!!",ex);
 			} 
 		 }
 		 return result; 
@@ -285,7 +282,7 @@ namespace zalviVo {
 
 				try {
 					foreach(FXChartDrawing chartDrawing in listChartDrawing) {
-				        if (chartDrawing.Identifier==objectName) {
+				        if (chartDrawing.ObjectName==objectName) {
 							switch (chartDrawing.DrawingTool) {
 							    case DrawingTool.TrendLine:
 							    case DrawingTool.ProjectedTrendLine:
@@ -316,7 +313,7 @@ namespace zalviVo {
 				    }
 				}catch (Exception ex){
 					result = double.NaN;
-					EventLogManager.AddLog(EventLogLevel.LOG1, "Error when getting chart graphic price by bar index!!!",ex);
+					Lanvibex.Logger.Log(EventLogLevel.LOG1, "Error when getting chart graphic price by bar index!!!",ex);
 				} 
 			 }
 		 return result; 

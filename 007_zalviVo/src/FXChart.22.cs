@@ -13,7 +13,6 @@ namespace zalviVo
 {
     public partial class FXChart : UserControl, INotifyPropertyChanged
     {
-        private List<ChartDrawing.FXChartDrawing> listChartDrawing;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetChartGraphicFiboDesc(string objectName, int index)
@@ -31,12 +30,12 @@ namespace zalviVo
                 foreach (ChartDrawing.FXChartDrawing drawing in listChartDrawing)
                 {
                     // Unnamed drawings can never match, so they are skipped before any comparison.
-                    if (drawing.Name == null)
+                    if (drawing.ObjectName == null)
                         continue;
 
                     // The first retracement with a matching name ends the search, whether or not
                     // the index is in range. An out-of-range index returns empty text.
-                    if (drawing.Name == objectName && drawing.DrawingToolType == DrawingTool.RetracementLine)
+                    if (drawing.ObjectName == objectName && drawing.DrawingTool == DrawingTool.RetracementLine)
                     {
                         count = ((ChartDrawing.FXChartDrawingRetracement)drawing).strgap.Count;
 
@@ -49,10 +48,10 @@ namespace zalviVo
                         break;
                     }
 
-                    if (drawing.Name != objectName)
+                    if (drawing.ObjectName != objectName)
                         continue;
 
-                    if (drawing.DrawingToolType != DrawingTool.FanLine)
+                    if (drawing.DrawingTool != DrawingTool.FanLine)
                         continue;
 
                     count = ((ChartDrawing.FXChartDrawingFanLine)drawing).strgap.Count;
@@ -79,7 +78,7 @@ namespace zalviVo
                 // Any failure, such as a failed cast or an index past the end of gap, returns null
                 // rather than empty text. This lets callers tell a failed lookup from "no label".
                 desc = null;
-                runstatus.Log(EventLogLevel.Exception, "Error when getting chart graphic fibo desc!!!", e);
+                Lanvibex.Logger.Log(EventLogLevel.Exception, "Error when getting chart graphic fibo desc!!!", e);
             }
             return desc;
         }

@@ -8,8 +8,6 @@ using System.Drawing.Drawing2D;
 using jaldaNia;
 using zalviVo.ChartDetail;
 using zalviVo.ChartDrawing;
-using zalviVo.ChartIndicator;
-using zalviVoForm;
 
 namespace zalviVo
 {
@@ -75,7 +73,7 @@ namespace zalviVo
                                 if (l < 0 || l >= ep)
                                     break;
 
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
                                 // The value is read as DateTime ticks, so it must be a whole tick
                                 // count in the valid DateTime range. GetChartTime maps that time
@@ -85,15 +83,15 @@ namespace zalviVo
 
                                 x = chartDetail.GetChartTime(newTime);
 
-                                y = chartDetail.GetXByTime(x);
+                                y = chartDetail.FindXIndexForTimestamp(x);
 
                                 // The anchor keeps its old price and only its time moves.
-                                Point dpReturn = chartDetail.GetPointByXPrice(y,
-                                    chartDrawing.SelectedPoint[l].GetPrice());
+                                Point dpReturn = chartDetail.PixelPointAt(y,
+                                    chartDrawing.SelectedPoint[l].YValue);
 
                                 mouseLocationPoint = new FXChartDrawingPoint(dpReturn, y, x,
-                                    chartDrawing.SelectedPoint[l].GetPrice(),
-                                    chartDrawing.SelectedPoint[l].GetIdentifier());
+                                    chartDrawing.SelectedPoint[l].YValue,
+                                    chartDrawing.SelectedPoint[l].ChartIdentifier);
 
                                 // The anchor is moved through the same edit path a mouse drag
                                 // uses. EditingPoint must be set before MoveEditingPoint and
@@ -126,15 +124,15 @@ namespace zalviVo
                                 if (l < 0 || l >= ep)
                                     break;
 
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                y = chartDetail.GetXByTime(chartDrawing.SelectedPoint[l].GetTime());
+                                y = chartDetail.FindXIndexForTimestamp(chartDrawing.SelectedPoint[l].Timestamp);
 
-                                Point dpReturn = chartDetail.GetPointByXPrice(y, value);
+                                Point dpReturn = chartDetail.PixelPointAt(y, value);
 
                                 mouseLocationPoint = new FXChartDrawingPoint(dpReturn, y,
-                                    chartDrawing.SelectedPoint[l].GetTime(), value,
-                                    chartDrawing.SelectedPoint[l].GetIdentifier());
+                                    chartDrawing.SelectedPoint[l].Timestamp, value,
+                                    chartDrawing.SelectedPoint[l].ChartIdentifier);
 
                                 chartDrawing.EditingPoint = l;
 
@@ -156,20 +154,20 @@ namespace zalviVo
                                 // Only parallel and projected parallel drawings respond to index
                                 // 5. This code reads points 0 and 1 and writes points 2 and 3, so
                                 // those four points must already exist.
-                                if (chartDrawing.GetObjectType() == DrawingTool.ParallelLine)
+                                if (chartDrawing.DrawingTool == DrawingTool.ParallelLine)
                                 {
                                     FXChartDrawingParallelLine parallelLine = (FXChartDrawingParallelLine)chartDrawing;
 
-                                    chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                    chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                    long firstTime = parallelLine.SelectedPoint[0].GetTime();
-                                    long secondTime = parallelLine.SelectedPoint[1].GetTime();
+                                    long firstTime = parallelLine.SelectedPoint[0].Timestamp;
+                                    long secondTime = parallelLine.SelectedPoint[1].Timestamp;
 
-                                    int firstX = chartDetail.GetXByTime(firstTime);
-                                    int secondX = chartDetail.GetXByTime(secondTime);
+                                    int firstX = chartDetail.FindXIndexForTimestamp(firstTime);
+                                    int secondX = chartDetail.FindXIndexForTimestamp(secondTime);
 
-                                    double firstPrice = parallelLine.SelectedPoint[0].GetPrice();
-                                    double secondPrice = parallelLine.SelectedPoint[1].GetPrice();
+                                    double firstPrice = parallelLine.SelectedPoint[0].YValue;
+                                    double secondPrice = parallelLine.SelectedPoint[1].YValue;
 
                                     // The value is a price offset added to both anchors, not an
                                     // absolute price. For example, anchors at 1.1000 and 1.1050
@@ -177,44 +175,44 @@ namespace zalviVo
                                     // 1.1070, at the same times.
                                     parallelLine.SetThirdPrice(value);
 
-                                    Point firstPoint = chartDetail.GetPointByXPrice(firstX, firstPrice + value);
-                                    Point secondPoint = chartDetail.GetPointByXPrice(secondX, secondPrice + value);
+                                    Point firstPoint = chartDetail.PixelPointAt(firstX, firstPrice + value);
+                                    Point secondPoint = chartDetail.PixelPointAt(secondX, secondPrice + value);
 
                                     parallelLine.SelectedPoint[2] = new FXChartDrawingPoint(firstPoint, firstX,
-                                        firstTime, firstPrice + value, chartDrawing.GetObjectIdentifier());
+                                        firstTime, firstPrice + value, chartDrawing.ChartIdentifier);
 
                                     parallelLine.SelectedPoint[3] = new FXChartDrawingPoint(secondPoint, secondX,
-                                        secondTime, secondPrice + value, chartDrawing.GetObjectIdentifier());
+                                        secondTime, secondPrice + value, chartDrawing.ChartIdentifier);
 
                                     UpdateLineDrawing(chartDrawing);
 
                                     bRet = true;
                                 }
-                                else if (chartDrawing.GetObjectType() == DrawingTool.ProjectedParallelLine)
+                                else if (chartDrawing.DrawingTool == DrawingTool.ProjectedParallelLine)
                                 {
                                     FXChartDrawingProjectedParallel projectedParallel = (FXChartDrawingProjectedParallel)chartDrawing;
 
-                                    chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                    chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                    long firstTime = projectedParallel.SelectedPoint[0].GetTime();
-                                    long secondTime = projectedParallel.SelectedPoint[1].GetTime();
+                                    long firstTime = projectedParallel.SelectedPoint[0].Timestamp;
+                                    long secondTime = projectedParallel.SelectedPoint[1].Timestamp;
 
-                                    int firstX = chartDetail.GetXByTime(firstTime);
-                                    int secondX = chartDetail.GetXByTime(secondTime);
+                                    int firstX = chartDetail.FindXIndexForTimestamp(firstTime);
+                                    int secondX = chartDetail.FindXIndexForTimestamp(secondTime);
 
-                                    double firstPrice = projectedParallel.SelectedPoint[0].GetPrice();
-                                    double secondPrice = projectedParallel.SelectedPoint[1].GetPrice();
+                                    double firstPrice = projectedParallel.SelectedPoint[0].YValue;
+                                    double secondPrice = projectedParallel.SelectedPoint[1].YValue;
 
                                     projectedParallel.SetThirdPrice(value);
 
-                                    Point firstPoint = chartDetail.GetPointByXPrice(firstX, firstPrice + value);
-                                    Point secondPoint = chartDetail.GetPointByXPrice(secondX, secondPrice + value);
+                                    Point firstPoint = chartDetail.PixelPointAt(firstX, firstPrice + value);
+                                    Point secondPoint = chartDetail.PixelPointAt(secondX, secondPrice + value);
 
                                     projectedParallel.SelectedPoint[2] = new FXChartDrawingPoint(firstPoint, firstX,
-                                        firstTime, firstPrice + value, chartDrawing.GetObjectIdentifier());
+                                        firstTime, firstPrice + value, chartDrawing.ChartIdentifier);
 
                                     projectedParallel.SelectedPoint[3] = new FXChartDrawingPoint(secondPoint, secondX,
-                                        secondTime, secondPrice + value, chartDrawing.GetObjectIdentifier());
+                                        secondTime, secondPrice + value, chartDrawing.ChartIdentifier);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -282,29 +280,29 @@ namespace zalviVo
                         // Horizontal position of a text
                         case 101:
                             {
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                if (chartDrawing.GetObjectType() != DrawingTool.Text)
+                                if (chartDrawing.DrawingTool != DrawingTool.Text)
                                     break;
 
                                 // The value is a pixel column. It must satisfy Left <= value <
                                 // Right, measured after truncation to int.
-                                if ((int)value < chartDetail.GetCoordLimits().Left ||
-                                    (int)value >= chartDetail.GetCoordLimits().Right)
+                                if ((int)value < chartDetail.GetChartBound().Left ||
+                                    (int)value >= chartDetail.GetChartBound().Right)
                                     break;
 
-                                string identifier = chartDrawing.SelectedPoint[0].GetIdentifier();
+                                string identifier = chartDrawing.SelectedPoint[0].ChartIdentifier;
 
                                 // The column is turned into a chart time and back again, so the
                                 // text snaps to the column of that time rather than to the exact
                                 // pixel given. The price of the text does not change.
-                                x = chartDetail.GetTimeByX((int)value);
+                                x = chartDetail.XValueAt((int)value);
 
-                                y = chartDetail.GetXByTime(x);
+                                y = chartDetail.FindXIndexForTimestamp(x);
 
-                                double price = chartDrawing.SelectedPoint[0].GetPrice();
+                                double price = chartDrawing.SelectedPoint[0].YValue;
 
-                                Point dpReturn = chartDetail.GetPointByXPrice(y, price);
+                                Point dpReturn = chartDetail.PixelPointAt(y, price);
 
                                 mouseLocationPoint = new FXChartDrawingPoint(dpReturn, y, x, price, identifier);
 
@@ -319,27 +317,27 @@ namespace zalviVo
                         // Vertical position of a text
                         case 102:
                             {
-                                chartDetail = GetChartDetailByIdentifier(chartDrawing.GetObjectIdentifier());
+                                chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
-                                if (chartDrawing.GetObjectType() != DrawingTool.Text)
+                                if (chartDrawing.DrawingTool != DrawingTool.Text)
                                     break;
 
                                 // The value is a pixel row. It must satisfy Top <= value < Bottom,
                                 // measured after truncation to int. The row is turned into a
                                 // price, and the time of the text does not change.
-                                if ((int)value < chartDetail.GetCoordLimits().Top ||
-                                    (int)value >= chartDetail.GetCoordLimits().Bottom)
+                                if ((int)value < chartDetail.GetChartBound().Top ||
+                                    (int)value >= chartDetail.GetChartBound().Bottom)
                                     break;
 
-                                string identifier = chartDrawing.SelectedPoint[0].GetIdentifier();
+                                string identifier = chartDrawing.SelectedPoint[0].ChartIdentifier;
 
-                                x = chartDrawing.SelectedPoint[0].GetTime();
+                                x = chartDrawing.SelectedPoint[0].Timestamp;
 
-                                y = chartDetail.GetXByTime(x);
+                                y = chartDetail.FindXIndexForTimestamp(x);
 
-                                double price = chartDetail.GetPriceByY((int)value);
+                                double price = chartDetail.YValueAt((int)value);
 
-                                Point dpReturn = chartDetail.GetPointByXPrice(y, price);
+                                Point dpReturn = chartDetail.PixelPointAt(y, price);
 
                                 mouseLocationPoint = new FXChartDrawingPoint(dpReturn, y, x, price, identifier);
 
@@ -357,7 +355,7 @@ namespace zalviVo
                                 // Level counts from 0 to 31 are accepted, checked after
                                 // truncation, so 31.9 passes as 31. The range 0 to 31 matches the
                                 // 32 single-level indexes from 210 to 241.
-                                if (chartDrawing.GetObjectType() == DrawingTool.RetracementLine &&
+                                if (chartDrawing.DrawingTool == DrawingTool.RetracementLine &&
                                     (int)value >= 0 && (int)value < 32)
                                 {
                                     ((FXChartDrawingRetracement)chartDrawing).SetNumberOfLevels(drawLayer, (int)value);
@@ -366,7 +364,7 @@ namespace zalviVo
 
                                     bRet = true;
                                 }
-                                else if (chartDrawing.GetObjectType() == DrawingTool.FanLine &&
+                                else if (chartDrawing.DrawingTool == DrawingTool.FanLine &&
                                     (int)value >= 0 && (int)value < 32)
                                 {
                                     ((FXChartDrawingFanLine)chartDrawing).SetNumberOfLevels(drawLayer, (int)value);
@@ -381,7 +379,7 @@ namespace zalviVo
                         // Color of all levels
                         case 201:
                             {
-                                if (chartDrawing.GetObjectType() == DrawingTool.RetracementLine)
+                                if (chartDrawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
                                     FXChartDrawingRetracement retracement = (FXChartDrawingRetracement)chartDrawing;
 
@@ -396,7 +394,7 @@ namespace zalviVo
 
                                     bRet = true;
                                 }
-                                else if (chartDrawing.GetObjectType() == DrawingTool.FanLine)
+                                else if (chartDrawing.DrawingTool == DrawingTool.FanLine)
                                 {
                                     FXChartDrawingFanLine fanLine = (FXChartDrawingFanLine)chartDrawing;
 
@@ -413,7 +411,7 @@ namespace zalviVo
                         // Style of all levels
                         case 202:
                             {
-                                if (chartDrawing.GetObjectType() == DrawingTool.RetracementLine)
+                                if (chartDrawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
                                     FXChartDrawingRetracement retracement = (FXChartDrawingRetracement)chartDrawing;
 
@@ -426,7 +424,7 @@ namespace zalviVo
 
                                     bRet = true;
                                 }
-                                else if (chartDrawing.GetObjectType() == DrawingTool.FanLine)
+                                else if (chartDrawing.DrawingTool == DrawingTool.FanLine)
                                 {
                                     FXChartDrawingFanLine fanLine = (FXChartDrawingFanLine)chartDrawing;
 
@@ -443,7 +441,7 @@ namespace zalviVo
                         // Width of all levels
                         case 203:
                             {
-                                if (chartDrawing.GetObjectType() == DrawingTool.RetracementLine)
+                                if (chartDrawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
                                     FXChartDrawingRetracement retracement = (FXChartDrawingRetracement)chartDrawing;
 
@@ -456,7 +454,7 @@ namespace zalviVo
 
                                     bRet = true;
                                 }
-                                else if (chartDrawing.GetObjectType() == DrawingTool.FanLine)
+                                else if (chartDrawing.DrawingTool == DrawingTool.FanLine)
                                 {
                                     FXChartDrawingFanLine fanLine = (FXChartDrawingFanLine)chartDrawing;
 
@@ -475,7 +473,7 @@ namespace zalviVo
                                 // Value of a single level
                                 if (index >= 210 && index <= 241)
                                 {
-                                    if (chartDrawing.GetObjectType() == DrawingTool.RetracementLine)
+                                    if (chartDrawing.DrawingTool == DrawingTool.RetracementLine)
                                     {
                                         FXChartDrawingRetracement retracement = (FXChartDrawingRetracement)chartDrawing;
 
@@ -508,7 +506,7 @@ namespace zalviVo
 
                                         bRet = true;
                                     }
-                                    else if (chartDrawing.GetObjectType() == DrawingTool.FanLine)
+                                    else if (chartDrawing.DrawingTool == DrawingTool.FanLine)
                                     {
                                         FXChartDrawingFanLine fanLine = (FXChartDrawingFanLine)chartDrawing;
 
@@ -539,7 +537,7 @@ namespace zalviVo
             {
                 // The error is logged and then swallowed, so the caller only sees the return
                 // value.
-                WriteSystemLog(EventLogLevel.EventLogLevel_Error, "Error when setting chart graphic attribute!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.EventLogLevel_Error, "Error when setting chart graphic attribute!!!", ex);
             }
 
             return bRet;

@@ -10,7 +10,6 @@ using System.ComponentModel;
 
 using jaldaNia;
 using zalviVo.ChartDrawing;
-using zalviVo.ChartExport;
 using zalviVo.Drawing;
 using zalviVo.ChartDetail;
 
@@ -41,7 +40,7 @@ namespace zalviVo
                     {
                         if (now.GetObjectName().Equals(objectName))
                         {
-                            if (now.drawingTool == DrawingTool.RetracementLine)
+                            if (now.DrawingTool == DrawingTool.RetracementLine)
                             {
                                 FXChartDrawingRetracement tmpGraphic = (FXChartDrawingRetracement)now;
 
@@ -57,7 +56,7 @@ namespace zalviVo
                                 }
                                 break;
                             }
-                            if (now.drawingTool == DrawingTool.FanLine)
+                            if (now.DrawingTool == DrawingTool.FanLine)
                             {
                                 FXChartDrawingFanLine tmpGraphic = (FXChartDrawingFanLine)now;
 
@@ -86,7 +85,7 @@ namespace zalviVo
             }
             catch (Exception ex)
             {
-                Log(EventLogLevel.Error, "Error when setting chart graphic fibo desc!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when setting chart graphic fibo desc!!!", ex);
             }
 
             return ret;
@@ -132,7 +131,7 @@ namespace zalviVo
             }
             catch (Exception ex)
             {
-                FXChart.Log(EventLogLevel.Error, "Error when setting chart graphic text!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when setting chart graphic text!!!", ex);
             }
 
             return ret;
@@ -159,14 +158,14 @@ namespace zalviVo
                         {
                             if (now.GetObjectName().Equals(objectName))
                             {
-                                ret = now.drawingTool;
+                                ret = now.DrawingTool;
                             }
                         }
                     }                
             }
             catch (Exception ex)
             {
-                FXChart.Log(EventLogLevel.Error, "Error when getting chart graphic type!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Error when getting chart graphic type!!!", ex);
             }
                        
             return ret;
@@ -206,7 +205,7 @@ namespace zalviVo
             // property themselves to match.
             foreach (FXChartDetail now in dictChartDetails.Values)
             {
-                now.ShowHorizontalGridOnChart(this.HorizontalGridEnabled);
+                now.HorizontalGridEnabled = this.HorizontalGridEnabled;
             }
         }
 
@@ -224,7 +223,7 @@ namespace zalviVo
 
             foreach (FXChartDetail now in dictChartDetails.Values)
             {
-                now.ShowVerticalGridOnChart(this.VerticalGridEnabled);
+                now.VerticalGridEnabled = this.VerticalGridEnabled;
             }
         }
 
@@ -373,7 +372,7 @@ namespace zalviVo
                         // high/low marker series and its list entry.
                         if (!listChartDrawing.Contains(this.selectedChartDrawing))
                         {
-                            FXChartDetail tmpFXChartDetail = this.GetChartDetailByIdentifier(this.selectedChartDrawing.GetIdentifier());
+                            FXChartDetail tmpFXChartDetail = this.GetChartDetailByIdentifier(this.selectedChartDrawing.ChartIdentifier);
                             this.AddSeriesForDrawingHighLowMarker(tmpFXChartDetail, this.selectedChartDrawing, SeriesChartType.Line, selectedChartDrawing);
                             listChartDrawing.Add(this.selectedChartDrawing);
                         }

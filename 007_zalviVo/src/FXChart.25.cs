@@ -27,8 +27,8 @@ namespace zalviVo
             // then shown in their on state.
             if (!IsZoomEnabled)
             {
-                btnZoomToTheRight.SetIsOnState(true);
-                btnZoomIn.SetIsOnState(true);
+                btnZoomToTheRight.Selected = true;
+                btnZoomIn.Selected = true;
             }
 
             IsDrawingMode = false;
@@ -132,9 +132,9 @@ namespace zalviVo
         {
             // Visual teardown on the draw layer comes before the list update, so the drawing is
             // off screen even if later steps find no matching chart detail.
-            drawing.HideMe(drawLayer);
-            drawing.HideSelection(drawLayer);
-            drawing.RemoveFromLayer(drawLayer);
+            drawing.RemoveDrawnLineOnDrawyLayer(drawLayer);
+            drawing.RemoveHotSpotOnDrawLayer(drawLayer);
+            drawing.RemoveDescription(drawLayer);
 
             lock (lockObj)
             {
@@ -245,7 +245,7 @@ namespace zalviVo
                 // Equal identifiers are skipped, so renaming to the same name changes nothing.
                 if (drawing.ChartIdentifier.Equals(oldIdentifier) && oldIdentifier != newIdentifier)
                 {
-                    drawing.ChartIdentifier = newIdentifier;
+                    drawing.UpdateChartIdentifier(newIdentifier);
                 }
             }
         }

@@ -8,7 +8,7 @@ using System.Resources;
 using System.Runtime.CompilerServices;
 
 
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 using zalviVo.ChartDetail;
 
 using jaldaNia;
@@ -32,17 +32,17 @@ namespace zalviVo
 			//To control the display of Zoom+ and Zoom-
 			if (bVisible)
 			{
-				ResourceManager rm = Resource1.ResourceManager;
+				ResourceManager rm = Properties.Resources.ResourceManager;
 				string prefix = (Theme == Themes.FXChartStyle.StyleTheme.LIGHT) ? "Light_" : "Dark_";
 
 				btnZoomIn.DisabledImage = (Bitmap)rm.GetObject(prefix + "ZoomRight_Disabled");
-				btnZoomIn.OffImage = (Bitmap)rm.GetObject(prefix + "ZoomRight");
-				btnZoomIn.OnImage = (Bitmap)rm.GetObject(prefix + "ZoomRight_on");
+				btnZoomIn.NormalImage = (Bitmap)rm.GetObject(prefix + "ZoomRight");
+				btnZoomIn.SelectedImage = (Bitmap)rm.GetObject(prefix + "ZoomRight_on");
 				btnZoomIn.Invalidate();
 
 				btnZoomToTheRight.DisabledImage = (Bitmap)rm.GetObject(prefix + "ZoomIn_Disabled");
-				btnZoomToTheRight.OffImage = (Bitmap)rm.GetObject(prefix + "ZoomIn");
-				btnZoomToTheRight.OnImage = (Bitmap)rm.GetObject(prefix + "ZoomIn_on");
+				btnZoomToTheRight.NormalImage = (Bitmap)rm.GetObject(prefix + "ZoomIn");
+				btnZoomToTheRight.SelectedImage = (Bitmap)rm.GetObject(prefix + "ZoomIn_on");
 				btnZoomToTheRight.Invalidate();
 
 				// Both buttons are removed before either is re-added, so neither is placed into a
@@ -57,17 +57,17 @@ namespace zalviVo
 			}
 			else
 			{
-				ResourceManager rm = Resource1.ResourceManager;
+				ResourceManager rm = Properties.Resources.ResourceManager;
 				string prefix = (Theme == Themes.FXChartStyle.StyleTheme.LIGHT) ? "Light_" : "Dark_";
 
 				btnZoomIn.DisabledImage = (Bitmap)rm.GetObject(prefix + "ZoomIn_Disabled");
-				btnZoomIn.OffImage = (Bitmap)rm.GetObject(prefix + "ZoomIn");
-				btnZoomIn.OnImage = (Bitmap)rm.GetObject(prefix + "ZoomIn_on");
+				btnZoomIn.NormalImage = (Bitmap)rm.GetObject(prefix + "ZoomIn");
+				btnZoomIn.SelectedImage = (Bitmap)rm.GetObject(prefix + "ZoomIn_on");
 				btnZoomIn.Invalidate();
 
 				btnZoomToTheRight.DisabledImage = (Bitmap)rm.GetObject(prefix + "ZoomRight_Disabled");
-				btnZoomToTheRight.OffImage = (Bitmap)rm.GetObject(prefix + "ZoomRight");
-				btnZoomToTheRight.OnImage = (Bitmap)rm.GetObject(prefix + "ZoomRight_on");
+				btnZoomToTheRight.NormalImage = (Bitmap)rm.GetObject(prefix + "ZoomRight");
+				btnZoomToTheRight.SelectedImage = (Bitmap)rm.GetObject(prefix + "ZoomRight_on");
 				btnZoomToTheRight.Invalidate();
 
 				this.tableLayoutPanel2.Controls.Remove(this.btnZoomIn);
@@ -108,12 +108,12 @@ namespace zalviVo
 			double e1 = 50.0;
 			FXChartConst.FXChartZoomType zt = FXChartConst.FXChartZoomType.Linear;
 
-			if (btnZoomIn.IsOn)
+			if (btnZoomIn.Selected)
 			{
 				// Leaving free zoom mode first, so a zoom step does not run alongside an active
 				// free zoom.
-				btnZoomIn.IsOn = !btnZoomIn.IsOn;
-				UpdateZoomEnabled(btnZoomIn.IsOn);
+				btnZoomIn.Selected = !btnZoomIn.Selected;
+				UpdateZoomEnabled(btnZoomIn.Selected);
 			}
 			EndSelectDrawingMode();
 			IsZoomResetEnable = true;
@@ -155,7 +155,7 @@ namespace zalviVo
 			foreach(FXChartDetail fd in dictChartDetails.Values)
 			{
 				// foreach chartdetail zoom fit
-				fd.ResetToFit();
+				fd.ZoomReset();
 			}
 			UpdateIsZoomable(-1d);
 			chartContainer.ResumeLayout(true);

@@ -5,7 +5,6 @@ using System.Drawing.Printing;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Lanvibex;
-using zalviVo.Common;
 using zalviVo.Themes;
 using zalviVo.ChartDrawing;
 using zalviVo.Drawing;

@@ -10,9 +10,7 @@ namespace zalviVo
     using System.Windows.Forms;
     using System.Windows.Forms.DataVisualization.Charting;
     using zalviVo.ChartDetail;
-    using zalviVo.Enums;
-    using zalviVo.Events;
-    using zalviVo.Themes.FXChartStyle;
+    using static zalviVo.Themes.FXChartStyle;
     using jaldaNia;
 
     public partial class FXChart : UserControl, INotifyPropertyChanged
@@ -20,7 +18,7 @@ namespace zalviVo
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateThemeImage()
         {
-            ResourceManager resources = new ResourceManager(typeof(FXChart));
+            ResourceManager resources = Properties.Resources.ResourceManager;
             // The theme prefix picks the resource set, so every key must exist under both the
             // Light_ and Dark_ prefixes.
             String theme = "";
@@ -68,8 +66,8 @@ namespace zalviVo
         {
             if (dictChartDetails.Count > 0)
             {
-                Point max = GetLastChartDetail().MaxPoint;
-                Point min = GetMainChartDetail().MinPoint;
+                Point max = GetLastChartDetail().PlotMaxXY;
+                Point min = GetMainChartDetail().PlotMinXY;
                 // The rectangle spans from the main detail's top-left to the last detail's
                 // bottom-right, so it covers every stacked chart area, e.g. min (10,20) and max
                 // (410,320) give width 400 and height 300.
@@ -114,7 +112,7 @@ namespace zalviVo
                 // Reset is offered only when fewer points are visible than the lesser of
                 // numberOfDataShown and the row count, e.g. 50 visible of min(200, 120) = 120
                 // enables it, while 120 visible disables it.
-                this.IsZoomResetEnable = this.DataSource != null && currentAxisSize < Math.Min(numberOfDataShown, this.DataSource.Rows.Count);
+                this.IsZoomResetEnable = this.DataSource != null && currentAxisSize < Math.Min(numberOfDataShown, this.DataSource.Count);
             }
         }
 
@@ -137,7 +135,7 @@ namespace zalviVo
                     pdoc.Print();
                 }
             }
-            catch (Exception ex) { EventLogUtil.LogEvent(EventLogLevel.Error, "PrintChart(string title) error!!!", ex); }
+            catch (Exception ex) { Lanvibex.Logger.Log(EventLogLevel.Error, "PrintChart(string title) error!!!", ex); }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -158,7 +156,7 @@ namespace zalviVo
             Bitmap bmp = GetChartImageWithSize(width, height, title);
             try
             {
-                ClipboardUtil.SetClipboardImage(bmp);
+                Clipboard.SetImage(bmp);
             }
             finally
             {
@@ -172,7 +170,7 @@ namespace zalviVo
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             try
             {
-                saveFileDialog.InitialDirectory = PathUtil.GetDefaultDirectory();
+                saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
                 saveFileDialog.Filter = "png (*.png)|*.png";
                 saveFileDialog.FilterIndex = 0;
                 saveFileDialog.DefaultExt = "png";

@@ -503,16 +503,6 @@ namespace zalviVo
             return ((FXChartDrawing)drawing).ObjectName;
         }
 
-        /// <summary>
-        /// Ordinal comparison. A null text throws NullReferenceException, but a null value simply
-        /// returns false.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool StringEquals(object text, object value)
-        {
-            return ((string)text).Equals((string)value);
-        }
-
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object CallDrawingGetObjectName(object drawing)
         {

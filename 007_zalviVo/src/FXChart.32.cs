@@ -5,11 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 
-using briraRaChart;
 using jaldaNia;
-using briraRaMovingAverage;
-using briraRaLineType;
-using briraRaSimpleChannel;
 
 using zalviVo;
 using zalviVo.Drawing;
@@ -17,11 +13,6 @@ using zalviVo.ChartDrawing;
 using zalviVo.ChartDetail;
 using zalviVo.Properties;
 
-using BaseTick;
-using BaseBar;
-using BaseChart;
-using SetChart;
-using Analysis;
 
 namespace zalviVo
 {

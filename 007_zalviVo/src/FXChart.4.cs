@@ -1,6 +1,4 @@
 using System.Runtime.CompilerServices;
-using zalviVo.Common;
-using zalviVo.Common.Enums;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -8,14 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using zalviVo.Common.Events;
-using zalviVo.Common.Helpers;
-using zalviVo.Common.Indicators;
-using zalviVo.Common.Indicators.IndicatorHelpers;
-using zalviVo.Common.Series;
-using zalviVo.Common.WaitingAction;
 using jaldaNia;
-using FXPrice = iFXUtil.json.FXPrice;
 
 namespace zalviVo
 {

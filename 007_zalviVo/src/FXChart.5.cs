@@ -125,7 +125,7 @@ namespace zalviVo
                 series.Name = chartContainer.Series[N].Name;
 
                 // The main price series is shown under the given title instead of its own name.
-                if (chartContainer.Series[N].Name == GetMainChartDetail().SeriesName)
+                if (chartContainer.Series[N].Name == GetMainChartDetail().mainDataIdentifier)
                 {
                     series.LegendText = title;
                     // Non-line main series take the control's back colour, so only their per-point

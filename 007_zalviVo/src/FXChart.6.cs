@@ -73,11 +73,11 @@ namespace zalviVo
                 UpdateSelectedDrawing();
                 // The canvas is resized last, after the chart areas have been recomputed, so it
                 // takes the new bounds.
-                drawLayer.UpdateCanvasSize(ChartAreaBound());
+                drawLayer.UpdateCrossHairBoundary(ChartAreaBound());
             }
             catch (Exception err)
             {
-                EventLogLevel.ERROR.EventLog("Error when Resizing Chart Container!!!", err);
+                Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when Resizing Chart Container!!!", err);
             }
         }
 
@@ -108,8 +108,8 @@ namespace zalviVo
 
         private void Chart1_MouseLeave(object sender, EventArgs e)
         {
-            drawLayer.DrawCrossHair(false);
-            drawLayer.HideCrossHairLabel(false);
+            drawLayer.SetCrossHairVisible(false);
+            drawLayer.SetToolTipVisible(false);
         }
 
         private void chartContainer_MouseEnter(object sender, EventArgs e)
@@ -124,7 +124,7 @@ namespace zalviVo
                 if (selectedChartDrawing != null)
                 {
                     RemoveDrawingSeleted();
-                    drawLayer.ResetCanvas();
+                    drawLayer.Invalidate();
                     res = true;
                 }
             }
@@ -159,8 +159,8 @@ namespace zalviVo
                         {
                             var pt = GetChartPointAtMousePoint(ptAtMouse);
                             if (pt != null) {
-                                var db = GetChartDetailByIdentifier(pt.ChartName);
-                                selectedChartDrawing.ChartOnPaint(drawLayer, pt, db);
+                                var db = GetChartDetailByIdentifier(pt.ChartIdentifier);
+                                selectedChartDrawing.DrawLineOnDrawLayer(drawLayer, pt, db);
                             }
                         }
                     }
@@ -171,8 +171,8 @@ namespace zalviVo
                             var pt = GetChartPointAtMousePoint(ptAtMouse);
                             if (dictChartDetails.Count > 0 && pt != null)
                             {
-                                var db = GetChartDetailByIdentifier(pt.ChartName);
-                                selectedChartDrawing.MouseMoving(drawLayer, pt, db);
+                                var db = GetChartDetailByIdentifier(pt.ChartIdentifier);
+                                selectedChartDrawing.DrawEditingLineOnDrawLayer(drawLayer, pt, db);
                             }
                         }
                     }
@@ -181,7 +181,7 @@ namespace zalviVo
                     // selected.
                     bool showLatestTick = CrossHairEnabled && !IsSelectDrawingMode;
 
-                    drawLayer.DrawCrossHair(showLatestTick);
+                    drawLayer.SetCrossHairVisible(showLatestTick);
 
                     Rectangle rcChart;
                     List<Rectangle> lsChartRects = new List<Rectangle>();
@@ -190,20 +190,20 @@ namespace zalviVo
                     string rightChartName = "";
                     foreach (var db in dictChartDetails.Values)
                     {
-                        rcChart = RectOfChartDetail(db);
+                        rcChart = db.GetChartBound();
                         lsChartRects.Add(rcChart);
-                        var dt = DateTimeFromPoint(db, ptAtMouse.X);
+                        var dt = db.XValueDescAt(ptAtMouse.X);
                         if (rcChart.Contains(ptAtMouse))
                         {
-                            var chartDtStr = YValueFromPoint(db, ptAtMouse.Y);
+                            var chartDtStr = db.YValueDescAt(ptAtMouse.Y);
                             if (chartDtStr != null) {
                                 rightChartName = chartDtStr;
                             }
                             int idx = 0;
                             foreach (var obj in listChartDrawing)
                             {
-                                if (obj.CheckOnPaint(ptAtMouse, db)) {
-                                    drawLayer.Highlight(ptAtMouse, rcChart, obj.GetType());
+                                if (obj.IsOnTheLine(ptAtMouse, db)) {
+                                    drawLayer.DrawToolTip(ptAtMouse, rcChart, obj.DrawingToolTip);
                                     break;
                                 }
                                 idx++;
@@ -212,7 +212,7 @@ namespace zalviVo
                             // pointer. In that case the hover label is hidden.
                             if (idx >= listChartDrawing.Count)
                             {
-                                drawLayer.HideCrossHairLabel(false);
+                                drawLayer.SetToolTipVisible(false);
                             }
                         }
                     }
@@ -273,7 +273,7 @@ namespace zalviVo
                         string currChart;
                         if (chartAdjust.chartIdentifier == null)
                         {
-                            currChart = ptChart.ChartName;
+                            currChart = ptChart.ChartIdentifier;
                         }
                         else
                         {
@@ -312,7 +312,7 @@ namespace zalviVo
                         // be resized further. Position.Height is a percentage from 0 to 100, which
                         // is why allowPercent is scaled by 100.
                         bool areaEnable = chartContainer.ChartAreas[cNo].Position.Height > allowPercent * 100d;
-                        Rectangle rect1 = RectOfChartDetail(db);
+                        Rectangle rect1 = db.GetChartBound();
                         Size panelSize = TextRenderer.MeasureText("test", chartContainer.ChartAreas.Last()
                             .AxisY2.LabelStyle.Font);
                         // Approximates the height taken by the bottom axis labels from a measured
@@ -330,7 +330,7 @@ namespace zalviVo
                         // even if the pointer crosses into another chart.
                         if (chartAdjust.chartIdentifier == null)
                         {
-                            chartAdjust.chartIdentifier = ptChart.ChartName;
+                            chartAdjust.chartIdentifier = ptChart.ChartIdentifier;
                             chartAdjust.chartNO = cNo;
                             // The border nearer to the pointer is chosen. A bottom split is
                             // allowed only for cNo below 3 and a top split only for cNo above 0,
@@ -338,18 +338,18 @@ namespace zalviVo
                             // mousePosition keeps its previous value.
                             if (rect1.Bottom - ptAtMouse.Y < ptAtMouse.Y - rect1.Top && cNo < 3)
                             {
-                                chartAdjust.mousePosition = MouseSplit.Split_Bottom;
+                                chartAdjust.mousePosition = (int)OnChartMousePosition.InChartEdgeBottom;
                                 chartAdjust.startPosition = rect1.Bottom;
                             }
                             else if (rect1.Bottom - ptAtMouse.Y > ptAtMouse.Y - rect1.Top && cNo > 0)
                             {
-                                chartAdjust.mousePosition = MouseSplit.Split_Top;
+                                chartAdjust.mousePosition = (int)OnChartMousePosition.InChartEdgeTop;
                                 chartAdjust.startPosition = rect1.Top;
                             }
                         }
                         if (areaEnable)
                         {
-                            if (chartAdjust.mousePosition == MouseSplit.Split_Bottom)
+                            if (chartAdjust.mousePosition == (int)OnChartMousePosition.InChartEdgeBottom)
                             {
                                 // Clamps the preview so the chart keeps at least deferHeight. Past
                                 // the limit, the preview starts deferHeight below the chart top.
@@ -364,7 +364,7 @@ namespace zalviVo
                                     chartAdjust.chartHeight = rect1.Bottom - tempY;
                                 }
                             }
-                            else if (chartAdjust.mousePosition == MouseSplit.Split_Top)
+                            else if (chartAdjust.mousePosition == (int)OnChartMousePosition.InChartEdgeTop)
                             {
                                 tempY = chartAdjust.startPosition;
                                 if (ptAtMouse.Y - chartAdjust.startPosition < rect1.Height - (int)deferHeight )
@@ -383,7 +383,7 @@ namespace zalviVo
                                 drawLayer.DrawRectangle("RectangleDrop", rect1.Left, tempY, rect1.Width,
                                     (int)chartAdjust.chartHeight, c, true);
                             }
-                            if (chartAdjust.chartIdentifier.Equals(ptChart.ChartName))
+                            if (chartAdjust.chartIdentifier.Equals(ptChart.ChartIdentifier))
                             {
                                 // The pending resize is stored as a percentage of allChartHeight,
                                 // keyed by chart index. It is only updated while the pointer is
@@ -414,7 +414,7 @@ namespace zalviVo
                         var mainDb = GetMainChartDetail();
                         if (mainDb != null)
                         {
-                            var yAxisValue = CursorYPosition(mainDb, ptAtMouse.X);
+                            var yAxisValue = mainDb.XValueDescAt(ptAtMouse.X);
 
                             if (yAxisValue != null)
                             {
@@ -422,25 +422,25 @@ namespace zalviVo
                             }
                         }
 
-                        drawLayer.SetLabelPicBox(ptAtMouse, chartAreaBound, rightChartName, latestY, false);
+                        drawLayer.DrawCrossHair(ptAtMouse, chartAreaBound, rightChartName, latestY, false);
                     }
                 }
                 else
                 {
-                    drawLayer.DrawCrossHair(false);
-                    drawLayer.HideCrossHairLabel(false);
+                    drawLayer.SetCrossHairVisible(false);
+                    drawLayer.SetToolTipVisible(false);
                     Cursor = Cursors.Default;
                 }
             }
             catch (Exception err)
             {
-                EventLogLevel.ERROR.EventLog("Error when mouse moving chart!!!", err);
+                Lanvibex.Logger.Log(EventLogLevel.ERROR, "Error when mouse moving chart!!!", err);
             }
             finally
             {
-                drawLayer.ResetCanvas();
+                drawLayer.Invalidate();
                 if (IsDrawingMode)
-                    drawLayer.ResetDrawing();
+                    drawLayer.Update();
             }
         }
     }

@@ -48,7 +48,7 @@ namespace zalviVo {
                 }
             }
             catch (Exception exception) {
-                ELTADEXLogger.Log(EventLogLevel.Error, "Customize chart error!!", exception);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "Customize chart error!!", exception);
             }
         }
 
@@ -102,7 +102,7 @@ namespace zalviVo {
                     }
                 }
                 catch (Exception exception) {
-                    ELTADEXLogger.Log(EventLogLevel.Error, drawing.Identifier + "drawing error!", exception);
+                    Lanvibex.Logger.Log(EventLogLevel.Error, drawing.DrawingIdentifier + "drawing error!", exception);
                 }
             }
         }
@@ -136,52 +136,49 @@ namespace zalviVo {
                 }
             }
             catch (Exception exception) {
-                ELTADEXLogger.Log(EventLogLevel.Error, "UpdateLineDrawing() error!!", exception);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "UpdateLineDrawing() error!!", exception);
             }
         }
 
         private void UpdateTwoPointLine(FXChartDrawing drawing) {
             var rectLocation = ChartAreaBound();
             FXChartDetail chartDetail = null;
-            var iXOffset = 0;
             var pt1 = new Point[2];
             // Without a first point the pane is unknown, so nothing is drawn and the drawing info
             // is not updated.
-            if (drawing.SelectedPoint.Length < 1) {
+            if (drawing.SelectedPoint.Count < 1) {
                 // The first point not select
                 return;
             }
             // Get the Chart Detail object from dictChartDetails
-            chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[0].Identifier);
+            chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[0].ChartIdentifier);
             if (chartDetail == null) {
                 return;
             }
-            rectLocation = GetChartDetailBound(chartDetail);
+            rectLocation = chartDetail.GetChartBound();
             // A drawing with only its first point has a pane and bounds but no second anchor yet,
             // so it is not drawn.
-            if (drawing.SelectedPoint.Length < 2) {
+            if (drawing.SelectedPoint.Count < 2) {
                 return;
             }
             for (var i = 0; i < 2; i++) {
-                // Stored points are kept as a bar offset from the right plus a price index. They
-                // are turned into pixels again on each repaint, so drawings stay fixed to bars and
-                // prices when the view scrolls.
-                iXOffset = GetBarRightOffsetPosition(chartDetail, drawing.SelectedPoint[i].BarOffset);
-                pt1[i] = ConvertPointFromAbsoluteIndexPrice(
-                    chartDetail, iXOffset, drawing.SelectedPoint[i].AbsolutePriceIndex);
+                // Stored points are kept as a bar time plus a price. They are turned into pixels
+                // again on each repaint, so drawings stay fixed to bars and prices when the view
+                // scrolls.
+                pt1[i] = drawing.getPointFromChartDetail(drawing.SelectedPoint[i], chartDetail);
             }
             // A converted point equal to (0,0) counts as not placeable. Either end being empty
             // hides the whole drawing instead of drawing a partial line.
             if (pt1[0].IsEmpty || pt1[1].IsEmpty) {
-                SetDrawingVisible(drawing, drawLayer, false);
+                drawing.SetDrawingValid(drawLayer, false);
                 return;
             }
-            SetDrawingVisible(drawing, drawLayer, true);
+            drawing.SetDrawingValid(drawLayer, true);
             switch (drawing.DrawingTool) {
                 case DrawingTool.TrendLine:
                     var trendLine = (FXChartDrawingTrendLine) drawing;
                     trendLine.DrawTrendLine(drawLayer, pt1[0], pt1[1], chartDetail, false, false);
-                    trendLine.DrawHotSpotOnDrawLayer(drawLayer, trendLine.DrawingIdentifierList[0], pt1[0], pt1[1],
+                    trendLine.DrawHotSpotOnDrawLayer(drawLayer, trendLine.DrawingIdentifier, pt1[0], pt1[1],
                         rectLocation, 0);
                     break;
                 case DrawingTool.ArcLine:
@@ -205,7 +202,7 @@ namespace zalviVo {
                 case DrawingTool.ProjectedTrendLine:
                     var projectedTrend = (FXChartDrawingProjectedTrend) drawing;
                     projectedTrend.DrawProjectedTrendLine(drawLayer, pt1[0], pt1[1], chartDetail, false);
-                    projectedTrend.DrawHotSpotOnDrawLayer(drawLayer, projectedTrend.DrawingIdentifierList[0], pt1[0], pt1[1],
+                    projectedTrend.DrawHotSpotOnDrawLayer(drawLayer, projectedTrend.DrawingIdentifier, pt1[0], pt1[1],
                         rectLocation, 0);
                     break;
                 case DrawingTool.ProjectedParallelLine:
@@ -213,22 +210,20 @@ namespace zalviVo {
                     var pt2 = new Point[2];
                     // Parallel tools need four points: indexes 0 and 1 give the first line and 2
                     // and 3 the second. With fewer, the method returns before UpdateDrawingInfo.
-                    if (drawing.SelectedPoint.Length < 4) {
+                    if (drawing.SelectedPoint.Count < 4) {
                         return;
                     }
                     // contain four points
                     for (var i2 = 0; i2 < 2; i2++) {
-                        iXOffset = GetBarRightOffsetPosition(chartDetail, drawing.SelectedPoint[i2 + 2].BarOffset);
-                        pt2[i2] = ConvertPointFromAbsoluteIndexPrice(
-                            chartDetail, iXOffset, drawing.SelectedPoint[i2 + 2].AbsolutePriceIndex);
+                        pt2[i2] = drawing.getPointFromChartDetail(drawing.SelectedPoint[i2 + 2], chartDetail);
                     }
                     // The second line is checked the same way. If either of its ends is empty, the
                     // whole drawing is hidden, including the first line.
                     if (pt2[0].IsEmpty || pt2[1].IsEmpty) {
-                        SetDrawingVisible(drawing, drawLayer, false);
+                        drawing.SetDrawingValid(drawLayer, false);
                         return;
                     }
-                    SetDrawingVisible(drawing, drawLayer, true);
+                    drawing.SetDrawingValid(drawLayer, true);
                     if (drawing.DrawingTool == DrawingTool.ProjectedParallelLine) {
                         var projectedParallel = (FXChartDrawingProjectedParallel) drawing;
                         // The integer argument picks which line of the pair is drawn, 0 for the
@@ -254,13 +249,13 @@ namespace zalviVo {
                 case DrawingTool.TrendLineByAngle:
                     var trendLineByAngle = (FXChartDrawingTrendLineByAngle) drawing;
                     trendLineByAngle.DrawTrendLineByAngle(drawLayer, pt1[0], pt1[1], chartDetail, false, false);
-                    trendLineByAngle.DrawHotSpotOnDrawLayer(drawLayer, trendLineByAngle.DrawingIdentifierList[0], pt1[0], pt1[1],
+                    trendLineByAngle.DrawHotSpotOnDrawLayer(drawLayer, trendLineByAngle.DrawingIdentifier, pt1[0], pt1[1],
                         rectLocation, 0);
                     break;
             }
             // This is reached only after the drawing was made visible and drawn. Every early
             // return above leaves the drawing info as it was.
-            UpdateDrawingInfo(drawing, chartDetail);
+            drawing.UpdateMousePoint(chartDetail);
         }
 
         #endregion

@@ -34,7 +34,7 @@ namespace zalviVo
                 return;
             }
 
-            chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[0].chartIdentifier);
+            chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[0].ChartIdentifier);
 
             // make sure chartDetail is not null
             if (chartDetail == null)
@@ -44,16 +44,15 @@ namespace zalviVo
 
             // The first bounds are replaced by the bounds of the chart that owns the anchor, so
             // hotspots are placed within that sub-chart.
-            rect = getChartAreaBound(chartDetail);
+            rect = chartDetail.GetChartBound();
 
             // get coordinates in pixel
-            int x = getX(chartDetail, drawing.SelectedPoint[0].barIndex);
-            Point p = getPointFromViewCoordinate(chartDetail, x, drawing.SelectedPoint[0].point);
+            Point p = drawing.getPointFromChartDetail(drawing.SelectedPoint[0], chartDetail);
 
             // Each tool gets its hotspot at the middle of its own line: halfway down for vertical
             // and cycle lines, halfway across for horizontal lines. An arrow gets its hotspot at
             // the anchor itself.
-            if (drawing.Tool == DrawingTool.VerticalLine)
+            if (drawing.DrawingTool == DrawingTool.VerticalLine)
             {
                 FXChartDrawingVerticalLine line = (FXChartDrawingVerticalLine)drawing;
 
@@ -67,14 +66,11 @@ namespace zalviVo
                     new Point(p.X, rect.Height / 2),
                     rect, 0);
             }
-            else if (drawing.Tool == DrawingTool.HorizontalLine)
+            else if (drawing.DrawingTool == DrawingTool.HorizontalLine)
             {
                 FXChartDrawingHorizontalLine line = (FXChartDrawingHorizontalLine)drawing;
 
-                // The line is drawn once while unselected, then again after IsSelected is set, so
-                // the selected look is drawn over it.
                 line.DrawHorizontalLine(this.drawLayer, p, chartDetail, false, true);
-                line.IsSelected = true;
                 line.DrawHorizontalLine(this.drawLayer, p, chartDetail, false, false);
 
                 // draw a hotspot in center of actively drawing line
@@ -85,7 +81,7 @@ namespace zalviVo
                     new Point(rect.Width / 2, p.Y),
                     rect, 0);
             }
-            else if (drawing.Tool == DrawingTool.CycleLine)
+            else if (drawing.DrawingTool == DrawingTool.CycleLine)
             {
                 FXChartDrawingCycle line = (FXChartDrawingCycle)drawing;
 
@@ -94,16 +90,15 @@ namespace zalviVo
                 line.DrawHotSpotOnDrawLayer(this.drawLayer, line.ToString(), new Point(p.X, rect.Height / 2),
                     new Point(p.X, rect.Height / 2), rect, 0);
             }
-            else if (drawing.Tool == DrawingTool.Arrow)
+            else if (drawing.DrawingTool == DrawingTool.Arrow)
             {
                 FXChartDrawingArrow line = (FXChartDrawingArrow)drawing;
 
                 line.DrawArrow(this.drawLayer, p, chartDetail);
-                line.IsSelected = true;
                 line.DrawHotSpotOnDrawLayer(this.drawLayer, line.ToString(), p, p, rect, 0);
             }
 
-            this.updateChartDrawingRegion(drawing, chartDetail);
+            drawing.UpdateMousePoint(chartDetail);
         }
 
         #endregion // UpdateOnePointLine
@@ -123,40 +118,40 @@ namespace zalviVo
             // region update.
             try
             {
-                chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[0].chartIdentifier);
+                chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[0].ChartIdentifier);
 
-                if (drawing.Tool == DrawingTool.Picture)
+                if (drawing.DrawingTool == DrawingTool.Picture)
                 {
                     // Picture, buy and sell tools all share the picture update, so each must be an
                     // FXChartDrawingPicture or the cast fails.
                     updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
                 }
-                else if (drawing.Tool == DrawingTool.OpenBuyTool)
+                else if (drawing.DrawingTool == DrawingTool.OpenBuyTool)
                 {
                     updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
                 }
-                else if (drawing.Tool == DrawingTool.OpenSellTool)
+                else if (drawing.DrawingTool == DrawingTool.OpenSellTool)
                 {
                     updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
                 }
-                else if (drawing.Tool == DrawingTool.Text)
+                else if (drawing.DrawingTool == DrawingTool.Text)
                 {
                     updateChartDrawingText((FXChartDrawingText)drawing, this.drawLayer, chartDetail);
                 }
-                else if (drawing.Tool == DrawingTool.SettleBuyTool)
+                else if (drawing.DrawingTool == DrawingTool.SettleBuyTool)
                 {
                     updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
                 }
-                else if (drawing.Tool == DrawingTool.SettleSellTool)
+                else if (drawing.DrawingTool == DrawingTool.SettleSellTool)
                 {
                     updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
                 }
 
-                this.updateChartDrawingRegion(drawing, chartDetail);
+                drawing.UpdateMousePoint(chartDetail);
             }
             catch (Exception actEx)
             {
-                writeEventLog(EventLogLevel.Error, "UpdateOnePointObject(FXChartDrawing drawing) Drawing Object: " + drawing.ToString() + ", is errors!!", actEx);
+                Lanvibex.Logger.Log(EventLogLevel.Error, "UpdateOnePointObject(FXChartDrawing drawing) Drawing Object: " + drawing.ToString() + ", is errors!!", actEx);
             }
         }
         #endregion // UpdateOnePointObject
@@ -179,7 +174,7 @@ namespace zalviVo
                 // A NaN ViewMaximum means the axis has no scale view yet. Only those charts get
                 // the initial tail view, so a range the user has already zoomed to is left as it
                 // is.
-                if (!double.IsNaN(chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.ViewMaximum))
+                if (!double.IsNaN(chartDetail.ChartArea.AxisX.ScaleView.ViewMaximum))
                 {
                     continue;
                 }
@@ -193,7 +188,7 @@ namespace zalviVo
 
                 // This shows only the newest numberOfDataShown points. With 5000 points and 300
                 // shown, the view becomes 4700..5000.
-                chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.Zoom(this.DataSource.Count - this.numberOfDataShown, this.DataSource.Count);
+                chartDetail.ChartArea.AxisX.ScaleView.Zoom(this.DataSource.Count - this.numberOfDataShown, this.DataSource.Count);
                 UpdateChartViewRange(chartDetail, this.DataSource.Count - this.numberOfDataShown, this.numberOfDataShown);
             }
         }
@@ -213,14 +208,14 @@ namespace zalviVo
 
             foreach (FXChartDetail chartDetail in this.dictChartDetails.Values)
             {
-                chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.ZoomReset(999);
-                chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.Zoom(0.0, this.DataSource.Count);
+                chartDetail.ChartArea.AxisX.ScaleView.ZoomReset(999);
+                chartDetail.ChartArea.AxisX.ScaleView.Zoom(0.0, this.DataSource.Count);
                 UpdateChartViewRange(chartDetail, -1, -1);
             }
 
             // Only the last chart detail has its X-axis labels refreshed here, while
             // ResetVisibleRange refreshes them on every chart.
-            this.GetLastChartDetail().UpdateXAxisLabels(ChartAreaBound(), this.DataSource.Count);
+            this.GetLastChartDetail().UpdateXAxis(ChartAreaBound(), this.DataSource.Count);
         }
         #endregion // ShowFullScaleView
 
@@ -230,7 +225,7 @@ namespace zalviVo
             FXChartDetail mainChart = this.GetMainChartDetail();
             // The window size is read from the main chart before the loop, so every sub-chart is
             // reset to that same width.
-            numberOfDataShown = (int)mainChart.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.Size;
+            numberOfDataShown = (int)mainChart.ChartArea.AxisX.ScaleView.Size;
 
             foreach (FXChartDetail chartDetail in this.dictChartDetails.Values)
             {
@@ -246,25 +241,25 @@ namespace zalviVo
 
                 // ZoomReset(999) pops up to 999 saved zoom states, which clears the zoom history
                 // before the new view is set.
-                chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.ZoomReset(999);
+                chartDetail.ChartArea.AxisX.ScaleView.ZoomReset(999);
 
                 // could lower performance
-                chartDetail.UpdateYAxisGridGap();
+                chartDetail.UpdateSeries();
 
                 // With fewer points than the window, the whole series is shown and -1, -1 is
                 // passed, the same as the full-range case in ShowFullScaleView.
                 if (this.DataSource.Count <= this.numberOfDataShown)
                 {
-                    chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.Zoom(0.0, this.DataSource.Count);
+                    chartDetail.ChartArea.AxisX.ScaleView.Zoom(0.0, this.DataSource.Count);
                     UpdateChartViewRange(chartDetail, -1, -1);
                 }
                 else
                 {
-                    chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.Zoom(this.DataSource.Count - this.numberOfDataShown, this.DataSource.Count);
+                    chartDetail.ChartArea.AxisX.ScaleView.Zoom(this.DataSource.Count - this.numberOfDataShown, this.DataSource.Count);
                     UpdateChartViewRange(chartDetail, this.DataSource.Count - this.numberOfDataShown, this.numberOfDataShown);
                 }
 
-                chartDetail.UpdateXAxisLabels(ChartAreaBound(), this.DataSource.Count);
+                chartDetail.UpdateXAxis(ChartAreaBound(), this.DataSource.Count);
             }
 
             // Update all LineDrawing(s)
@@ -284,23 +279,23 @@ namespace zalviVo
 
             foreach (FXChartDetail chartDetail in this.dictChartDetails.Values)
             {
-                rightViewRange = chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.ViewMaximum;
-                leftViewRange = chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.ViewMinimum;
+                rightViewRange = chartDetail.ChartArea.AxisX.ScaleView.ViewMaximum;
+                leftViewRange = chartDetail.ChartArea.AxisX.ScaleView.ViewMinimum;
 
                 if (this.DataSource != null && this.IsAutoScrollEnabled && this.DataSource.Count > this.numberOfDataShown)
                 {
                     // The second argument to Zoom is an end position, but here it is the left edge
                     // plus the right edge, not plus a width. With a view of 100..200 the new view
                     // becomes 100..300.
-                    chartDetail.ChartContainer.ChartAreas["ChartArea"].AxisX.ScaleView.Zoom(leftViewRange, leftViewRange + rightViewRange);
+                    chartDetail.ChartArea.AxisX.ScaleView.Zoom(leftViewRange, leftViewRange + rightViewRange);
                     // The third argument here is the right edge. UpdateVisibleRange and
                     // ResetVisibleRange pass a count of points shown in that place, so the two
                     // call styles do not agree.
                     UpdateChartViewRange(chartDetail, (int)leftViewRange, (int)rightViewRange);
                 }
 
-                chartDetail.UpdateXAxisLabels(ChartAreaBound(), this.DataSource.Count);
-                chartDetail.UpdateYAxisGridGap();
+                chartDetail.UpdateXAxis(ChartAreaBound(), this.DataSource.Count);
+                chartDetail.UpdateSeries();
             }
 
             this.chartContainer.Invalidate();
@@ -331,7 +326,7 @@ namespace zalviVo
                 // sub-charts stay aligned bar for bar. Each chart then fits its Y axis to the bars
                 // now in view.
                 UpdateChartViewRange(chartDetail, (int)leftViewRange, (int)rightViewRange);
-                chartDetail.AdjustYAxisRange();
+                chartDetail.UpdateSeries();
             }
 
             // ----------------------------------------------

@@ -69,7 +69,7 @@ namespace zalviVo
                     }
 
                     // if completed drawing.
-                    if (selectedChartDrawing.CheckFinishedDrawing())
+                    if (selectedChartDrawing.IsDataReadyToDraw())
                     {
                         EndDrawingMode();
                     }
@@ -108,10 +108,10 @@ namespace zalviVo
                             // The drawing is attached to the detail under the cursor, so a drag
                             // can move it to another pane. Its edit point is then cleared and edit
                             // mode restarted for it.
-                            selectedChartDrawing.UpdateChartDetail(detail);
-                            selectedChartDrawing.ResetEditingPoint();
+                            selectedChartDrawing.UpdateChartIdentifier(detail.chartIdentifier);
+                            selectedChartDrawing.UpdateMousePoint();
 
-                            StartDrawingEditMode(selectedChartDrawing.Identity);
+                            StartDrawingEditMode(selectedChartDrawing.DrawingIdentifier);
                         }
                     }
                 }
@@ -164,8 +164,8 @@ namespace zalviVo
 
             try
             {
-                // Start draw clear rectangle in chart area.
-                if (!this.IsDropChart && ChartAreaBound().Contains(mousePoint))
+                // A press on a pane border (hand cursor, set by mouse move) starts resizing.
+                if (!this.IsDropChart && this.Cursor == Cursors.Hand && ChartAreaBound().Contains(mousePoint))
                 {
                     this.IsDropChart = true;
 
@@ -233,14 +233,14 @@ namespace zalviVo
 
                     // These tools take a point on mouse down. HorizontalLine goes through the
                     // price path below. Any other tool adds no point here.
-                    if (selectedChartDrawing.DrawingMode == DrawingTool.TrendLine ||
-                        selectedChartDrawing.DrawingMode == DrawingTool.ParallelLine ||
-                        selectedChartDrawing.DrawingMode == DrawingTool.ArcLine ||
-                        selectedChartDrawing.DrawingMode == DrawingTool.CircleLine ||
-                        selectedChartDrawing.DrawingMode == DrawingTool.FanLine ||
-                        selectedChartDrawing.DrawingMode == DrawingTool.RetracementLine ||
-                        selectedChartDrawing.DrawingMode == DrawingTool.ProjectedTrendLine ||
-                        selectedChartDrawing.DrawingMode == DrawingTool.ProjectedParallelLine)
+                    if (selectedChartDrawing.DrawingTool == DrawingTool.TrendLine ||
+                        selectedChartDrawing.DrawingTool == DrawingTool.ParallelLine ||
+                        selectedChartDrawing.DrawingTool == DrawingTool.ArcLine ||
+                        selectedChartDrawing.DrawingTool == DrawingTool.CircleLine ||
+                        selectedChartDrawing.DrawingTool == DrawingTool.FanLine ||
+                        selectedChartDrawing.DrawingTool == DrawingTool.RetracementLine ||
+                        selectedChartDrawing.DrawingTool == DrawingTool.ProjectedTrendLine ||
+                        selectedChartDrawing.DrawingTool == DrawingTool.ProjectedParallelLine)
                     {
                         var pt = GetChartPointAtMousePoint(mousePoint);
                         if (pt != null)
@@ -248,7 +248,7 @@ namespace zalviVo
                             selectedChartDrawing.AddPoint(pt);
                         }
                     }
-                    else if (selectedChartDrawing.DrawingMode ==
+                    else if (selectedChartDrawing.DrawingTool ==
                     DrawingTool.HorizontalLine
                     && ex != null)
                     {
@@ -261,7 +261,7 @@ namespace zalviVo
                         }
 
                         // Get value from Y position.
-                        double value = detail.ValueFromYPosition(e.Location.Y);
+                        double value = detail.YValueAt(e.Location.Y);
 
                         // NaN means the Y position lies outside every value range of the detail,
                         // so nothing is added.
@@ -271,7 +271,7 @@ namespace zalviVo
                         }
 
                         var horizontalDropDetail =
-                            ex(value, detail.DataIdentifier);
+                            ex(value, detail.mainDataIdentifier);
 
 
                         // When the result is normal.
@@ -286,22 +286,19 @@ namespace zalviVo
                             {
                                 point = new FXChartDrawingPoint(
                                     new Point(-1, -1),
-                                    point.Index,
-                                    point.Position,
+                                    point.XValue,
+                                    point.Timestamp,
                                     horizontalDropDetail,
                                     point.ChartIdentifier);
                             }
 
                             if (point != null)
                             {
-                                // Set drawing Point as end mode
-                                selectedChartDrawing.IsEditable = true;
-
                                 // Update Start Point index, price and date time.
                                 selectedChartDrawing.AddPoint(point);
 
                                 // if completed drawing.
-                                if (selectedChartDrawing.CheckFinishedDrawing())
+                                if (selectedChartDrawing.IsDataReadyToDraw())
                                 {
                                     EndDrawingMode();
                                 }
@@ -328,7 +325,7 @@ namespace zalviVo
                     var isFinish = false;
 
                     // Find Include x drawing line edit point
-                    var zoomTranslate = drawLayer.CheckIfPointOnZoomTranslate(mousePoint);
+                    var zoomTranslate = drawLayer.IsOnHotSpot(mousePoint);
 
                     if (zoomTranslate != null)
                     {
@@ -343,7 +340,7 @@ namespace zalviVo
                             int editPointIndex;
                             // The edit index is taken only when the key belongs to the selected
                             // drawing; edit points of other drawings are ignored.
-                            if (int.TryParse(div[1], out editPointIndex) && selectedChartDrawing.Identity == editPointIdentity)
+                            if (int.TryParse(div[1], out editPointIndex) && selectedChartDrawing.DrawingIdentifier == editPointIdentity)
                             {
                                 selectedChartDrawing.EditingPoint = editPointIndex;
                             }
@@ -361,12 +358,12 @@ namespace zalviVo
                                 continue;
                             }
 
-                            if (!FXChartDrawing.CheckPointOnLine(drawing, mousePoint, detail))
+                            if (!drawing.IsOnTheLine(mousePoint, detail))
                             {
                                 continue;
                             }
 
-                            if (selectedChartDrawing.Identity == drawing.Identity)
+                            if (selectedChartDrawing.DrawingIdentifier == drawing.DrawingIdentifier)
                             {
                                 isFinish = true;
                                 break;
@@ -392,8 +389,7 @@ namespace zalviVo
                                     selectedChartDrawing.ChartIdentifier);
 
                             // if mouse point is on drawing line,
-                            if (FXChartDrawing.CheckPointOnLine(
-                                selectedChartDrawing,
+                            if (selectedChartDrawing.IsOnTheLine(
                                 mousePoint,
                                 detail))
                             {
@@ -403,7 +399,7 @@ namespace zalviVo
                                 if (pt != null)
                                 {
                                     // Set start Drawing Point
-                                    selectedChartDrawing.SetPointMouseDown(pt);
+                                    selectedChartDrawing.AddBasePoint(pt);
                                 }
                             }
                         }
@@ -419,7 +415,7 @@ namespace zalviVo
             }
             catch (Exception ex)
             {
-                LogHelper.Log(EventLogLevel.Error,
+                Lanvibex.Logger.Log(EventLogLevel.Error,
                     "Error when mouse down Chart Container!!!", ex);
             }
         }
@@ -447,7 +443,7 @@ namespace zalviVo
                 // dictionary order decides which one.
                 foreach (FXChartDetail detail in dictChartDetails.Values)
                 {
-                    var yValue = detail.ValueFromYPosition(mousePoint.Y);
+                    var yValue = detail.YValueAt(mousePoint.Y);
 
                     if (double.IsNaN(yValue))
                     {
@@ -489,7 +485,7 @@ namespace zalviVo
             {
                 // The Y value and chart identifier come from the first detail that covers the Y
                 // position. The X index comes separately from the main detail.
-                tempY = detail.ValueFromYPosition(mousePoint.Y);
+                tempY = detail.YValueAt(mousePoint.Y);
 
                 if (double.IsNaN(tempY))
                 {
@@ -498,7 +494,7 @@ namespace zalviVo
 
                 // Found.
                 yValue = tempY;
-                chartIdentityToSentEvent = detail.ChartIdentifier;
+                chartIdentityToSentEvent = detail.chartIdentifier;
 
                 break;
             }
@@ -516,8 +512,8 @@ namespace zalviVo
             var mainDetail = GetMainChartDetail();
             if (mainDetail != null)
             {
-                iIndex = mainDetail.IndexFromXPosition(mousePoint.X);
-                xValue = mainDetail.XValueFromIndex(iIndex);
+                iIndex = mainDetail.XIndexAtPixelValue(mousePoint.X);
+                xValue = mainDetail.XValueAtIndex(iIndex);
             }
 
             fxDrawingPoint = new FXChartDrawingPoint(
@@ -603,7 +599,7 @@ namespace zalviVo
                 sourceColor,
                 this.ChartType,
                 sLegendTitle,
-                yValuesToDraw: null,
+                xIndexList: null,
                 nBorderWidth: nBorderWidth,
                 lineStyle: lineStyle);
 
@@ -670,7 +666,7 @@ namespace zalviVo
             {
                 // Only removing the detail's main data resets it and hides the latest price.
                 // Removing any other series leaves both unchanged.
-                if (fxChartDetail.HasMainData && dataIdentifier == fxChartDetail.ParentIdentifier)
+                if (fxChartDetail.mainDataIdentifier != null && dataIdentifier == fxChartDetail.mainDataIdentifier)
                 {
                     fxChartDetail.ResetMainData();
 

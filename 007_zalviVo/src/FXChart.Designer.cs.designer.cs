@@ -7,7 +7,6 @@ namespace zalviVo
 
     partial class FXChart
     {
-        public bool IsShowChartDrawing { get; set; }
 
         private void OnShowPropertyChanged()
         {
@@ -40,21 +39,7 @@ namespace zalviVo
 
         private int flowLayoutPanelWidth = 92;
 
-        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel2;
         #endregion
-        public FXChartOnOffButton btnDeleteSeletedLine;
-        public FXChartOnOffButton btnDeleteAllLine;
-        public FXChartOnOffButton btnSeleteDrawnLine;
-        public FXChartOnOffButton btnTurnOffLineTool;
-        public FXChartOnOffButton btnDrawProjectedTrendLine;
-        public FXChartOnOffButton btnDrawTrendLine;
-        public FXChartOnOffButton btnDrawParallelLine;
-        public FXChartOnOffButton btnDrawProjectedParallelLine;
-        public FXChartOnOffButton btnDrawHorizontalLine;
-        public FXChartOnOffButton btnDrawArcs;
-        public FXChartOnOffButton btnDrawRetracementLine;
-        public FXChartOnOffButton btnDrawFanLine;
-        public FXChartOnOffButton btnDrawCycleLine;
 
         protected override void Dispose(bool disposing)
         {
@@ -65,6 +50,5 @@ namespace zalviVo
             base.Dispose(disposing);
         }
 
-        private System.ComponentModel.IContainer components = null;
     }
 }

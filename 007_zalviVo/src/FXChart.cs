@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using zalviVo.Utils;
-using zalviVo.Logging;
-using zalviVo.Indicator;
 using zalviVo.Themes;
 using zalviVo.ChartDrawing;
 using System.ComponentModel;
@@ -33,7 +30,6 @@ namespace zalviVo
 		private decimal numOldBid;
 		private int decimalPlace;
 		private int flowLayoutPanelHeight;
-		private int flowLayoutPanelWidth;
 		/// <summary>
 		/// These hold chart heights and ratios for the panel layout, together with the flow layout
 		/// panel's width and height.
@@ -211,7 +207,7 @@ namespace zalviVo
 		/// ChartDidPaint and ChartOnPaint are public events that let outside code hook into chart
 		/// painting.
 		/// </summary>
-		public event ChartDidPaintHandler ChartDidPaint;
-		public event ChartOnPaintHandler ChartOnPaint;
+		public event ChartDidPaintHandler ChartDidPaint { add { eq += value; } remove { eq -= value; } }
+		public event ChartOnPaintHandler ChartOnPaint { add { er += value; } remove { er -= value; } }
 	}
 }

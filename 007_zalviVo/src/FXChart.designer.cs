@@ -145,12 +145,12 @@ namespace zalviVo
             this.btnVerticalGrid.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.btnVerticalGrid.FlatAppearance.BorderSize = 0;
             this.btnVerticalGrid.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnVerticalGrid.Image = Properties.Resources.v_Grid;
+            this.btnVerticalGrid.Image = Properties.Resources.Light_VG;
             this.btnVerticalGrid.Location = new System.Drawing.Point(34, 58);
             this.btnVerticalGrid.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnVerticalGrid.Name = "btnVerticalGrid";
-            this.btnVerticalGrid.OffImage = Properties.Resources.v_Grid;
-            this.btnVerticalGrid.OnImage = Properties.Resources.v_Grid_On;
+            this.btnVerticalGrid.NormalImage = Properties.Resources.Light_VG;
+            this.btnVerticalGrid.SelectedImage = Properties.Resources.Light_VG_on;
             this.btnVerticalGrid.Size = new System.Drawing.Size(31, 28);
             this.btnVerticalGrid.TabIndex = 2;
             this.btnVerticalGrid.UseVisualStyleBackColor = false;
@@ -161,12 +161,12 @@ namespace zalviVo
             this.btnHorizontalGrid.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.btnHorizontalGrid.FlatAppearance.BorderSize = 0;
             this.btnHorizontalGrid.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnHorizontalGrid.Image = Properties.Resources.H_Grid;
+            this.btnHorizontalGrid.Image = Properties.Resources.Light_HG;
             this.btnHorizontalGrid.Location = new System.Drawing.Point(1, 58);
             this.btnHorizontalGrid.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnHorizontalGrid.Name = "btnHorizontalGrid";
-            this.btnHorizontalGrid.OffImage = Properties.Resources.H_Grid;
-            this.btnHorizontalGrid.OnImage = Properties.Resources.H_Grid_On;
+            this.btnHorizontalGrid.NormalImage = Properties.Resources.Light_HG;
+            this.btnHorizontalGrid.SelectedImage = Properties.Resources.Light_HG_on;
             this.btnHorizontalGrid.Size = new System.Drawing.Size(31, 28);
             this.btnHorizontalGrid.TabIndex = 1;
             this.btnHorizontalGrid.UseVisualStyleBackColor = false;
@@ -176,12 +176,12 @@ namespace zalviVo
             // 
             this.btnLine.FlatAppearance.BorderSize = 0;
             this.btnLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnLine.Image = Properties.Resources._001;
+            this.btnLine.Image = Properties.Resources.Light_Line;
             this.btnLine.Location = new System.Drawing.Point(1, 0);
             this.btnLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnLine.Name = "btnLine";
-            this.btnLine.OffImage = Properties.Resources._001;
-            this.btnLine.OnImage = Properties.Resources._001_On;
+            this.btnLine.NormalImage = Properties.Resources.Light_Line;
+            this.btnLine.SelectedImage = Properties.Resources.Light_Line_on;
             this.btnLine.Size = new System.Drawing.Size(31, 28);
             this.btnLine.TabIndex = 4;
             this.btnLine.UseVisualStyleBackColor = false;
@@ -190,15 +190,14 @@ namespace zalviVo
             // btnOHLC
             // 
             this.btnOHLC.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnOHLC.BackgroundImage = Properties.Resources._002_Back;
             this.btnOHLC.FlatAppearance.BorderSize = 0;
             this.btnOHLC.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnOHLC.Image = Properties.Resources._002;
+            this.btnOHLC.Image = Properties.Resources.Light_OHLC;
             this.btnOHLC.Location = new System.Drawing.Point(34, 0);
             this.btnOHLC.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnOHLC.Name = "btnOHLC";
-            this.btnOHLC.OffImage = Properties.Resources._002;
-            this.btnOHLC.OnImage = Properties.Resources._002_On;
+            this.btnOHLC.NormalImage = Properties.Resources.Light_OHLC;
+            this.btnOHLC.SelectedImage = Properties.Resources.Light_OHLC_on;
             this.btnOHLC.Size = new System.Drawing.Size(31, 28);
             this.btnOHLC.TabIndex = 6;
             this.btnOHLC.UseVisualStyleBackColor = false;
@@ -207,15 +206,14 @@ namespace zalviVo
             // btnCandle
             // 
             this.btnCandle.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnCandle.BackgroundImage = Properties.Resources._004_Back;
             this.btnCandle.FlatAppearance.BorderSize = 0;
             this.btnCandle.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnCandle.Image = Properties.Resources._004;
+            this.btnCandle.Image = Properties.Resources.Light_Candle;
             this.btnCandle.Location = new System.Drawing.Point(1, 29);
             this.btnCandle.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnCandle.Name = "btnCandle";
-            this.btnCandle.OffImage = Properties.Resources._004;
-            this.btnCandle.OnImage = Properties.Resources._004_On;
+            this.btnCandle.NormalImage = Properties.Resources.Light_Candle;
+            this.btnCandle.SelectedImage = Properties.Resources.Light_Candle_on;
             this.btnCandle.Size = new System.Drawing.Size(31, 28);
             this.btnCandle.TabIndex = 5;
             this.btnCandle.UseVisualStyleBackColor = false;
@@ -226,12 +224,12 @@ namespace zalviVo
             this.btnCrossHair.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.btnCrossHair.FlatAppearance.BorderSize = 0;
             this.btnCrossHair.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnCrossHair.Image = Properties.Resources._666;
+            this.btnCrossHair.Image = Properties.Resources.Light_CH;
             this.btnCrossHair.Location = new System.Drawing.Point(34, 29);
             this.btnCrossHair.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnCrossHair.Name = "btnCrossHair";
-            this.btnCrossHair.OffImage = Properties.Resources._666;
-            this.btnCrossHair.OnImage = Properties.Resources._666_On;
+            this.btnCrossHair.NormalImage = Properties.Resources.Light_CH;
+            this.btnCrossHair.SelectedImage = Properties.Resources.Light_CH_on;
             this.btnCrossHair.Size = new System.Drawing.Size(31, 28);
             this.btnCrossHair.TabIndex = 3;
             this.btnCrossHair.UseVisualStyleBackColor = false;
@@ -241,12 +239,12 @@ namespace zalviVo
             // 
             this.btnZoomOut.FlatAppearance.BorderSize = 0;
             this.btnZoomOut.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnZoomOut.Image = Properties.Resources.Zoom_out1;
+            this.btnZoomOut.Image = Properties.Resources.Light_ZoomOut;
             this.btnZoomOut.Location = new System.Drawing.Point(34, 87);
             this.btnZoomOut.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnZoomOut.Name = "btnZoomOut";
-            this.btnZoomOut.OffImage = Properties.Resources.Zoom_In;
-            this.btnZoomOut.OnImage = Properties.Resources.Zoom_On;
+            this.btnZoomOut.NormalImage = Properties.Resources.Light_ZoomOut;
+            this.btnZoomOut.SelectedImage = Properties.Resources.Light_ZoomOut_on;
             this.btnZoomOut.Size = new System.Drawing.Size(31, 28);
             this.btnZoomOut.TabIndex = 21;
             this.btnZoomOut.Text = "Zoom Out";
@@ -257,12 +255,12 @@ namespace zalviVo
             // 
             this.btnZoomIn.FlatAppearance.BorderSize = 0;
             this.btnZoomIn.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnZoomIn.Image = Properties.Resources.Zoom_In;
+            this.btnZoomIn.Image = Properties.Resources.Light_ZoomIn;
             this.btnZoomIn.Location = new System.Drawing.Point(1, 87);
             this.btnZoomIn.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnZoomIn.Name = "btnZoomIn";
-            this.btnZoomIn.OffImage = Properties.Resources.Zoom_In;
-            this.btnZoomIn.OnImage = Properties.Resources.Zoom_On;
+            this.btnZoomIn.NormalImage = Properties.Resources.Light_ZoomIn;
+            this.btnZoomIn.SelectedImage = Properties.Resources.Light_ZoomIn_on;
             this.btnZoomIn.Size = new System.Drawing.Size(31, 28);
             this.btnZoomIn.TabIndex = 22;
             this.btnZoomIn.Text = "Zoom In";
@@ -272,15 +270,14 @@ namespace zalviVo
             // btnDrawCycleLine
             // 
             this.btnDrawCycleLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawCycleLine.BackgroundImage = Properties.Resources._000;
             this.btnDrawCycleLine.FlatAppearance.BorderSize = 0;
             this.btnDrawCycleLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawCycleLine.Image = Properties.Resources._000;
+            this.btnDrawCycleLine.Image = Properties.Resources.Light_Cycles;
             this.btnDrawCycleLine.Location = new System.Drawing.Point(1, 319);
             this.btnDrawCycleLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawCycleLine.Name = "btnDrawCycleLine";
-            this.btnDrawCycleLine.OffImage = Properties.Resources._000;
-            this.btnDrawCycleLine.OnImage = Properties.Resources._000_On;
+            this.btnDrawCycleLine.NormalImage = Properties.Resources.Light_Cycles;
+            this.btnDrawCycleLine.SelectedImage = Properties.Resources.Light_Cycles_on;
             this.btnDrawCycleLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawCycleLine.TabIndex = 20;
             this.btnDrawCycleLine.UseVisualStyleBackColor = false;
@@ -289,15 +286,14 @@ namespace zalviVo
             // btnDrawRetracementLine
             // 
             this.btnDrawRetracementLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawRetracementLine.BackgroundImage = Properties.Resources._105;
             this.btnDrawRetracementLine.FlatAppearance.BorderSize = 0;
             this.btnDrawRetracementLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawRetracementLine.Image = ((System.Drawing.Image)(Properties.Resources._105));
+            this.btnDrawRetracementLine.Image = Properties.Resources.Light_Retracement;
             this.btnDrawRetracementLine.Location = new System.Drawing.Point(1, 290);
             this.btnDrawRetracementLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawRetracementLine.Name = "btnDrawRetracementLine";
-            this.btnDrawRetracementLine.OffImage = Properties.Resources._105;
-            this.btnDrawRetracementLine.OnImage = Properties.Resources._105_On;
+            this.btnDrawRetracementLine.NormalImage = Properties.Resources.Light_Retracement;
+            this.btnDrawRetracementLine.SelectedImage = Properties.Resources.Light_Retracement_on;
             this.btnDrawRetracementLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawRetracementLine.TabIndex = 18;
             this.btnDrawRetracementLine.UseVisualStyleBackColor = false;
@@ -306,15 +302,14 @@ namespace zalviVo
             // btnDrawFanLine
             // 
             this.btnDrawFanLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawFanLine.BackgroundImage = Properties.Resources._912;
             this.btnDrawFanLine.FlatAppearance.BorderSize = 0;
             this.btnDrawFanLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawFanLine.Image = ((System.Drawing.Image)(Properties.Resources._912));
+            this.btnDrawFanLine.Image = Properties.Resources.Light_Fans_Line;
             this.btnDrawFanLine.Location = new System.Drawing.Point(34, 290);
             this.btnDrawFanLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawFanLine.Name = "btnDrawFanLine";
-            this.btnDrawFanLine.OffImage = Properties.Resources._912;
-            this.btnDrawFanLine.OnImage = Properties.Resources._912_On;
+            this.btnDrawFanLine.NormalImage = Properties.Resources.Light_Fans_Line;
+            this.btnDrawFanLine.SelectedImage = Properties.Resources.Light_Fans_Line_on;
             this.btnDrawFanLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawFanLine.TabIndex = 19;
             this.btnDrawFanLine.UseVisualStyleBackColor = false;
@@ -323,15 +318,14 @@ namespace zalviVo
             // btnDrawArcs
             // 
             this.btnDrawArcs.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawArcs.BackgroundImage = Properties.Resources._350;
             this.btnDrawArcs.FlatAppearance.BorderSize = 0;
             this.btnDrawArcs.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawArcs.Image = ((System.Drawing.Image)(Properties.Resources._350));
+            this.btnDrawArcs.Image = Properties.Resources.Light_Arcs;
             this.btnDrawArcs.Location = new System.Drawing.Point(34, 261);
             this.btnDrawArcs.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawArcs.Name = "btnDrawArcs";
-            this.btnDrawArcs.OffImage = Properties.Resources._350;
-            this.btnDrawArcs.OnImage = Properties.Resources._350_On;
+            this.btnDrawArcs.NormalImage = Properties.Resources.Light_Arcs;
+            this.btnDrawArcs.SelectedImage = Properties.Resources.Light_Arcs_on;
             this.btnDrawArcs.Size = new System.Drawing.Size(31, 28);
             this.btnDrawArcs.TabIndex = 17;
             this.btnDrawArcs.UseVisualStyleBackColor = false;
@@ -340,15 +334,14 @@ namespace zalviVo
             // btnDrawHorizontalLine
             // 
             this.btnDrawHorizontalLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawHorizontalLine.BackgroundImage = Properties.Resources._345;
             this.btnDrawHorizontalLine.FlatAppearance.BorderSize = 0;
             this.btnDrawHorizontalLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawHorizontalLine.Image = ((System.Drawing.Image)(Properties.Resources._345));
+            this.btnDrawHorizontalLine.Image = Properties.Resources.Light_Horizontal_Line;
             this.btnDrawHorizontalLine.Location = new System.Drawing.Point(1, 261);
             this.btnDrawHorizontalLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawHorizontalLine.Name = "btnDrawHorizontalLine";
-            this.btnDrawHorizontalLine.OffImage = Properties.Resources._345;
-            this.btnDrawHorizontalLine.OnImage = Properties.Resources._345_On;
+            this.btnDrawHorizontalLine.NormalImage = Properties.Resources.Light_Horizontal_Line;
+            this.btnDrawHorizontalLine.SelectedImage = Properties.Resources.Light_Horizontal_Line_on;
             this.btnDrawHorizontalLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawHorizontalLine.TabIndex = 16;
             this.btnDrawHorizontalLine.UseVisualStyleBackColor = false;
@@ -357,15 +350,14 @@ namespace zalviVo
             // btnDrawProjectedParallelLine
             // 
             this.btnDrawProjectedParallelLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawProjectedParallelLine.BackgroundImage = Properties.Resources._321;
             this.btnDrawProjectedParallelLine.FlatAppearance.BorderSize = 0;
             this.btnDrawProjectedParallelLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawProjectedParallelLine.Image = ((System.Drawing.Image)(Properties.Resources._321));
+            this.btnDrawProjectedParallelLine.Image = Properties.Resources.Light_Projected_Parallel_Line;
             this.btnDrawProjectedParallelLine.Location = new System.Drawing.Point(34, 232);
             this.btnDrawProjectedParallelLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawProjectedParallelLine.Name = "btnDrawProjectedParallelLine";
-            this.btnDrawProjectedParallelLine.OffImage = Properties.Resources._321;
-            this.btnDrawProjectedParallelLine.OnImage = Properties.Resources._321_On;
+            this.btnDrawProjectedParallelLine.NormalImage = Properties.Resources.Light_Projected_Parallel_Line;
+            this.btnDrawProjectedParallelLine.SelectedImage = Properties.Resources.Light_Projected_Parallel_Line_on;
             this.btnDrawProjectedParallelLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawProjectedParallelLine.TabIndex = 15;
             this.btnDrawProjectedParallelLine.UseVisualStyleBackColor = false;
@@ -374,15 +366,14 @@ namespace zalviVo
             // btnDrawParallelLine
             // 
             this.btnDrawParallelLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawParallelLine.BackgroundImage = Properties.Resources._234;
             this.btnDrawParallelLine.FlatAppearance.BorderSize = 0;
             this.btnDrawParallelLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawParallelLine.Image = ((System.Drawing.Image)(Properties.Resources._234));
+            this.btnDrawParallelLine.Image = Properties.Resources.Light_Parallel_Line;
             this.btnDrawParallelLine.Location = new System.Drawing.Point(1, 232);
             this.btnDrawParallelLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawParallelLine.Name = "btnDrawParallelLine";
-            this.btnDrawParallelLine.OffImage = Properties.Resources._234;
-            this.btnDrawParallelLine.OnImage = Properties.Resources._234_On;
+            this.btnDrawParallelLine.NormalImage = Properties.Resources.Light_Parallel_Line;
+            this.btnDrawParallelLine.SelectedImage = Properties.Resources.Light_Parallel_Line_on;
             this.btnDrawParallelLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawParallelLine.TabIndex = 14;
             this.btnDrawParallelLine.UseVisualStyleBackColor = false;
@@ -391,15 +382,14 @@ namespace zalviVo
             // btnDrawProjectedTrendLine
             // 
             this.btnDrawProjectedTrendLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawProjectedTrendLine.BackgroundImage = Properties.Resources._933;
             this.btnDrawProjectedTrendLine.FlatAppearance.BorderSize = 0;
             this.btnDrawProjectedTrendLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawProjectedTrendLine.Image = ((System.Drawing.Image)(Properties.Resources._933));
+            this.btnDrawProjectedTrendLine.Image = Properties.Resources.Light_Projected_Trend_Line;
             this.btnDrawProjectedTrendLine.Location = new System.Drawing.Point(34, 203);
             this.btnDrawProjectedTrendLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawProjectedTrendLine.Name = "btnDrawProjectedTrendLine";
-            this.btnDrawProjectedTrendLine.OffImage = Properties.Resources._933;
-            this.btnDrawProjectedTrendLine.OnImage = Properties.Resources._933_On;
+            this.btnDrawProjectedTrendLine.NormalImage = Properties.Resources.Light_Projected_Trend_Line;
+            this.btnDrawProjectedTrendLine.SelectedImage = Properties.Resources.Light_Projected_Trend_Line_on;
             this.btnDrawProjectedTrendLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawProjectedTrendLine.TabIndex = 12;
             this.btnDrawProjectedTrendLine.UseVisualStyleBackColor = false;
@@ -408,15 +398,14 @@ namespace zalviVo
             // btnDrawTrendLine
             // 
             this.btnDrawTrendLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnDrawTrendLine.BackgroundImage = Properties.Resources._123;
             this.btnDrawTrendLine.FlatAppearance.BorderSize = 0;
             this.btnDrawTrendLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDrawTrendLine.Image = Properties.Resources._123;
+            this.btnDrawTrendLine.Image = Properties.Resources.Light_Trend_Line;
             this.btnDrawTrendLine.Location = new System.Drawing.Point(1, 203);
             this.btnDrawTrendLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDrawTrendLine.Name = "btnDrawTrendLine";
-            this.btnDrawTrendLine.OffImage = Properties.Resources._123;
-            this.btnDrawTrendLine.OnImage = Properties.Resources._123_On;
+            this.btnDrawTrendLine.NormalImage = Properties.Resources.Light_Trend_Line;
+            this.btnDrawTrendLine.SelectedImage = Properties.Resources.Light_Trend_Line_on;
             this.btnDrawTrendLine.Size = new System.Drawing.Size(31, 28);
             this.btnDrawTrendLine.TabIndex = 13;
             this.btnDrawTrendLine.UseVisualStyleBackColor = false;
@@ -425,15 +414,14 @@ namespace zalviVo
             // btnSeleteDrawnLine
             // 
             this.btnSeleteDrawnLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnSeleteDrawnLine.BackgroundImage = Properties.Resources.Select_Line;
             this.btnSeleteDrawnLine.FlatAppearance.BorderSize = 0;
             this.btnSeleteDrawnLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnSeleteDrawnLine.Image = Properties.Resources.Select_Line;
+            this.btnSeleteDrawnLine.Image = Properties.Resources.Light_Select_Drawn_Line;
             this.btnSeleteDrawnLine.Location = new System.Drawing.Point(34, 174);
             this.btnSeleteDrawnLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnSeleteDrawnLine.Name = "btnSeleteDrawnLine";
-            this.btnSeleteDrawnLine.OffImage = Properties.Resources.Select_Line;
-            this.btnSeleteDrawnLine.OnImage = Properties.Resources.Select_Line_On;
+            this.btnSeleteDrawnLine.NormalImage = Properties.Resources.Light_Select_Drawn_Line;
+            this.btnSeleteDrawnLine.SelectedImage = Properties.Resources.Light_Select_Drawn_Line_on;
             this.btnSeleteDrawnLine.Size = new System.Drawing.Size(31, 28);
             this.btnSeleteDrawnLine.TabIndex = 10;
             this.btnSeleteDrawnLine.UseVisualStyleBackColor = false;
@@ -442,15 +430,14 @@ namespace zalviVo
             // btnTurnOffLineTool
             // 
             this.btnTurnOffLineTool.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnTurnOffLineTool.BackgroundImage = Properties.Resources._011;
             this.btnTurnOffLineTool.FlatAppearance.BorderSize = 0;
             this.btnTurnOffLineTool.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnTurnOffLineTool.Image = Properties.Resources._011;
+            this.btnTurnOffLineTool.Image = Properties.Resources.Light_Undo_Line_Tool;
             this.btnTurnOffLineTool.Location = new System.Drawing.Point(1, 174);
             this.btnTurnOffLineTool.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnTurnOffLineTool.Name = "btnTurnOffLineTool";
-            this.btnTurnOffLineTool.OffImage = Properties.Resources._011;
-            this.btnTurnOffLineTool.OnImage = Properties.Resources._011_On;
+            this.btnTurnOffLineTool.NormalImage = Properties.Resources.Light_Undo_Line_Tool;
+            this.btnTurnOffLineTool.SelectedImage = Properties.Resources.Light_Undo_Line_Tool_on;
             this.btnTurnOffLineTool.Size = new System.Drawing.Size(31, 28);
             this.btnTurnOffLineTool.TabIndex = 11;
             this.btnTurnOffLineTool.UseVisualStyleBackColor = false;
@@ -461,12 +448,12 @@ namespace zalviVo
             this.btnDeleteSeletedLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.btnDeleteSeletedLine.FlatAppearance.BorderSize = 0;
             this.btnDeleteSeletedLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDeleteSeletedLine.Image = Properties.Resources._603;
+            this.btnDeleteSeletedLine.Image = Properties.Resources.Light_Delete_Selected_Tools;
             this.btnDeleteSeletedLine.Location = new System.Drawing.Point(34, 145);
             this.btnDeleteSeletedLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDeleteSeletedLine.Name = "btnDeleteSeletedLine";
-            this.btnDeleteSeletedLine.OffImage = Properties.Resources._603;
-            this.btnDeleteSeletedLine.OnImage = Properties.Resources._603_On;
+            this.btnDeleteSeletedLine.NormalImage = Properties.Resources.Light_Delete_Selected_Tools;
+            this.btnDeleteSeletedLine.SelectedImage = Properties.Resources.Light_Delete_Selected_Tools_on;
             this.btnDeleteSeletedLine.Size = new System.Drawing.Size(31, 28);
             this.btnDeleteSeletedLine.TabIndex = 8;
             this.btnDeleteSeletedLine.UseVisualStyleBackColor = false;
@@ -477,12 +464,12 @@ namespace zalviVo
             this.btnDeleteAllLine.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.btnDeleteAllLine.FlatAppearance.BorderSize = 0;
             this.btnDeleteAllLine.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnDeleteAllLine.Image = Properties.Resources._515;
+            this.btnDeleteAllLine.Image = Properties.Resources.Light_Delete_All_Tools;
             this.btnDeleteAllLine.Location = new System.Drawing.Point(1, 145);
             this.btnDeleteAllLine.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnDeleteAllLine.Name = "btnDeleteAllLine";
-            this.btnDeleteAllLine.OffImage = Properties.Resources._515;
-            this.btnDeleteAllLine.OnImage = Properties.Resources._515_On;
+            this.btnDeleteAllLine.NormalImage = Properties.Resources.Light_Delete_All_Tools;
+            this.btnDeleteAllLine.SelectedImage = Properties.Resources.Light_Delete_All_Tools_on;
             this.btnDeleteAllLine.Size = new System.Drawing.Size(31, 28);
             this.btnDeleteAllLine.TabIndex = 9;
             this.btnDeleteAllLine.UseVisualStyleBackColor = false;
@@ -492,12 +479,12 @@ namespace zalviVo
             // 
             this.btnZoomToTheRight.FlatAppearance.BorderSize = 0;
             this.btnZoomToTheRight.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnZoomToTheRight.Image = ((System.Drawing.Image)(Properties.Resources.xyl));
+            this.btnZoomToTheRight.Image = Properties.Resources.Light_ZoomRight;
             this.btnZoomToTheRight.Location = new System.Drawing.Point(1, 116);
             this.btnZoomToTheRight.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnZoomToTheRight.Name = "btnZoomToTheRight";
-            this.btnZoomToTheRight.OffImage = Properties.Resources.xyl;
-            this.btnZoomToTheRight.OnImage = Properties.Resources.xyl_On;
+            this.btnZoomToTheRight.NormalImage = Properties.Resources.Light_ZoomRight;
+            this.btnZoomToTheRight.SelectedImage = Properties.Resources.Light_ZoomRight_on;
             this.btnZoomToTheRight.Size = new System.Drawing.Size(31, 27);
             this.btnZoomToTheRight.TabIndex = 23;
             this.btnZoomToTheRight.Text = "Zoom to the right";
@@ -507,15 +494,14 @@ namespace zalviVo
             // btnZoomOutAll
             // 
             this.btnZoomOutAll.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.btnZoomOutAll.BackgroundImage = Properties.Resources.Zoom_Out_All_Back;
             this.btnZoomOutAll.FlatAppearance.BorderSize = 0;
             this.btnZoomOutAll.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnZoomOutAll.Image = Properties.Resources.Zoom_Out_All;
+            this.btnZoomOutAll.Image = Properties.Resources.Light_ZR;
             this.btnZoomOutAll.Location = new System.Drawing.Point(34, 116);
             this.btnZoomOutAll.Margin = new System.Windows.Forms.Padding(1, 0, 1, 1);
             this.btnZoomOutAll.Name = "btnZoomOutAll";
-            this.btnZoomOutAll.OffImage = Properties.Resources.Zoom_Out_All;
-            this.btnZoomOutAll.OnImage = Properties.Resources.Zoom_Out_All_On;
+            this.btnZoomOutAll.NormalImage = Properties.Resources.Light_ZR;
+            this.btnZoomOutAll.SelectedImage = Properties.Resources.Light_ZR_on;
             this.btnZoomOutAll.Size = new System.Drawing.Size(31, 28);
             this.btnZoomOutAll.TabIndex = 0;
             this.btnZoomOutAll.Text = "Zoom Out All";

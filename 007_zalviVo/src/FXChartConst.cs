@@ -25,6 +25,14 @@ namespace zalviVo
 			AREA,
 			COLUMN,
             RANGE,              
+
+            // Other names callers use for the same drawing types. None is a buffer whose style is
+            // not set yet, drawn as the default line.
+            Line = LINE, Normal = LINE, FXLineChart = LINE, LINE_SERIES = LINE, LINE_REAL_TIME = LINE, None = LINE,
+            Column = COLUMN, HISTOGRAM = COLUMN, HISTOGRAM_NO_ZERO_ORIGIN = COLUMN,
+            Range = RANGE, TYPE_RANGE = RANGE,
+            FXSplineArea = AREA, SPLINESTEPAREA = AREA,
+            CATEGORICAL = DOT,
 		}
 
 		public enum FXChartZoomType

@@ -38,20 +38,20 @@ namespace zalviVo
 			Point drawEnd = Point.Empty;
 
 			// チャートから描画を外して編集状態にする
-			this.RemoveDrawingFromChart(this.selectedChartDrawing.ChartDetailIdentifier, this.selectedChartDrawing.DrawingIdentifier);
+			this.RemoveDrawingFromChart(this.selectedChartDrawing.ChartIdentifier, this.selectedChartDrawing.DrawingIdentifier);
 			// The drawing is taken off the chart before BeginEdit, so while it is edited only its
 			// hotspots on the draw layer are shown.
 			this.selectedChartDrawing.BeginEdit();
 
 			// The detail looked up here is used without a null check, so the selected drawing must
 			// belong to a detail that exists.
-			objDetail = this.GetChartDetailByIdentifier(this.selectedChartDrawing.ChartDetailIdentifier);
+			objDetail = this.GetChartDetailByIdentifier(this.selectedChartDrawing.ChartIdentifier);
 
 			//最初に書いたポイント
-			x = this.getSubChartIndexByIdentifier(objDetail, this.selectedChartDrawing.SelectedPoint[0].SubChartIdentifier);
+			x = this.getSubChartIndexByIdentifier(objDetail, this.selectedChartDrawing.SelectedPoint[0].ChartIdentifier);
 			// SelectedPoint[0] always needs a subchart identifier and an integer PointX, because
 			// int.Parse throws on text that is not a whole number.
-			drawStart = getPointByValue(objDetail, x, int.Parse(this.selectedChartDrawing.SelectedPoint[0].PointX));
+			drawStart = getPointByValue(objDetail, x, int.Parse(this.selectedChartDrawing.SelectedPoint[0].Point.X));
 
 			// 選択オブジェクトのタイプによって、編集モードに変更される範囲
 			switch (selectedChartDrawing.DrawingTool)
@@ -61,14 +61,14 @@ namespace zalviVo
 				case FXChart.DrawingTool.Arrow:
 					// With one point, start and end are the same, and X is placed at half the plot
 					// width; for a width of 800 it is 400.
-					drawStart.X = objDetail.PlotAreaRectangle.Width / 2;
+					drawStart.X = objDetail.GetChartBound().Width / 2;
 					drawEnd = drawStart;
 					break;
 
 				// サイクルラインは描画エリアの縦中央に置く
 				case FXChart.DrawingTool.CycleLine:
 					// Y becomes the middle of the plot area; with Top 20 and Bottom 220 it is 120.
-					drawStart.Y = (objDetail.PlotAreaRectangle.Top + objDetail.PlotAreaRectangle.Bottom) / 2;
+					drawStart.Y = (objDetail.GetChartBound().Top + objDetail.GetChartBound().Bottom) / 2;
 					drawEnd = drawStart;
 					break;
 
@@ -83,10 +83,10 @@ namespace zalviVo
 
 				default:
 					//２番目に書いたポイント
-					y = this.getSubChartIndexByIdentifier(objDetail,this.selectedChartDrawing.SelectedPoint[1].SubChartIdentifier);
+					y = this.getSubChartIndexByIdentifier(objDetail,this.selectedChartDrawing.SelectedPoint[1].ChartIdentifier);
 					// Every tool not listed above needs at least two selected points;
 					// SelectedPoint[1] must exist.
-					drawEnd	= getPointByValue(objDetail, y, int.Parse(this.selectedChartDrawing.SelectedPoint[1].PointX));
+					drawEnd	= getPointByValue(objDetail, y, int.Parse(this.selectedChartDrawing.SelectedPoint[1].Point.X));
 					break;
 			}
 
@@ -95,7 +95,7 @@ namespace zalviVo
 				this.selectedChartDrawing.DrawingIdentifier,
 				drawStart,
 				drawEnd,
-				objDetail.PlotAreaRectangle,
+				objDetail.GetChartBound(),
 				0);
 
 			// 平行線は２本目の線も編集モードにする
@@ -103,20 +103,20 @@ namespace zalviVo
 				this.selectedChartDrawing.DrawingTool == FXChart.DrawingTool.ProjectedParallelLine)
 			{
 				//３番目に書いたポイント
-				x = this.getSubChartIndexByIdentifier(objDetail, this.selectedChartDrawing.SelectedPoint[2].SubChartIdentifier);
+				x = this.getSubChartIndexByIdentifier(objDetail, this.selectedChartDrawing.SelectedPoint[2].ChartIdentifier);
 				// Parallel lines need four selected points; points 2 and 3 hold the second line,
 				// drawn with hotspot index 1, while the first line uses index 0.
-				drawStart = getPointByValue(objDetail, x, int.Parse(this.selectedChartDrawing.SelectedPoint[2].PointX));
+				drawStart = getPointByValue(objDetail, x, int.Parse(this.selectedChartDrawing.SelectedPoint[2].Point.X));
 				//４番目に書いたポイント
-				y = this.getSubChartIndexByIdentifier(objDetail,this.selectedChartDrawing.SelectedPoint[3].SubChartIdentifier);
-				drawEnd	= getPointByValue(objDetail, y, int.Parse(this.selectedChartDrawing.SelectedPoint[3].PointX));
+				y = this.getSubChartIndexByIdentifier(objDetail,this.selectedChartDrawing.SelectedPoint[3].ChartIdentifier);
+				drawEnd	= getPointByValue(objDetail, y, int.Parse(this.selectedChartDrawing.SelectedPoint[3].Point.X));
 
 				this.selectedChartDrawing.DrawHotSpotOnDrawLayer(
 					this.drawLayer,
 					this.selectedChartDrawing.DrawingIdentifier,
 					drawStart,
 					drawEnd,
-					objDetail.PlotAreaRectangle,
+					objDetail.GetChartBound(),
 					1);
 			}
 		}
@@ -147,7 +147,7 @@ namespace zalviVo
 
 			foreach (FXChartDrawing draw in localListChartDrawing)
 			{
-				objDetail = this.GetChartDetailByIdentifier(draw.ChartDetailIdentifier);
+				objDetail = this.GetChartDetailByIdentifier(draw.ChartIdentifier);
 
 				// Drawings whose chart detail cannot be found are skipped.
 				if (objDetail == null)
@@ -201,7 +201,7 @@ namespace zalviVo
 		{
 			foreach(FXChartDrawing iChartDrawing in this.listChartDrawing)
 			{
-				FXChartDetail objDetail = this.GetChartDetailByIdentifier(iChartDrawing.ChartDetailIdentifier);
+				FXChartDetail objDetail = this.GetChartDetailByIdentifier(iChartDrawing.ChartIdentifier);
 			}
 		}
 
@@ -226,8 +226,8 @@ namespace zalviVo
 			this.btnZoomToTheRight.Enabled = !this.btnZoomToTheRight.Enabled;
 
 			// 現在の表示範囲を取得
-			double y = this.GetMainChartDetail().MainChartArea.AxisX.ScaleView.ViewMaximum;
-			double x = this.GetMainChartDetail().MainChartArea.AxisX.ScaleView.ViewMinimum;
+			double y = this.GetMainChartDetail().ChartArea.AxisX.ScaleView.ViewMaximum;
+			double x = this.GetMainChartDetail().ChartArea.AxisX.ScaleView.ViewMinimum;
 
 			UpdateIsZoomable(y - x);
 		}
@@ -278,16 +278,16 @@ namespace zalviVo
 			else
 			{
 				// メインチャートのズームを戻す
-				this.GetMainChartDetail().MainChartArea.AxisX.ScaleView.ZoomReset(1);
+				this.GetMainChartDetail().ChartArea.AxisX.ScaleView.ZoomReset(1);
 
 				foreach(FXChartDetail objDetail in this.dictChartDetails.Values)
 				{
-					objDetail.SetScaleView((int)objDetail.MainChartArea.AxisX.ScaleView.Position, (int)objDetail.MainChartArea.AxisX.ScaleView.Size);
+					objDetail.SetScaleView((int)objDetail.ChartArea.AxisX.ScaleView.Position, (int)objDetail.ChartArea.AxisX.ScaleView.Size);
 				}
 			}
 
-			y = this.GetMainChartDetail().MainChartArea.AxisX.ScaleView.ViewMaximum;
-			x = this.GetMainChartDetail().MainChartArea.AxisX.ScaleView.ViewMinimum;
+			y = this.GetMainChartDetail().ChartArea.AxisX.ScaleView.ViewMaximum;
+			x = this.GetMainChartDetail().ChartArea.AxisX.ScaleView.ViewMinimum;
 
 			// The view is treated as fully zoomed out when its width minus one equals the data
 			// count; then the zoom-in buttons come back on and reset and zoom are turned off.

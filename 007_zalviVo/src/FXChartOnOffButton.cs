@@ -156,6 +156,18 @@ namespace zalviVo
             this.Invalidate();
         }
 
+		/// <summary>
+		/// Sets the normal, selected and (optional) disabled images, then shows the one for the
+		/// current state.
+		/// </summary>
+		public void ApplyImages(Image normalImage, Image selectedImage, Image disabledImage = null)
+		{
+			NormalImage = normalImage;
+			SelectedImage = selectedImage;
+			DisabledImage = disabledImage;
+			Reload();
+		}
+
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);

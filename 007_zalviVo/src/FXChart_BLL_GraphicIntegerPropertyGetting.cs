@@ -39,7 +39,7 @@ namespace zalviVo
                         FXChartDrawing current = enumerator.Current;
                         // A drawing with a null name never matches, even though objectName itself
                         // has already been checked against null.
-                        if (current.GetName() == null || current.GetName() != objectName)
+                        if (current.GetObjectName() == null || current.GetObjectName() != objectName)
                         {
                             continue;
                         }
@@ -52,23 +52,20 @@ namespace zalviVo
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_TIME:
                                 {
-                                    // GetData is cast to string to look up the chart detail; if it
-                                    // holds another type the cast throws and the exception is
-                                    // logged below, leaving result unchanged for that call.
-                                    fXChartDetail = this.GetChartDetailByIdentifier((string)current.GetData());
+                                                                        fXChartDetail = this.GetChartDetailByIdentifier(current.ChartIdentifier);
                                     // The number of anchor points depends on the drawing kind:
                                     // parallel lines have four, single-anchor kinds have one, and
                                     // every other kind is treated as having two. propModifier
                                     // picks which anchor's time is returned.
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.ParallelLine
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.ProjectedParallelLine)
+                                    if (current.DrawingTool == FXChart.DrawingTool.ParallelLine
+                                        || current.DrawingTool == FXChart.DrawingTool.ProjectedParallelLine)
                                     {
                                         i = 4;
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.HorizontalLine
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.Picture
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.Text
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.CycleLine)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.HorizontalLine
+                                        || current.DrawingTool == FXChart.DrawingTool.Picture
+                                        || current.DrawingTool == FXChart.DrawingTool.Text
+                                        || current.DrawingTool == FXChart.DrawingTool.CycleLine)
                                     {
                                         i = 1;
                                     }
@@ -86,7 +83,7 @@ namespace zalviVo
                                     // The anchor's X value is turned into a bar closing time, and
                                     // the result is DateTime.Ticks (100 ns units from 0001-01-01),
                                     // not a Unix timestamp.
-                                    DateTime dateTime = fXChartDetail.GetClosingTime(current.SelectedPoint[propModifier].X);
+                                    DateTime dateTime = fXChartDetail.TimestampTransDateTime(current.SelectedPoint[propModifier].Timestamp);
                                     result = dateTime.Ticks;
                                     break;
                                 }
@@ -95,41 +92,41 @@ namespace zalviVo
                                     // ToArgb packs alpha, red, green and blue into a signed int,
                                     // so an opaque colour comes out negative; for example, opaque
                                     // white is 0xFFFFFFFF, which reads as -1.
-                                    result = GetChartGraphicLinePen(current).Color.ToArgb();
+                                    result = current.drawPen.Color.ToArgb();
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_STYLE:
                                 {
-                                    result = (int)GetChartGraphicLinePen(current).DashStyle;
+                                    result = (int)current.drawPen.DashStyle;
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_WIDTH:
                                 {
                                     // Pen width is a float and the cast truncates toward zero, so
                                     // a width of 1.5 reads back as 1.
-                                    result = (long)GetChartGraphicLinePen(current).Width;
+                                    result = (long)current.drawPen.Width;
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_FONTSIZE:
                                 {
                                     // Font size is also truncated, so 10.5 pt reads back as 10.
-                                    result = (long)GetChartGraphicFont(current).Size;
+                                    result = (long)current.drawFont.Size;
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HIDDEN:
                                 {
                                     // The boolean flags come back as 1 for true and 0 for false.
-                                    result = System.Convert.ToInt64(GetChartGraphicHidden(current));
+                                    result = System.Convert.ToInt64(!current.IsVisible);
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_TEXT_HIDDEN:
                                 {
-                                    result = System.Convert.ToInt64(GetChartGraphicTextHidden(current));
+                                    result = System.Convert.ToInt64(!current.drawTextVisible);
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_SELECTABLE:
                                 {
-                                    result = System.Convert.ToInt64(GetChartGraphicSelectable(current));
+                                    result = System.Convert.ToInt64(current.IsSelectable);
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_SELECTED:
@@ -142,11 +139,11 @@ namespace zalviVo
                                     {
                                         break;
                                     }
-                                    if (this.selectedChartDrawing.GetName() == null)
+                                    if (this.selectedChartDrawing.GetObjectName() == null)
                                     {
                                         break;
                                     }
-                                    if (this.selectedChartDrawing.GetName() != objectName)
+                                    if (this.selectedChartDrawing.GetObjectName() != objectName)
                                     {
                                         break;
                                     }
@@ -157,11 +154,11 @@ namespace zalviVo
                                 {
                                     // Only retracement and fan-line drawings have levels; every
                                     // other kind keeps the sentinel rather than returning 0.
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.RetracementLine)
+                                    if (current.DrawingTool == FXChart.DrawingTool.RetracementLine)
                                     {
                                         result = ((FXChartDrawingRetracement)current).gap.Count;
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.FanLine)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.FanLine)
                                     {
                                         result = ((FXChartDrawingFanLine)current).gap.Count;
                                     }
@@ -169,7 +166,7 @@ namespace zalviVo
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELCOLOR:
                                 {
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.RetracementLine)
+                                    if (current.DrawingTool == FXChart.DrawingTool.RetracementLine)
                                     {
                                         // The index is checked against gap.Count but then used on
                                         // pengap, so this relies on pengap having at least as many
@@ -181,7 +178,7 @@ namespace zalviVo
                                         }
                                         result = ((FXChartDrawingRetracement)current).pengap[propModifier].Color.ToArgb();
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.FanLine)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.FanLine)
                                     {
                                         i = ((FXChartDrawingFanLine)current).gap.Count;
                                         if (propModifier >= i || propModifier < 0)
@@ -194,7 +191,7 @@ namespace zalviVo
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELSTYLE:
                                 {
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.RetracementLine)
+                                    if (current.DrawingTool == FXChart.DrawingTool.RetracementLine)
                                     {
                                         i = ((FXChartDrawingRetracement)current).gap.Count;
                                         if (propModifier >= i || propModifier < 0)
@@ -203,7 +200,7 @@ namespace zalviVo
                                         }
                                         result = (int)((FXChartDrawingRetracement)current).pengap[propModifier].DashStyle;
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.FanLine)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.FanLine)
                                     {
                                         i = ((FXChartDrawingFanLine)current).gap.Count;
                                         if (propModifier >= i || propModifier < 0)
@@ -216,7 +213,7 @@ namespace zalviVo
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELWIDTH:
                                 {
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.RetracementLine)
+                                    if (current.DrawingTool == FXChart.DrawingTool.RetracementLine)
                                     {
                                         i = ((FXChartDrawingRetracement)current).gap.Count;
                                         if (propModifier >= i || propModifier < 0)
@@ -225,7 +222,7 @@ namespace zalviVo
                                         }
                                         result = (long)((FXChartDrawingRetracement)current).pengap[propModifier].Width;
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.FanLine)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.FanLine)
                                     {
                                         i = ((FXChartDrawingFanLine)current).gap.Count;
                                         if (propModifier >= i || propModifier < 0)
@@ -251,8 +248,8 @@ namespace zalviVo
                                     // The detail is looked up before the kind check, so a failing
                                     // lookup or cast throws for any drawing kind, not only for
                                     // text.
-                                    fXChartDetail = this.GetChartDetailByIdentifier((string)current.GetData());
-                                    if (GetChartGraphicType(current) != FXChart.DrawingTool.Text)
+                                    fXChartDetail = this.GetChartDetailByIdentifier(current.ChartIdentifier);
+                                    if (current.DrawingTool != FXChart.DrawingTool.Text)
                                     {
                                         break;
                                     }
@@ -261,42 +258,42 @@ namespace zalviVo
                                     // value therefore shifts when the chart scrolls or is resized.
                                     // For example, an anchor painted at x=350 in a zone starting
                                     // at x=100 gives 250.
-                                    int num10 = fXChartDetail.GetPaintedChartIndex(current.SelectedPoint[0].X);
-                                    Point screenPoint = fXChartDetail.GetScreenPointByPaintedChartValue(num10, current.SelectedPoint[0].Y);
-                                    Rectangle zoneRectangle = this.GetChartDetailZoneRectangle(fXChartDetail);
+                                    int num10 = fXChartDetail.FindXIndexForTimestamp(current.SelectedPoint[0].Timestamp);
+                                    Point screenPoint = fXChartDetail.PixelPointAt(num10, current.SelectedPoint[0].YValue);
+                                    Rectangle zoneRectangle = fXChartDetail.GetChartBound();
                                     result = screenPoint.X - zoneRectangle.Left;
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_XOFFSET:
                                 {
-                                    fXChartDetail = this.GetChartDetailByIdentifier((string)current.GetData());
+                                    fXChartDetail = this.GetChartDetailByIdentifier(current.ChartIdentifier);
                                     // X/YOFFSET apply only to picture-like kinds, while
                                     // X/YDISTANCE apply only to text; each returns the sentinel
                                     // for the other group.
-                                    if (GetChartGraphicType(current) != FXChart.DrawingTool.Picture
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.OpenBuyTool
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.OpenSellTool
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.SettleBuyTool
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.SettleSellTool)
+                                    if (current.DrawingTool != FXChart.DrawingTool.Picture
+                                        && current.DrawingTool != FXChart.DrawingTool.OpenBuyTool
+                                        && current.DrawingTool != FXChart.DrawingTool.OpenSellTool
+                                        && current.DrawingTool != FXChart.DrawingTool.SettleBuyTool
+                                        && current.DrawingTool != FXChart.DrawingTool.SettleSellTool)
                                     {
                                         break;
                                     }
-                                    int num11 = fXChartDetail.GetPaintedChartIndex(current.SelectedPoint[0].X);
-                                    Point pictureScreenPoint = fXChartDetail.GetScreenPointByPaintedChartValue(num11, current.SelectedPoint[0].Y);
-                                    Rectangle pictureZoneRectangle = this.GetChartDetailZoneRectangle(fXChartDetail);
+                                    int num11 = fXChartDetail.FindXIndexForTimestamp(current.SelectedPoint[0].Timestamp);
+                                    Point pictureScreenPoint = fXChartDetail.PixelPointAt(num11, current.SelectedPoint[0].YValue);
+                                    Rectangle pictureZoneRectangle = fXChartDetail.GetChartBound();
                                     result = pictureScreenPoint.X - pictureZoneRectangle.Left;
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_YDISTANCE:
                                 {
-                                    fXChartDetail = this.GetChartDetailByIdentifier((string)current.GetData());
-                                    if (GetChartGraphicType(current) != FXChart.DrawingTool.Text)
+                                    fXChartDetail = this.GetChartDetailByIdentifier(current.ChartIdentifier);
+                                    if (current.DrawingTool != FXChart.DrawingTool.Text)
                                     {
                                         break;
                                     }
-                                    int num12 = fXChartDetail.GetPaintedChartIndex(current.SelectedPoint[0].X);
-                                    Point screenPointByPaintedChartValue = fXChartDetail.GetScreenPointByPaintedChartValue(num12, current.SelectedPoint[0].Y);
-                                    int num13 = this.GetChartDetailZoneRectangle(fXChartDetail).Top;
+                                    int num12 = fXChartDetail.FindXIndexForTimestamp(current.SelectedPoint[0].Timestamp);
+                                    Point screenPointByPaintedChartValue = fXChartDetail.PixelPointAt(num12, current.SelectedPoint[0].YValue);
+                                    int num13 = fXChartDetail.GetChartBound().Top;
                                     // The subtraction is done in long, giving pixels down from the
                                     // zone's top edge; the result is negative when the anchor lies
                                     // above the zone.
@@ -305,35 +302,35 @@ namespace zalviVo
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_YOFFSET:
                                 {
-                                    fXChartDetail = this.GetChartDetailByIdentifier((string)current.GetData());
-                                    if (GetChartGraphicType(current) != FXChart.DrawingTool.Picture
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.OpenBuyTool
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.OpenSellTool
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.SettleBuyTool
-                                        && GetChartGraphicType(current) != FXChart.DrawingTool.SettleSellTool)
+                                    fXChartDetail = this.GetChartDetailByIdentifier(current.ChartIdentifier);
+                                    if (current.DrawingTool != FXChart.DrawingTool.Picture
+                                        && current.DrawingTool != FXChart.DrawingTool.OpenBuyTool
+                                        && current.DrawingTool != FXChart.DrawingTool.OpenSellTool
+                                        && current.DrawingTool != FXChart.DrawingTool.SettleBuyTool
+                                        && current.DrawingTool != FXChart.DrawingTool.SettleSellTool)
                                     {
                                         break;
                                     }
-                                    int num12 = fXChartDetail.GetPaintedChartIndex(current.SelectedPoint[0].X);
-                                    Point screenPointByPaintedChartValue2 = fXChartDetail.GetScreenPointByPaintedChartValue(num12, current.SelectedPoint[0].Y);
-                                    int num14 = this.GetChartDetailZoneRectangle(fXChartDetail).Top;
+                                    int num12 = fXChartDetail.FindXIndexForTimestamp(current.SelectedPoint[0].Timestamp);
+                                    Point screenPointByPaintedChartValue2 = fXChartDetail.PixelPointAt(num12, current.SelectedPoint[0].YValue);
+                                    int num14 = fXChartDetail.GetChartBound().Top;
                                     result = (long)screenPointByPaintedChartValue2.Y - (long)num14;
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_XSIZE:
                                 {
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.Picture
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.OpenBuyTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.OpenSellTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.SettleBuyTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.SettleSellTool)
+                                    if (current.DrawingTool == FXChart.DrawingTool.Picture
+                                        || current.DrawingTool == FXChart.DrawingTool.OpenBuyTool
+                                        || current.DrawingTool == FXChart.DrawingTool.OpenSellTool
+                                        || current.DrawingTool == FXChart.DrawingTool.SettleBuyTool
+                                        || current.DrawingTool == FXChart.DrawingTool.SettleSellTool)
                                     {
                                         // The buy and sell tool kinds are cast to
                                         // FXChartDrawingPicture here, so this relies on those
                                         // kinds being picture drawings.
-                                        result = GetChartGraphicPictureWidth((FXChartDrawingPicture)current);
+                                        result = ((FXChartDrawingPicture)current).width;
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.Text)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.Text)
                                     {
                                         int textWidth = 0;
                                         int textHeight = 0;
@@ -344,15 +341,15 @@ namespace zalviVo
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_YSIZE:
                                 {
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.Picture
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.OpenBuyTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.OpenSellTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.SettleBuyTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.SettleSellTool)
+                                    if (current.DrawingTool == FXChart.DrawingTool.Picture
+                                        || current.DrawingTool == FXChart.DrawingTool.OpenBuyTool
+                                        || current.DrawingTool == FXChart.DrawingTool.OpenSellTool
+                                        || current.DrawingTool == FXChart.DrawingTool.SettleBuyTool
+                                        || current.DrawingTool == FXChart.DrawingTool.SettleSellTool)
                                     {
-                                        result = GetChartGraphicPictureHeight((FXChartDrawingPicture)current);
+                                        result = ((FXChartDrawingPicture)current).height;
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.Text)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.Text)
                                     {
                                         int textWidth = 0;
                                         int textHeight = 0;
@@ -371,16 +368,16 @@ namespace zalviVo
                                     // Picture drawings are left out of this list even though the
                                     // size and offset cases include them, so a plain picture gets
                                     // the sentinel for its anchor.
-                                    if (GetChartGraphicType(current) == FXChart.DrawingTool.OpenBuyTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.OpenSellTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.SettleBuyTool
-                                        || GetChartGraphicType(current) == FXChart.DrawingTool.SettleSellTool)
+                                    if (current.DrawingTool == FXChart.DrawingTool.OpenBuyTool
+                                        || current.DrawingTool == FXChart.DrawingTool.OpenSellTool
+                                        || current.DrawingTool == FXChart.DrawingTool.SettleBuyTool
+                                        || current.DrawingTool == FXChart.DrawingTool.SettleSellTool)
                                     {
-                                        result = (int)GetChartGraphicAnchor((FXChartDrawingPicture)current);
+                                        result = (int)((FXChartDrawingPicture)current).Anchor;
                                     }
-                                    else if (GetChartGraphicType(current) == FXChart.DrawingTool.Text)
+                                    else if (current.DrawingTool == FXChart.DrawingTool.Text)
                                     {
-                                        result = (int)GetChartGraphicAnchor((FXChartDrawingText)current);
+                                        result = (int)((FXChartDrawingText)current).Anchor;
                                     }
                                     break;
                                 }
@@ -393,7 +390,7 @@ namespace zalviVo
                 // Any exception is logged and swallowed. The method then returns whatever result
                 // held at that moment: the sentinel, or a value already set by an earlier drawing
                 // with the same name.
-                EventLog.UpdateEventLogByException(EventLogLevel.High, "Error when getting chart grahpic integer!!!", ex);
+                Lanvibex.Logger.Log(EventLogLevel.High, "Error when getting chart grahpic integer!!!", ex);
             }
             return result;
         }

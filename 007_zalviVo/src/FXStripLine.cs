@@ -25,6 +25,9 @@ namespace zalviVo
 
         // デフォルトのボーダーの色。
         public static readonly Color DEFAULT_BORDER_COLOR = Color.FromArgb(0, Color.White);
+
+        // The data point index the line marks, when it marks one.
+        public int DataIndex { get; set; }
         //:--------------------------------------------------
 
         //=======================================================

@@ -19,6 +19,15 @@ namespace belriNo
         public int nType { get; set; }
         public DateTime? dtLastUpdate { get; set; }
 
+        /// <summary>The market the rate converts to.</summary>
+        public int nToMarketCode { get { return nMarketCodeExRate; } }
+
+        /// <summary>Closing prices of this market and of the market it converts to.</summary>
+        public decimal dClosingBuyPrice { get; set; }
+        public decimal dClosingSellPrice { get; set; }
+        public decimal dToClosingBuyPrice { get; set; }
+        public decimal dToClosingSellPrice { get; set; }
+
         /// <summary>
         /// This constructor leaves sObjName unset, so it stays null, unlike the record-based one.
         /// </summary>

@@ -10,6 +10,9 @@ namespace belriNo
     /// </summary>
     public class CommandBuilder
     {
+        /// <summary>Return type of the order commands: a result set (reply header 2).</summary>
+        public const byte VERSION_2 = 2;
+
         private TRecord cmd;
         /// <summary>
         /// Next parameter tag; it starts at 0 and each Add uses the current value and then

@@ -6,6 +6,41 @@ namespace belriNo
     public class FXClient: FXClientModel
     {
         /// <summary>
+        /// Reads a client from a record written by GetNRecord: the lite fields always, the rest
+        /// when the record's bLite flag is false.
+        /// </summary>
+        public FXClient(NRecord rec)
+        {
+            sObjName = rec.TryGetStringValueByTag(ModelConst.BinaryCmd.RETURN_FIELD_OBJECT_NAME_TAG);
+            sClientCode = rec.TryGetStringValueByTag("sClientCode");
+            nBranchCode = rec.TryGetIntValueByTag("nBranchCode");
+            dtChgTimestamp = rec.TryGetTimestampValueByTag("dtChgTimestamp");
+            bLite = rec.TryGetBooleanValueByTag("bLite");
+            if (bLite != true)
+            {
+                sAgentCode = rec.TryGetStringValueByTag("sAgentCode");
+                sLoginID = rec.TryGetStringValueByTag("sLoginID");
+                sFirstName = rec.TryGetStringValueByTag("sFirstName");
+                sLastName = rec.TryGetStringValueByTag("sLastName");
+                nClientStatusType = rec.TryGetIntValueByTag("nClientStatusType");
+                bAutoMargin = rec.TryGetBooleanValueByTag("bAutoMargin");
+                bFreeMargin = rec.TryGetBooleanValueByTag("bFreeMargin");
+                string password = rec.TryGetStringValueByTag("sAgentPassword");
+                if (password != null)
+                    sAgentPassword = password.ToCharArray();
+                nChgDiscount = rec.TryGetLongValueByTag("nChgDiscount");
+                nChgAccount = rec.TryGetLongValueByTag("nChgAccount");
+                nChgProductParam = rec.TryGetLongValueByTag("nChgProductParam");
+                nChgOrder = rec.TryGetLongValueByTag("nChgOrder");
+                nChgOrderSettle = rec.TryGetLongValueByTag("nChgOrderSettle");
+                nChgLimitOpen = rec.TryGetLongValueByTag("nChgLimitOpen");
+                nChgLimitSettle = rec.TryGetLongValueByTag("nChgLimitSettle");
+                if (rec.ContainsTag(ModelHelper.NRECORD_PARAM_MAP_TAG))
+                    clientParameters = ModelHelper.GetParamMapFromNRecord(rec);
+            }
+        }
+
+        /// <summary>
         /// Packs this client into an NRecord for sending. With bLite true only the object name,
         /// client code, branch, change timestamp and the flag itself are written.
         /// </summary>
@@ -29,9 +64,9 @@ namespace belriNo
                 record.Add("nClientStatusType", nClientStatusType);
                 record.Add("bAutoMargin", bAutoMargin);
                 record.Add("bFreeMargin", bFreeMargin);
-                // ToString is called directly, so sAgentPassword must not be null when a full
-                // record is built.
-                record.SetStringValueByTag("sAgentPassword", sAgentPassword.ToString());
+                // The characters are sent as a string, so sAgentPassword must not be null when a
+                // full record is built.
+                record.SetStringValueByTag("sAgentPassword", new string(sAgentPassword));
                 record.Add("nChgDiscount", nChgDiscount);
                 record.Add("nChgAccount", nChgAccount);
                 record.Add("nChgProductParam", nChgProductParam);

@@ -11,6 +11,10 @@ namespace belriNo
     public class FXClientAccount : FXClientAccountModel
     {
 
+        public FXClientAccount(NRecord rec) : base(rec)
+        {
+        }
+
         // ---------------------------------------------------------------------------------- //
         // Module  : Account
         // ---------------------------------------------------------------------------------- //    

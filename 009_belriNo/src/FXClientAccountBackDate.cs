@@ -11,6 +11,10 @@ namespace belriNo
  */
     public class FXClientAccountBackDate : FXClientAccountModel 
     {
+
+        public FXClientAccountBackDate(NRecord rec) : base(rec)
+        {
+        }
         #region << FXClientAccount Details - Amount >>
         /** Get commission value
 	 *  @return	commission value in decimal

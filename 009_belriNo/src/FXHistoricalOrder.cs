@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using teldaRex.DataModel;
 using teldaRex;
 using teldaRex.Rec;
-using teldaRex.Rec.Bussiness;
 using belriNo.Abstractmodel;
-using iFXUtil.Interface.Log;
 
 
 namespace belriNo

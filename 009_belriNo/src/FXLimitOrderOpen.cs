@@ -1,10 +1,6 @@
-using teldaRex.DataModel;
 using teldaRex;
 using teldaRex.Rec;
-using teldaRex.Rec.Bussiness;
 using belriNo.Abstractmodel;
-using iFXUtil.Interface.Log;
-using teldaRex.Serializer;
 
 
 namespace belriNo
@@ -14,6 +10,10 @@ namespace belriNo
         public static readonly string OBJECT_NAME = "FXLimitOpen";
 
         public FXLimitOrderOpen()
+        {
+        }
+
+        public FXLimitOrderOpen(NRecord rec) : base(rec)
         {
         }
 

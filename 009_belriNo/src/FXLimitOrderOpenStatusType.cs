@@ -1,6 +1,5 @@
 using System;
 using teldaRex;
-using teldaRex.Common;
 using teldaRex.Rec;
 using belriNo.Abstractmodel;
 using belriNo;

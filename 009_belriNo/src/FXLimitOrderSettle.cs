@@ -1,6 +1,5 @@
 using System;
 using teldaRex.Rec;
-using teldaRex.Common;
 using jaldaNia;
 
 using belriNo.Abstractmodel;
@@ -13,6 +12,10 @@ namespace belriNo
     public class FXLimitOrderSettle : FXLimitOrderModel
     {
         public static readonly String OBJECT_NAME = "FXLimitSettle";
+
+        public FXLimitOrderSettle(NRecord rec) : base(rec)
+        {
+        }
 
         /**
          * Returns the Limit Order Settle Status, or null if none is present

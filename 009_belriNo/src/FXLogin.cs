@@ -1,8 +1,6 @@
 using belriNo.Abstractmodel;
 using jaldaNia;
 using teldaRex.Rec;
-using teldaRex.Common;
-using teldaRex.GenericMessage.MessageFrame;
 namespace belriNo
 {
     /**
@@ -14,6 +12,44 @@ namespace belriNo
         public FXLogin()
         {
 
+        }
+
+        /// <summary>
+        /// Reads the login reply record, whose tags are the property names. Its clients come as
+        /// a compressed result set of FXClient records under the tag "clientList".
+        /// </summary>
+        public FXLogin(NRecord rec)
+        {
+            sObjName = rec.TryGetStringValueByTag("sObjName");
+            sLoginID = rec.TryGetStringValueByTag("sLoginID");
+            nLoginStatus = rec.TryGetIntValueByTag("nLoginStatus");
+            sSessionID = rec.TryGetStringValueByTag("sSessionID");
+            bAgent = rec.TryGetBooleanValueByTag("bAgent");
+            bDealer = rec.TryGetBooleanValueByTag("bDealer");
+            sUserCode = rec.TryGetStringValueByTag("sUserCode");
+            nBranchCode = rec.TryGetIntValueByTag("nBranchCode");
+            sFirstName = rec.TryGetStringValueByTag("sFirstName");
+            sLastName = rec.TryGetStringValueByTag("sLastName");
+            sBranchCompanyName = rec.TryGetStringValueByTag("sBranchCompanyName");
+            sBranchCurrency = rec.TryGetStringValueByTag("sBranchCurrency");
+            nSecurityStatus = rec.TryGetIntValueByTag("nSecurityStatus");
+            nAgentGroupType = rec.TryGetIntValueByTag("nAgentGroupType");
+            serverGMT = rec.TryGetLongValueByTag("serverGMT");
+            serverTimeZone = rec.TryGetStringValueByTag("serverTimeZone");
+            dtCurrentTrade = rec.TryGetTimestampValueByTag("dtCurrentTrade");
+            n2FAMode = rec.TryGetIntValueByTag("n2FAMode");
+            sOTPSecret = rec.TryGetStringValueByTag("sOTPSecret");
+            nErrorLoginType = rec.TryGetIntValueByTag("nErrorLoginType");
+            sSystemType = rec.TryGetStringValueByTag("sSystemType");
+            NResultSet clients = ModelHelper.CompressByteToNResultSet(rec.TryGetByteArrayValueByTag("clientList"));
+            clientList = clients != null ? ModelHelper.NResultSetToClientList(clients) : new System.Collections.Generic.List<object>();
+        }
+
+        /// <summary>
+        /// Reads the login from the first record of a reply result set.
+        /// </summary>
+        public FXLogin(NResultSet rst) : this(rst.GetRecord(0))
+        {
         }
 
 

@@ -1,6 +1,5 @@
 using System;
 using teldaRex.Rec;
-using teldaRex.Common;
 using jaldaNia;
 
 using belriNo.Abstractmodel;
@@ -14,6 +13,10 @@ namespace belriNo
     public class FXOrderClose : FXOrderModel
     {
         public static readonly String OBJECT_NAME = "FXOrderSettle";
+
+        public FXOrderClose(NRecord rec) : base(rec)
+        {
+        }
 
         /**
          * Returns Amount. Return -1 if "numSize" is not present/null

@@ -7,6 +7,14 @@ namespace belriNo
     {
         public const string OBJECT_NAME = "FXOrderConsolidate";
 
+        public FXOrderConsolidate(NRecord rec) : base(rec)
+        {
+            sObjName = OBJECT_NAME;
+        }
+
+        /// <summary>The product's name on the quote stream.</summary>
+        public string sQSDescription { get { return sProductName; } }
+
         /// <summary>
         /// Merges a take-profit/stop-loss pair into this record: the other order's limit price
         /// becomes the take-profit and its stop price the stop-loss.

@@ -9,5 +9,13 @@ namespace belriNo
     public class FXOrderConsolidateHistorical : FXConsolidateOrderModel
     {
         public const string OBJECT_NAME = "FXOrderConsolidateHistorical";
+
+        public FXOrderConsolidateHistorical(NRecord rec) : base(rec)
+        {
+            sObjName = OBJECT_NAME;
+        }
+
+        public bool IsOpenOrder { get { return IsOutstandingOrder; } }
+        public bool IsCloseOrder { get { return IsClose; } }
     }
 }

@@ -9,6 +9,11 @@ namespace belriNo
     {
         public static readonly string OBJECT_NAME = "FXOrderOpen";
 
+        public FXOrderOpen(NRecord rec) : base(rec)
+        {
+            numMarketPrice = rec.TryGetDecimalValueByTag("numMarketPrice");
+        }
+
         /// <summary>
         /// These overrides map the open-side properties onto the base fields, so setting either one
         /// changes the other.
@@ -17,6 +22,8 @@ namespace belriNo
         public override int? nOpenOrder { get { return this.nOrder; } set { this.nOrder = value; } }
         public override decimal? numOpenPrice { get { return this.numPrice; } set { this.numPrice = value; } }
         public override DateTime? dtOpenTrade { get { return this.dtCreateTrade; } set { this.dtCreateTrade = value; } }
+
+        public string sClient { get { return sClientCode; } }
 
         private decimal? _numMarketPrice;
         public decimal? numMarketPrice

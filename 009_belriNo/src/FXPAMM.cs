@@ -35,6 +35,10 @@ namespace belriNo
             set => clientActive = value;
         }
 
+        /// <summary>The PAMM (money manager) code and its account, which key the PAMM map.</summary>
+        public string sPAMM { get; set; }
+        public string sPAMMAcct { get; set; }
+
         public FXPAMM(string sClientCode, int nCoeff, bool? bStatus)
         {
             this.sClientCode = sClientCode;

@@ -204,6 +204,11 @@ namespace belriNo
 		}
 		private string sOTPSecretInternal;
 
+		/// <summary>
+		/// The system type of the login (ControlManager.SYSTEM_TYPE_FX or SYSTEM_TYPE_MM).
+		/// </summary>
+		public string sSystemType { get; set; }
+
 		[Obsolete]
 		public DateTime? serverTradeDate
 		{
@@ -231,6 +236,11 @@ namespace belriNo
         }
         private int? nLoginStatusTypeInternal;
 		#endregion
+
+		public bool IsAgent()
+		{
+			return bAgent;
+		}
 
 		#region Initialization
 		public FXUserInfo(){
@@ -268,6 +278,7 @@ namespace belriNo
 			// The two-factor mode and secret are copied as given, so a null stays null.
 			this.n2FAMode = login.n2FAMode;
 			this.sOTPSecret = login.sOTPSecret;
+			this.sSystemType = login.sSystemType;
 		}
 		#endregion
 	}

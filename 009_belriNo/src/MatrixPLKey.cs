@@ -1,4 +1,3 @@
-using EID;
 using teldaRex;
 using teldaRex.Rec;
 using System;

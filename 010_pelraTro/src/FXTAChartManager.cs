@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FXTAChartConst;
-using FXTAStudy = FXTAChartConst.FXTAStudy;
+using FXTAStudy = pelraTro.FXTAChartConst.FXTAStudy;
 using pelraTro.Study;
 using System.Runtime.CompilerServices;
 using zalviVo;

@@ -13,6 +13,10 @@ namespace pelraTro
         /// </summary>
         public class FXTAStudyGator : FXTAStudy
         {
+            public FXTAStudyGator(FXChart chart) : base(chart)
+            {
+            }
+
     private int JawInterval;
 
     private int JawShift;

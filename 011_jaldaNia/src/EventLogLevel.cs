@@ -14,6 +14,7 @@ public enum EventLogLevel
 
 	Debug = DEBUG,
 	DEBUG_L = DEBUG,
+	DEBUG_L1 = DEBUG,
 	Verbose = DEBUG,
 	USER_TRACE = DEBUG,
 	Low = DEBUG,
@@ -23,6 +24,7 @@ public enum EventLogLevel
 	INFORM = INFO,
 	INFORMATIONAL = INFO,
 	LOG = INFO,
+	LOG1 = INFO,
 	CUSTOM = INFO,
 	Medium = INFO,
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using teldaRex;
 
 namespace QuoteClient
 {
@@ -88,6 +89,16 @@ namespace QuoteClient
                 sbPrice.Insert(sbPrice.Length - nDecimal, '.');
             }
             return sbPrice.ToString();
+        }
+
+        /// <summary>
+        /// The stop request of a stream started with REQUEST_QUOTE_STREAM_BINARY_START: the text
+        /// command "REQUEST_QUOTE_STREAM_STOP~" in ASCII.
+        /// </summary>
+        public static QuickByteBuffer SerializeStreamStopMessage()
+        {
+            byte[] message = Encoding.ASCII.GetBytes("REQUEST_QUOTE_STREAM_STOP~");
+            return new QuickByteBuffer(message, message.Length, true);
         }
 
         public static List<QuotePriceUpdate> ParseQuoteUpdateList(byte[] message, int pointer, int messageSize)

@@ -39,6 +39,11 @@ namespace QuoteClient
         /// Fields beyond index 10 are ignored, and missing trailing fields leave earlier values
         /// unchanged.
         /// </summary>
+        public FeedPriceUpdate(string feedPriceDataRow)
+        {
+            SetData(feedPriceDataRow);
+        }
+
         private void SetData(string feedPriceDataRow)
         {
             // Convert.ToInt32 and long.Parse throw on non-numeric text, so a malformed row stops

@@ -12,6 +12,11 @@ namespace QuoteClient
         public const int FIELD_MARKET_CODE = 0;
         public const int FIELD_QS_DESCRIPTION = 1;
 
+        public ProductUpdate(string productDataRow)
+        {
+            SetData(productDataRow);
+        }
+
         private void SetData(string productDataRow)
         {
             // Throws if the row has fewer than two fields.

@@ -42,6 +42,11 @@ namespace QuoteClient
         /// throw FormatException on non-numeric text. Convert.ToInt32 maps null to 0, but an empty
         /// string still throws.
         /// </summary>
+        public EnginePriceUpdate(string enginePriceDataRow)
+        {
+            SetData(enginePriceDataRow);
+        }
+
         private void SetData(string enginePriceDataRow)
         {
             int                     nDataField;

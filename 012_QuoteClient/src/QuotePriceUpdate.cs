@@ -26,7 +26,49 @@ namespace QuoteClient
         public long timestamp { get; private set; }
         public int nMarketCode { get; private set; }
         public string rawDataRow { get; private set; }
+
+        public string sBid { get { return Bid; } }
+        public string sAsk { get { return Ask; } }
+        public string sLowBid { get { return LowBid; } }
         #endregion
+
+        /// <summary>A quote of the text stream: desc|bid|ask|hiBid|loBid|time|indicator|timestamp|marketCode.</summary>
+        public QuotePriceUpdate(string rawDataRow)
+        {
+            SetData(rawDataRow);
+        }
+
+        /// <summary>
+        /// A quote of the binary stream; its 2-byte increment is the product's market code and
+        /// the indicator is 'A' (open) or 'I' (inactive).
+        /// </summary>
+        public QuotePriceUpdate(string sQSDescription, int nIncrement, string sBid, string sAsk, long time, string sHighBid, string sLowAsk, char cIndicator)
+        {
+            this.sQSDescription = sQSDescription;
+            this.nMarketCode = nIncrement;
+            this.Bid = sBid;
+            this.Ask = sAsk;
+            this.timestamp = time;
+            this.sHighBid = sHighBid;
+            this.LowBid = sLowAsk;
+            this.sIndicator = cIndicator.ToString();
+        }
+
+        public decimal? GetBidValue()
+        {
+            return ToDecimal(Bid);
+        }
+
+        public decimal? GetAskValue()
+        {
+            return ToDecimal(Ask);
+        }
+
+        private static decimal? ToDecimal(string price)
+        {
+            decimal value;
+            return decimal.TryParse(price, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : (decimal?)null;
+        }
 
         #region Methods
         void SetData(string rawDataRow)

@@ -29,7 +29,7 @@ namespace QuoteClient
                     for (int i = 0; i < listenerList.Count; i++)
                     {
                         StreamListener listener = listenerList[i];
-                        NotifyInvalidChange(listener, key);
+                        listener.OnInvalidChange(key);
                     }
                 }
                 return;
@@ -50,12 +50,12 @@ namespace QuoteClient
                             ProductUpdate productUpdate = new ProductUpdate(itemData);
                             // Entries that parse to a null product are dropped. The same rule
                             // applies to null vendors.
-                            if(productUpdate.product != null){
+                            if(productUpdate.sQSDescription != null){
                                 productUpdateList.Add(productUpdate);
                             }
                         } else {
                             VendorUpdate vendorUpdate = new VendorUpdate(itemData);
-                            if(vendorUpdate.vendor != null){
+                            if(vendorUpdate.sVendorDescription != null){
                                 vendorUpdateList.Add(vendorUpdate);
                             }
                         }
@@ -77,7 +77,7 @@ namespace QuoteClient
                 String[] vendorInfoArray = rawQuotes.Substring(VENDOR_UPDATE_ONLY.Length).Split('^');
                 for(int i = 0; i < vendorInfoArray.Length; i++){
                     VendorUpdate vendorUpdate = new VendorUpdate(vendorInfoArray[i]);
-                    if(vendorUpdate.vendor != null){
+                    if(vendorUpdate.sVendorDescription != null){
                         vendorUpdateList.Add(vendorUpdate);
                     }
                 }
@@ -142,14 +142,14 @@ namespace QuoteClient
                         QuotePriceUpdate priceUpdate = new QuotePriceUpdate(chunk);
                         // A tradingBit of -1 marks a product that is not trading. It is not stored
                         // in the map, not tracked, and not reported in updates.
-                        if(priceUpdate.tradingBit == -1)
+                        if(priceUpdate.nMarketCode == -1)
                         {
                             continue;   //Not trading product
                         }
                         updates.Add(priceUpdate);
                         // The latest price wins. If the same product appears twice in one message,
                         // the later chunk replaces the earlier one, but both remain in updates.
-                        quotePriceUpdateMap[priceUpdate.product] = priceUpdate;
+                        quotePriceUpdateMap[priceUpdate.sQSDescription] = priceUpdate;
 
                         StreamProductTrading streamProductTrading = null;
                         // This is a linear search by product, run once per chunk. The tracking
@@ -158,14 +158,14 @@ namespace QuoteClient
                         {
                             StreamProductTrading streamProductTradingWk = streamProductTradingList[w];
 
-                            if (streamProductTradingWk.Product.Equals(priceUpdate.product))
+                            if (streamProductTradingWk.sQSDescription.Equals(priceUpdate.sQSDescription))
                             {
                                 streamProductTrading = streamProductTradingWk;
                                 break;
                             }
                         }
                         if(streamProductTrading == null){
-                            streamProductTrading = new StreamProductTrading(priceUpdate.tradingBit, priceUpdate.product);
+                            streamProductTrading = new StreamProductTrading(priceUpdate.nMarketCode, priceUpdate.sQSDescription);
                             streamProductTradingList.Add(streamProductTrading);
                             if (tradingCount > 0){
                                 if (updatedProducts == null){
@@ -174,7 +174,7 @@ namespace QuoteClient
                                 updatedProducts.Add(priceUpdate);
                             }
                         }
-                        streamProductTrading.OnTickMessage(priceUpdate);
+                        streamProductTrading.SetCurrPrice(priceUpdate);
                     }
                     // The snapshot is copied while the map lock is held, so listeners get a
                     // consistent view that later messages cannot change.
@@ -205,7 +205,7 @@ namespace QuoteClient
             for(int i = 0; i < cnt; i++)
             {
                 StreamListener quoteListener = listenerList[i];
-                quoteListener.OnQSResume();
+                quoteListener.OnQuoteServerResumeSuccess();
             }
         }
 
@@ -219,7 +219,7 @@ namespace QuoteClient
                 for(int i = 0; i < cnt; i++)
                 {
                     StreamListener quoteListener = listenerList[i];
-                    quoteListener.OnNoDataLost();
+                    quoteListener.OnQuoteServerLost();
                 }
             }
         }
@@ -231,7 +231,7 @@ namespace QuoteClient
             for(int i = 0; i < cnt; i++)
             {
                 StreamListener quoteListener = listenerList[i];
-                quoteListener.OnNoDataLost();
+                quoteListener.OnQuoteServerLost();
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -50,7 +50,7 @@ namespace QuoteClient
 										if (msgLength < 4)
 										{
 												LogInfo("Invalid message length! " + msgLength);
-												ResetBuffer(readBuff);
+												readBuff.Reset();
 												return false;
 										}
 								}
@@ -71,7 +71,7 @@ namespace QuoteClient
 												break;
 										}
 										LogInfo("ACK Message: " + BitConverter.ToString(processBuff, pointer + 2, ackMsgLength));
-										ResetBuffer(readBuff);
+										readBuff.Reset();
 										return false;
 								}
 								else if (processBuff[pointer] == 1)
@@ -85,7 +85,7 @@ namespace QuoteClient
 								else
 								{
 										LogInfo("Invalid starting byte! " + processBuff[pointer]);
-										ResetBuffer(readBuff);
+										readBuff.Reset();
 										return false;
 								}
 
@@ -117,13 +117,13 @@ namespace QuoteClient
 								if (ck != cal)
 								{
 										LogInfo("CRC check failed! " + ck + " " + cal);
-										ResetBuffer(readBuff);
+										readBuff.Reset();
 										return false;
 								}
 
 								processBuff = readBuff.ToArray();
 								//now we start parsing
-								ParseAndNotifyBinaryQuoteUpdate(processBuff, pointer + 3, msgLength - 1);
+								ParseAndNotifyBinaryQuoteUpdate(processBuff, pointer + 3, pointer + msgLength - 1);
 
 								pointer += msgLength;
 						}
@@ -157,25 +157,25 @@ namespace QuoteClient
 										for (int i = 0; i < quoteList.Count; i++)
 										{
 												var quoteUpdate = (QuotePriceUpdate)quoteList[i];
-												string productKey = (string)GetQuoteDescription(quoteUpdate);
+												string productKey = (string)quoteUpdate.sQSDescription;
 
 												// A missing high or low bid is copied from the last
 												// stored quote for the same product. The first quote
 												// for a product keeps its nulls.
-												if (GetHighBid(quoteUpdate) == null || GetLowBid(quoteUpdate) == null)
+												if (quoteUpdate.sHighBid == null || quoteUpdate.LowBid == null)
 												{
 														QuotePriceUpdate existingUpdate = quotePriceUpdateMap.ContainsKey(productKey) ? quotePriceUpdateMap[productKey] : null;
 
 														if (existingUpdate != null)
 														{
-																if (GetHighBid(quoteUpdate) == null)
+																if (quoteUpdate.sHighBid == null)
 																{
-																		SetHighBid(quoteUpdate, GetHighBid(existingUpdate));
+																		quoteUpdate.sHighBid = existingUpdate.sHighBid;
 																}
 
-																if (GetLowBid(quoteUpdate) == null)
+																if (quoteUpdate.LowBid == null)
 																{
-																		SetLowBid(quoteUpdate, GetLowBid(existingUpdate));
+																		quoteUpdate.LowBid = existingUpdate.LowBid;
 																}
 														}
 												}
@@ -187,7 +187,7 @@ namespace QuoteClient
 												for (var j = 0; j < streamProductTradingList.Count; j++)
 												{
 														var streamProductTrading = streamProductTradingList[j];
-														if (StringEquals(GetTradingDescription(streamProductTrading), productKey))
+														if (string.Equals(streamProductTrading.GetQSDescription(), productKey))
 														{
 																currentStreamProductTrading = streamProductTrading;
 																break;
@@ -199,7 +199,7 @@ namespace QuoteClient
 														// A product seen for the first time gets a trading
 														// entry. It is also listed in activeUpdateList only
 														// if trading entries already existed.
-														currentStreamProductTrading = new StreamProductTrading(GetMarketCode(quoteUpdate), productKey);
+														currentStreamProductTrading = new StreamProductTrading(quoteUpdate.nMarketCode, productKey);
 														streamProductTradingList.Add(currentStreamProductTrading);
 
 														if (existingTradingCount > 0)
@@ -213,7 +213,7 @@ namespace QuoteClient
 														}
 												}
 
-												SetTradingPrice(currentStreamProductTrading, quoteUpdate);
+												currentStreamProductTrading.SetCurrPrice(quoteUpdate);
 										}
 
 										// Listeners get this copy, so later updates to the map do
@@ -301,7 +301,7 @@ namespace QuoteClient
 								this.Interrupt();
 								if (dispatcher != null)
 								{
-										InterruptDispatcher(dispatcher);
+										dispatcher.Interrupt();
 								}
 						} catch (Exception ex)
 						{
@@ -383,6 +383,23 @@ namespace QuoteClient
 						}
 				}
 
+
+				/// <summary>
+				/// Sends a message on the stream's socket; false when there is no socket or the
+				/// send fails.
+				/// </summary>
+				private bool SendMessage(byte[] message)
+				{
+						try
+						{
+								return socketConnection != null && socketConnection.Send(message) == message.Length;
+						}
+						catch (Exception e)
+						{
+								LogInfo("Failed to send message", e);
+								return false;
+						}
+				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				private void KillSocket()
@@ -497,12 +514,12 @@ namespace QuoteClient
 
 						// Once more than 100 events are queued, up to 25 of the oldest are dropped
 						// before the new event is added.
-						if (GetListSize(eventQueue) > maxEvents)
+						if (eventQueue.Size > maxEvents)
 						{
 								try
 								{
 										LogInfo("Event queue exceed its max. size: " + maxEvents + " drop off #events: " + eventDropOff);
-										for (int i = eventDropOff; i-- > 0 && GetListSize(eventQueue) != 0;)
+										for (int i = eventDropOff; i-- > 0 && eventQueue.Size != 0;)
 										{
 												eventQueue.RemoveFirst(1);
 										}

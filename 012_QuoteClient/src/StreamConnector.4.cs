@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Text;
 
-using iFX_Util;
 
 namespace QuoteClient
 {

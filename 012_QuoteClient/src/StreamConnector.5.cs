@@ -257,6 +257,19 @@ namespace QuoteClient
             }
         }
 
+        /// <summary>
+        /// Body of the task that Start runs: the connection loop run(), awaited through the
+        /// AsyncStateData state machine, which disposes cancelSource when the loop ends.
+        /// </summary>
+        private void OnRunImpl()
+        {
+            AsyncStateData stateMachine = new AsyncStateData();
+            stateMachine.Connector = this;
+            stateMachine.MethodBuilder = System.Runtime.CompilerServices.AsyncVoidMethodBuilder.Create();
+            stateMachine.State = -1;
+            stateMachine.MethodBuilder.Start(ref stateMachine);
+        }
+
         [StructLayout(LayoutKind.Auto)]
         private struct AsyncStateData : System.Runtime.CompilerServices.IAsyncStateMachine
         {
@@ -280,7 +293,7 @@ namespace QuoteClient
                     }
                     else
                     {
-                        localTA = Connector.Run().GetAwaiter();
+                        localTA = Connector.run().GetAwaiter();
                         if (!localTA.IsCompleted)
                         {
                             State = 0;
@@ -330,27 +343,6 @@ namespace QuoteClient
             {
                 ((System.Threading.CancellationTokenSource)b).Dispose();
             }
-        }
-
-        [StructLayout(LayoutKind.Auto)]
-        private partial struct ChangeSettingState : System.Runtime.CompilerServices.IAsyncStateMachine
-        {
-            public int State;
-            public System.Runtime.CompilerServices.AsyncTaskMethodBuilder MethodBuilder;
-            public StreamConnector Connector;
-            public int targetBranch;
-            public int quoteType;
-            public string extraProducts;
-            public string productType;
-            public long streamInterval;
-            public bool Enabled;
-            public int Index;
-            public System.Text.StringBuilder Text;
-            public System.IO.StreamWriter Writer;
-            public bool Active;
-            public StreamConnector Parent;
-            private System.Runtime.CompilerServices.TaskAwaiter awaiter;
-            private object pending;
         }
     }
 }

@@ -16,6 +16,10 @@ namespace QuoteClient
     /// </summary>
     public partial class StreamConnector
     {
+        /// <summary>The host and port of the last connection attempt.</summary>
+        private string usingIP;
+        private int usingPort;
+
         /// <summary>
         /// Sends a stop stream message to the server. Only effective if the client currently
         /// has an active stream coming from the server.
@@ -60,6 +64,8 @@ namespace QuoteClient
             int numPorts = this.toPorts[this.hostIndex] - this.fromPorts[this.hostIndex] + 1;
 
             int port = this.fromPorts[this.hostIndex] + this.rand.Next(numPorts);
+            this.usingIP = host;
+            this.usingPort = port;
 
             try
             {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 
-using Util;
 using teldaRex;
 
 
@@ -34,7 +33,7 @@ namespace QuoteClient
 			{
 				try
 				{
-					await BuildSocket();
+					await connectToHost();
 					if (usingBinary)
                     {
                         bsByte.Reset();

@@ -5,10 +5,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
-using iFX;
-using GenMessage;
 
-using LinkedListAPI;
 using System.Runtime.CompilerServices;
 
 namespace QuoteClient
@@ -342,22 +339,22 @@ namespace QuoteClient
         /// </summary>
         public virtual Task ChangeSetting(int targetBranch, string extraProducts)
         {
-            return ChangeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
+            return changeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
         }
 
         public virtual Task ChangeSetting(int targetBranch, int quoteType, string extraProducts)
         {
-            return ChangeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
+            return changeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
         }
 
         public virtual Task ChangeSetting(int targetBranch, string extraProducts, string productType)
         {
-            return ChangeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
+            return changeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
         }
 
         public virtual Task ChangeSetting(int targetBranch, string extraProducts, string productType, long streamInterval)
         {
-            return ChangeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
+            return changeSetting(targetBranch, quoteType, extraProducts, productType, streamInterval);
         }
 
         /// <summary>
@@ -422,135 +419,23 @@ namespace QuoteClient
 
         async private Task<bool> RequestStreamStart()
         {
-            GenRequest request;
-            GenHeaderFields genHeaderFields;
-            TcpMES aMessage;
-            iFX.GenericResponse response;
-
             try
             {
                 // Keeps trying to open a socket until a connection is made or a stop is requested.
-                // The socketConnection from the last attempt is used below even if the loop ended
-                // because of wantStop.
                 while ((!connected) && (!wantStop))
                 {
-                    this.socketConnection = openSocketConnection(socketTimeout);
+                    await connectToHost();
                 }
-                usingBinary = ReqPriceMode_Binary(socketConnection, retryCount);
 
-                // The stream is set up in two steps: the fixed product package request first, then
-                // the STARTUPDATE request. The second one is sent only if the first is
-                // acknowledged with command 2 and status 0.
-                if (usingBinary)
+                // The stream is requested with the text handshake of requestStreamStart. In binary
+                // mode no reply line is read: the quotes follow as binary frames.
+                if (connected && await requestStreamStart())
                 {
-                    //For fixed product stream
-                    request = CreateDefaultRequest(Defines.QT_PKG_PROD_STREAM, targetBranch);
-                    request.genFields.ClearFields();
-                    // The package request always uses the session "9999", whatever session the
-                    // caller gave.
-                    request.sessionID = "9999";
-                    request.genFields.AddField("MCUR", "US$", "");
-                    request.genFields.AddField("CUST", "(.*)", "");
-
-                    request.genFields.AddField("ALL_TRD_PROD", "Y", "");
-
-                    if (quoteType >= 0)
-                    {
-                        request.qtType = quoteType;
-                    }
-                    // QT_TYPE always carries the request's qtType. A negative quoteType (the -1
-                    // default) leaves the value from CreateDefaultRequest in place.
-                    request.genFields.AddField("QT_TYPE", request.qtType.ToString(), "");
-                    if (extraProducts != null)
-                        request.genFields.AddField("EXTRA_PROD", extraProducts, "");
-
-                    // The short send timeout applies only to this send. It is reset to 0 (no
-                    // timeout) before the reply is read.
-                    socketConnection.SendTimeout = socketTimeoutShort;
-                    aMessage = request.generatePacket();
-                    aMessage.send(socketConnection);
-                    socketConnection.SendTimeout = 0;
-
-                    aMessage.read(socketConnection);
-                    // A reply with any other command skips both the success and the close branches
-                    // and goes straight to the retry decision.
-                    if (aMessage.header.command == 2)
-                    {
-                        response = new iFX.GenericResponse(aMessage.buffer);
-
-                        if (response.status == 0)
-                        {
-                            //Request Stream Start for custom package
-                            request = CreateDefaultRequest(targetBranch);
-                            // sessionID can be replaced through SetSessionForReconnect without a
-                            // check, so an empty or null value falls back to "9999" here.
-                            if (sessionID == null || sessionID.Length == 0)
-                            {
-                                sessionID = "9999";
-                            }
-                            request.sessionID = sessionID;
-                            request.genCommand = Defines.QT_CMD_GET_PARA;
-                            request.genHeader.genCommand = request.genCommand;
-                            request.custom_field = "STARTUPDATE";
-
-                            if (quoteType >= 0)
-                            {
-                                request.qtType = quoteType;
-                            }
-                            request.genFields.AddField("QT_TYPE", request.qtType.ToString(), "");
-                            if (streamInterval > 0)
-                            {
-                                // Rounds the interval up to whole seconds for the header, so 1500
-                                // ms gives 2 and 1000 ms gives 1. The exact value in milliseconds
-                                // still goes in STREAM_INTERVAL.
-                                request.genHeader.ageconn = (int)Math.Ceiling(1.0 * streamInterval / 1000);
-                                request.genFields.AddField("STREAM_INTERVAL", "" + streamInterval, "");
-                            }
-                            // productType stays null until ChangeSetting sets it, and it is passed
-                            // as given.
-                            request.genFields.AddField("PRODUCT_TYPE", productType, "");
-
-                            request.genFields.AddField("PRICE_UPDATE_ONLY", "YES", "");
-
-                            request.genFields.AddField("PROD_SORTING", "Y", "");
-
-                            socketConnection.SendTimeout = socketTimeoutShort;
-                            aMessage = request.generatePacket();
-                            aMessage.send(socketConnection);
-                            socketConnection.SendTimeout = 0;
-
-                            aMessage.read(socketConnection);
-                            if (aMessage.header.command == 2)
-                            {
-                                response = new iFX.GenericResponse(aMessage.buffer);
-
-                                if (response.status == 0)
-                                {
-                                    // This is the only path that reports success. Every rejected
-                                    // reply closes the socket and falls through to the retry
-                                    // decision.
-                                    streamStarted = true;
-                                    return true;
-                                }
-                                else
-                                {
-                                    streamStarted = false;
-                                    closeSocketConnection();
-                                }
-                            }
-                        }
-                        else
-                        {
-                            //cannot create pkg_prod_stream
-                            streamStarted = false;
-                            closeSocketConnection();
-                        }
-                    }
+                    streamStarted = true;
+                    return true;
                 }
-                else
-                {
-                    closeSocketConnection();
-                }
+                streamStarted = false;
+                KillSocket();
 
                 // Allows at most one retry per instance. retryCount is never reset here, so once
                 // it reaches 1 any later failure sets wantStop and gives up. Turning off
@@ -571,7 +456,7 @@ namespace QuoteClient
             {
                 // Any exception closes the socket and stops the connector before it is rethrown to
                 // the caller.
-                closeSocketConnection();
+                KillSocket();
                 wantStop = true;
                 throw ex;
             }

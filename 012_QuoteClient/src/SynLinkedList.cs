@@ -9,6 +9,11 @@ namespace QuoteClient
     {
         private BlockingCollection<T> m_collection;
 
+        public SynLinkedList()
+        {
+            m_collection = new BlockingCollection<T>();
+        }
+
         public virtual void AddLast(T item)
         {
             m_collection.Add(item);

@@ -42,6 +42,11 @@ namespace QuoteClient
         /// Fields are matched by position: 0 is the id, 1 the description, 2 the status. Extra
         /// tokens are ignored, and a row with fewer tokens leaves the missing fields unchanged.
         /// </summary>
+        public VendorUpdate(string vendorDataRow)
+        {
+            SetData(vendorDataRow);
+        }
+
         private void SetData(string vendorDataRow)
         {
             String[] tokens = vendorDataRow.Split('|');

@@ -4,7 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.IO;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using AlgoTrade.Helper;
 using AlgoTrade.DataStructure;
 using AlgoTrade.BaseFunction;

@@ -1,6 +1,6 @@
 using AlgoTrade.BaseFunction;
 using AlgoTrade.Helper;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using pelraTro.Study;
 using System;
 using System.Collections.Generic;

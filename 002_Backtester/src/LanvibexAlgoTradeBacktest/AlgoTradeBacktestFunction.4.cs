@@ -7,7 +7,7 @@ using pelraTro.Study;
 using AlgoTrade.Helper;
 
 using zalviVo;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using AlgoTrade.BaseFunction;
 
 namespace Backtester.LanvibexAlgoTradeBacktest

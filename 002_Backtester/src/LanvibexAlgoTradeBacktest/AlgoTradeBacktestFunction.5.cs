@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using AlgoTrade.Helper;
 using AlgoTrade.BaseFunction;
 using AlgoTrade.Action;

@@ -1,6 +1,6 @@
 using AlgoTrade.BaseFunction;
 using AlgoTrade.Helper;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using zalleVan.Common;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using AlgoTrade.BaseFunction;
 using AlgoTrade.Helper;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using zalleVan.Common;
 using belriNo;
 using PortfolioEvaluator;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using AlgoTrade.BaseFunction;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using AlgoTrade.Indicator;
 using AlgoTrade.SDKEvent;
 using velveVan;

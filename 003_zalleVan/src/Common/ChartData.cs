@@ -132,6 +132,8 @@ namespace zalleVan.Common {
 			NO_CHANGE = 0,
 			LAST_TICK_UPDATED = 1,
 			TICK_ADDED = 2,
+			UPDATE_LAST_DATA_ONLY = LAST_TICK_UPDATED,
+			NEW_DATA_POINT = TICK_ADDED,
 		};
 
 		/// <summary>

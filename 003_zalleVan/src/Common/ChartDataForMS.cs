@@ -31,6 +31,25 @@ namespace zalleVan.Common
         public double[] closeVals { get; private set; }
         public System.Globalization.Calendar Calendar { get; private set; }
         #endregion Properties
+
+        /// <summary>
+        /// For a tick series (nInterval 0) openVals holds the prices, and high, low and close are
+        /// unused.
+        /// </summary>
+        public ChartDataForMS(string sQSCurr, string sCurr, int nInterval, string sIntervalDesc, double[] tsVals,
+            double[] openVals, double[] highVals, double[] lowVals, double[] closeVals)
+        {
+            this.sQSCurr = sQSCurr;
+            this.sCurr = sCurr;
+            this.nInterval = nInterval;
+            this.sIntervalDesc = sIntervalDesc;
+            this.tsVals = tsVals;
+            this.openVals = openVals;
+            this.highVals = highVals;
+            this.lowVals = lowVals;
+            this.closeVals = closeVals;
+            this.nDecimal = -1;
+        }
         #region Methods.
         /// <summary>
         /// 取得下一次資料更新時間(毫秒)。
@@ -260,7 +279,7 @@ namespace zalleVan.Common
             {
                 // Parsing uses the current culture. A null or badly formatted bid is caught below
                 // and reported as NO_CHANGE.
-                newValue = Double.Parse(quote.sBid);
+                newValue = Double.Parse(quote.Bid);
                 if (IsTick())
                 {
                     long adjustTime = 0;
@@ -340,7 +359,7 @@ namespace zalleVan.Common
                         if (nInterval == INTERVAL_DAY)
                         {
                             highVals[lastDateIndex] = Double.Parse(quote.sHighBid);
-                            lowVals[lastDateIndex] = Double.Parse(quote.sLowBid);
+                            lowVals[lastDateIndex] = Double.Parse(quote.LowBid);
                         }
                         else
                         {

@@ -563,7 +563,7 @@ namespace zalleVan.Common
 					"DALSATRA",
 					MSG_TYPE_VALUE,
 					// publish news message part
-					MessageConst.MarketCharset.Get(false).WebName,
+					MessageConst.MarketCharset.Get(false, null).WebName,
 					"1",
 					string.Empty,
                     "0",
@@ -796,7 +796,7 @@ namespace zalleVan.Common
 					//--- generic part
 					"DALSATRA",
                     MSG_TYPE_VALUE,
-                    MarketCharset.Get(false).WebName,
+                    MarketCharset.Get(false, null).WebName,
                     "1",
                     string.Empty,
                     string.Empty,

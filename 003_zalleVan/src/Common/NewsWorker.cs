@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 
-using zalleVan.DeliveryQueues;
 using zalleVan.Exception;
 
 namespace zalleVan.Common

@@ -15,6 +15,14 @@ namespace zalleVan.Common
         }
 
         /// <summary>
+        /// True when running on the Mono runtime.
+        /// </summary>
+        public static bool IsPlatformMono()
+        {
+            return Type.GetType("Mono.Runtime") != null;
+        }
+
+        /// <summary>
         /// Check if the input string is numeric.
         /// </summary>
         /// <param name="input"></param>
@@ -204,8 +212,8 @@ namespace zalleVan.Common
         public static void ValidateCharset(String charset)
         {
             // The name must equal the WebName exactly, including case.
-            if (!charset.Equals(MessageConst.MarketCharset.Get(false).WebName))
-                throw new InvalidMessageFormatException(null, null, "Charset of the message must be " + MessageConst.MarketCharset.Get(false).WebName); 
+            if (!charset.Equals(MessageConst.MarketCharset.Get(false, null).WebName))
+                throw new InvalidMessageFormatException(null, null, "Charset of the message must be " + MessageConst.MarketCharset.Get(false, null).WebName); 
         }
 
         /// <summary>

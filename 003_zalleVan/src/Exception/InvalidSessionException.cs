@@ -1,5 +1,4 @@
 using System;
-using sSI = teldaRex.Common.ServerStringID;
 
 namespace zalleVan.Exception
 {
@@ -18,5 +17,12 @@ namespace zalleVan.Exception
         public string sErrType { get; private set; }
         public string sRemark { get; private set; }
         public string sMsg { get; private set; }
+
+        public InvalidSessionException(string sErrType, string sRemark, string sMsg) : base(sMsg)
+        {
+            this.sErrType = sErrType;
+            this.sRemark = sRemark;
+            this.sMsg = sMsg;
+        }
     }
 }

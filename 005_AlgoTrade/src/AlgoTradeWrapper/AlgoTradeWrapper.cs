@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using AlgoTrade.BackTest;
 using AlgoTrade.BaseFunction;
 using AlgoTrade.Helper;
 using AlgoTrade.Interface;

@@ -4,6 +4,7 @@ namespace AlgoTrade.BaseFunction
     using System.Runtime.CompilerServices;
 
     using Interface;
+    using Helper;
 
     public abstract partial class AlgoTradeBaseFunction : IAlgoTradeFunction
     {
@@ -17,7 +18,7 @@ namespace AlgoTrade.BaseFunction
             int lResult;
 
             // The type is read by name only.
-            lResult = Chart.GetChartGraphicType(name);
+            lResult = AlgoTradeHelper.IFXChartDrawingToolToMQLType(Chart.GetChartGraphicType(name));
 
             // Zero and negative type codes both count as failure. The raw code is still returned,
             // so callers can inspect it together with the error code.
@@ -93,10 +94,10 @@ namespace AlgoTrade.BaseFunction
         {
             bool lResult = false;
 
-            // The property id the script passes in is mapped through Program before it reaches the
-            // chart. Ids of one kind are not interchangeable with the double, integer or string
+            // The property id the script passes in is mapped through AlgoTradeHelper before it
+            // reaches the chart. Ids of one kind are not interchangeable with the double, integer or string
             // property ids.
-            lResult = Chart.SetChartGraphicDouble(name, Program.GetChartGraphicPropertyDouble((int) propID), (double) propValue);
+            lResult = Chart.SetChartGraphicDouble(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyDouble((int) propID), (double) propValue);
 
             if (lResult) 
             {
@@ -122,7 +123,7 @@ namespace AlgoTrade.BaseFunction
             lResult =
                     Chart.SetChartGraphicDouble(
                                     name, 
-                                    Program.GetChartGraphicPropertyDouble((int) propID),
+                                    AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyDouble((int) propID),
                                     (int) propModifier, 
                                     (double) propValue);
 
@@ -146,7 +147,7 @@ namespace AlgoTrade.BaseFunction
 
             // The integer property id goes through the integer mapping. Passing a double property
             // id here resolves through a different table.
-            lResult = Chart.SetChartGraphicInteger(name, Program.GetChartGraphicPropertyInteger((int) propID), (int) propValue);
+            lResult = Chart.SetChartGraphicInteger(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyInteger((int) propID), (int) propValue);
 
             if (lResult) 
             {
@@ -170,7 +171,7 @@ namespace AlgoTrade.BaseFunction
             lResult =
                     Chart.SetChartGraphicInteger(
                                 name, 
-                                Program.GetChartGraphicPropertyInteger((int) propID),
+                                AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyInteger((int) propID),
                                 (int) propModifier, 
                                 (int) propValue);
 
@@ -195,7 +196,7 @@ namespace AlgoTrade.BaseFunction
             lResult = 
                     Chart.SetChartGraphicString(
                                     name, 
-                                    Program.GetChartGraphicPropertyString((int) propID), 
+                                    AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyString((int) propID), 
                                     propValue);
 
             if (lResult) 
@@ -220,7 +221,7 @@ namespace AlgoTrade.BaseFunction
             lResult =
                     Chart.SetChartGraphicString(
                                 name, 
-                                Program.GetChartGraphicPropertyString((int) propID),
+                                AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyString((int) propID),
                                 (int) propModifier, 
                                 propValue);
 
@@ -244,7 +245,7 @@ namespace AlgoTrade.BaseFunction
 
             // The double property id goes through the double mapping, and propModifier selects the
             // sub-element to read.
-            lResult = Chart.GetChartGraphicDouble(name, Program.GetChartGraphicPropertyDouble((int) propID), (int) propModifier);
+            lResult = Chart.GetChartGraphicDouble(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyDouble((int) propID), (int) propModifier);
 
             // As with the time lookup, a NaN result sets the error code and still goes back to the
             // caller as NaN.
@@ -269,7 +270,7 @@ namespace AlgoTrade.BaseFunction
 
             // The value is written directly into the caller's MDouble field through ref, without
             // an intermediate copy.
-            lResult = Chart.GetChartGraphicDouble(name, Program.GetChartGraphicPropertyDouble((int) propID), (int) propModifier, ref doubleVar.csDouble);
+            lResult = Chart.GetChartGraphicDouble(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyDouble((int) propID), (int) propModifier, ref doubleVar.csDouble);
 
             if (lResult)
             {
@@ -292,7 +293,7 @@ namespace AlgoTrade.BaseFunction
         {
             long lResult;
 
-            lResult = Chart.GetChartGraphicInteger(name, Program.GetChartGraphicPropertyInteger((int) propID), (int) propModifier);
+            lResult = Chart.GetChartGraphicInteger(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyInteger((int) propID), (int) propModifier);
 
             // A result of -1 is read as failure. A property whose real value is -1 therefore also
             // sets the error code, and callers cannot tell the two apart from the return value
@@ -323,7 +324,7 @@ namespace AlgoTrade.BaseFunction
             // does not overwrite passes back through unchanged. Widening from int to long cannot
             // lose anything here.
             lResult = (int) longVar;
-            lResultCheck = Chart.GetChartGraphicInteger(name, Program.GetChartGraphicPropertyInteger((int) propID), (int) propModifier, ref lResult);
+            lResultCheck = Chart.GetChartGraphicInteger(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyInteger((int) propID), (int) propModifier, ref lResult);
             // The ref argument is always replaced with a new wrapper, even when the call reports
             // failure. The long is narrowed back to int, so a value above int.MaxValue wraps, for
             // example 4294967297 becomes 1.
@@ -350,7 +351,7 @@ namespace AlgoTrade.BaseFunction
         {
             string lResult;
 
-            lResult = Chart.GetChartGraphicString(name, Program.GetChartGraphicPropertyString((int) propID), (int) propModifier);
+            lResult = Chart.GetChartGraphicString(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyString((int) propID), (int) propModifier);
 
             // A null or empty string counts as failure. The string is still wrapped and returned
             // as is, so a null result reaches the script as a wrapped null rather than as an empty
@@ -376,7 +377,7 @@ namespace AlgoTrade.BaseFunction
 
             // The result is written straight into the wrapper's csString field. No new wrapper is
             // created, so the caller's MString object is updated in place.
-            lResult = Chart.GetChartGraphicString(name, Program.GetChartGraphicPropertyString((int) propID), (int) propModifier, ref stringVar.csString);
+            lResult = Chart.GetChartGraphicString(name, AlgoTradeHelper.MQLPropIDToIFXChartObjectPropertyString((int) propID), (int) propModifier, ref stringVar.csString);
 
             if (lResult)
             {
@@ -413,9 +414,9 @@ namespace AlgoTrade.BaseFunction
                 return new Program.MBool(false);
             }
             // The script's flag bits and the anchor and color codes further down are converted
-            // through Program helpers, because the chart expects its own types instead of raw
+            // through AlgoTradeHelper, because the chart expects its own types instead of raw
             // ints.
-            lResult = Chart.SetChartGraphicTextFont(name, (int) size, Program.GetFontFlags((int) flags), (int) orientation);
+            lResult = Chart.SetChartGraphicTextFont(name, (int) size, AlgoTradeHelper.MQLFlagToIFXChartFontStyle((int) flags), (int) orientation);
 
             if (lResult) 
             {
@@ -458,11 +459,11 @@ namespace AlgoTrade.BaseFunction
                                     text, 
                                     (int) x, 
                                     (int) y, 
-                                    Program.GetAlignmentType((int) anchor), 
+                                    AlgoTradeHelper.MQLAnchorToIFXChartAnchorPoint((int) anchor), 
                                     ref buffer, 
                                     (int) width,
                                     (int) height, 
-                                    Program.GetColor((int) color), 
+                                    ((Program.MColor) color).csColor, 
                                     (int) colorFormat, 
                                     0);
 

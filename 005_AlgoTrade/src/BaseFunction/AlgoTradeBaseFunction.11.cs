@@ -1,16 +1,11 @@
-using AlgoTrade.PreparingValueProperty;
-using AlgoTradeRuntime;
-using AlgoTradeRuntimeHelper;
 
 using velveVan.FEModule.ChartModule;
 using zalviVo;
 using zalleVan.Common;
 using jaldaNia;
-using Program;
-using QuoteClientUtility;
+using static AlgoTrade.Program;
 using System;
 using System.Collections.Generic;
-using static Program.MFunctionClass;
 
 namespace AlgoTrade.BaseFunction
 {
@@ -270,11 +265,11 @@ namespace AlgoTrade.BaseFunction
         }
 
         /// <summary>
-        /// The broker name comes straight from the shared AccountInfoCollector instance.
+        /// The broker name is the logged-in user's branch company.
         /// </summary>
         public virtual MString GetCompanyName()
         {
-            return AccountInfoCollector.Instance.GetBrokerCompany();
+            return velveVan.FEModule.FEModule.User.sBranchCompanyName;
         }
 
         /// <summary>
@@ -283,16 +278,16 @@ namespace AlgoTrade.BaseFunction
         /// </summary>
         public virtual MString GetLanvibexName()
         {
-            return "Lanvibex(" + AccountInfoCollector.Instance.GetAccountCurrency() + ")";
+            return "Lanvibex(" + velveVan.FEModule.FEModule.User.sBranchCurrency + ")";
         }
 
         /// <summary>
-        /// Reports the data path from AccountInfoCollector, not the folder of the running
-        /// executable.
+        /// Reports the data path, the live-trade folder that holds the file sandbox, not the
+        /// folder of the running executable.
         /// </summary>
         public virtual MString GetLanvibexInstallationDirectory()
         {
-            return AccountInfoCollector.Instance.GetDataPath();
+            return AlgoTradeFile.directory.Parent.FullName;
         }
 
         /// <summary>
@@ -316,7 +311,7 @@ namespace AlgoTrade.BaseFunction
         /// </summary>
         public virtual MString GetLastExecuteErrorDesc(MInt error_code)
         {
-            switch (error_code.v) {
+            switch (error_code.csInt) {
                 case 0: return ("No error returned");
                 case 1: return ("No error returned, but the result is unknown");
                 case 2: return ("Common error");

@@ -13,10 +13,9 @@ using pelraTro.Study;
 using QuoteClient;
 using belriNo;
 using System.IO;
-using Program;
+using static AlgoTrade.Program;
 using AlgoTrade.Helper;
 using AlgoTrade.Interface;
-using AlgoTrade.FileSystem;
 
 namespace AlgoTrade.BaseFunction
 {

@@ -1,22 +1,19 @@
 using System;
 using System.Collections.Generic;
 using AlgoTrade.Interface;
-using Program;
+using static AlgoTrade.Program;
 using System.Reflection;
 using System.Linq;
 using AlgoTrade.Helper;
-using AlgoRun.Helper;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Microsoft.CSharp.RuntimeBinder;
-using AlgoTrade.DataAccess;
 using AlgoTrade.AlgoTradeWrapper;
 
 namespace AlgoTrade.BaseFunction
 {
     public abstract partial class AlgoTradeBaseFunction : IAlgoTradeFunction
     {
-#line 1 "OnCalculate Programming - Array"
         /// <summary>
         /// The array is expected to be sorted in the order that direction names. A direction of 0
         /// or 1 is accepted, and any other value returns 0 without searching.
@@ -286,6 +283,17 @@ namespace AlgoTrade.BaseFunction
             return reversedArray[array];
         }
 
+        /// <summary>
+        /// Writes value into every leaf of a one-dimensional, possibly jagged, array and returns
+        /// how many slots were written.
+        /// </summary>
+        private static int ArrayInitialize(Array array, object value)
+        {
+            int filled = 0;
+            AlgoTradeHelper.InitJaggedArray(array, 0, AlgoTradeHelper.GetJaggedArrayTotalElements(array), value, ref filled);
+            return filled;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual MInt ArrayInitWithValue(Array array, MDouble value)
         {
@@ -364,6 +372,5 @@ namespace AlgoTrade.BaseFunction
 
             return count;
         }
-#line default
     }
 }

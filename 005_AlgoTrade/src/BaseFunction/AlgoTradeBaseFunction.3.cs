@@ -3,7 +3,7 @@ namespace AlgoTrade.BaseFunction
     using AlgoTrade.Helper;
     using AlgoTrade.Interface;
     using System;
-    using Program;
+    using static AlgoTrade.Program;
     using System.Collections;
     using System.Runtime.CompilerServices;
 

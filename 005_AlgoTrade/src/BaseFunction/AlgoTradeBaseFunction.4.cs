@@ -7,12 +7,11 @@ using System.Windows.Forms;
 using AlgoTrade.Interface;
 using velveVan;
 using belriNo;
-using zalviVo.Graph.IndicatorSet;
-using MInt = Program.MInt;
-using MDouble = Program.MDouble;
-using MString = Program.MString;
-using MBool = Program.MBool;
-using MDateTime = Program.MDateTime;
+using MInt = AlgoTrade.Program.MInt;
+using MDouble = AlgoTrade.Program.MDouble;
+using MString = AlgoTrade.Program.MString;
+using MBool = AlgoTrade.Program.MBool;
+using MDateTime = AlgoTrade.Program.MDateTime;
 
 namespace AlgoTrade.BaseFunction
 {
@@ -33,7 +32,7 @@ namespace AlgoTrade.BaseFunction
             // product's trading rules.
             if (type_int <= 10)
             {
-                var quotes = TradeManager.Shared.LatestQuoteMap;
+                var quotes = velveVan.FEModule.FEModule.TradeManager.LatestQuoteMap;
                 // With no quote map, or no quote for the product, the result is 0, the same as for
                 // an unsupported type.
                 if (quotes == null)
@@ -59,7 +58,7 @@ namespace AlgoTrade.BaseFunction
             }
 
             // Product lookup for types above 10; a null entry returns 0.
-            var product_info = FXClientProduct.Shared.ClientProductParamByName[(string)product];
+            var product_info = velveVan.FEModule.FEModule.FEControlManager.GetProductParam(velveVan.FEModule.FEModule.User.bAgent ? "" : velveVan.FEModule.FEModule.User.sUserCode, (string)product);
             if (product_info == null)
                 return (MInt)0;
 
@@ -125,7 +124,7 @@ namespace AlgoTrade.BaseFunction
         public virtual void PlaySound(MString filename)
         {
             // Sound files may only come from the "sounds" folder under the current directory.
-            System.IO.DirectoryInfo dire = new System.IO.DirectoryInfo(System.IO.Path.Combine(UtilFunction.Shared.CurrentDir, "sounds"));
+            System.IO.DirectoryInfo dire = new System.IO.DirectoryInfo(System.IO.Path.Combine(Environment.CurrentDirectory, "sounds"));
 
             var sound_path = ResolvePathInsideFolder(dire.FullName, (string)filename);
             if (sound_path == null || !System.IO.File.Exists(sound_path))

@@ -21,7 +21,7 @@ namespace AlgoTrade.BaseFunction
             // An index is accepted if the study already knows it, or for any non-negative index
             // once bIndicatorBuffersSet is true; both paths still need the bounds check below.
             if (CustomIndicator != null
-                && (IsStudyIndexAvailable(index.csInt)
+                && (pelraTro.Study.FXTAStudyCustom.CheckWhetherIndexAllowcation(index.csInt)
                 || (index.csInt >= 0 && bIndicatorBuffersSet == true)))
             {
                 // Makes sure slot 0 exists, so index 0 can be bound even before SetStudyBufferSize
@@ -57,7 +57,7 @@ namespace AlgoTrade.BaseFunction
                 return;
             }
 
-            if (IsStudyIndexAvailable(index.csInt))
+            if (pelraTro.Study.FXTAStudyCustom.CheckWhetherIndexAllowcation(index.csInt))
             {
                 CustomIndicator.UpdateStudyIndexDrawBegin(index.csInt, begin.csInt);
             }
@@ -71,7 +71,7 @@ namespace AlgoTrade.BaseFunction
                 return;
             }
 
-            if (IsStudyIndexAvailable(index.csInt))
+            if (pelraTro.Study.FXTAStudyCustom.CheckWhetherIndexAllowcation(index.csInt))
             {
                 CustomIndicator.SetStudyIndexEmptyValue(index.csInt, value.csDouble);
             }
@@ -85,7 +85,7 @@ namespace AlgoTrade.BaseFunction
                 return;
             }
 
-            if (IsStudyIndexAvailable(index.csInt))
+            if (pelraTro.Study.FXTAStudyCustom.CheckWhetherIndexAllowcation(index.csInt))
             {
                 CustomIndicator.SetStudyIndexLabel(index.csInt, text);
             }
@@ -101,7 +101,7 @@ namespace AlgoTrade.BaseFunction
                 return;
             }
 
-            if (IsStudyIndexAvailable(index.csInt))
+            if (pelraTro.Study.FXTAStudyCustom.CheckWhetherIndexAllowcation(index.csInt))
             {
                 CustomIndicator.UpdateStudyIndexShift(index.csInt, shift.csInt);
             }
@@ -115,7 +115,7 @@ namespace AlgoTrade.BaseFunction
                 return;
             }
 
-            if (IsStudyIndexAvailable(index.csInt) == false)
+            if (pelraTro.Study.FXTAStudyCustom.CheckWhetherIndexAllowcation(index.csInt) == false)
             {
                 return;
             }

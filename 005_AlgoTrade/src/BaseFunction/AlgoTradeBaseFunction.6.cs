@@ -5,9 +5,8 @@ using System.Linq;
 using System.Windows.Forms.DataVisualization.Charting;
 using AlgoTrade.AlgoTradeWrapper;
 using AlgoTrade.Interface;
-using zalviVo.FXChartConst;
-using pelraTro.Indicator;
-using Program;
+using static AlgoTrade.Program;
+using static zalviVo.FXChartConst;
 
 namespace AlgoTrade.BaseFunction
 {
@@ -151,7 +150,7 @@ namespace AlgoTrade.BaseFunction
                 return;
             // Settings are numbered from 1 (indicator_color1, and so on), while line indexes start
             // at 0, so each call passes i - 1.
-            for (int i = 1; i <= bools.m[38]; ++i)
+            for (int i = 1; i <= 8; ++i)
             {
                 color = GetColorValueByFieldName("indicator_color" + i.ToString());
                 nIndicatorWidth = GetIntValueByFieldName("indicator_width" + i.ToString());
@@ -332,31 +331,31 @@ namespace AlgoTrade.BaseFunction
         {
             // Time(0) is the first bar's time, and the GetAlgoStart helpers below all derive from
             // it.
-            return GetMonth(this.Time(0));
+            return GetMonth(this.Time[0]);
         }
         public MInt GetAlgoStartDay()
         {
-            return GetDayOfMonth(this.Time(0));
+            return GetDayOfMonth(this.Time[0]);
         }
         public MInt GetAlgoStartDayOfWeek()
         {   
-            return GetDayOfWeek(this.Time(0));
+            return GetDayOfWeek(this.Time[0]);
         }
         public MInt GetAlgoStartDayOfYear()
         {
-            return GetDayOfYear(this.Time(0));
+            return GetDayOfYear(this.Time[0]);
         }
         public MInt GetAlgoStartHour()
         {
-            return GetHour(this.Time(0));
+            return GetHour(this.Time[0]);
         }
         public MInt GetAlgoStartMinute()
         {
-            return GetMinute(this.Time(0));
+            return GetMinute(this.Time[0]);
         }
         public MInt GetAlgoStartSecond()
         {
-            return GetSecond(this.Time(0));
+            return GetSecond(this.Time[0]);
         }
                 
 
@@ -417,13 +416,13 @@ namespace AlgoTrade.BaseFunction
         public virtual MInt FileOpen(MString filename, MInt mode, char delimiter)
         {
             // Paths outside the sandbox directory fail with error 4101 and return -1.
-            if (!IsPathUnderDirectory((string)filename, AlgoTradeFile.directory))
+            if (!AlgoTradeFile.CheckFileAccess((string)filename, AlgoTradeFile.directory))
             {
                 _LastError = 4101;
                 return new MInt(-1);
             }
             // At most 32 files may be open at once. Past that the call fails with error 4102.
-            if (mql4File.filecollections.Count >= 32)
+            if (mql4File.HandleCount >= AlgoTradeFile.MaxHandles)
             {
                 _LastError = 4102;
                 return new MInt(-1);
@@ -447,19 +446,19 @@ namespace AlgoTrade.BaseFunction
         }
         public virtual MInt FileOpenHistory_NotSupport(MString filename, MInt mode, char delimiter)
         {
-            if (!IsPathUnderDirectory((string)filename, AlgoTradeFile.historyDirectory))
+            if (!AlgoTradeFile.CheckFileAccess((string)filename, AlgoTradeFile.historyDirectory))
             {
                 _LastError = 4101;
                 return new MInt(-1);
             }
-            if (mql4File.filecollections.Count >= 32)
+            if (mql4File.HandleCount >= AlgoTradeFile.MaxHandles)
             {
                 _LastError = 4102;
                 return new MInt(-1);
             }
             try
             {
-                int ret = mql4File.FileOpenHistory((string)filename, (int)mode, delimiter);
+                int ret = mql4File.FileOpenHistory_NotSupport((string)filename, (int)mode, delimiter);
                 _LastError = 0;
                 return new MInt(ret);
             }

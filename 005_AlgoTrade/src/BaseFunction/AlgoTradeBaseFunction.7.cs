@@ -1,5 +1,6 @@
 using AlgoTrade.Interface;
-using Program;
+using AlgoTrade.Helper;
+using static AlgoTrade.Program;
 using System;
 using System.Linq;
 using System.IO;
@@ -103,14 +104,14 @@ namespace AlgoTrade.BaseFunction
         }
 
         /// <summary>
-        /// This is the CSV read. It calls the FileReadDouble overload without a size, which differs
-        /// from the binary FileReadDouble above.
+        /// This is the CSV read. It reads up to the delimiter, unlike the binary FileReadDouble
+        /// above.
         /// </summary>
         public virtual MDouble FileCSVReadDouble(MInt handle)
         {
             try
             {
-                double ret = mql4File.FileReadDouble(handle);
+                double ret = mql4File.FileCSVReadDouble(handle);
                 _LastError = 0;
                 return ret;
             }
@@ -289,10 +290,10 @@ namespace AlgoTrade.BaseFunction
         public virtual void FileDelete(MString filename)
         {
 
-            // Compares the whole name with AlgoTradeFile.historyDirectory, so only that exact
-            // string is refused with 4101. Any other spelling of the same path goes on to
+            // Compares the whole name with the path of AlgoTradeFile.historyDirectory, so only that
+            // exact string is refused with 4101. Any other spelling of the same path goes on to
             // mql4File.FileDelete.
-            if (filename == AlgoTradeFile.historyDirectory)
+            if ((string)filename == AlgoTradeFile.historyDirectory.FullName)
             {
                 _LastError = 4101;
             }
@@ -319,7 +320,7 @@ namespace AlgoTrade.BaseFunction
         /// </summary>
         public virtual MBool CreateChartGraphic(MInt chartID, MString name, MInt type, MInt window, MDateTime time1, MDouble price1, MDateTime time2, MDouble price2, MDateTime time3, MDouble price3, MDateTime time4, MDouble price4, MDateTime time5, MDouble price5, MDateTime time6, MDouble price6, MDateTime time7, MDouble price7, MDateTime time8, MDouble price8, MDateTime time9, MDouble price9, MDateTime time10, MDouble price10, MDateTime time11, MDouble price11, MDateTime time12, MDouble price12, MDateTime time13, MDouble price13, MDateTime time14, MDouble price14, MDateTime time15, MDouble price15, MDateTime time16, MDouble price16, MDateTime time17, MDouble price17, MDateTime time18, MDouble price18, MDateTime time19, MDouble price19, MDateTime time20, MDouble price20, MDateTime time21, MDouble price21, MDateTime time22, MDouble price22, MDateTime time23, MDouble price23, MDateTime time24, MDouble price24, MDateTime time25, MDouble price25, MDateTime time26, MDouble price26, MDateTime time27, MDouble price27, MDateTime time28, MDouble price28, MDateTime time29, MDouble price29, MDateTime time30, MDouble price30)
         {
-            bool chart = Chart.CreateChartGraphic((string)name, (GraphicType)type, window, time1.csDatetime, (double)price1,
+            bool chart = Chart.CreateChartGraphic((string)name, AlgoTradeHelper.MQLObjectTypeToIFXChartObjectType((int)type), window, time1.csDatetime, (double)price1,
                 time2.csDatetime, (double)price2, time3.csDatetime, (double)price3, time4.csDatetime, (double)price4, time5.csDatetime, (double)price5,
                 time6.csDatetime, (double)price6, time7.csDatetime, (double)price7, time8.csDatetime, (double)price8, time9.csDatetime, (double)price9,
                 time10.csDatetime, (double)price10, time11.csDatetime, (double)price11, time12.csDatetime, (double)price12, time13.csDatetime, (double)price13,

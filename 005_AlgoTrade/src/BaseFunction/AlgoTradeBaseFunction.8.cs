@@ -1,10 +1,7 @@
-using AlgoTrade.Config;
-using AlgoTrade.Error;
 using AlgoTrade.Helper;
 using AlgoTrade.Interface;
 using zalviVo;
-using belriNo.ErrorStructure;
-using Program;
+using static AlgoTrade.Program;
 using System;
 using static zalviVo.FXChartEnumEx;
 using System.Drawing;
@@ -31,7 +28,7 @@ namespace AlgoTrade.BaseFunction
             // or setting that was never given from one given as a zero value. Every time is
             // converted through csDatetime and every price through a double cast, and each point
             // keeps its own index.
-            bool isCreated = this.Chart.CreateChartGraphic((string)name, ((int)type).MQLObjectTypeToIFXChartObjectType(),
+            bool isCreated = this.Chart.CreateChartGraphic((string)name, AlgoTradeHelper.MQLObjectTypeToIFXChartObjectType((int)type),
                                (int)window, time1.csDatetime, (double)price1, time2 == null ? null : new DateTime?(time2.Value.csDatetime), (double?)price2, 
                                 time3 == null ? null : new DateTime?(time3.Value.csDatetime), (double?)price3, time4 == null ? null : new DateTime?(time4.Value.csDatetime), (double?)price4, time5 == null ? null : new DateTime?(time5.Value.csDatetime),
                                 (double?)price5, time6 == null ? null : new DateTime?(time6.Value.csDatetime), (double?)price6, time7 == null ? null : new DateTime?(time7.Value.csDatetime), (double?)price7, time8 == null ? null : new DateTime?(time8.Value.csDatetime),
@@ -68,7 +65,7 @@ namespace AlgoTrade.BaseFunction
             // values and never passed as null. Only up to price3 is passed, so every later point,
             // the colour, the tooltip and the order flag fall back to whatever defaults the chart
             // call gives them.
-            bool isCreated = this.Chart.CreateChartGraphic((string)name, ((int)type).MQLObjectTypeToIFXChartObjectType(), (int)window,
+            bool isCreated = this.Chart.CreateChartGraphic((string)name, AlgoTradeHelper.MQLObjectTypeToIFXChartObjectType((int)type), (int)window,
                                 time1.csDatetime, (double)price1,
                                 new DateTime?(time2.csDatetime), new double?((double)price2), new DateTime?(time3.csDatetime), new double?((double)price3));
             // Same error rule as the thirty-point overload: 0 when drawn, 3 when not.

@@ -1,17 +1,12 @@
 using System.Linq;
 
 using belriNo;
-using iFX;
-using AlgoTrade.UI;
-using AlgoTrade.Algo;
 using System.Drawing;
 using teldaRex;
-using zalviVo.ChartView;
 using AlgoTrade.Interface;
-using Program;
+using static AlgoTrade.Program;
 
 using System.Runtime.CompilerServices;
-using zalviVo.ChartGraph;
 
 namespace AlgoTrade.BaseFunction
 {

@@ -15,26 +15,19 @@ using System.Reflection;
 
 using System.Windows.Forms.DataVisualization.Charting;
 
-using GenMessage;
 using QuoteClient;
 
 using jaldaNia;
 using RS = Localization.Localizer;
 using zalleVan;
 using zalleVan.Common;
-using velveVan.Message.Request;
-using velveVan.BusinessObjects;
-using velveVan.Common;
 
 using zalviVo;
 using pelraTro;
 using pelraTro.Study;
 
-using AlgoTrade.Exchange;
 using AlgoTrade.AlgoTradeWrapper;
 using AlgoTrade.Interface;
-using AlgoTrade.Object;
-using TAIndicator.iFXTAIndicatorClient;
 
 namespace AlgoTrade.BaseFunction 
 {
@@ -286,7 +279,7 @@ namespace AlgoTrade.BaseFunction
 
         protected Program caller
         {
-            get { return _caller; }
+            get { if (_caller == null) Run_Script.Programs.TryGetValue(this, out _caller); return _caller; }
             private set { _caller = value; }
         }
 
@@ -366,7 +359,7 @@ namespace AlgoTrade.BaseFunction
             // Each supported account query resets the last error to zero before reading, so a
             // success clears an earlier failure.
             this._LastError = 0;
-            return UserProfile.Current.ClientCode;
+            return velveVan.FEModule.FEModule.User.sUserCode;
         }
 
         public virtual Program.MString GetAcctUsername()     // Read the username
@@ -374,27 +367,27 @@ namespace AlgoTrade.BaseFunction
             this._LastError = 0;
             // The first and last name are joined by one space; if both are empty the result is a
             // single space, not an empty string.
-            return UserProfile.Current.FirstName + " " + UserProfile.Current.LastName;
+            return velveVan.FEModule.FEModule.User.sFirstName + " " + velveVan.FEModule.FEModule.User.sLastName;
         }
 
         public virtual Program.MString GetLoginChannel()     //internet or fix 40 or not support
         {
             this._LastError = 0;
-            // The channel enum is turned into its name string.
-            return LoginInfo.Current.LoginChannel.ToString();
+            // The name of the channel the user logged in through.
+            return velveVan.FEModule.FEModule.LoginedChannelName;
         }
 
         public virtual Program.MString GetAcctCompany()     // Read Company Name
         {
             this._LastError = 0;
-            return UserProfile.Current.CompanyName;
+            return velveVan.FEModule.FEModule.User.sBranchCompanyName;
 
         }
 
         public virtual Program.MString GetAcctCurrencyDesc()     // Read Currency
         {
             this._LastError = 0;
-            return UserProfile.Current.CurrencyDesc;
+            return velveVan.FEModule.FEModule.User.sBranchCurrency;
         }
 
         

@@ -2,15 +2,14 @@ using velveVan;
 using velveVan.FEModule;
 using velveVan.Trade;
 using zalviVo;
-using zalviVo.Study;
-using zalviVo.FXChartEnumEx;
+using static zalviVo.FXChartEnumEx;
 using teldaRex;
 using belriNo;
 using belriNo.Abstractmodel;
 using pelraTro.Study;
 using jaldaNia;
 using Microsoft.CSharp.RuntimeBinder;
-using Program;
+using static AlgoTrade.Program;
 using QuoteClient;
 using System;
 using System.Collections.Generic;
@@ -21,7 +20,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using FXTAStudy = pelraTro.Study.FXTAStudy;
-using CommonFunction = zalleVan.Common.CommonFunction;
 using DrawingTool = zalviVo.FXChart.DrawingTool;
 using zalleVan.Common;
 using RS = Localization.Localizer;
@@ -363,10 +361,10 @@ namespace AlgoTrade.Helper
         #region IFX Helper
 
         /// <summary>
-        /// Level 0 is this method itself, 1 its caller, and so on. A level past the stack depth
-        /// makes GetFrame return null, and reading the method then throws.
+        /// Level 0 is this method itself, 1 its caller (the default), and so on. A level past the
+        /// stack depth makes GetFrame return null, and reading the method then throws.
         /// </summary>
-        public static string GetCurrentMethod(int stackTraceLevel)
+        public static string GetCurrentMethod(int stackTraceLevel = 1)
         {
             System.Diagnostics.StackTrace st = new System.Diagnostics.StackTrace();
             System.Diagnostics.StackFrame sf = st.GetFrame(stackTraceLevel);

@@ -1,5 +1,4 @@
 using System;
-using ud_IFXAPI_cs;
 
 namespace AlgoTrade.Interface
 {

@@ -1,22 +1,17 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using Program;
+using static AlgoTrade.Program;
 using velveVan.FEModule;
-using iFXProgramRule;
 using RS = Localization.Localizer;
 using teldaRex;
 using QuoteClient;
-using iFXNetwork;
 using jaldaNia;
 using zalviVo;
 using pelraTro.Data;
 using pelraTro.Study;
-using iFXConfig;
 using AlgoTrade.BaseFunction;
 using System.Diagnostics;
-using AlgoTrade.Log;
-using PipMarketClient;
 using velveVan.FEModule.ChartModule;
 namespace AlgoTrade.LiveTrade
 {

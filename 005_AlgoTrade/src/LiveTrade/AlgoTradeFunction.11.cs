@@ -7,23 +7,16 @@ namespace AlgoTrade.LiveTrade
     using velveVan;
     using velveVan.FEModule;
     using velveVan.FEModule.ChartModule;
-    using velveVan.Market.Object;
-    using velveVan.Market.Subscription;
     using velveVan.Trade;
-    using velveVan.Trade.AccountSetting;
     using teldaRex;
-    using teldaRex.Subscription;
     using RS = Localization.Localizer;
     using pelraTro;
-    using pelraTro.Object;
-    using pelraTro.Ohlc;
     using jaldaNia;
-    using RAND.TechnicalIndicator;
     using System.Drawing;
-    using AlgoTrade.Object;
     using AlgoTrade.BaseFunction;
     using AlgoTrade.Interface;
     using System.Windows.Forms;
+    using static AlgoTrade.Program;
 
 
     public partial class AlgoTradeFunction : AlgoTrade.BaseFunction.AlgoTradeBaseFunction, IFEChartRequestCaller

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using belriNo;
 using RS = Localization.Localizer;
-using AlgoTrade.BaseCode;
 using AlgoTrade.Helper;
 using velveVan;
 using AlgoTrade.BaseFunction;

@@ -4,22 +4,18 @@ using System.Linq;
 using System.Text;
 using belriNo;
 using belriNo.Abstractmodel;
-using Hafnium.Network;
 using RS = Localization.Localizer;
 using jaldaNia;
 using System.Threading;
 using System.Web.Script.Serialization;
-using velveVan.FEMessage;
 using velveVan.FEModule;
 using velveVan;
-using System.Windows.Threading;
 using teldaRex;
 using AlgoTrade.BaseFunction;
-using QuoteClientRS.Message;
 using AlgoTrade.LiveTrade;
-using Newtonsoft.Json;
 using velveVan.FEModule.ChartModule;
 using System.Runtime.CompilerServices;
+using static AlgoTrade.Program;
 
 namespace AlgoTrade.LiveTrade
 {

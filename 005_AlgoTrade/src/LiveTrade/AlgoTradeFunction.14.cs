@@ -19,12 +19,10 @@ using belriNo.Abstractmodel;
 
 using RS = Localization.Localizer;
 using pelraTro;
-using pelraTro.Chart;
-using pelraTro.TAObjects;
 
 using jaldaNia;
 
-using Program;
+using static AlgoTrade.Program;
 
 using WorkerConstant = velveVan.WorkerConstant;
 #endregion

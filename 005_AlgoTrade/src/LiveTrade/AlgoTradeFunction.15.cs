@@ -1,10 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using velveVan;
-using velveVan.Core;
 using velveVan.FEModule.ChartModule;
-using velveVan.Layout;
-using velveVan.MarketCode;
 using velveVan.Trade;
 using belriNo;
 using jaldaNia;

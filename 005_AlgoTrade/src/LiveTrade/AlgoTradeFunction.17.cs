@@ -1,6 +1,5 @@
 using AlgoTrade.BaseFunction;
 using AlgoTrade.Helper;
-using Jallenor;
 using velveVan;
 using velveVan.FEModule;
 using velveVan.FEModule.ChartModule;
@@ -24,17 +23,6 @@ namespace AlgoTrade.LiveTrade
         /// Each reader casts its argument to FXChartData, so passing any other type throws
         /// InvalidCastException, and reading .Value on an unset High, Close, Open, Low or Time
         /// throws as well.
-        /// </summary>
-        private static Program.MDouble HighOf(object productChartData){ return (double)((FXChartData)productChartData).High.Value;}
-        private static Program.MDouble CloseOf(object productChartData){ return (double)((FXChartData)productChartData).Close.Value;}
-        private static Program.MDouble OpenOf(object productChartData){ return (double)((FXChartData)productChartData).Open.Value;}
-        /// <summary>
-        /// Time.Value is read as milliseconds since the Unix epoch in UTC, so a value of 86400000
-        /// gives 1970-01-02 00:00 UTC; the result keeps DateTimeKind.Utc and is not converted to
-        /// local time.
-        /// </summary>
-        private static Program.MDateTime TimeOf(object productChartData){ return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Time.Value);}
-        /// <summary>
         /// Volume is the bar's tick count, not traded size, widened to double.
         /// </summary>
         private static Program.MDouble VolumeOf(object productChartData){ return (double)((FXChartData)productChartData).TickQty;}

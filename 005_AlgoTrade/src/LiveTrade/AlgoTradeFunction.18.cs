@@ -26,12 +26,6 @@ using NResultSet = teldaRex.Rec.NResultSet;
 namespace AlgoTrade.LiveTrade {
     public partial class AlgoTradeFunction : AlgoTrade.BaseFunction.AlgoTradeBaseFunction, IFEChartRequestCaller {
         /// <summary>
-        /// Holds a runtime type used elsewhere in this partial class; nothing in this file reads or
-        /// writes it.
-        /// </summary>
-        private Type type;
-
-        /// <summary>
         /// Every helper here is marked NoInlining so the JIT keeps it as its own call frame.
         /// Removing the attribute lets the runtime fold it into callers, which changes what stack
         /// traces show.
@@ -160,7 +154,7 @@ namespace AlgoTrade.LiveTrade {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void LogMessage(object a, object b) {
-            ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).OnLogMessage((string) b);
+            ((AlgoTradeFunction) a).OnLogMessage((string) b);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -556,32 +550,32 @@ namespace AlgoTrade.LiveTrade {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetTime(object a, object b) {
-            ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).Time = (Program.MDateTime[]) b;
+            ((AlgoTradeFunction) a).Time = (Program.MDateTime[]) b;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetClose(object a, object b) {
-            ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).Close = (Program.MDouble[]) b;
+            ((AlgoTradeFunction) a).Close = (Program.MDouble[]) b;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetOpen(object a, object b) {
-            ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).Open = (Program.MDouble[]) b;
+            ((AlgoTradeFunction) a).Open = (Program.MDouble[]) b;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetHigh(object a, object b) {
-            ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).High = (Program.MDouble[]) b;
+            ((AlgoTradeFunction) a).High = (Program.MDouble[]) b;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetLow(object a, object b) {
-            ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).Low = (Program.MDouble[]) b;
+            ((AlgoTradeFunction) a).Low = (Program.MDouble[]) b;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetVolume(object a, object b) {
-            ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).Volume = (Program.MDouble[]) b;
+            ((AlgoTradeFunction) a).Volume = (Program.MDouble[]) b;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -610,12 +604,6 @@ namespace AlgoTrade.LiveTrade {
         internal static object GetFieldValue(object a, object b) {
             // For a static field, b should be null.
             return ((FieldInfo) a).GetValue(b);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void RunMain() {
-            // Starts the program entry point directly, on the calling thread.
-            MainProgram.Main();
         }
 
         private partial class AlgoTradeStudyKey {

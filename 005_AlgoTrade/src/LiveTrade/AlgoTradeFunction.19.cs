@@ -4,19 +4,12 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using AlgoTrade.BaseFunction;
 using AlgoTrade.Helper;
-using AlgoTrade.FXScript.ScriptFunction;
-using AlgoTrade.FXScript.Exceptions;
 using belriNo;
 using belriNo.Abstractmodel;
 using velveVan.FEModule;
-using velveVan.ClientManager;
 using System.Collections.Concurrent;
 using velveVan.FEModule.ChartModule;
-using velveVan.Interface;
-using Program;
-using velveVan.FEModule.StudyModule.AbstractModel;
-using velveVan.FEModule.StudyModule.LinkedList;
-using velveVan.FEModule.StudyModule.Manager;
+using static AlgoTrade.Program;
 
 namespace AlgoTrade.LiveTrade
 {

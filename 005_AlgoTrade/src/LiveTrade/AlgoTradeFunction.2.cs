@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System;
-using FSLib;
 using zalviVo;
 using velveVan.FEModule.ChartModule;
 using AlgoTrade.BaseFunction;
-using MInt = Program.MInt;
-using MString = Program.MString;
-using MDouble = Program.MDouble;
-using MDateTime = Program.MDateTime;
-using MRates = Program.MRates;
+using AlgoTrade.Helper;
+using MInt = AlgoTrade.Program.MInt;
+using MString = AlgoTrade.Program.MString;
+using MDouble = AlgoTrade.Program.MDouble;
+using MDateTime = AlgoTrade.Program.MDateTime;
+using MRates = AlgoTrade.Program.MRates;
 
 namespace AlgoTrade.LiveTrade
 {
@@ -26,7 +26,7 @@ namespace AlgoTrade.LiveTrade
             String err_message = CheckCopyData(product, period, start_pos, count);
             if (err_message != null)
             {
-                outputLog(1, err_message);
+                OnLogMessage(err_message);
                 price_array = new MDouble[0];
                 return (-1);
             }
@@ -59,7 +59,7 @@ namespace AlgoTrade.LiveTrade
             {
                 // The product is assumed to exist in PRODUCT_DICT after conversion; an unknown key
                 // makes the dictionary lookup throw.
-                Int32 num = (Int32)AlgoProduct.PRODUCT_DICT[product].Num;
+                Int32 num = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 // A null list means the chart data service has nothing cached for this product and
                 // period yet, not an empty history.
                 List<FXChartData> list = FEChartRequestManager.Instance.GetFXChartData(num, (Int32)period);
@@ -67,9 +67,9 @@ namespace AlgoTrade.LiveTrade
                 {
                     // The fetch is only started here; this call still fails with 4066, and the
                     // caller has to retry once the data has arrived.
-                    FEChartRequestManager.Instance.RequestFXChartData(this, num, (Int32)period, AlgoProductMaxBars, true);
+                    FEChartRequestManager.Instance.SubscribeChart(this, num, (Int32)period, AlgoProductMaxBars, true);
                     _LastError = 4066; //ERR_HISTORY_WILL_UPDATED
-                    outputLog(1, "Data is different from pre-set data (" + Symbol() + " " + ChartInterval + ")");
+                    OnLogMessage("Data is different from pre-set data (" + this.GetProductDesc() + " " + ChartInterval + ")");
                     price_array = new MDouble[0];
                     return (-1);
                 }
@@ -150,7 +150,7 @@ namespace AlgoTrade.LiveTrade
 
             if (err_message != null)
             {
-                outputLog(1,err_message);
+                OnLogMessage(err_message);
                 time_array = new MDateTime[0];
                 return (-1);
             }
@@ -163,13 +163,13 @@ namespace AlgoTrade.LiveTrade
             }
             else
             {
-                Int32 num = (Int32)AlgoProduct.PRODUCT_DICT[product].Num;
+                Int32 num = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 List<FXChartData> list = FEChartRequestManager.Instance.GetFXChartData(num, (Int32)period);
                 if (list == null)
                 {
-                    FEChartRequestManager.Instance.RequestFXChartData(this, num, (Int32)period, AlgoProductMaxBars, true);
+                    FEChartRequestManager.Instance.SubscribeChart(this, num, (Int32)period, AlgoProductMaxBars, true);
                     _LastError = 4066; //ERR_HISTORY_WILL_UPDATED
-                    outputLog(1, "Data is different from pre-set data (" + Symbol() + " " + ChartInterval + ")");
+                    OnLogMessage("Data is different from pre-set data (" + this.GetProductDesc() + " " + ChartInterval + ")");
                     time_array = new MDateTime[0];
                     return (-1);
                 }
@@ -206,7 +206,7 @@ namespace AlgoTrade.LiveTrade
             String err_message = CheckCopyData(product, period, start_pos, count);
             if (err_message != null)
             {
-                outputLog(1, err_message);
+                OnLogMessage(err_message);
                 rates_array = new MRates[0];
                 return (-1);
             }
@@ -228,13 +228,13 @@ namespace AlgoTrade.LiveTrade
             }
             else
             {
-                Int32 num = (Int32)AlgoProduct.PRODUCT_DICT[product].Num;
+                Int32 num = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 List<FXChartData> list = FEChartRequestManager.Instance.GetFXChartData(num, (Int32)period);
                 if (list == null)
                 {
-                    FEChartRequestManager.Instance.RequestFXChartData(this, num, (Int32)period, AlgoProductMaxBars, true);
+                    FEChartRequestManager.Instance.SubscribeChart(this, num, (Int32)period, AlgoProductMaxBars, true);
                     _LastError = 4066; //ERR_HISTORY_WILL_UPDATED
-                    outputLog(1, "Data is different from pre-set data (" + Symbol() + " " + ChartInterval + ")");
+                    OnLogMessage("Data is different from pre-set data (" + this.GetProductDesc() + " " + ChartInterval + ")");
                     rates_array = new MRates[0];
                     return (-1);
                 }

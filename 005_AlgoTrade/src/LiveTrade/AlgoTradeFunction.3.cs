@@ -1,17 +1,14 @@
 using AlgoTrade.BaseFunction;
-using AlgoTrade.BaseFunction.Core;
 using AlgoTrade.Helper;
-using AlgoTrade.LiveTrade.TradeObject;
 using velveVan.FEModule.ChartModule;
 using zalviVo;
 using teldaRex;
-using Program;
+using static AlgoTrade.Program;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using static Program.MQL4Built_inFunctions;
 
 namespace AlgoTrade.LiveTrade
 {

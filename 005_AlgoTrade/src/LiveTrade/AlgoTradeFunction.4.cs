@@ -4,13 +4,12 @@ using System.Linq;
 
 using AlgoTrade.BaseFunction;
 
-using velveVan.Message.Transport;
 using velveVan.FEModule.ChartModule;
 
 using zalviVo;
 using belriNo;
 
-using Program;
+using static AlgoTrade.Program;
 
 namespace AlgoTrade.LiveTrade
 {

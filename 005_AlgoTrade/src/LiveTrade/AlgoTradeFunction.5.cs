@@ -15,10 +15,7 @@ using zalviVo;
 using belriNo;
 using teldaRex;
 using zalleVan.Common;
-using velveVan.FEModule.AccountModule;
 using velveVan.FEModule.ChartModule;
-using velveVan.FEModule.MessageModule;
-using velveVan.FEModule.PriceModule;
 using iFXString = System.String;
 using iFXInt = System.Int32;
 using iFXLong = System.Int64;
@@ -30,7 +27,7 @@ using iFXColor = System.Drawing.Color;
 using pelraTro.Study;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Reflection;
-using AlgoTrade.LiveTrade.BackTesting;
+using static AlgoTrade.Program;
 
 namespace AlgoTrade.LiveTrade
 {
@@ -259,7 +256,7 @@ namespace AlgoTrade.LiveTrade
             {
                 case (int)MarketSeriesType.MODE_OPEN:
                     MDouble[] open = new MDouble[AlgoProductMaxBars];
-                    CopyOpen( symbol,  timeframe.Value,  0,  AlgoProductMaxBars,  out open);
+                    CopyOpen( symbol,  timeframe.Value,  (MInt)0,  AlgoProductMaxBars,  out open);
                     Array.Copy(open, array, AlgoProductMaxBars);
                     break;
             }

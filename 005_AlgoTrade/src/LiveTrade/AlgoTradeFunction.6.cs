@@ -6,7 +6,6 @@ using belriNo;
 using pelraTro;
 using pelraTro.Study;
 using jaldaNia;
-using iFXUtil.Collection;
 using System.Collections.Generic;
 using System.Data.Common;
 using AlgoTrade.BaseFunction;

@@ -13,9 +13,9 @@ using System.Runtime.CompilerServices;
 
 namespace AlgoTrade.LiveTrade
 {
-    using MDouble = Program.MDouble;
-    using MInt = Program.MInt;
-    using MString = Program.MString;
+    using MDouble = AlgoTrade.Program.MDouble;
+    using MInt = AlgoTrade.Program.MInt;
+    using MString = AlgoTrade.Program.MString;
 
     public partial class AlgoTradeFunction : AlgoTradeBaseFunction, velveVan.FEModule.ChartModule.IFEChartRequestCaller 
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using velveVan.FEModule.ChartModule;
-using Program;
+using static AlgoTrade.Program;
 using StudyResult = pelraTro.Study.FXTAResult;
 using StudyParameters = System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, object>>;
 using zalviVo;

@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Program;
+using static AlgoTrade.Program;
 using velveVan.FEModule.ChartModule;
-using zalleVan.Data;
 using velveVan;
 using teldaRex;
 using jaldaNia;
 using pelraTro.Data;
 using pelraTro.Study;
 using zalviVo;
-using zalleVan.Product;
-using iFXRS.FXAPI.TechnicalAnalysis;
 
 namespace AlgoTrade.LiveTrade
 {
@@ -107,7 +104,7 @@ namespace AlgoTrade.LiveTrade
             if (!checkCommonParameters(product, period))
             {
                 _LastError = 4066;
-                OutputMessage(LogLevel.IFERROR, "Data is different from pre-set data (" + this.EquationName + " " + ChartInterval + ")");
+                OnLogMessage("Data is different from pre-set data (" + this.GetProductDesc() + " " + ChartInterval + ")");
 
                 return 0;
             }
@@ -234,7 +231,7 @@ namespace AlgoTrade.LiveTrade
             if (!checkCommonParameters(product, period))
             {
                 _LastError = 4066;
-                OutputMessage(LogLevel.IFERROR, "Data is different from pre-set data (" + this.EquationName + " " + ChartInterval + ")");
+                OnLogMessage("Data is different from pre-set data (" + this.GetProductDesc() + " " + ChartInterval + ")");
 
                 return 0;
             }

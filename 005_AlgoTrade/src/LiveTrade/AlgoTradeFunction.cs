@@ -6,12 +6,11 @@ using System.Linq;
 using System.Windows.Forms;
 using QuoteClient;
 using AlgoTrade.BaseFunction;
-using Program;
+using static AlgoTrade.Program;
 using belriNo;
-using belriNo.Enum;
 using belriNo.Abstractmodel;
-using belriNo.Model;
 using velveVan;
+using velveVan.FEModule;
 using velveVan.FEModule.ChartModule;
 using jaldaNia;
 
@@ -65,11 +64,11 @@ namespace AlgoTrade.LiveTrade
                 {
                     // A failure reading the quote map is logged and treated like a missing map, so
                     // callers get 0 instead of an exception.
-                    priceList = g_LiveServerClient.TradeManager.LatestQuoteMap;
+                    priceList = FEModule.TradeManager.LatestQuoteMap;
                 }
                 catch (Exception ex)
                 {
-                    iFXCore.logException(ex);
+                    Lanvibex.Logger.Log(EventLogLevel.Error, ex.Message, ex);
                 }
 
                 if (priceList == null)
@@ -100,8 +99,8 @@ namespace AlgoTrade.LiveTrade
                 return 0;
             }
 
-            // An unknown API name gives a null product and a result of 0.
-            var productParam = (FXClientProductParam)Global.g_AlgoTradeServer.GetProductByAPIName(product.Value);
+            // An unknown product name gives a null product and a result of 0.
+            var productParam = FEModule.FEControlManager.GetProductParam(FEModule.User.bAgent ? "" : FEModule.User.sUserCode, product.Value);
             if (productParam == null)
             {
                 return 0;
@@ -174,7 +173,7 @@ namespace AlgoTrade.LiveTrade
 
         public override MInt CopyOpen(MString product, MInt period, MInt start_pos, MInt count, out MDouble[] open_array)
         {
-            return CopyPrice(product, period, start_pos, count, out open_array, (int)ENUM_APPLIED_PRICE.PRICE_OPEN);
+            return CopyPrice(product, period, start_pos, count, out open_array, MODE_OPEN);
         }
 
         public override MInt CopyOpen(MString product, MInt period, MDateTime start_time, MInt count, out MDouble[] open_array)
@@ -182,7 +181,7 @@ namespace AlgoTrade.LiveTrade
             // The time is turned into a bar shift first, so this overload follows the same rules
             // as the position-based copy.
             var start = GetChartDataBarsShift(product, period, start_time, false);
-            return CopyPrice(product, period, start, count, out open_array, (int)ENUM_APPLIED_PRICE.PRICE_OPEN);
+            return CopyPrice(product, period, start, count, out open_array, MODE_OPEN);
         }
 
         public override MInt CopyOpen(MString product, MInt period, MDateTime start_time, MDateTime stop_time, out MDouble[] open_array)
@@ -209,18 +208,18 @@ namespace AlgoTrade.LiveTrade
             // Shifts count backwards from the newest bar, so the stop time has the smaller shift;
             // e.g. stop at shift 3 and start at shift 10 copies 10 - 3 + 1 = 8 bars beginning at
             // shift 3.
-            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out open_array, (int)ENUM_APPLIED_PRICE.PRICE_OPEN);
+            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out open_array, MODE_OPEN);
         }
 
         public override MInt CopyHigh(MString product, MInt period, MInt start_pos, MInt count, out MDouble[] high_array)
         {
-            return CopyPrice(product, period, start_pos, count, out high_array, (int)ENUM_APPLIED_PRICE.PRICE_HIGH);
+            return CopyPrice(product, period, start_pos, count, out high_array, MODE_HIGH);
         }
 
         public override MInt CopyHigh(MString product, MInt period, MDateTime start_time, MInt count, out MDouble[] high_array)
         {
             var start = GetChartDataBarsShift(product, period, start_time, false);
-            return CopyPrice(product, period, start, count, out high_array, (int)ENUM_APPLIED_PRICE.PRICE_HIGH);
+            return CopyPrice(product, period, start, count, out high_array, MODE_HIGH);
         }
 
         public override MInt CopyHigh(MString product, MInt period, MDateTime start_time, MDateTime stop_time, out MDouble[] high_array)
@@ -239,18 +238,18 @@ namespace AlgoTrade.LiveTrade
             }
             var shiftOfStop = GetChartDataBarsShift(product, period, stop, false);
             var shiftOfStart = GetChartDataBarsShift(product, period, start, false, -1);
-            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out high_array, (int)ENUM_APPLIED_PRICE.PRICE_HIGH);
+            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out high_array, MODE_HIGH);
         }
 
         public override MInt CopyLow(MString product, MInt period, MInt start_pos, MInt count, out MDouble[] low_array)
         {
-            return CopyPrice(product, period, start_pos, count, out low_array,(int)ENUM_APPLIED_PRICE.PRICE_LOW);
+            return CopyPrice(product, period, start_pos, count, out low_array,MODE_LOW);
         }
 
         public override MInt CopyLow(MString product, MInt period, MDateTime start_time, MInt count, out MDouble[] low_array)
         {
             var start = GetChartDataBarsShift(product, period, start_time, false);
-            return CopyPrice(product, period, start, count, out low_array, (int)ENUM_APPLIED_PRICE.PRICE_LOW);
+            return CopyPrice(product, period, start, count, out low_array, MODE_LOW);
         }
 
         public override MInt CopyLow(MString product, MInt period, MDateTime start_time, MDateTime stop_time, out MDouble[] low_array)
@@ -269,18 +268,18 @@ namespace AlgoTrade.LiveTrade
             }
             var shiftOfStop = GetChartDataBarsShift(product, period, stop, false);
             var shiftOfStart = GetChartDataBarsShift(product, period, start, false, -1);
-            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out low_array, (int)ENUM_APPLIED_PRICE.PRICE_LOW);
+            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out low_array, MODE_LOW);
         }
 
         public override MInt CopyClose(MString product, MInt period, MInt start_pos, MInt count, out MDouble[] close_array)
         {
-            return CopyPrice(product, period, start_pos, count, out close_array, (int)ENUM_APPLIED_PRICE.PRICE_CLOSE);
+            return CopyPrice(product, period, start_pos, count, out close_array, MODE_CLOSE);
         }
 
         public override MInt CopyClose(MString product, MInt period, MDateTime start_time, MInt count, out MDouble[] close_array)
         {
             var start = GetChartDataBarsShift(product, period, start_time, false);
-            return CopyPrice(product, period, start, count, out close_array, (int)ENUM_APPLIED_PRICE.PRICE_CLOSE);
+            return CopyPrice(product, period, start, count, out close_array, MODE_CLOSE);
         }
 
         public override MInt CopyClose(MString product, MInt period, MDateTime start_time, MDateTime stop_time, out MDouble[] close_array)
@@ -299,7 +298,7 @@ namespace AlgoTrade.LiveTrade
             }
             var shiftOfStop = GetChartDataBarsShift(product, period, stop, false);
             var shiftOfStart = GetChartDataBarsShift(product, period, start, false, -1);
-            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out close_array, (int)ENUM_APPLIED_PRICE.PRICE_CLOSE);
+            return CopyPrice(product, period, shiftOfStop, (shiftOfStart - shiftOfStop) + 1, out close_array, MODE_CLOSE);
         }
 
         /// <summary>

@@ -1,10 +1,9 @@
 using System;
 using System.Runtime.CompilerServices;
 using velveVan.FEModule;
-using velveVan.Interface;
 using belriNo;
 using belriNo.Abstractmodel;
-using Program;
+using static AlgoTrade.Program;
 using AlgoTrade.Helper;
 
 namespace AlgoTrade.LiveTrade
@@ -45,7 +44,17 @@ namespace AlgoTrade.LiveTrade
             MARKET_CLOSE,
             LIMIT_CLOSE,
             LIMIT_CLOSE_AMEND,
-            LIMIT_CLOSE_CANCEL
+            LIMIT_CLOSE_CANCEL,
+
+            // The names the confirmation list uses for the same kinds.
+            MarketOpen = MARKET_OPEN,
+            AddLimit = LIMIT_OPEN,
+            AmendLimit = LIMIT_OPEN_AMEND,
+            CancelLimit = LIMIT_OPEN_CANCEL,
+            MarketSettle = MARKET_CLOSE,
+            AddST = LIMIT_CLOSE,
+            AmendST = LIMIT_CLOSE_AMEND,
+            CancelST = LIMIT_CLOSE_CANCEL
         }
         #endregion
 
@@ -62,7 +71,7 @@ namespace AlgoTrade.LiveTrade
             // With no magic number the reference is left empty rather than null.
             sReference = (magic == null) ? "" : magic.ToString();
             sRemark = comment;
-            nSourceType = (int)SourceType.ALGO;
+            nSourceType = velveVan.Trade.SourceType.ALGO_TRADE;
             
             // Market code comes from the client's product settings; a product without one throws
             // at .Value.
@@ -79,15 +88,15 @@ namespace AlgoTrade.LiveTrade
                 //Slippage = X/null
                 //StopLoss = X/null
                 //TakeProfit = X/null
-                nType = (int)OrderType.CM;
+                nType = CONSOLIDATE_ORDER_TYPE_OPEN;
                 // Slippage is carried as the maximum deviation level, not as a price offset.
                 numPrice = price == null ? null : (decimal?)Convert.ToDecimal(price);
                 nMaxDevLevel = slippage;
 
                 if (cmd == 0)
-                    nSide = (int)OrderSide.CM_BUY;
+                    nSide = velveVan.Trade.OrderSide.BUY.Type;
                 else
-                    nSide = (int)OrderSide.CM_SELL;
+                    nSide = velveVan.Trade.OrderSide.SELL.Type;
 
                 // A zero stop-loss or take-profit counts as none; only a non-zero one turns on the
                 // expiry type.
@@ -111,13 +120,13 @@ namespace AlgoTrade.LiveTrade
                 //Side = OP_BUY OP_SELL
                 //StopLoss = X/null
                 //TakeProfit = X/null
-                nType = (int)OrderType.LO;
+                nType = CONSOLIDATE_ORDER_TYPE_LIMIT_OPEN;
                 // cmd 2 and 3 are limit buy and sell, cmd 4 and 5 stop buy and sell; the price
                 // goes to the limit or the stop price accordingly.
                 if (cmd == 2 || cmd == 4)
-                    nSide = (int)OrderSide.CM_BUY;
+                    nSide = velveVan.Trade.OrderSide.BUY.Type;
                 else if (cmd == 3 || cmd == 5)
-                    nSide = (int)OrderSide.CM_SELL;
+                    nSide = velveVan.Trade.OrderSide.SELL.Type;
                 nOrderType = (int)AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
 
                 numLimitPrice = (cmd == 2 || cmd == 3) ? (decimal?)price : null;
@@ -136,9 +145,9 @@ namespace AlgoTrade.LiveTrade
                 //StopLoss = Value
                 //TakeProfit= Value
                 if (cmd == 6)
-                    nSide = (int)OrderSide.CM_BUY;
+                    nSide = velveVan.Trade.OrderSide.BUY.Type;
                 else if (cmd == 7)
-                    nSide = (int)OrderSide.CM_SELL;
+                    nSide = velveVan.Trade.OrderSide.SELL.Type;
                 // cmd 6 and 7 put take-profit into the limit price and stop-loss into the stop
                 // price, and are still tagged as a limit open.
                 nOrderType = (int)AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
@@ -199,7 +208,7 @@ namespace AlgoTrade.LiveTrade
             // The expiry type is set before branching, so every amend kind uses the new
             // expiration.
             nOrderType = (int)AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
-            nSourceType = (int)SourceType.ALGO;
+            nSourceType = velveVan.Trade.SourceType.ALGO_TRADE;
 
             if (order.IsLimitOrder)
             {
@@ -240,7 +249,7 @@ namespace AlgoTrade.LiveTrade
                 //平仓中的市价单限价单都是 OP_BUY, OP_SELL
                 SignalTradeOrderType = SignalTradeType.LIMIT_CLOSE;
                 // A close runs against the open side: a buy position is closed by a sell.
-                nSide = TargetOrder.nSide == (int)OrderSide.CM_BUY ? (int)OrderSide.CM_SELL : (int)OrderSide.CM_BUY;
+                nSide = TargetOrder.nSide == velveVan.Trade.OrderSide.BUY.Type ? velveVan.Trade.OrderSide.SELL.Type : velveVan.Trade.OrderSide.BUY.Type;
                 //市价单时：会赋予一个价格
                 if (numTakeProfit != null && numStopLoss != null)
                 {
@@ -251,7 +260,7 @@ namespace AlgoTrade.LiveTrade
                 else
                 {
                     //开仓时是买单
-                    if (order.nSide == (int)OrderSide.CM_BUY)
+                    if (order.nSide == velveVan.Trade.OrderSide.BUY.Type)
                     {
                         //如果 平仓价格 大于 开仓价格 时：
                         if (numPrice > order.numOpenPrice)
@@ -326,8 +335,8 @@ namespace AlgoTrade.LiveTrade
                 numPrice = price;
 
                 SignalTradeOrderType = SignalTradeType.MARKET_CLOSE;
-                nSide = order.nSide == (int)OrderSide.CM_BUY ?
-                               (int)OrderSide.CM_SELL : (int)OrderSide.CM_BUY;
+                nSide = order.nSide == velveVan.Trade.OrderSide.BUY.Type ?
+                               velveVan.Trade.OrderSide.SELL.Type : velveVan.Trade.OrderSide.BUY.Type;
                 // Links the close to the open order by its ID, order number and original size.
                 nID = order.nID;
 

@@ -8,20 +8,18 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters;
 
 using FEModel = belriNo;
-using iFX.Frontend.Push;
 using zalleVan;
 using zalleVan.Common;
-using zalleVan.PSB;
 using velveVan;
 using belriNo;
 using belriNo.Abstractmodel;
-using zalleVan.Utility;
 using static AlgoTrade.LiveTrade.AlgoTradeFunction;
 using AlgoTrade.BaseFunction;
 using zalviVo;
 using pelraTro.Study;
 using pelraTro;
 using jaldaNia;
+using static AlgoTrade.Program;
 
 namespace AlgoTrade.LiveTrade
 {
@@ -50,6 +48,8 @@ namespace AlgoTrade.LiveTrade
         private FXConsolidateOrderModel SelectedOrder;
         private List<FXConsolidateOrderModel> _signalOrderList;
         private AlgoTradeSignalOrderDidChagnedHandler _doSignalOrderDidChangedHandler;
+        // Backing field of TradeMode.
+        private int cz;
         private EventLogger m_logger;
         private int oldVal;
         #endregion
@@ -85,9 +85,9 @@ namespace AlgoTrade.LiveTrade
                 // Any failure in the account lookup or cast is caught below and reported as error
                 // 2 with a value of 0. Callers must check _LastError to tell this apart from a
                 // real zero balance.
-                FEModel.FXClientAccount Account = (FEModel.FXClientAccount)diamondTradeInterface.SelectAccountInfo(loginInfo.currentClientCode);
+                FEModel.FXClientAccount Account = velveVan.FEModule.FEModule.FEControlManager.GetClientAccount(velveVan.FEModule.FEModule.User.sUserCode);
                 this._LastError = 0;
-                    return (MDouble)((double)Account.fCashCredit);
+                    return (MDouble)((double)Account.GetBalance());
             }
             catch (Exception)
             {
@@ -100,9 +100,9 @@ namespace AlgoTrade.LiveTrade
         {
             try
             {
-                FEModel.FXClientAccount Account = (FEModel.FXClientAccount)diamondTradeInterface.SelectAccountInfo(loginInfo.currentClientCode);
-                decimal nBalance = Account.fCashCredit;
-                decimal? fTotalFPL = ((velveVan.FEModule.FEControlManager)diamondTradeInterface).GetClientTotalFPL(loginInfo.currentClientCode);
+                FEModel.FXClientAccount Account = velveVan.FEModule.FEModule.FEControlManager.GetClientAccount(velveVan.FEModule.FEModule.User.sUserCode);
+                decimal nBalance = Account.GetBalance();
+                decimal? fTotalFPL = velveVan.FEModule.FEModule.FEControlManager.GetClientTotalFPL(velveVan.FEModule.FEModule.User.sUserCode);
                 this._LastError = 0;
                 // Lifted decimal arithmetic: if the total floating P/L is null, the sum is null
                 // and equity is reported as 0, not as the bare balance. _LastError stays 0 in that
@@ -120,7 +120,7 @@ namespace AlgoTrade.LiveTrade
         {
             try
             {
-                FEModel.FXClientAccount Account = (FEModel.FXClientAccount)diamondTradeInterface.SelectAccountInfo(loginInfo.currentClientCode);
+                FEModel.FXClientAccount Account = velveVan.FEModule.FEModule.FEControlManager.GetClientAccount(velveVan.FEModule.FEModule.User.sUserCode);
                 this._LastError = 0;
                 return (MDouble)(0);
             }
@@ -138,7 +138,7 @@ namespace AlgoTrade.LiveTrade
             {
                 // A null necessary margin is reported as error 2 with value 0, the same as a
                 // thrown exception.
-                decimal? fNecessaryMargin = ((velveVan.FEModule.FEControlManager)diamondTradeInterface).GetNecessaryMargin(loginInfo.currentClientCode);
+                decimal? fNecessaryMargin = velveVan.FEModule.FEModule.FEControlManager.GetNecessaryMargin(velveVan.FEModule.FEModule.User.sUserCode);
                 if (fNecessaryMargin.HasValue)
                 {
                     this._LastError = 0;
@@ -163,7 +163,7 @@ namespace AlgoTrade.LiveTrade
             MDouble result;
             try
             {
-                decimal? fTotalFPL = ((velveVan.FEModule.FEControlManager)diamondTradeInterface).GetClientTotalFPL(loginInfo.currentClientCode);
+                decimal? fTotalFPL = velveVan.FEModule.FEModule.FEControlManager.GetClientTotalFPL(velveVan.FEModule.FEModule.User.sUserCode);
                 if (fTotalFPL.HasValue)
                 {
                     this._LastError = 0;
@@ -187,15 +187,15 @@ namespace AlgoTrade.LiveTrade
         {
             try
             {
-                FEModel.FXClientAccount Account = (FEModel.FXClientAccount)diamondTradeInterface.SelectAccountInfo(loginInfo.currentClientCode);
-                decimal nBalance = Account.fCashCredit;
+                FEModel.FXClientAccount Account = velveVan.FEModule.FEModule.FEControlManager.GetClientAccount(velveVan.FEModule.FEModule.User.sUserCode);
+                decimal nBalance = Account.GetBalance();
 
-                decimal? fTotalFPL = ((velveVan.FEModule.FEControlManager)diamondTradeInterface).GetClientTotalFPL(loginInfo.currentClientCode);
+                decimal? fTotalFPL = velveVan.FEModule.FEModule.FEControlManager.GetClientTotalFPL(velveVan.FEModule.FEModule.User.sUserCode);
                 // If either part is null the equity term falls back to 0. Line 190 then does the
                 // same when the necessary margin is null, so a missing figure gives 0 rather than
                 // an error code.
                 decimal num = (nBalance + fTotalFPL) ?? 0;
-                decimal? fNecessaryMargin = ((velveVan.FEModule.FEControlManager)diamondTradeInterface).GetNecessaryMargin(loginInfo.currentClientCode);
+                decimal? fNecessaryMargin = velveVan.FEModule.FEModule.FEControlManager.GetNecessaryMargin(velveVan.FEModule.FEModule.User.sUserCode);
                 this._LastError = 0;
                 return (MDouble)((double)((num - fNecessaryMargin) ?? 0));
             }
@@ -282,7 +282,7 @@ namespace AlgoTrade.LiveTrade
             // A null timeframe is treated as 0. It is passed on to CopyRates unchanged.
             if (timeframe == null) { timeframe = 0; }
 
-            CopyRates(wsProductCode, timeframe.Value, 0, AlgoProductMaxBars, out rates_array);
+            CopyRates(wsProductCode, timeframe.Value, (MInt)0, AlgoProductMaxBars, out rates_array);
 
             // -1 signals that CopyRates produced no array. Otherwise the result is the number of
             // bars copied, which can be 0.
@@ -296,7 +296,7 @@ namespace AlgoTrade.LiveTrade
             if (timeframe == null) { timeframe = 0; }
 
             MRates[] rates_array;
-            CopyRates(wsProductCode, timeframe.Value, 0, AlgoProductMaxBars, out rates_array);
+            CopyRates(wsProductCode, timeframe.Value, (MInt)0, AlgoProductMaxBars, out rates_array);
             if (rates_array != null)
             {
                 var itemCount = rates_array.Count();
@@ -335,7 +335,7 @@ namespace AlgoTrade.LiveTrade
             {
                 case (int)MSeriesInfoInteger.PRICE_OPEN:
                     MDouble[] openArray = new MDouble[AlgoProductMaxBars];
-                    CopyOpen(symbol, timeframe.Value, 0, AlgoProductMaxBars, out openArray);
+                    CopyOpen(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out openArray);
                     // Array.Copy copies exactly AlgoProductMaxBars elements. The array returned by
                     // CopyOpen must be at least that long, and MDouble must be assignable to T, or
                     // Array.Copy throws. The same holds for the other series cases.
@@ -343,22 +343,22 @@ namespace AlgoTrade.LiveTrade
                     break;
                 case (int)MSeriesInfoInteger.PRICE_HIGH:
                     MDouble[] highArray = new MDouble[AlgoProductMaxBars];
-                    CopyHigh(symbol, timeframe.Value, 0, AlgoProductMaxBars, out highArray);
+                    CopyHigh(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out highArray);
                     System.Array.Copy(highArray, array, AlgoProductMaxBars);
                     break;
                 case (int)MSeriesInfoInteger.PRICE_LOW:
                     MDouble[] lowArray = new MDouble[AlgoProductMaxBars];
-                    CopyLow(symbol, timeframe.Value, 0, AlgoProductMaxBars, out lowArray);
+                    CopyLow(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out lowArray);
                     System.Array.Copy(lowArray, array, AlgoProductMaxBars);
                     break;
                 case (int)MSeriesInfoInteger.PRICE_CLOSE:
                     MDouble[] closeArray = new MDouble[AlgoProductMaxBars];
-                    CopyClose(symbol, timeframe.Value, 0, AlgoProductMaxBars, out closeArray);
+                    CopyClose(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out closeArray);
                     System.Array.Copy(closeArray, array, AlgoProductMaxBars);
                     break;
                 case (int)MSeriesInfoInteger.PRICE_TIME:
                     MDateTime[] timeArray = new MDateTime[AlgoProductMaxBars];
-                    CopyTime(symbol, timeframe.Value, 0, AlgoProductMaxBars, out timeArray);
+                    CopyTime(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out timeArray);
                     // For PRICE_TIME the elements are MDateTime, so T must accept MDateTime rather
                     // than MDouble.
                     System.Array.Copy(timeArray, array, AlgoProductMaxBars);

@@ -1,20 +1,16 @@
 using System;
 using System.Collections.Generic;
-using Program;
+using static AlgoTrade.Program;
 using velveVan.FEModule.ChartModule;
 using belriNo.Abstractmodel;
 using belriNo;
-using pelraTro.Indicator;
 using AlgoTrade.Helper;
 using RS = Localization.Localizer;
 using teldaRex;
-using belriNo.AuthenticationModel;
 using AlgoTrade.Interface;
 
-using zalleVan.MarketData;
 using zalviVo;
 using jaldaNia;
-using teldaRex.Type;
 
 #region Enumeration Type
 
@@ -112,8 +108,8 @@ namespace AlgoTrade.LiveTrade
                 if (this.TradeMode == 0)
                 {
                     AddSignalOrder(new FXSignalConsolidateOrderModel(ticket, price, lSL, lTP, expiration, arrowcolor,
-                        (lOrderType == OperateType.BUYLIMIT || lOrderType == OperateType.SELLLIMIT) ? (double)price : lTP,
-                        (lOrderType == OperateType.BUYSTOP || lOrderType == OperateType.SELLSTOP) ? (double)price : lSL, lOrderType));
+                        (lOrderType == (int)OrderTypes.BuyLimit || lOrderType == (int)OrderTypes.SellLimit) ? (double)price : lTP,
+                        (lOrderType == (int)OrderTypes.BuyStop || lOrderType == (int)OrderTypes.SellStop) ? (double)price : lSL, lOrderType));
 #if MQL4BUILD
  return true;
 #else
@@ -130,8 +126,8 @@ namespace AlgoTrade.LiveTrade
                 if (lPendOrder.IsLimitOrder)
                 {
                     task = velveVan.FEModule.FEModule.TradeManager.AmendLimitOpen(lPendOrder, lPendOrder.nSize, expiryType,
-                             (lOrderType == OperateType.BUYLIMIT || lOrderType == OperateType.SELLLIMIT) ? (decimal?)price : null,
-                             (lOrderType == OperateType.BUYSTOP || lOrderType == OperateType.SELLSTOP) ? (decimal?)price : null,
+                             (lOrderType == (int)OrderTypes.BuyLimit || lOrderType == (int)OrderTypes.SellLimit) ? (decimal?)price : null,
+                             (lOrderType == (int)OrderTypes.BuyStop || lOrderType == (int)OrderTypes.SellStop) ? (decimal?)price : null,
                              lStopPrice, lLimitPrice, null, null, null, true, lPendOrder.sReference, 29, null);
                 }
                 else if (lPendOrder.IsLimitSettle)
@@ -184,18 +180,18 @@ namespace AlgoTrade.LiveTrade
                         {
                             if (lPendOrder.IsLimitOrder)
                             {
-                                if ((lOrderType == OperateType.BUYLIMIT || lOrderType == OperateType.SELLLIMIT))
+                                if ((lOrderType == (int)OrderTypes.BuyLimit || lOrderType == (int)OrderTypes.SellLimit))
                                 {
                                     if (lPendOrder.numLimitPrice.Value == (decimal)price)
                                         return true;
                                 }
-                                else if (lOrderType == OperateType.BUYSTOP || lOrderType == OperateType.SELLSTOP)
+                                else if (lOrderType == (int)OrderTypes.BuyStop || lOrderType == (int)OrderTypes.SellStop)
                                 {
                                     if (lPendOrder.numStopPrice.Value == (decimal)price)
                                         return true;
                                 }
 
-                                FXOrderConsolidate lFXOrder = GetSubmittedConsolidate((int)FXOrderTypeEnum.Fx_LimitOrder, lPendOrder.nTicket.Value);
+                                FXOrderConsolidate lFXOrder = GetSubmittedConsolidate(TradeModeConstants.DELAYED_OPEN, lPendOrder.nTicket.Value);
                                 if (lFXOrder != null)
                                 {
                                     String lToolTip = CreateLimitChangeOrderToolTip(lFXOrder.sProductName, lFXOrder, expiryType, lFXOrder.nTicket.Value);

@@ -1,4 +1,4 @@
-namespace velveVan.Data
+namespace velveVan.Trade
 {
     public class FXResponse
     {

@@ -1,17 +1,12 @@
 using teldaRex;
 using belriNo;
 using belriNo.Abstractmodel;
-using iFXUtil.LogModule;
-using iFXRS = iFXRealtimeServiceModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using velveVan.Commmon.Manager;
-using velveVan.Singleton.CenterSubjectInstance;
 using velveVan.Trade.Listener;
-using velveVan.Service;
 
 namespace velveVan.FEModule
 {    

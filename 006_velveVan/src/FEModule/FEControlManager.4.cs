@@ -1,18 +1,10 @@
-using velveVan.FCModule.Listener;
 using velveVan.Trade.Listener;
 using belriNo;
 using jaldaNia;
-using QuoteClient.Interface;
-using QuoteClient.Interface.Account;
-using QuoteClient.Interface.Trade;
-using QuoteClient.Interface.Quote;
 using System;
 using System.Collections.Generic;
-using QuoteClient.Interface.ServiceEntity;
 using teldaRex;
 using System.Linq;
-using zalleVan.Listener;
-using teldaRex.Structure;
 
 namespace velveVan.FEModule
 {

@@ -6,9 +6,7 @@ using System.Linq;
 using belriNo;
 using belriNo.Abstractmodel;
 
-using velveVan.Trade.Manager;
 using velveVan.Trade.Listener;
-using velveVan.Util;
 using jaldaNia;
 
 namespace velveVan.FEModule

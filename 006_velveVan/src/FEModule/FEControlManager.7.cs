@@ -1,11 +1,9 @@
 using System;
-using velveVan.Helper;
 using velveVan.Trade;
 using velveVan.Trade.Listener;
 using teldaRex;
 using belriNo;
 using belriNo.Abstractmodel;
-using belriNo.RSModel;
 using RS = Localization.Localizer;
 using jaldaNia;
 using System.Threading;

@@ -2,20 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using velveVan.MarketClient.Manager;
-using velveVan.Misc;
 using velveVan.Trade;
 using velveVan.Trade.Listener;
-using velveVan.Utility.Print;
 using teldaRex;
 using teldaRex.Rec;
 using belriNo;
 using belriNo.Abstractmodel;
-using belriNo.ModuleManager;
-using iFXModule.Result;
 using jaldaNia;
-using LTCFXHQ;
-using velveVan.Utility;
 
 namespace velveVan.FEModule
 {

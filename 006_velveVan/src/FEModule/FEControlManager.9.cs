@@ -59,7 +59,7 @@ namespace velveVan.FEModule
         {
             // Product settings are refreshed before the branch, product and account lists that
             // follow.
-            await this.m_controlManager.RefreshProductSetting();
+            await this.m_controlManager.PollProgression(null);
             await this.RefreshLatestSetting(switchAccount);
         }
 

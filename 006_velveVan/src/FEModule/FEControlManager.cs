@@ -1,4 +1,3 @@
-using ExceptionUtilities;
 using belriNo;
 using belriNo.Abstractmodel;
 using jaldaNia;
@@ -9,14 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using velveVan.APIData;
 using velveVan.APIData.SwitchAccount;
-using velveVan.Trade.ClientDB;
 using velveVan.Trade.Listener;
-using velveVan.Trade.Logic;
-using velveVan.Trade.MT4;
-using iFXChartNative;
-using iFXChart;
-using iFXUtil.FXChart;
-using NativeServiceUtil.APIData;
 using System.Runtime.CompilerServices;
 
 namespace velveVan.FEModule

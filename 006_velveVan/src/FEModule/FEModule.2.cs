@@ -1,10 +1,8 @@
 using velveVan.APIData;
 using velveVan.APIData.SwitchAccount;
 using velveVan.Conn;
-using velveVan.FEModule.FESlave;
 using velveVan.Trade;
 using velveVan.Trade.Listener;
-using velveVan.Util;
 using zalviVo;
 using zalleVan.Common;
 using belriNo;

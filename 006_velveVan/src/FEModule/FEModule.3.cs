@@ -2,7 +2,6 @@ using belriNo;
 using teldaRex;
 using zalleVan;
 using jaldaNia;
-using iFXChart;
 using System;
 using System.Threading.Tasks;
 using QuoteClient;

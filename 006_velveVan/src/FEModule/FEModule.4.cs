@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QuoteClient;
-using velveVan.Common;
 using velveVan.Conn;
 using velveVan.Trade;
 using velveVan.Trade.Listener;

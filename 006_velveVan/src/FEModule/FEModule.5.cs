@@ -3,12 +3,7 @@ using jaldaNia;
 using velveVan.Trade;
 using velveVan.Trade.Listener;
 using zalleVan;
-using velveVan.Trade.Console;
-using velveVan.Trade.Simple;
-using velveVan.Trade.Externel;
 
-using velveVan.Trade.RequestChannel;
-using velveVan.Trade.ReportChannel;
 
 namespace velveVan.FEModule
 {

@@ -1,19 +1,11 @@
 using System;
 using System.Threading.Tasks;
 using System.Collections.Concurrent;
-using velveVan.ProtocolManager;
-using velveVan.FEModule.ProtocolManager;
-using velveVan.FEModule.PositionLossCalculators;
 
 using QuoteClient;
-using iFXExtenderReqSS;
 
 using zalleVan;
-using ZalleVan.Protocols;
-using iFXGenericMsg;
-using iFXSystemSetting;
 using System.Security.Cryptography.X509Certificates;
-using velveVan.StubProtocolManager.ProtoManager;
 
 namespace velveVan.FEModule
 {

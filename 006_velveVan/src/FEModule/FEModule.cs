@@ -1,9 +1,5 @@
 using velveVan.APIData;
-using velveVan.APIData.GlobalData;
-using velveVan.APIData.MarketControl;
 using velveVan.APIData.SwitchAccount;
-using velveVan.APIData.SwitchAccounts;
-using velveVan.APIData.Symbol;
 using velveVan.Trade;
 using teldaRex;
 using jaldaNia;

@@ -2,9 +2,6 @@
 
 using System;
 using System.Threading.Tasks;
-using FEModule;
-using velveVan.Model;
-using QClient;
 using velveVan.Trade;
 
 #endregion

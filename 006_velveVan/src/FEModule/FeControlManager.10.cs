@@ -65,7 +65,7 @@ namespace velveVan.FEModule
         public async void PollPriceRateUpdateMap()
         {
             // Refresh price rate update map.
-            await m_controlManager.RefreshPriceRateUpdateMap();
+            await m_controlManager.PollClose(null);
 
             // Calc Order PL.
             if (this.m_plManager != null)

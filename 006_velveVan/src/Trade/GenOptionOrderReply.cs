@@ -1,7 +1,5 @@
 using zalleVan;
-using briraRaUtil.Util;
 using System;
-using WS.Interface.Market;
 
 namespace velveVan.Trade
 {

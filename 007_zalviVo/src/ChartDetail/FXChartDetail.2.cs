@@ -1,12 +1,13 @@
 namespace zalviVo.ChartDetail {
     using System;
+    using zalviVo.Themes;
     using System.Collections.Generic;
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms.DataVisualization.Charting;
     using zalviVo.ChartSeries;
     using zalviVo.Drawing;
-    using zalviVo.Themes.FXChartStyle;
+    using static zalviVo.Themes.FXChartStyle;
 
     public partial class FXChartDetail {
 
@@ -15,13 +16,13 @@ namespace zalviVo.ChartDetail {
          */
         public void UpdateColorTheme(StyleTheme theme) {
             this.Theme = theme;
-            Color bgColor = theme.GetColor("BgColor");
-            Color fgColor = theme.GetColor("FgColor");
-            Color axisColor = theme.GetColor("AxisColor");
-            Color gridColor = theme.GetColor("GridColor");
+            Color bgColor = FXChartStyle.ColorForKey(theme, "BgColor");
+            Color fgColor = FXChartStyle.ColorForKey(theme, "FgColor");
+            Color axisColor = FXChartStyle.ColorForKey(theme, "AxisColor");
+            Color gridColor = FXChartStyle.ColorForKey(theme, "GridColor");
 
             // 확대 및 축소를 위해 사용되는 Scrollbar Color 변경
-            var scroolBarButtonColor = theme.GetColor("ScrollBarButtonColor");
+            var scroolBarButtonColor = FXChartStyle.ColorForKey(theme, "ScrollBarButtonColor");
 
             ChartArea.BackColor = bgColor;
 
@@ -49,7 +50,7 @@ namespace zalviVo.ChartDetail {
                 if (mainSeries != null) {
                     // Only the main chart area recolours its main series. The other series keep
                     // their own colours.
-                    mainSeries.SetSeriesColorPertheme(fgColor, theme);
+                    mainSeries.UpdateSeriesColor(fgColor, theme);
                 }
             }
 
@@ -184,7 +185,7 @@ namespace zalviVo.ChartDetail {
                 int minX = (int) ChartArea.AxisX.ValueToPixelPosition(ChartArea.AxisX.ScaleView.ViewMinimum);
                 PlotMinXY = new Point(minX, minY);
 
-                LegendLayer.UpdateLayer(this);
+                LegendLayer.UpdateLegendPosition(this);
             }
         }
 
@@ -221,7 +222,7 @@ namespace zalviVo.ChartDetail {
             if (dictSeries.TryGetValue(dataIdentifier, out item)) {
                 dictSeries.Remove(dataIdentifier);
                 item.RemoveSeries(dataIdentifier, ChartContainer);
-                LegendLayer.UpdateLayer(this, dataIdentifier);
+                LegendLayer.RemoveLegend(this, dataIdentifier);
                 RemoveLegendSource(item);
 
                 // The info panel is refreshed only when the main chart becomes empty and the

@@ -75,7 +75,7 @@ namespace zalviVo.ChartDetail
                     if (series.Identifier.StartsWith(FXChartConst.DRAWING_ID_PREFIX))
                         continue;
 
-                    double[] minmax = series.GetDataYBySelectedRange(start, size);
+                    double[] minmax = series.FindMaxMinInRange(start, size);
 
                     // A series with no points in the range returns NaN and is ignored rather than
                     // poisoning the result.
@@ -105,17 +105,17 @@ namespace zalviVo.ChartDetail
                     if (series.IsSubSeries)
                         continue;
 
-                    if (series.High > max)
-                        max = series.High;
+                    if (series.Max > max)
+                        max = series.Max;
 
-                    if (series.Low < min)
+                    if (series.Min < min)
                     {
                         if (IsMainChartArea)
                         {
-                            if (series.Low == 0)
+                            if (series.Min == 0)
                                 continue;
                         }
-                        min = series.Low;
+                        min = series.Min;
                     }
                 }
             }
@@ -275,7 +275,7 @@ namespace zalviVo.ChartDetail
                 if (chartIdentifier == "SubChart")
                     dataPoint = mainSeries.Series.Points[xIndex];
                 else if (chartIdentifier == "MainChart")
-                    chartData = (FXChartData) mainSeries[xIndex];
+                    chartData = mainSeries.GetRawData(xIndex);
             }
 
             if (dataPoint != null)
@@ -309,7 +309,7 @@ namespace zalviVo.ChartDetail
         public int GetDecimalFromSeries()
         {
             if ( mainSeries != null)
-                return mainSeries.Decimal;
+                return mainSeries.NumberofDecimal;
 
             // Four decimals is the fallback when there is no main series.
             return 4;

@@ -63,7 +63,7 @@ namespace zalviVo.ChartDetail
         {
             if (mainSeries != null)
             {
-                return mainSeries.FindIndexForTimestamp(timestamp);
+                return mainSeries.IndexForTimestamp(timestamp);
             }
             return -1;
         }
@@ -185,7 +185,7 @@ namespace zalviVo.ChartDetail
             }
             catch (Exception ex)
             {
-                EventLog.UILog(EventLogLevel.WARNING, "Failed to calculate interval", ex);
+                Lanvibex.Logger.Log(EventLogLevel.WARNING, "Failed to calculate interval", ex);
             }
         }
 
@@ -201,9 +201,9 @@ namespace zalviVo.ChartDetail
             foreach (IFXChartLegend legendSource in listLegendSource)
             {
                 List<FXLegendText> texts = new List<FXLegendText>();
-                // Index -1 asks each source for its default text, with no point selected.
-                texts.Add(new FXLegendText(legendSource.LegendAtIndex(-1), mainSeries.SeriesColor));
-                LegendLayer.AddLegendForChartDetail(this, legendSource.Name, texts);
+                // With no point selected, each legend shows only its source's name.
+                texts.Add(new FXLegendText(legendSource.LegendName(), mainSeries.SeriesColor));
+                LegendLayer.AddLegendForChartDetail(this, legendSource.LegendIdentifier(), texts);
             }
         }
 
@@ -217,22 +217,22 @@ namespace zalviVo.ChartDetail
                 return;
             }
             List<FXLegendText> texts = new List<FXLegendText>();
-            texts.Add(new FXLegendText(legendSource.LegendAtIndex(-1), defaultColor));
-            LegendLayer.AddLegendForChartDetail(this, legendSource.Name, texts);
+            texts.Add(new FXLegendText(legendSource.LegendName(), defaultColor));
+            LegendLayer.AddLegendForChartDetail(this, legendSource.LegendIdentifier(), texts);
             listLegendSource.Add(legendSource);
         }
 
         public void RemoveLegendSource(IFXChartLegend legendSource)
         {
             listLegendSource.Remove(legendSource);
-            LegendLayer.RemoveLegendWithChart(this, legendSource.Name);
+            LegendLayer.RemoveLegend(this, legendSource.LegendIdentifier());
         }
 
         public void BringMainLegendToTop()
         {
             if (mainSeries != null)
             {
-                LegendLayer.BringLegendToTop(this, mainSeries.Name);
+                LegendLayer.BringLegendToTop(this, mainSeries.Identifier);
             }
         }
 
@@ -287,7 +287,7 @@ namespace zalviVo.ChartDetail
         {
             foreach (IFXChartLegend legendSource in listLegendSource)
             {
-                LegendLayer.UpdateLegendText(this, legendSource.Name, legendSource.LegendAtIndex(index));
+                LegendLayer.UpdateLegendText(this, legendSource.LegendIdentifier(), legendSource.LegendAtIndex(index));
             }
         }
 
@@ -295,9 +295,9 @@ namespace zalviVo.ChartDetail
         {
             // -1 is returned for a missing main series or an index outside the series.
             long result = -1;
-            if (mainSeries != null && xIndex >= 0 && xIndex < mainSeries.Count)
+            if (mainSeries != null && xIndex >= 0 && xIndex < mainSeries.SeriesPointCount())
             {
-                result = mainSeries.xValueAtIndex(xIndex);
+                result = mainSeries.TimestampAt(xIndex);
             }
             return result;
         }
@@ -308,9 +308,9 @@ namespace zalviVo.ChartDetail
             if (mainSeries != null && ContainsX(x))
             {
                 int xIndex = XIndexAtPixelValue(x);
-                if (xIndex >= 0 && xIndex < mainSeries.Count)
+                if (xIndex >= 0 && xIndex < mainSeries.SeriesPointCount())
                 {
-                    value = mainSeries.xValueAtIndex(xIndex);
+                    value = mainSeries.TimestampAt(xIndex);
                 }
             }
             return value;
@@ -322,9 +322,9 @@ namespace zalviVo.ChartDetail
             if (mainSeries != null && ContainsX(x))
             {
                 int xIndex = XIndexAtPixelValue(x);
-                if (xIndex >= 0 && xIndex < mainSeries.Count)
+                if (xIndex >= 0 && xIndex < mainSeries.SeriesPointCount())
                 {
-                    value = mainSeries.xValueDescAtIndex(xIndex);
+                    value = mainSeries.XAxisFormattedValueAt(xIndex);
                 }
             }
             return value;
@@ -342,7 +342,7 @@ namespace zalviVo.ChartDetail
                 if (xIndex <= axis.Minimum || xIndex >= axis.Maximum ||
                     yValue <= yAxis.Minimum || yValue >= yAxis.Maximum)
                 {
-                    EventLog.UILog(EventLogLevel.INFO, "Computed points out of visible range", null);
+                    Lanvibex.Logger.Log(EventLogLevel.INFO, "Computed points out of visible range", null);
                     return result;
                 }
 

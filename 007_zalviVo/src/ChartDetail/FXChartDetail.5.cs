@@ -1,7 +1,6 @@
 #region Using Directives
 
-using zalviVo.DIYChartData;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 
 using zalviVo.Themes;
 using jaldaNia;
@@ -151,7 +150,7 @@ namespace zalviVo.ChartDetail
             ChartArea.AxisX.CustomLabels.Clear();
             ChartArea.AxisX.StripLines.Clear();
 
-            string firstLabel = (string)mainSeries.GetXLabel(0);
+            string firstLabel = mainSeries.XAxisShortValueAt(0);
 
             int labelPadding = 10;
 
@@ -191,17 +190,14 @@ namespace zalviVo.ChartDetail
 
             // Zero means no line has been placed yet; the first loop pass sets it to 1.
             int lastLineIndex = 0;
-            Color axisColor = (Color)Theme["AxisColor"];
+            Color axisColor = FXChartStyle.ColorForKey(Theme, "AxisColor");
 
             // add a marker line wherever the date changes between two neighbouring data
             for (int i = 0; i < totalNumberOfData - 1; i++)
             {
                 int next = i + 1;
-                // Both points are loaded before their date labels are read.
-                mainSeries.LoadPoint(next);
-                mainSeries.LoadPoint(i);
-                string nextDate = (string)mainSeries.GetDateLabel(next);
-                string currentDate = (string)mainSeries.GetDateLabel(i);
+                string nextDate = mainSeries.DateDescAt(next);
+                string currentDate = mainSeries.DateDescAt(i);
 
                 // Only the first pass starts the distance count, so the first marker line also
                 // needs more than minimumDistance data after index 1.
@@ -248,7 +244,7 @@ namespace zalviVo.ChartDetail
                 // index equal to the count is still labelled.
                 if (labelIndex > totalNumberOfData) return;
 
-                CustomLabel customLabel = new CustomLabel(labelIndex - labelWidth, labelIndex + labelWidth, (string)mainSeries.GetXLabel(labelIndex), 0, LabelMarkStyle.LineSideMark);
+                CustomLabel customLabel = new CustomLabel(labelIndex - labelWidth, labelIndex + labelWidth, mainSeries.XAxisShortValueAt(labelIndex), 0, LabelMarkStyle.LineSideMark);
                 customLabel.GridTicks = GridTickTypes.All;
                 ChartArea.AxisX.CustomLabels.Add(customLabel);
             }

@@ -1,3 +1,4 @@
+using zalviVo.Themes;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
@@ -5,12 +6,12 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using briraRa.FXChartConstants;
+using static zalviVo.FXChartConst;
 using zalviVo.ChartDrawing;
 using zalviVo.ChartSeries;
 using zalviVo.Data;
 using zalviVo.Drawing;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 
 namespace zalviVo.ChartDetail
 {
@@ -18,7 +19,7 @@ namespace zalviVo.ChartDetail
     {
         #region - Display Fields -
         protected Dictionary<string, FXSeries> dictSeries;
-        protected List<BRIRARAChartLegend> listLegendSource;
+        protected List<IFXChartLegend> listLegendSource;
         protected Dictionary<string, FXChartDrawing> dictDrawing;
         protected string mainDataFormat;
 
@@ -149,7 +150,7 @@ namespace zalviVo.ChartDetail
             StyleTheme theme)
         {
             // 미리 초기화
-            listLegendSource = new List<BRIRARAChartLegend>();
+            listLegendSource = new List<IFXChartLegend>();
             dictDrawing = new Dictionary<string, FXChartDrawing>();
 
             // Min starts at double.MaxValue and max at double.MinValue, so the first real value
@@ -208,7 +209,7 @@ namespace zalviVo.ChartDetail
             // comes from Theme.
             UpdateColorTheme(theme);
 
-            specificStripLineColor = Theme.GetColor("FgColor");
+            specificStripLineColor = FXChartStyle.ColorForKey(Theme, "FgColor");
         }
 
         #region - Update Methods -
@@ -260,7 +261,7 @@ namespace zalviVo.ChartDetail
             }
 
             // remove old series from chart and legend, add new one
-            mainSeries.CopyPropertiesTo(newSeries);
+            mainSeries.CopySeriesSettingTo(newSeries);
             mainSeries.RemoveSeries(mainDataIdentifier, ChartContainer);
             LegendLayer.RemoveLegend(this, mainDataIdentifier);
             RemoveLegendSource(mainSeries);
@@ -278,13 +279,13 @@ namespace zalviVo.ChartDetail
             mainSeries = newSeries;
 
             // The cast assumes every FXSeries subclass created above can act as a legend source.
-            AddLegendSource((BRIRARAChartLegend)newSeries, newSeries.SeriesColor);
+            AddLegendSource((IFXChartLegend)newSeries, newSeries.SeriesColor);
 
             ChartContainer.Series.Add(newSeries.Series);
 
             // Runs after the series is added to the container, so type-specific setup acts on a
             // series the chart already holds.
-            mainSeries.OnChartTypeChange(chartType);
+            mainSeries.UpdateChartType(chartType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -293,7 +294,7 @@ namespace zalviVo.ChartDetail
             // Color.Empty is passed so the series chooses its own default colour from the theme.
             if (mainSeries != null)
             {
-                mainSeries.SetDefaultColor(Color.Empty, Theme);
+                mainSeries.UpdateSeriesColor(Color.Empty, Theme);
             }
         }
 
@@ -303,7 +304,7 @@ namespace zalviVo.ChartDetail
             // Without a main series the bind is skipped and YValuesPerPoint is left as it was.
             if (mainSeries != null)
             {
-                mainSeries.UpdateBind(xValue, xField, yValue, yFields);
+                mainSeries.UpdateDataBindXY(xValue, xField, yValue, yFields);
 
                 // The number of comma-separated Y field names sets YValuesPerPoint, e.g.
                 // "Open,High,Low,Close" gives 4 values per point.
@@ -313,7 +314,7 @@ namespace zalviVo.ChartDetail
 
                 // Derived values are calculated only after the bind and the point width are both
                 // in place, and UpdateSeries then sees the fresh data.
-                mainSeries.CalculateData();
+                mainSeries.UpdateSeriesMaxMin();
                 UpdateSeries();
             }
         }
@@ -327,7 +328,7 @@ namespace zalviVo.ChartDetail
             {
                 FXSeries series = dictSeries[identifier];
 
-                series.SetDefaultColor(color, Theme);
+                series.UpdateSeriesColor(color, Theme);
             }
             catch
             {

@@ -1,3 +1,4 @@
+using zalviVo.Themes;
 using System;
 using System.Drawing;
 using System.Collections.Generic;
@@ -5,9 +6,8 @@ using System.Windows.Forms;
 
 using zalviVo;
 using zalviVo.ChartDrawing;
-using zalviVo.ChartAPI;
 using zalviVo.Drawing;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 using zalviVo.ChartDetail;
 
 namespace zalviVo.ChartDrawing {
@@ -24,6 +24,29 @@ namespace zalviVo.ChartDrawing {
 		public List<string> DrawingIdentifierList { get; protected set; }
 
 		#region Prepare properties
+		public FXChartDrawingArcLine(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+		{
+			Chart = chart;
+			PrepareData();
+		}
+
+		/// <summary>
+		/// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+		/// since the program started.
+		/// </summary>
+		public FXChartDrawingArcLine(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+		{
+			this.theme = theme;
+			PrepareData();
+		}
+
+		public FXChartDrawingArcLine(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+		{
+			Chart = chart;
+			PrepareData();
+			SetTextFont(font);
+		}
+
 		private void PrepareData() {
 			List<FXChartDrawingPoint> pointList0 = new List<FXChartDrawingPoint>();
 			List<FXChartDrawingPoint> pointList1 = new List<FXChartDrawingPoint>();
@@ -46,7 +69,7 @@ namespace zalviVo.ChartDrawing {
 			// The chart's theme is used when a chart is attached; otherwise the stored theme is
 			// used, and that one must then be set.
 			StyleTheme styleTheme = this.Chart != null ? this.Chart.Theme : this.theme;
-			Color clFore = styleTheme.ColorForKey("FgColor");
+			Color clFore = FXChartStyle.ColorForKey(styleTheme, "FgColor");
 			this.SetTextColor(clFore);
 			this.SetTextAngle(0);
 			this.SetTextAnchor(FXChartEnumEx.ENUM_ANCHOR_POINT.ANCHOR_RIGHT);

@@ -1,3 +1,4 @@
+using zalviVo.Themes;
 using System;
 using System.Drawing;
 
@@ -5,7 +6,7 @@ using Lanvibex;
 using jaldaNia;
 using zalviVo.Drawing;
 using zalviVo.ChartDetail;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 
 namespace zalviVo.ChartDrawing
 {
@@ -16,6 +17,21 @@ namespace zalviVo.ChartDrawing
         private Color arrowColor;
         private bool bArrowPlacedAtEnd;
 
+        public FXChartDrawingArrow(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+        }
+
+        public FXChartDrawingArrow(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font, System.Drawing.Color color, bool bOpenOrder) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            arrowColor = color;
+            bArrowPlacedAtEnd = bOpenOrder;
+            PrepareData();
+            SetTextFont(font);
+        }
+
         ///generate/update data when something changed to prepare for drawing
         private void PrepareData()
         {
@@ -25,7 +41,7 @@ namespace zalviVo.ChartDrawing
             // Without an attached chart, the theme stored in the field is used instead of the
             // chart's theme.
             StyleTheme currentTheme = Chart == null ? theme : Chart.Theme;
-            Color color = currentTheme ["FgColor"];
+            Color color = FXChartStyle.ColorForKey(currentTheme, "FgColor");
 
             SetTextColor(color);
             SetTextAngle(0F);

@@ -28,7 +28,13 @@ namespace zalviVo.ChartDrawing
 
         int linewidth = 0;
 
-        FXChartStyle.StyleTheme theme = null;
+        FXChartStyle.StyleTheme theme = FXChartStyle.StyleTheme.DEFAULT;
+
+        public FXChartDrawingCircleLine(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+        }
 
         /// <summary>
         /// Drawing해야 할 Data를 준비한다.

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using BrileTor.FXUtilitiesLayer;
-using BrileTor.TickDB;
 using jaldaNia;
-using zalviVo.Text;
 using zalviVo.Themes;
 using zalviVo.Drawing;
 using zalviVo.ChartDetail;
@@ -18,7 +15,7 @@ namespace zalviVo.ChartDrawing
         /// <summary>
         /// Style theme taken from the default at construction.
         /// </summary>
-        FXChartStyle.StyleTheme theme = (FXChartStyle.StyleTheme)(StyleThemeManager.DefaultStyleTheme());
+        FXChartStyle.StyleTheme theme = FXChartStyle.StyleTheme.DEFAULT;
         /// <summary>
         /// Fan ratios. Entry k sets how far fan line k + 1 is moved from the second point, as a
         /// fraction of the vertical span.
@@ -39,6 +36,97 @@ namespace zalviVo.ChartDrawing
         {
             get { return drawingIdentifierList; }
             protected set { drawingIdentifierList = value; }
+        }
+
+        public FXChartDrawingFanLine(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+        }
+
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingFanLine(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingFanLine(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
+        /// <summary>
+        /// Level ratios a new drawing starts with.
+        /// </summary>
+        private static readonly double[] DefaultLevels = { 0.382, 0.5, 0.618 };
+
+        private void PrepareData()
+        {
+            DrawingIdentifier = DrawingIdentifier + "-FanLine";
+            SetToolTip("Fan Line\n");
+            SetTextFormat(new StringFormat(StringFormatFlags.DisplayFormatControl));
+
+            Color clPen = FXChartStyle.ColorForKey(Chart != null ? Chart.Theme : theme, "FgColor");
+            SetTextColor(clPen);
+            SetTextAngle(0);
+            SetTextAnchor(FXChartEnumEx.ENUM_ANCHOR_POINT.ANCHOR_RIGHT);
+            SetPen(clPen, 1, FXChartEnumEx.ENUM_LINE_STYLE.STYLE_SOLID);
+
+            DrawingIdentifierList = new List<string>() { DrawingIdentifier };
+            SelectedPointFanList = new List<List<FXChartDrawingPoint>>() { new List<FXChartDrawingPoint>() };
+            foreach (double level in DefaultLevels)
+            {
+                AddLevel(level);
+            }
+        }
+
+        /// <summary>
+        /// Appends a level with its label (the ratio in percent), pen, layer name and point list.
+        /// </summary>
+        private void AddLevel(double level)
+        {
+            gap.Add(level);
+            strgap.Add((level * 100).ToString("0.0"));
+            pengap.Add((Pen)drawPen.Clone());
+            DrawingIdentifierList.Add(DrawingIdentifier + "-" + gap.Count);
+            SelectedPointFanList.Add(new List<FXChartDrawingPoint>());
+        }
+
+        /// <summary>
+        /// Sets the number of levels: extra levels are removed from the layer, new ones start at
+        /// ratio 0. False for a negative count.
+        /// </summary>
+        public bool GapSetting(FXDrawLayerControl drawLayer, int levels)
+        {
+            if (levels < 0)
+            {
+                return false;
+            }
+
+            while (gap.Count > levels)
+            {
+                int i = gap.Count;
+                drawLayer.RemoveDrawing(DrawingIdentifierList[i]);
+                drawLayer.RemoveDrawing(DrawingIdentifierList[i] + "-Text");
+                gap.RemoveAt(i - 1);
+                strgap.RemoveAt(i - 1);
+                pengap.RemoveAt(i - 1);
+                DrawingIdentifierList.RemoveAt(i);
+                SelectedPointFanList.RemoveAt(i);
+            }
+
+            while (gap.Count < levels)
+            {
+                AddLevel(0d);
+            }
+
+            return true;
         }
 
         /// <summary>

@@ -1,16 +1,15 @@
+using zalviVo.Themes;
 using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using zalviVo;
 using jaldaNia;
-using jaldaNia.DecimalHelper;
-using zalviVo.ChartDistribution;
-using zalviVo.DrawInfo;
+using static jaldaNia.DecimalHelper;
 using System.Security.Cryptography;
 using zalviVo.Drawing;
 using zalviVo.ChartDetail;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 
 
 namespace zalviVo.ChartDrawing
@@ -18,6 +17,29 @@ namespace zalviVo.ChartDrawing
     public class FXChartDrawingHorizontalLine : FXChartDrawing
     {
         private StyleTheme theme;
+        public FXChartDrawingHorizontalLine(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+        }
+
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingHorizontalLine(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingHorizontalLine(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
         private void PrepareData()
         {
             Color c;
@@ -30,11 +52,11 @@ namespace zalviVo.ChartDrawing
             // chart yet.
             if (Chart != null)
             {
-                c = Chart.Theme.ColorForKey("FgColor");
+                c = FXChartStyle.ColorForKey(Chart.Theme, "FgColor");
             }
             else
             {
-                c = theme.ColorForKey("FgColor");
+                c = FXChartStyle.ColorForKey(theme, "FgColor");
             }
 
             this.SetTextColor(c);
@@ -107,7 +129,7 @@ namespace zalviVo.ChartDrawing
                 if (SelectedPoint.Count > 0)
                 {
                     //Show Text which is horizontal value
-                    string labelValue = Convert.ToDecimal(SelectedPoint[0].YValue).ToStringFormat(cd.GetDecimalFromSeries(), FXDecimalRoundingMode.ROUND_HALF_UP);
+                    string labelValue = ToStringFormat(Convert.ToDecimal(SelectedPoint[0].YValue), cd.GetDecimalFromSeries(), FXDecimalRoundingMode.ROUND_HALF_UP);
 
                     DrawPrice(drawLayer, DrawingIdentifier + "-Text", lineTextPosition, drawRegion, labelValue);
                 }

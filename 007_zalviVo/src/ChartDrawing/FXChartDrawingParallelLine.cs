@@ -49,6 +49,29 @@ namespace zalviVo.ChartDrawing
             private set;
         }
 
+        public FXChartDrawingParallelLine(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+        }
+
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingParallelLine(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingParallelLine(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
         /// <summary>
         /// DrawingIdentifier is replaced by the "-Parallel" name here, so every hot spot name built
         /// later in AddPoint starts with that name rather than the bare identifier.

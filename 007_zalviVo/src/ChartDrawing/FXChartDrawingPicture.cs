@@ -1,13 +1,11 @@
+using zalviVo.Themes;
 using System;
 using System.Drawing;
 using jaldaNia;
-using briraRaUtil.Forms;
-using briraRaUtil.Class;
 using System.Runtime.CompilerServices;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 using zalviVo.Drawing;
 using zalviVo.ChartDetail;
-using zalviVo.UC;
 
 namespace zalviVo.ChartDrawing
 {
@@ -96,6 +94,30 @@ namespace zalviVo.ChartDrawing
         #endregion
         #region Method
         //创建和生成
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingPicture(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingPicture(FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
+        public FXChartDrawingPicture(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void PrepareData()
         {
@@ -110,8 +132,8 @@ namespace zalviVo.ChartDrawing
             SetToolTip("Picture Object\n");
             SetTextFormat(new StringFormat(StringFormatFlags.DisplayFormatControl));
 
-            // With no Chart yet, the stored theme is used. If both are null, ColorForKey throws.
-            StyleTheme t = null;
+            // With no Chart yet, the stored theme is used.
+            StyleTheme t;
             if (Chart == null)
             {
                 t = theme;
@@ -121,7 +143,7 @@ namespace zalviVo.ChartDrawing
                 t = Chart.Theme;
             }
 
-            Color drawColor = t.ColorForKey("FgColor");
+            Color drawColor = FXChartStyle.ColorForKey(t, "FgColor");
             SetTextColor(drawColor);
             SetTextAngle(0f);
             SetTextAnchor(FXChartEnumEx.ENUM_ANCHOR_POINT.ANCHOR_RIGHT);

@@ -17,6 +17,29 @@ namespace zalviVo.ChartDrawing
 	{
 		private FXChartStyle.StyleTheme theme;
 
+		public FXChartDrawingProjectedTrend(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+		{
+			Chart = chart;
+			PrepartData();
+		}
+
+		/// <summary>
+		/// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+		/// since the program started.
+		/// </summary>
+		public FXChartDrawingProjectedTrend(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+		{
+			this.theme = theme;
+			PrepartData();
+		}
+
+		public FXChartDrawingProjectedTrend(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+		{
+			Chart = chart;
+			PrepartData();
+			SetTextFont(font);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void PrepartData()
 		{

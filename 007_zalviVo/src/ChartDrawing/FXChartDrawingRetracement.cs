@@ -14,8 +14,7 @@ namespace zalviVo.ChartDrawing
     class FXChartDrawingRetracement : FXChartDrawing
     {
         /// <summary>
-        /// Neither lines nor theme is assigned in this file; theme is the fallback theme when Chart
-        /// is null while drawing.
+        /// theme is the fallback theme when Chart is null while drawing.
         /// </summary>
         int lines = 0;
         FXChartStyle.StyleTheme theme;
@@ -61,6 +60,100 @@ namespace zalviVo.ChartDrawing
         /// The font size of the retracement drawing name.
         /// </summary>
         public int FontSize { get { return _fontSize; } private set { _fontSize = value; } }
+
+        public FXChartDrawingRetracement(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+        }
+
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingRetracement(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingRetracement(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
+        /// <summary>
+        /// Level ratios a new drawing starts with.
+        /// </summary>
+        private static readonly double[] DefaultLevels = { 0, 0.236, 0.382, 0.5, 0.618, 1 };
+
+        private void PrepareData()
+        {
+            DrawingIdentifier = DrawingIdentifier + "-Retracement";
+            SetToolTip("Retracement\n");
+            SetTextFormat(new StringFormat(StringFormatFlags.DisplayFormatControl));
+
+            Color clPen = FXChartStyle.ColorForKey(Chart != null ? Chart.Theme : theme, "FgColor");
+            SetTextColor(clPen);
+            SetTextAngle(0);
+            SetTextAnchor(FXChartEnumEx.ENUM_ANCHOR_POINT.ANCHOR_RIGHT);
+            SetPen(clPen, 1, FXChartEnumEx.ENUM_LINE_STYLE.STYLE_SOLID);
+
+            gap = new List<double>();
+            strgap = new List<string>();
+            pengap = new List<Pen>();
+            DrawingIdentifierList = new List<string>() { DrawingIdentifier };
+            SelectedPointRetracementList = new List<List<FXChartDrawingPoint>>() { new List<FXChartDrawingPoint>() };
+            foreach (double level in DefaultLevels)
+            {
+                AddLevel(level);
+            }
+        }
+
+        /// <summary>
+        /// Appends a level with its label (the ratio in percent), pen, layer name and point list.
+        /// </summary>
+        private void AddLevel(double level)
+        {
+            gap.Add(level);
+            strgap.Add((level * 100).ToString("0.0"));
+            pengap.Add((Pen)drawPen.Clone());
+            DrawingIdentifierList.Add(DrawingIdentifier + "-" + gap.Count);
+            SelectedPointRetracementList.Add(new List<FXChartDrawingPoint>());
+        }
+
+        /// <summary>
+        /// Sets the number of levels: extra levels are removed from the layer, new ones start at
+        /// ratio 0. False for a negative count.
+        /// </summary>
+        public bool GapSetting(FXDrawLayerControl drawLayer, int levels)
+        {
+            if (levels < 0)
+            {
+                return false;
+            }
+
+            while (gap.Count > levels)
+            {
+                int i = gap.Count;
+                drawLayer.RemoveDrawing(DrawingIdentifierList[i]);
+                drawLayer.RemoveDrawing(DrawingIdentifierList[i] + "-Text");
+                gap.RemoveAt(i - 1);
+                strgap.RemoveAt(i - 1);
+                pengap.RemoveAt(i - 1);
+                DrawingIdentifierList.RemoveAt(i);
+                SelectedPointRetracementList.RemoveAt(i);
+            }
+
+            while (gap.Count < levels)
+            {
+                AddLevel(0d);
+            }
+
+            return true;
+        }
 
         /// <summary>
         /// Sets the object name of the drawing and renames all of its parts on the drawing layer.

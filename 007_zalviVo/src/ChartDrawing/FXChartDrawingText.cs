@@ -1,8 +1,9 @@
+using zalviVo.Themes;
 using System;
 using zalviVo.Drawing;
 using System.Drawing;
 using zalviVo.ChartDetail;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 using jaldaNia;
 using Lanvibex;
 
@@ -13,7 +14,7 @@ namespace zalviVo.ChartDrawing
     /// </summary>
     class FXChartDrawingText:FXChartDrawing
     {
-        StyleTheme theme = null;
+        StyleTheme theme = FXChartStyle.StyleTheme.DEFAULT;
         private DateTime _TradeDate;
         public DateTime TradeDate
         {
@@ -39,6 +40,29 @@ namespace zalviVo.ChartDrawing
         }
 
         /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingText(string identifier, FXChart.DrawingTool drawingTool) : base(drawingTool)
+        {
+            PrepareData();
+        }
+
+        public FXChartDrawingText(FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
+        public FXChartDrawingText(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
+        /// <summary>
         /// Get needed data...
         /// </summary>
         private void PrepareData()
@@ -50,11 +74,11 @@ namespace zalviVo.ChartDrawing
             if (Chart == null)
             {
                 //Maybe the text is created from scratch...set color default color...
-                clText = this.theme.ColorForKey("FgColor");
+                clText = FXChartStyle.ColorForKey(this.theme, "FgColor");
             }
             else
             {
-                clText = Chart.Theme.ColorForKey("FgColor");
+                clText = FXChartStyle.ColorForKey(Chart.Theme, "FgColor");
             }
 
             //For text, color should be same with forecolor...

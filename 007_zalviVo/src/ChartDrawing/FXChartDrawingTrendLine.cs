@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using zalviVo;
-using zalviVo.PublishingDataType;
 using zalviVo.ChartDetail;
 using zalviVo.Drawing;
 using jaldaNia;
@@ -15,7 +14,30 @@ namespace zalviVo.ChartDrawing
     public class FXChartDrawingTrendLine : FXChartDrawing
     {
 
-        FXChartStyle.StyleTheme theme = null;
+        FXChartStyle.StyleTheme theme = FXChartStyle.StyleTheme.DEFAULT;
+
+        public FXChartDrawingTrendLine(FXChart.DrawingTool drawingTool, FXChart chart) : base(drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+        }
+
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingTrendLine(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingTrendLine(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
 
         private void PrepareData()
         {

@@ -23,6 +23,23 @@ namespace zalviVo.ChartDrawing
     {
         FXChartStyle.StyleTheme theme;
 
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingTrendLineByAngle(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingTrendLineByAngle(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
+
         private void PrepareData()
         {
             Color penColor;

@@ -1,3 +1,4 @@
+using zalviVo.Themes;
 using System;
 using System.Drawing;
 using zalviVo.ChartDetail;
@@ -8,7 +9,24 @@ namespace zalviVo.ChartDrawing
 {
     public class FXChartDrawingVerticalLine : FXChartDrawing
     {
-        private zalviVo.Themes.FXChartStyle.StyleTheme theme = null;
+        private zalviVo.Themes.FXChartStyle.StyleTheme theme = FXChartStyle.StyleTheme.DEFAULT;
+
+        /// <summary>
+        /// Restores a saved drawing. It gets a new identifier, so it cannot clash with one drawn
+        /// since the program started.
+        /// </summary>
+        public FXChartDrawingVerticalLine(string identifier, FXChart.DrawingTool drawingTool, zalviVo.Themes.FXChartStyle.StyleTheme theme) : base(drawingTool)
+        {
+            this.theme = theme;
+            PrepareData();
+        }
+
+        public FXChartDrawingVerticalLine(string objectName, FXChart.DrawingTool drawingTool, FXChart chart, System.Drawing.Font font) : base(objectName, drawingTool)
+        {
+            Chart = chart;
+            PrepareData();
+            SetTextFont(font);
+        }
 
         private void PrepareData()
         {

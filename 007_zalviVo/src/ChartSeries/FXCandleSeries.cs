@@ -7,7 +7,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms.DataVisualization.Charting;
 using zalviVo.Drawing;
-using zalviVo.Themes.FXChartStyle;
+using zalviVo.Themes;
+using static zalviVo.Themes.FXChartStyle;
 
 #endregion
 

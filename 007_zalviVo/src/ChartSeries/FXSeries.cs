@@ -10,7 +10,7 @@ using zalviVo.Data;
 
 namespace zalviVo.ChartSeries
 {
-    public class FXSeries : BRIRARAChartLegend
+    public class FXSeries : IFXChartLegend
     {
         public string Identifier { get; private set; }
         public string LegendTitle;
@@ -607,6 +607,9 @@ namespace zalviVo.ChartSeries
         public Color SeriesColor = Color.Transparent;
 
         public Series Series;
+
+        // A series attached to another one; FXChartDetail leaves it out of the Y scale.
+        public bool IsSubSeries { get; set; }
 
         #endregion
 }

@@ -8,6 +8,13 @@ namespace zalviVo.Drawing
 
         public Size Size { get; private set; }
 
+        public FXDrawRectangle(string identifier, Point point1, Size size, Rectangle region)
+            : base(identifier)
+        {
+            UpdatePoint(point1, region);
+            UpdateSize(size);
+        }
+
         public override void Draw(Graphics g, Pen p)
         {
             // A drawing failure is logged and swallowed so one bad shape does not stop the rest of

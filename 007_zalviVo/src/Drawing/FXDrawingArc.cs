@@ -16,6 +16,12 @@ namespace zalviVo.Drawing
         {
         }
 
+        public FXDrawingArc(string identifier, int x, int y, int width, int height, float startangle, float sweepangle, Rectangle region)
+            : base(identifier)
+        {
+            Update(x, y, width, height, startangle, sweepangle, region);
+        }
+
         public override void Draw(Graphics g, Pen p)
         {
             // DrawArc takes Center as the top-left corner of the bounding box, not the middle;

@@ -9,6 +9,11 @@ namespace zalviVo.Drawing {
         public Color Color { get; private set; }
         public bool ArrowPlacedAtEnd { get; private set; }
 
+        public FXDrawingArrow(string identifier, int x1, int y1, int x2, int y2, float width, Color color, Rectangle region, bool bArrowPlacedAtEnd)
+            : base(identifier) {
+            Update(x1, y1, x2, y2, width, color, region, bArrowPlacedAtEnd);
+        }
+
         /// <summary>
         /// The caller's pen is modified. Its cap, width and color stay set on it after this call.
         /// </summary>

@@ -37,6 +37,18 @@ namespace zalviVo.Drawing
             }
         }
 
+        public FXDrawingLine(string identifier, int x1, int y1, int x2, int y2)
+            : base(identifier)
+        {
+            Update(x1, y1, x2, y2);
+        }
+
+        public FXDrawingLine(string identifier, int x1, int y1, int x2, int y2, Rectangle region)
+            : base(identifier)
+        {
+            Update(x1, y1, x2, y2, region);
+        }
+
         /// <summary>
         /// The caller supplies the pen, so colour and width are not stored on the line.
         /// </summary>

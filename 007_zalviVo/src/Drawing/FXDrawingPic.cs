@@ -38,6 +38,12 @@ namespace zalviVo.Drawing
             }
         }
 
+        public FXDrawingPic(string identifier, FXChart.DrawingTool drawingType, Rectangle imageSize, Rectangle drawingRegion)
+            : base(identifier)
+        {
+            Update(drawingType, imageSize, drawingRegion);
+        }
+
         /// <summary>
         /// A tool outside the four open and settle tools selects no bitmap, so nothing is drawn and
         /// the pen is unused.

@@ -51,6 +51,12 @@ namespace zalviVo.Drawing
         }
 
 
+        public FXDrawingRectangleEX(string identifier, Color color, Point point, Size size)
+            : base(identifier)
+        {
+            Update(point, size, color);
+        }
+
         public override void Draw(Graphics g, Pen p)
         {
             // The brush stays null until Update or UpdateBrush is called, so drawing earlier

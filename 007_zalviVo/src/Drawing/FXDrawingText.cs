@@ -41,6 +41,18 @@ namespace zalviVo.Drawing
 
         public StringFormat TextFormat { get; private set; }
 
+        public FXDrawingText(string identifier, float x, float y, string text, Font textfont, Brush textbrush, StringFormat textformat, Rectangle region)
+            : base(identifier)
+        {
+            Update(x, y, text, textfont, textbrush, textformat, region);
+        }
+
+        public FXDrawingText(string identifier, Rectangle layoutRectangle, string text, float angle, Font textfont, Brush textbrush, StringFormat textformat, Rectangle region)
+            : base(identifier)
+        {
+            Update(layoutRectangle, text, angle, textfont, textbrush, textformat, region);
+        }
+
         /// <summary>
         /// 绘制
         /// </summary>

@@ -19,6 +19,9 @@ namespace zalviVo.Themes
             LIGHT =1,
             DARK= 2,
             DEFAULT = 4,
+            // Names the application's callers use.
+            Light = LIGHT,
+            Lanvibex = DEFAULT,
         }
 
         /// <summary>

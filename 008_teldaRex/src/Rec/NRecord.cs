@@ -664,6 +664,18 @@ namespace teldaRex.Rec
             return this;
         }
         /// <summary>
+        /// Sets the string value of the field with the given tag, or adds such a field when the
+        /// record has none.
+        /// </summary>
+        public NRecord SetStringValueByTag(string tag, string value)
+        {
+            if (ContainsTag(tag))
+                GetFieldByTag(tag).Value = value;
+            else
+                Add(tag, value);
+            return this;
+        }
+        /// <summary>
         /// Adds a field with the given tag and decimal value type value.
         /// </summary>
         /// <param name="tag">A tag for the field.</param>

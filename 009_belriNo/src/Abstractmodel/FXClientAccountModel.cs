@@ -2,6 +2,7 @@ using jaldaNia;
 using System;  
 using System.Runtime;  
 using System.Runtime.CompilerServices;
+using teldaRex.Rec;
 
 
 namespace belriNo.Abstractmodel
@@ -16,6 +17,56 @@ namespace belriNo.Abstractmodel
         /// public class variables   
         /// </summary> 
         public static readonly String OBJECT_NAME = "FXClientAccount";
+
+        /// <summary>The account's ID, which an account update is matched by.</summary>
+        public long? nID { get; set; }
+
+        /// <summary>
+        /// Builds the account figures from a server record whose tags are the property names.
+        /// </summary>
+        protected FXClientAccountModel(NRecord rec)
+        {
+            nID = rec.TryGetLongValueByTag("nID");
+            sObjName = rec.TryGetStringValueByTag("sObjName");
+            sClientCode = rec.TryGetStringValueByTag("sClientCode");
+            dtDate = rec.TryGetTimestampValueByTag("dtDate");
+            numCommission = rec.TryGetDecimalValueByTag("numCommission");
+            numClientCommission = rec.TryGetDecimalValueByTag("numClientCommission");
+            numAgentCommission = rec.TryGetDecimalValueByTag("numAgentCommission");
+            numInterest = rec.TryGetDecimalValueByTag("numInterest");
+            numPL = rec.TryGetDecimalValueByTag("numPL");
+            numFloatingPL = rec.TryGetDecimalValueByTag("numFloatingPL");
+            numBalance = rec.TryGetDecimalValueByTag("numBalance");
+            numPreBalance = rec.TryGetDecimalValueByTag("numPreBalance");
+            numStorageAdjustment = rec.TryGetDecimalValueByTag("numStorageAdjustment");
+            numMarginWithdrawal = rec.TryGetDecimalValueByTag("numMarginWithdrawal");
+            numMarginDeposit = rec.TryGetDecimalValueByTag("numMarginDeposit");
+            numBOE = rec.TryGetDecimalValueByTag("numBOE");
+            numEM = rec.TryGetDecimalValueByTag("numEM");
+            numNM = rec.TryGetDecimalValueByTag("numNM");
+            numDividend = rec.TryGetDecimalValueByTag("numDividend");
+            numPerformanceFees = rec.TryGetDecimalValueByTag("numPerformanceFees");
+            numPremium = rec.TryGetDecimalValueByTag("numPremium");
+            nCalcDecimal = rec.TryGetIntValueByTag("nCalcDecimal");
+            sCurrDesc = rec.TryGetStringValueByTag("sCurrDesc");
+            sFirstName = rec.TryGetStringValueByTag("sFirstName");
+            sLastName = rec.TryGetStringValueByTag("sLastName");
+            sBranchName = rec.TryGetStringValueByTag("sBranchName");
+            numCustodianFee = rec.TryGetDecimalValueByTag("numCustodianFee");
+            numEFP = rec.TryGetDecimalValueByTag("numEFP");
+            numEFPPledge = rec.TryGetDecimalValueByTag("numEFPPledge");
+            numEFPKeep = rec.TryGetDecimalValueByTag("numEFPKeep");
+            numProjectedMargin = rec.TryGetDecimalValueByTag("numProjectedMargin");
+            numLockAmount = rec.TryGetDecimalValueByTag("numLockAmount");
+            numOptPremium = rec.TryGetDecimalValueByTag("numOptPremium");
+            numOptLongFloatingPL = rec.TryGetDecimalValueByTag("numOptLongFloatingPL");
+            numOptShortFloatingPL = rec.TryGetDecimalValueByTag("numOptShortFloatingPL");
+            numOptNM = rec.TryGetDecimalValueByTag("numOptNM");
+            numOptShortBinaryPayout = rec.TryGetDecimalValueByTag("numOptShortBinaryPayout");
+            numOptShortBinaryFloatingPL = rec.TryGetDecimalValueByTag("numOptShortBinaryFloatingPL");
+            numCredit = rec.TryGetDecimalValueByTag("numCredit");
+            numSettlementLimit = rec.TryGetDecimalValueByTag("numSettlementLimit");
+        }
 
         public string sObjName {[MethodImpl(MethodImplOptions.NoInlining)] get;[MethodImpl(MethodImplOptions.NoInlining)] set; }
 		public string sClientCode {[MethodImpl(MethodImplOptions.NoInlining)] get;[MethodImpl(MethodImplOptions.NoInlining)] set; }

@@ -1,10 +1,8 @@
 namespace belriNo.Abstractmodel
 {
-    using iFX.GenMessage.Entity;
-    using iFX.GenMessage.Helper;
-    using iFX.GenMessage.Model.Service;
     using System;
     using System.Runtime.CompilerServices;
+    using teldaRex.Rec;
 
     /// <summary>
     /// เก็บรายละเอียด Order
@@ -22,6 +20,91 @@ namespace belriNo.Abstractmodel
         public const int CONSOLIDATE_ORDER_TYPE_PENDING_OPEN = 5;
         public const int CONSOLIDATE_ORDER_TYPE_PENDING_CLOSE = 6;
         public const int CONSOLIDATE_ORDER_TYPE_SLTP_ORDER = 7;
+
+        public FXConsolidateOrderModel()
+        {
+        }
+
+        /// <summary>
+        /// Builds an order from a server record whose tags are the property names.
+        /// </summary>
+        protected FXConsolidateOrderModel(NRecord rec)
+        {
+            nType = rec.TryGetIntValueByTag("nType") ?? 0;
+            sClientCode = rec.TryGetStringValueByTag("sClientCode");
+            nBranchCode = rec.TryGetIntValueByTag("nBranchCode");
+            sAgentCode = rec.TryGetStringValueByTag("sAgentCode");
+            nOrder = rec.TryGetIntValueByTag("nOrder");
+            nTicket = rec.TryGetIntValueByTag("nTicket");
+            nID = rec.TryGetLongValueByTag("nID");
+            nSettleID = rec.TryGetIntValueByTag("nSettleID");
+            nLimitOpenID = rec.TryGetLongValueByTag("nLimitOpenID");
+            nLimitStopID = rec.TryGetIntValueByTag("nLimitStopID");
+            dtCreate = rec.TryGetTimestampValueByTag("dtCreate");
+            dtCreateTrade = rec.TryGetTimestampValueByTag("dtCreateTrade");
+            dtProcessed = rec.TryGetTimestampValueByTag("dtProcessed");
+            dtProcessedTrade = rec.TryGetTimestampValueByTag("dtProcessedTrade");
+            nOrderType = rec.TryGetIntValueByTag("nOrderType");
+            nOrderStatusType = rec.TryGetIntValueByTag("nOrderStatusType");
+            nMarketCode = rec.TryGetIntValueByTag("nMarketCode");
+            nSide = rec.TryGetIntValueByTag("nSide");
+            nUnitContractSize = rec.TryGetIntValueByTag("nUnitContractSize");
+            nSize = rec.TryGetDecimalValueByTag("nSize");
+            nOrgOrderSize = rec.TryGetDecimalValueByTag("nOrgOrderSize");
+            nOutstandingSize = rec.TryGetDecimalValueByTag("nOutstandingSize");
+            nFilledSize = rec.TryGetDecimalValueByTag("nFilledSize");
+            nRemainSize = rec.TryGetDecimalValueByTag("nRemainSize");
+            numPrice = rec.TryGetDecimalValueByTag("numPrice");
+            numLimitPrice = rec.TryGetDecimalValueByTag("numLimitPrice");
+            numStopPrice = rec.TryGetDecimalValueByTag("numStopPrice");
+            numTakeProfit = rec.TryGetDecimalValueByTag("numTakeProfit");
+            numStopLoss = rec.TryGetDecimalValueByTag("numStopLoss");
+            numMarketPrice = rec.TryGetDecimalValueByTag("numMarketPrice");
+            numInterest = rec.TryGetDecimalValueByTag("numInterest");
+            numCommission = rec.TryGetDecimalValueByTag("numCommission");
+            numFloatingPL = rec.TryGetDecimalValueByTag("numFloatingPL");
+            numPL = rec.TryGetDecimalValueByTag("numPL");
+            numOrderPL = rec.TryGetDecimalValueByTag("numOrderPL");
+            sProductName = rec.TryGetStringValueByTag("sProductName");
+            nDecimal = rec.TryGetIntValueByTag("nDecimal");
+            nOpenOrder = rec.TryGetIntValueByTag("nOpenOrder");
+            dtOpenProcessed = rec.TryGetTimestampValueByTag("dtOpenProcessed");
+            dtOpenProcessedTrade = rec.TryGetTimestampValueByTag("dtOpenProcessedTrade");
+            numOpenPrice = rec.TryGetDecimalValueByTag("numOpenPrice");
+            nOpenSize = rec.TryGetDecimalValueByTag("nOpenSize");
+            numDayMarginMBP = rec.TryGetDecimalValueByTag("numDayMarginMBP");
+            numDayHedgeMarginMBP = rec.TryGetDecimalValueByTag("numDayHedgeMarginMBP");
+            nInvestID = rec.TryGetIntValueByTag("nInvestID");
+            sPeriodDuration = rec.TryGetStringValueByTag("sPeriodDuration");
+            numInvest = rec.TryGetDecimalValueByTag("numInvest");
+            nInvestSeq = rec.TryGetIntValueByTag("nInvestSeq");
+            dtOptionExpiry = rec.TryGetTimestampValueByTag("dtOptionExpiry");
+            numHiTrigger = rec.TryGetDecimalValueByTag("numHiTrigger");
+            numLoTrigger = rec.TryGetDecimalValueByTag("numLoTrigger");
+            numPayoutRate = rec.TryGetDecimalValueByTag("numPayoutRate");
+            nOptionStatusType = rec.TryGetIntValueByTag("nOptionStatusType");
+            numPayout = rec.TryGetDecimalValueByTag("numPayout");
+            bRenewable = rec.TryGetBooleanValueByTag("bRenewable");
+            nOptionType = rec.TryGetIntValueByTag("nOptionType");
+            nStructID = rec.TryGetIntValueByTag("nStructID");
+            nReturnRateDecimal = rec.TryGetIntValueByTag("nReturnRateDecimal");
+            dtOptionHit = rec.TryGetTimestampValueByTag("dtOptionHit");
+            numOptionHitPrice = rec.TryGetDecimalValueByTag("numOptionHitPrice");
+            nStrategy = rec.TryGetIntValueByTag("nStrategy");
+            nTimeSpanSecond = rec.TryGetIntValueByTag("nTimeSpanSecond");
+            numStrikePrice = rec.TryGetDecimalValueByTag("numStrikePrice");
+            numExpirePrice = rec.TryGetDecimalValueByTag("numExpirePrice");
+            numOptPremiumOpen = rec.TryGetDecimalValueByTag("numOptPremiumOpen");
+            nPeriodDuration = rec.TryGetIntValueByTag("nPeriodDuration");
+            nPeriod = rec.TryGetIntValueByTag("nPeriod");
+            sDurationType = rec.TryGetStringValueByTag("sDurationType");
+            nDeliveryType = rec.TryGetIntValueByTag("nDeliveryType");
+            numOptPremium = rec.TryGetDecimalValueByTag("numOptPremium");
+            sReference = rec.TryGetStringValueByTag("sReference");
+            sRemark = rec.TryGetStringValueByTag("sRemark");
+            nSourceType = rec.TryGetIntValueByTag("nSourceType");
+            nOptionSettleType = rec.TryGetIntValueByTag("nOptionSettleType");
+        }
         /// <summary>
         /// Object name ex. DLFX1
         /// </summary>
@@ -69,6 +152,45 @@ namespace belriNo.Abstractmodel
         }
         private int? _nBranchCode;
         private string _sClientCode;
+        private string _sAgentCode;
+        private int? _nOrder;
+        private int? _nTicket;
+        private long? _nID;
+        private int? _nSettleID;
+        private long? _nLimitOpenID;
+        private int? _nLimitStopID;
+        private DateTime? _dtCreate;
+        private DateTime? _dtCreateTrade;
+        private DateTime? _dtProcessed;
+        private DateTime? _dtProcessedTrade;
+        private int? _nOrderType;
+        private int? _nOrderStatusType;
+        private int? _nMarketCode;
+        private int? _nSide;
+        private int? _nUnitContractSize;
+        private decimal? _nSize;
+        private decimal? _nOrgOrderSize;
+        private decimal? _nOutstandingSize;
+        private decimal? _nFilledSize;
+        private decimal? _nRemainSize;
+        private decimal? _numPrice;
+        private decimal? _numLimitPrice;
+        private decimal? _numStopPrice;
+        private decimal? _numTakeProfit;
+        private decimal? _numStopLoss;
+        private decimal? _numMarketPrice;
+        private decimal? _numInterest;
+        private decimal? _numCommission;
+        private decimal? _numFloatingPL;
+        private decimal? _numPL;
+        private decimal? _numOrderPL;
+        private string _sProductName;
+        private int? _nDecimal;
+        private int? _nOpenOrder;
+        private DateTime? _dtOpenProcessed;
+        private DateTime? _dtOpenProcessedTrade;
+        private decimal? _numOpenPrice;
+        private decimal? _nOpenSize;
         /// <summary>
         /// รหัส Agent
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using teldaRex.Rec;
 
 namespace belriNo.Abstractmodel
 {
@@ -13,6 +14,57 @@ namespace belriNo.Abstractmodel
         /// </summary>
         public const int OPEN = 0;
         public const int CLOSE = 1;
+
+        public FXLimitOrderModel()
+        {
+        }
+
+        /// <summary>
+        /// Builds a limit order from a server record whose tags are the property names.
+        /// </summary>
+        protected FXLimitOrderModel(NRecord rec)
+        {
+            sObjName = rec.TryGetStringValueByTag("sObjName");
+            nType = rec.TryGetIntValueByTag("nType");
+            nLimitOpenID = rec.TryGetLongValueByTag("nLimitOpenID");
+            nID = rec.TryGetLongValueByTag("nID");
+            nOrder = rec.TryGetIntValueByTag("nOrder");
+            nTicket = rec.TryGetIntValueByTag("nTicket");
+            sClientCode = rec.TryGetStringValueByTag("sClientCode");
+            nMarketCode = rec.TryGetIntValueByTag("nMarketCode");
+            nSide = rec.TryGetIntValueByTag("nSide");
+            numSize = rec.TryGetDecimalValueByTag("numSize");
+            nOrderType = rec.TryGetIntValueByTag("nOrderType");
+            numLimitPrice = rec.TryGetDecimalValueByTag("numLimitPrice");
+            numStopPrice = rec.TryGetDecimalValueByTag("numStopPrice");
+            dtLimitReached = rec.TryGetTimestampValueByTag("dtLimitReached");
+            dtLimitReachedTrade = rec.TryGetTimestampValueByTag("dtLimitReachedTrade");
+            dtCreate = rec.TryGetTimestampValueByTag("dtCreate");
+            dtCreateTrade = rec.TryGetTimestampValueByTag("dtCreateTrade");
+            dtOutstanding = rec.TryGetTimestampValueByTag("dtOutstanding");
+            dtOutstandingTrade = rec.TryGetTimestampValueByTag("dtOutstandingTrade");
+            numStopLoss = rec.TryGetDecimalValueByTag("numStopLoss");
+            numTakeProfit = rec.TryGetDecimalValueByTag("numTakeProfit");
+            nOrderStatusType = rec.TryGetIntValueByTag("nOrderStatusType");
+            numUpperBarrier = rec.TryGetDecimalValueByTag("numUpperBarrier");
+            numLowerBarrier = rec.TryGetDecimalValueByTag("numLowerBarrier");
+            dtActivated = rec.TryGetTimestampValueByTag("dtActivated");
+            sProductName = rec.TryGetStringValueByTag("sProductName");
+            nLimitStopID = rec.TryGetIntValueByTag("nLimitStopID");
+            nSettleID = rec.TryGetIntValueByTag("nSettleID");
+            nOrderSettleStatusType = rec.TryGetIntValueByTag("nOrderSettleStatusType");
+            nOrderSettleType = rec.TryGetIntValueByTag("nOrderSettleType");
+            dtExecute = rec.TryGetTimestampValueByTag("dtExecute");
+            dtExecuteTrade = rec.TryGetTimestampValueByTag("dtExecuteTrade");
+            nOpenSide = rec.TryGetIntValueByTag("nOpenSide");
+            nSettleSide = rec.TryGetIntValueByTag("nSettleSide");
+            nDecimal = rec.TryGetIntValueByTag("nDecimal");
+            numPrice = rec.TryGetDecimalValueByTag("numPrice");
+            nOrderSize = rec.TryGetDecimalValueByTag("nOrderSize");
+            sAgentCode = rec.TryGetStringValueByTag("sAgentCode");
+            nAgentGroupType = rec.TryGetIntValueByTag("nAgentGroupType");
+            nChangeID = rec.TryGetIntValueByTag("nChangeID");
+        }
         /// <summary>
         /// This starts as an empty string rather than null, so GetObjName never returns null unless
         /// the setter stores null.

@@ -134,5 +134,7 @@ namespace belriNo.Abstractmodel
         public string sOTPSecret { get => sOTPSecret_; set => sOTPSecret_ = value; }
 
         public int? nErrorLoginType { get => nErrorLoginType_; set => nErrorLoginType_ = value; }
+
+        public string sSystemType { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using teldaRex.Rec;
 
 namespace belriNo.Abstractmodel
 {
@@ -558,6 +559,75 @@ namespace belriNo.Abstractmodel
         public FXOrderModel()
         {
             setObjName(this);
+        }
+
+        /// <summary>
+        /// Builds an order from a server record whose tags are the property names. The open-side
+        /// values go first, since FXOrderOpen maps them onto nSide, nOrder, numPrice and
+        /// dtCreateTrade, which the record then sets by their own tags.
+        /// </summary>
+        protected FXOrderModel(NRecord rec) : this()
+        {
+            nOpenSide = rec.TryGetIntValueByTag("nOpenSide");
+            nOpenOrder = rec.TryGetIntValueByTag("nOpenOrder");
+            numOpenPrice = rec.TryGetDecimalValueByTag("numOpenPrice");
+            dtOpenTrade = rec.TryGetTimestampValueByTag("dtOpenTrade");
+            nType = rec.TryGetIntValueByTag("nType");
+            nOrder = rec.TryGetIntValueByTag("nOrder");
+            nTicket = rec.TryGetIntValueByTag("nTicket");
+            dtCreate = rec.TryGetTimestampValueByTag("dtCreate");
+            dtCreateTrade = rec.TryGetTimestampValueByTag("dtCreateTrade");
+            dtOutstanding = rec.TryGetTimestampValueByTag("dtOutstanding");
+            dtOutstandingTrade = rec.TryGetTimestampValueByTag("dtOutstandingTrade");
+            sClientCode = rec.TryGetStringValueByTag("sClientCode");
+            nMarketCode = rec.TryGetIntValueByTag("nMarketCode");
+            nSide = rec.TryGetIntValueByTag("nSide");
+            numSize = rec.TryGetDecimalValueByTag("numSize");
+            numPrice = rec.TryGetDecimalValueByTag("numPrice");
+            numPreRequotePrice = rec.TryGetDecimalValueByTag("numPreRequotePrice");
+            nOrderType = rec.TryGetIntValueByTag("nOrderType");
+            nOrderStatusType = rec.TryGetIntValueByTag("nOrderStatusType");
+            nID = rec.TryGetLongValueByTag("nID");
+            nUnitContractSize = rec.TryGetIntValueByTag("nUnitContractSize");
+            numOutstandingSize = rec.TryGetDecimalValueByTag("numOutstandingSize");
+            sAgentCode = rec.TryGetStringValueByTag("sAgentCode");
+            nAgentGroupType = rec.TryGetIntValueByTag("nAgentGroupType");
+            numDayMarginMBP = rec.TryGetDecimalValueByTag("numDayMarginMBP");
+            numDayHedgeMarginMBP = rec.TryGetDecimalValueByTag("numDayHedgeMarginMBP");
+            numFloatingPL = rec.TryGetDecimalValueByTag("numFloatingPL");
+            numInterest = rec.TryGetDecimalValueByTag("numInterest");
+            sProductName = rec.TryGetStringValueByTag("sProductName");
+            nDecimal = rec.TryGetIntValueByTag("nDecimal");
+            numPremium = rec.TryGetDecimalValueByTag("numPremium");
+            nOptionExpiryType = rec.TryGetIntValueByTag("nOptionExpiryType");
+            dtOptionExpiry = rec.TryGetTimestampValueByTag("dtOptionExpiry");
+            numPayoutRate = rec.TryGetDecimalValueByTag("numPayoutRate");
+            numStrikeLevel = rec.TryGetDecimalValueByTag("numStrikeLevel");
+            numSpotPrice = rec.TryGetDecimalValueByTag("numSpotPrice");
+            sExpiryDesc = rec.TryGetStringValueByTag("sExpiryDesc");
+            nOptionStatusType = rec.TryGetIntValueByTag("nOptionStatusType");
+            nOptionType = rec.TryGetIntValueByTag("nOptionType");
+            nSettleID = rec.TryGetIntValueByTag("nSettleID");
+            nOrderSettleType = rec.TryGetIntValueByTag("nOrderSettleType");
+            nOrderSettleStatusType = rec.TryGetIntValueByTag("nOrderSettleStatusType");
+            nSettleSide = rec.TryGetIntValueByTag("nSettleSide");
+            dtExecute = rec.TryGetTimestampValueByTag("dtExecute");
+            dtExecuteTrade = rec.TryGetTimestampValueByTag("dtExecuteTrade");
+            numPL = rec.TryGetDecimalValueByTag("numPL");
+            numCommission = rec.TryGetDecimalValueByTag("numCommission");
+            nSourceType = rec.TryGetIntValueByTag("nSourceType");
+            sRefID = rec.TryGetStringValueByTag("sRefID");
+            numOrgSize = rec.TryGetDecimalValueByTag("numOrgSize");
+        }
+
+        /// <summary>
+        /// Stores the OBJECT_NAME of the model's class (FXOrderOpen, FXOrderSettle ...) as its
+        /// sObjName; a class without one leaves it null.
+        /// </summary>
+        private static void setObjName(FXOrderModel model)
+        {
+            var field = model.GetType().GetField("OBJECT_NAME", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+            model.sObjName = field != null ? (string)field.GetValue(null) : null;
         }
     }
 

@@ -19,6 +19,9 @@ namespace pelraTro.Data
         {
             RESULT_DOUBLE,
             RESULT_RANGE,
+
+            // Other names callers use for the plain value sets.
+            StudyResult0 = RESULT_DOUBLE, Foundation = RESULT_DOUBLE, BOL_MIDDLE_BAND = RESULT_DOUBLE,
         }
 
         /// We specify whether to display legend or not.
@@ -94,6 +97,22 @@ namespace pelraTro.Data
             FXChartConst.FXChartType chartType,
             string legendTitle)
             : this(identifier, null, color, chartType, legendTitle)
+        {
+        }
+
+        /// <summary>
+        /// A null result set drawn as chartType, with an empty legend title.
+        /// </summary>
+        public FXTAStudyResult(string identifier, Color color, FXChartConst.FXChartType chartType)
+            : this(identifier, null, color, chartType, "")
+        {
+        }
+
+        /// <summary>
+        /// A result set drawn as the default line, with an empty legend title.
+        /// </summary>
+        public FXTAStudyResult(string identifier, List<double?> resultSet, Color color)
+            : this(identifier, resultSet, color, default(FXChartConst.FXChartType), "")
         {
         }
 

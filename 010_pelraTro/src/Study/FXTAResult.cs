@@ -34,9 +34,9 @@ namespace pelraTro.Study {
 		/// An index of -1 shifts every set of the chosen kind; any other index shifts just that
 		/// one.
 		/// </summary>
-		public void Shift(FXTAStudyResult.FXTAResultType type, int resultSetIndex, int shift, double? nullData)
+		public void Shift(FXTAStudyResult.FXTAResultType type, int resultSetIndex, int shift, double? nullData = null)
 		{
-			if (type == FXTAStudyResult.FXTAResultType.RESULT) {
+			if (type == FXTAStudyResult.FXTAResultType.RESULT_DOUBLE) {
 				if (resultSetIndex == -1) {
 					foreach (List<double?> listData in resultSets) {
 						Shift (listData, shift, nullData);

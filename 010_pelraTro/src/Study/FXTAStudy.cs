@@ -6,7 +6,6 @@ using zalviVo.Drawing;
 using System.Drawing;
 using zalviVo.ChartSeries;
 using pelraTro.Data;
-using pelraTro.Study.Custom;
 using System.Linq;
 
 
@@ -27,13 +26,20 @@ namespace pelraTro.Study
             LOW,
             MEDIAN,
             TYPICAL,
-            WEIGHTED
+            WEIGHTED,
+
+            // Other names callers use for the same prices.
+            Close = CLOSE, CS_PRICE_CLOSE = CLOSE, Open = OPEN, High = HIGH, Low = LOW,
+            HL2 = MEDIAN, HLC3 = TYPICAL, CS_PRICE_TYPICAL = TYPICAL, WeightedClose = WEIGHTED
         }
 
         public enum StudyMovingAverageMethod
         {
             SMA,
-            EMA
+            EMA,
+
+            // Other names callers use for the same methods.
+            SIMPLE = SMA, Simple = SMA, EXPONENTIAL = EMA
         }
 
         protected readonly Object m_lock;
@@ -81,9 +87,6 @@ public FXTAStudy(FXChart chart)
         {
             m_lock = new Object();
             decimalFormat = "";
-            // This call runs before GetShortName, so any setup it does is in place before the
-            // abstract members are first used.
-            LuSkFlcCmJsnHW09Hg(this);
             nUniversalChartID = FXTAChartManager.GetNextUniversalChartID();
             // The "%%"-wrapped universal chart ID makes each instance's series identifier unique,
             // even when several studies share a short name. The extra-panel constructor uses the
@@ -102,7 +105,6 @@ public FXTAStudy(zalviVo.ChartDetail.FXChartDetail chartDetail) //Extra Panel
         {
             m_lock = new Object();
             decimalFormat = "";
-            LuSkFlcCmJsnHW09Hg(this);
             Identifier = GetShortName();
             ListResult = new List<FXTAStudyResult>();
             // This constructor never creates ListLegend. UpdateWithChartDetail reads
@@ -118,7 +120,6 @@ public FXTAStudy()
         {
             m_lock = new Object();
             decimalFormat = "";
-            LuSkFlcCmJsnHW09Hg(this);
             nUniversalChartID = FXTAChartManager.GetNextUniversalChartID();
             Identifier = GetShortName() + "%%" + nUniversalChartID + "%%";
             ListResult = new List<FXTAStudyResult>();
@@ -239,7 +240,7 @@ public void UpdateSeries()
                 // refreshed for each result either way.
                 if (RawDataShiftLeft != null)
                 {
-                    if (fxtaObj.resultType == FXTAStudyResult.FXTAResultType.RESULT_SINGLE)
+                    if (fxtaObj.resultType == FXTAStudyResult.FXTAResultType.RESULT_DOUBLE)
                     {
                         // Pads the result with nulls until it is as long as RawDataShiftLeft,
                         // because the series binds x values from RawDataShiftLeft and y values
@@ -396,7 +397,7 @@ public string GetParameterString()
                 for (int i = 0; i < m_param.Length; i++)
                 {
                     FXTAParameter parameter = m_param[i];
-                    if (parameter.GetValueType() == FXTAParameter.ValueType.INT)
+                    if (parameter.GetValueType() == FXTAParameter.ValueType.INTERVAL)
                     {
                         param += parameter.GetInterval() + ",";
                     }
@@ -445,7 +446,7 @@ public String GetLegendTitle()
                         sb.Append(parameter.GetFactor());
                         sb.Append(",");
                     }
-                    else if (parameter.GetValueType() == FXTAParameter.ValueType.INT)
+                    else if (parameter.GetValueType() == FXTAParameter.ValueType.INTERVAL)
                     {
                         sb.Append(parameter.GetInterval());
                         sb.Append(",");

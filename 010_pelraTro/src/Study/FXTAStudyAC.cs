@@ -9,7 +9,6 @@ using zalviVo.ChartDetail;
 using zalviVo.ChartSeries;
 
 using pelraTro.Data;
-using pelraTro.Settings;
 
 namespace pelraTro.Study
 {
@@ -19,6 +18,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyAC : FXTAStudy
     {
+        public FXTAStudyAC(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval1;
         private int Interval2;
         private Color Color;

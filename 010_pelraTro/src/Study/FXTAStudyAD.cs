@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 
 using zalviVo;
 using zalviVo.ChartDetail;
-using zalviVo.ChartMainPanel;
 
 using pelraTro.Data;
 

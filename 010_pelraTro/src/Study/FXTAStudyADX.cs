@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Linq;
 using zalviVo;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 using pelraTro.Data;
 using pelraTro.Util;
 using zalviVo.ChartSeries;
@@ -14,6 +14,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyADX : FXTAStudy
     {
+        public FXTAStudyADX(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval;
         private FXTAStudyResult m_resultSet2 = null;
         private FXTAStudyResult m_resultSet3 = null;

@@ -12,6 +12,10 @@ namespace pelraTro.Study
     // ATR
     public class FXTAStudyATR : FXTAStudy
     {
+        public FXTAStudyATR(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval = 0;
         private Color Color { get; set; }
 

@@ -17,6 +17,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyAlligator : FXTAStudy
     {
+        public FXTAStudyAlligator(zalviVo.FXChart chart) : base(chart)
+        {
+        }
+
         private int JawInterval;    // Jawの期間
         private int JawShift;
         private int TeethInterval;  // Teethの期間
@@ -287,16 +291,16 @@ namespace pelraTro.Study
                     // Each average is computed over the whole dataset regardless of startIdx, so
                     // the shifted values can read earlier bars; the caller trims to startIdx
                     // afterwards.
-                    valueArray = FXTAStudyEMA.Compute(dataset, jawInterval, 0, -1, calcPrice: calcPrice).resultSets[0];
-                    teethValueArray = FXTAStudyEMA.Compute(dataset, teethInterval, 0, -1, calcPrice: calcPrice).resultSets[0];
-                    lipsValueArray = FXTAStudyEMA.Compute(dataset, lipsInterval, 0, -1, calcPrice: calcPrice).resultSets[0];
+                    valueArray = FXTAStudyEMA.Compute(dataset, jawInterval, 0, -1, applied_price: calcPrice).resultSets[0];
+                    teethValueArray = FXTAStudyEMA.Compute(dataset, teethInterval, 0, -1, applied_price: calcPrice).resultSets[0];
+                    lipsValueArray = FXTAStudyEMA.Compute(dataset, lipsInterval, 0, -1, applied_price: calcPrice).resultSets[0];
                     break;
                 case StudyMovingAverageMethod.SMA:
                 // Any method other than EMA falls back to a simple moving average.
                 default:
-                    valueArray = FXTAStudySMA.Compute(dataset, jawInterval, calcPrice: calcPrice).resultSets[0];
-                    teethValueArray = FXTAStudySMA.Compute(dataset, teethInterval, calcPrice: calcPrice).resultSets[0];
-                    lipsValueArray = FXTAStudySMA.Compute(dataset, lipsInterval, calcPrice: calcPrice).resultSets[0];
+                    valueArray = FXTAStudySMA.Compute(dataset, jawInterval, calcPrice, 0).resultSets[0];
+                    teethValueArray = FXTAStudySMA.Compute(dataset, teethInterval, calcPrice, 0).resultSets[0];
+                    lipsValueArray = FXTAStudySMA.Compute(dataset, lipsInterval, calcPrice, 0).resultSets[0];
                     break;
             }
             

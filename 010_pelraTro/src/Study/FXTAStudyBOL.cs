@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using static zalviVo.FXChartConst;
-using static pelraTro.FXTAStudy;
 
 namespace pelraTro.Study
 {
@@ -16,6 +15,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyBOL : FXTAStudy
     {
+        public FXTAStudyBOL(FXChart chart) : base(chart)
+        {
+        }
+
         /// <summary>
         /// <para>This is Result Set for upper bollinger lane.</para>
         /// </summary>
@@ -246,7 +249,7 @@ namespace pelraTro.Study
         /// startIdx; both bands are always recomputed over the whole dataset. An empty dataset
         /// gives null, which the instance Compute treats as "nothing to update".
         /// </summary>
-        public static FXTAResult Compute(List<FXChartData> dataset, int interval, float factor, int startIdx, StudyCalculationPrice appliedPrice = StudyCalculationPrice.CLOSE)
+        public static FXTAResult Compute(List<FXChartData> dataset, int interval, float factor, int startIdx = 0, StudyCalculationPrice appliedPrice = StudyCalculationPrice.CLOSE)
         {
             int length = dataset.Count;
             if (length == 0)
@@ -266,7 +269,7 @@ namespace pelraTro.Study
             SMAResult = FXTAStudySMA.Compute(dataset, interval, appliedPrice, startIdx).resultSets[0];
 
             double data, dataAverage, stdDev, r1, r2;
-            List<double?> averages = Helper.ComputeSMA(dataset, interval);
+            List<double?> averages = Helper.ComputeSMA(dataset, interval, appliedPrice);
             // Each averages[j] is used as the mean of the window dataset[j] .. dataset[j +
             // interval - 1]. The band for that window is stored at the window's last bar. For
             // example, with interval 10, j = 0 writes index 9.

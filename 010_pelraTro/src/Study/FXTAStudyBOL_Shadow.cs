@@ -6,7 +6,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using zalviVo;
 using zalviVo.ChartDetail;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 
 using pelraTro.Data;
 using pelraTro.Study;
@@ -20,6 +20,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyBOL_Shadow : FXTAStudyBOL
     {
+        public FXTAStudyBOL_Shadow(FXChart chart) : base(chart)
+        {
+        }
+
         /// <summary>
         /// Store the result for the 4th line of the Bollinger Bands.
         /// </summary>

@@ -6,11 +6,15 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using zalviVo;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 
 namespace pelraTro.Study {
 	/// Indicator: Bear Power
 	public class FXTAStudyBearPower : FXTAStudy {
+		public FXTAStudyBearPower(FXChart chart) : base(chart)
+		{
+		}
+
 		private int Interval;
 		private Color Color;
 

@@ -7,11 +7,14 @@ using System.Drawing;
 
 using zalviVo;
 using pelraTro.Data;
-using pelraTro.Element;
 using zalviVo.ChartSeries;
 
 namespace pelraTro.Study {
     public class FXTAStudyBullPower : FXTAStudy {
+        public FXTAStudyBullPower(FXChart chart) : base(chart)
+        {
+        }
+
         private int _Interval;
         private Color Color;
 

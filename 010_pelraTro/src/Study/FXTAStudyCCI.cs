@@ -14,6 +14,10 @@ namespace pelraTro.Study
 	/// </summary>
 	public class FXTAStudyCCI : FXTAStudy
 	{
+		public FXTAStudyCCI(FXChart chart) : base(chart)
+		{
+		}
+
 		private Color Color { get; set; }
 
 		private int Interval;
@@ -260,7 +264,7 @@ namespace pelraTro.Study
 			return (result);
 		}
 		
-		public static FXTAResult Compute(List<FXChartData> dataset, int interval, float constant, int startIdx,
+		public static FXTAResult Compute(List<FXChartData> dataset, int interval, float constant, int startIdx = 0,
 		                                 StudyCalculationPrice appliedPrice = StudyCalculationPrice.TYPICAL)
 		{
 			int size = dataset.Count;

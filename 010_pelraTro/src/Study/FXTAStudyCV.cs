@@ -9,6 +9,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyCV : FXTAStudy
     {
+        public FXTAStudyCV(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval;
         private Color Color;
 

@@ -6,9 +6,7 @@ using System.Drawing;
 using pelraTro.Data;
 using zalviVo;
 using zalviVo.ChartDetail;
-using zalviVo.Util;
-using zalviVo.FXChartConst;
-using pelraTro.Study.ExtraPainter;
+using static zalviVo.FXChartConst;
 using pelraTro.Util;
 
 namespace pelraTro.Study
@@ -69,6 +67,23 @@ namespace pelraTro.Study
             set;
         }
         public bool bShowInExtraPanel;
+
+        /// <summary>
+        /// The custom indicator of an algo-trade program, drawn by the control that hosts it. The
+        /// levels start with the FXStripLine defaults.
+        /// </summary>
+        public FXTAStudyCustom(IFXTAStudyExecutor executor) : base()
+        {
+            this.executor = executor;
+            m_resultSetList = new List<List<double?>>();
+            stripLines = new List<StripLine>();
+            m_emptyValueList = new List<double?>();
+            m_beginValueList = new List<int?>();
+            m_shiftValueList = new List<int?>();
+            latestStripStyle = FXStripLine.DEFAULT_LINE_STYLE;
+            nLatestBorderWidth = FXStripLine.DEFAULT_BORDER_WIDTH;
+            latestStripColor = FXStripLine.DEFAULT_BORDER_COLOR;
+        }
 
         /// <summary>
         /// To assign a chart object to this indicator
@@ -900,5 +915,65 @@ namespace pelraTro.Study
         {
             return this.nDecimalPlacesAdjustment;
         }
+
+        #region names the algo-trade functions use
+        // The property ids of IndicatorSetInteger/Double/String: 0 digits, 2 level count,
+        // 3 level colour, 4 level style, 5 level width, 6/7 minimum/maximum, 9 short name,
+        // 10 level text.
+
+        public bool HideIndicator
+        {
+            get { return bHideTestIndicators; }
+            set { bHideTestIndicators = value; }
+        }
+
+        public string Text
+        {
+            get { return GetShortName(); }
+            set { SetShortName(value); }
+        }
+
+        public int DecimalPrecision
+        {
+            get { return nDecimalPlacesAdjustment; }
+            set { UpdateIndicatorDigits(value); }
+        }
+
+        public void SetStudyBufferSize(int nSize) { SetIndicatorBufferSize(nSize); }
+
+        public void SetStudyIndexEmptyValue(int index, double value) { SetIndexEmptyValue(index, value); }
+
+        public void SetStudyIndexLabel(int index, string text) { SetIndexLabel(index, text); }
+
+        public void UpdateStudyIndexDrawBegin(int index, int begin) { SetIndexDrawBegin(index, begin); }
+
+        public void UpdateStudyIndexShift(int index, int shift) { SetIndexShift(index, shift); }
+
+        public void SetIndexMinMax(int index, double value) { UpdateHorizontalLevelValue(index, value); }
+
+        public void SetMinimum(double value) { UpdateMinCustomYAxis(value); }
+
+        public void SetMaximum(double value) { UpdateMaxCustomYAxis(value); }
+
+        public void SetDigits(int nDigits) { UpdateIndicatorDigits(nDigits); }
+
+        public void SetLabel(string sShortName) { SetShortName(sShortName); }
+
+        public void UpdateAttribute(int nTotalLevels) { AddHorizontalLevels(nTotalLevels); }
+
+        public void UpdateAttribute(int index, int nNewColorCode) { UpdateHorizontalLevelColor(index, nNewColorCode); }
+
+        public void SetColor(int nNewColorCode) { UpdateHorizontalLevelColor(nNewColorCode); }
+
+        public void SetLineStyle(ChartDashStyle lineStyle) { UpdateHorizontalLevelStyle(lineStyle); }
+
+        public void UpdateLineStyle(int index, ChartDashStyle lineStyle) { UpdateHorizontalLevelStyle(index, lineStyle); }
+
+        public void UpdateLineOpacity(int nBorderWidth) { UpdateHorizontalLevelWidth(nBorderWidth); }
+
+        public void UpdateLineOpacity(int index, int nBorderWidth) { UpdateHorizontalLevelWidth(index, nBorderWidth); }
+
+        public void SetLineString(int index, string sNewVal) { UpdateHorizontalLevelText(index, sNewVal); }
+        #endregion
     }
 }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 
 using zalviVo;
-using zalviVo.Spec.Axis;
 using IntArray = System.Collections.Generic.List<System.Int32>;
 using DoubleArray = System.Collections.Generic.List<System.Nullable<double>>;
 using pelraTro.Data;
@@ -14,6 +13,10 @@ namespace pelraTro.Study
 	/// <summary>Detrended Price Oscillator</summary>
 	public class FXTAStudyDPO : FXTAStudy
 	{
+		public FXTAStudyDPO(FXChart chart) : base(chart)
+		{
+		}
+
 		#region Parameter
 		private int Interval;
 		private Color Color;

@@ -4,12 +4,16 @@ using System.Linq;
 using System.Drawing;
 using pelraTro.Data;
 using zalviVo.ChartSeries;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 
 namespace pelraTro.Study
 {
     public class FXTAStudyDeMarker : FXTAStudy
     {
+        public FXTAStudyDeMarker(zalviVo.FXChart chart) : base(chart)
+        {
+        }
+
         private Int32 Interval;
         private Color Color;
 
@@ -150,7 +154,7 @@ namespace pelraTro.Study
         }
 
         // high-low areas
-        public static FXTAResult Compute(List<zalviVo.FXChartData> dataset, int interval, int startIdx, FXTAStudy.StudyMovingAverageMethod MAMethod = FXTAStudy.StudyMovingAverageMethod.SMA)
+        public static FXTAResult Compute(List<zalviVo.FXChartData> dataset, int interval, int startIdx = 0, FXTAStudy.StudyMovingAverageMethod MAMethod = FXTAStudy.StudyMovingAverageMethod.SMA)
         {
             // Empty data yields null; Compute(int) then leaves the previous result untouched.
             int datasetSize = dataset.Count;

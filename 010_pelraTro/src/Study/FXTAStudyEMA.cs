@@ -10,6 +10,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyEMA : FXTAStudy
     {
+        public FXTAStudyEMA(FXChart chart) : base(chart)
+        {
+        }
+
         private static readonly int m_interval = 10;
 
         private int Interval;

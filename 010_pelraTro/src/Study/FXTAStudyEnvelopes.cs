@@ -11,6 +11,10 @@ namespace pelraTro.Study
 
 	public class FXTAStudyEnvelopes : FXTAStudy
 	{
+		public FXTAStudyEnvelopes(zalviVo.FXChart chart) : base(chart)
+		{
+		}
+
 		private FXTAStudyResult m_resultSet2;
 
 		private int Interval1;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 using pelraTro.Data;
 using zalviVo;
 
@@ -13,6 +13,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyFSTO : FXTAStudy
     {
+        public FXTAStudyFSTO(FXChart chart) : base(chart)
+        {
+        }
+
         private int IntervalK;
         private int IntervalD;
 

@@ -4,17 +4,18 @@ using System.Linq;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms.DataVisualization.Charting;
-using pelraTro.ChartDetail;
-using pelraTro.Common;
 using pelraTro.Data;
 using zalviVo;
 using zalviVo.ChartDetail;
-using pelraTro.UI;
 
 namespace pelraTro.Study
 {
     public class FXTAStudyFractals : FXTAStudy
     {
+        public FXTAStudyFractals(FXChart chart) : base(chart)
+        {
+        }
+
         private FXTAStudyResult m_resultSet2;
         private Color UpColor { get; set; }
         private Color DownColor { get; set; }
@@ -167,7 +168,7 @@ namespace pelraTro.Study
         /// second, with null at every bar that is not a fractal. An empty dataset gives null rather
         /// than empty lists. startIdx is not used here; every bar is recomputed.
         /// </summary>
-        public static FXTAResult Compute(List<FXChartData> dataset, int startIdx)
+        public static FXTAResult Compute(List<FXChartData> dataset, int startIdx = 0)
         {
             int size = dataset.Count;
 

@@ -14,6 +14,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyIKH : FXTAStudy
     {
+        public FXTAStudyIKH(FXChart chart) : base(chart)
+        {
+        }
+
         private pelraTro.Data.FXTAStudyResult m_resultSet2;
         private pelraTro.Data.FXTAStudyResult m_resultSet3;
         private pelraTro.Data.FXTAStudyResult m_resultSet4;
@@ -262,7 +266,7 @@ namespace pelraTro.Study
         /// these bars: tenkan at 9, kijun at 26, span A at 52 and span B at 78. Chikou is null for
         /// the last 26 bars.
         /// </summary>
-        public static FXTAResult Compute(List<FXChartData> dataset, int interval1, int interval2, int interval3, int startIdx)
+        public static FXTAResult Compute(List<FXChartData> dataset, int interval1, int interval2, int interval3, int startIdx = 0)
         {
             int size = dataset.Count;
             if (size == 0) return null;

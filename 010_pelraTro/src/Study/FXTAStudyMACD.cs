@@ -1,5 +1,4 @@
 using zalviVo.ChartDetail;
-using zalviVo.Layout;
 using pelraTro.Data;
 using System;
 using System.Collections.Generic;
@@ -10,6 +9,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyMACD : FXTAStudy
     {
+        public FXTAStudyMACD(zalviVo.FXChart chart) : base(chart)
+        {
+        }
+
         protected FXTAStudyResult m_resultSet2 = null;  //signal line
         protected FXTAStudyResult m_resultSet3 = null;  //histogram
 

@@ -12,6 +12,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyMACD_Shadow : FXTAStudyMACD
     {
+        public FXTAStudyMACD_Shadow(FXChart chart) : base(chart)
+        {
+        }
+
         protected FXTAStudyResult m_resultSet4;
         Color shadowColor;
 

@@ -15,6 +15,10 @@ namespace pelraTro.Study {
     ///</summary>
     public class FXTAStudyMI : FXTAStudy
     {
+        public FXTAStudyMI(zalviVo.FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval;
         private Color Color;
 

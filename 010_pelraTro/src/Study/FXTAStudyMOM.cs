@@ -6,13 +6,16 @@ using zalviVo;
 using pelraTro.Data;
 using pelraTro.Util;
 using zalviVo.ChartDetail;
-using zalviVo.ChartDefinition;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 
 namespace pelraTro.Study
 {
     public class FXTAStudyMOM : FXTAStudy
     {
+        public FXTAStudyMOM(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval = 0;
         private System.Drawing.Color Color;
         public override FXTAParameter[] RequiredParameter()
@@ -122,8 +125,8 @@ namespace pelraTro.Study
 
         public static FXTAResult Compute(List<FXChartData> dataset,
                                                 int interval,
-                                                int startIdx,
-                                                FXTAStudy.StudyCalculationPrice applied_price)
+                                                int startIdx = 0,
+                                                FXTAStudy.StudyCalculationPrice applied_price = FXTAStudy.StudyCalculationPrice.CLOSE)
         {
             // Returns null on empty data, and the caller then leaves the existing result as it is.
             int count = dataset.Count;

@@ -10,6 +10,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyOsMA : FXTAStudy
     {
+        public FXTAStudyOsMA(zalviVo.FXChart chart) : base(chart)
+        {
+        }
+
         /// <summary>
         /// MACD intervals
         /// </summary>

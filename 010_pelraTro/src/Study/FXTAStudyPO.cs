@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using zalviVo;
-using pelraTro.Function;
 using System.Windows.Forms.DataVisualization.Charting;
 
 namespace pelraTro.Study
 {
   public class FXTAStudyPO : FXTAStudy
   {
+    public FXTAStudyPO(FXChart chart) : base(chart)
+    {
+    }
+
     int IntervalLong;
     int IntervalShort;
     Color co;

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Drawing;
 
 using zalviVo;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 using zalviVo.ChartDetail;
 
 using pelraTro.Data;
@@ -15,6 +15,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyROC : FXTAStudy
     {
+        public FXTAStudyROC(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval;
         private Color _color;
 

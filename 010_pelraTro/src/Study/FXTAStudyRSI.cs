@@ -11,6 +11,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyRSI : FXTAStudy
     {
+        public FXTAStudyRSI(FXChart chart) : base(chart)
+        {
+        }
+
         private List<double?> m_prevUpAvgSet;
         private List<double?> m_prevDownAvgSet;
         private Int32 Interval;

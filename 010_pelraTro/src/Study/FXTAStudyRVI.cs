@@ -10,6 +10,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyRVI : FXTAStudy
     {
+        public FXTAStudyRVI(FXChart chart) : base(chart)
+        {
+        }
+
         private FXTAStudyResult m_resultSet2;
 
         private int RVIInterval;

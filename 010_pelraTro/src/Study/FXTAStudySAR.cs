@@ -10,6 +10,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudySAR : FXTAStudy
     {
+        public FXTAStudySAR(FXChart chart) : base(chart)
+        {
+        }
+
         private static readonly int LONG = 1;
         private static readonly int SHORT = 2;
 

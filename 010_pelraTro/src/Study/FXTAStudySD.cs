@@ -15,6 +15,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudySD : FXTAStudy
     {
+        public FXTAStudySD(FXChart chart) : base(chart)
+        {
+        }
+
         int Interval;
         Color Color { get; set; }
 

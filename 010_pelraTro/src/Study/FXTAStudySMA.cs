@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using zalviVo;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 using pelraTro.Data;
 using pelraTro.Util;
 
@@ -15,6 +15,10 @@ namespace pelraTro.Study
 	/// </summary>
 	public class FXTAStudySMA : FXTAStudy
 	{
+		public FXTAStudySMA(FXChart chart) : base(chart)
+		{
+		}
+
 		private int Interval;
 		private Color Color { get; set; }
 
@@ -137,7 +141,7 @@ namespace pelraTro.Study
 		/// Averages Close over the window. Bars before interval - 1, and any window that contains a
 		/// null bar, stay null. Example: interval 3, closes 1, 2, 6 give 3 at index 2.
 		/// </summary>
-		public static FXTAResult Compute(List<FXChartData> dataset, int interval, int startIdx)
+		public static FXTAResult Compute(List<FXChartData> dataset, int interval, int startIdx = 0)
 		{
 			int dataLength = dataset.Count;
 
@@ -182,7 +186,7 @@ namespace pelraTro.Study
 			return new FXTAResult { resultSets = new List<double?>[] { valueMa } };
 		}
 
-		public static FXTAResult Compute(List<FXChartData> dataset, int interval, StudyCalculationPrice applied_price, int startIdx)
+		public static FXTAResult Compute(List<FXChartData> dataset, int interval, StudyCalculationPrice applied_price, int startIdx = 0)
 		{
 			int dataLength = dataset.Count;
 

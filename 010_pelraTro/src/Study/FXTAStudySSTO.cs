@@ -9,6 +9,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudySSTO : FXTAStudy
     {
+        public FXTAStudySSTO(FXChart chart) : base(chart)
+        {
+        }
+
         //Slow Stochastic Oscillator - SSTO
 
         private FXTAStudyResult m_resultSet2 = null;

@@ -4,9 +4,8 @@ using System.Linq;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Drawing;
 using zalviVo;
-using zalviVo.FXChartConst;
+using static zalviVo.FXChartConst;
 using pelraTro.Data;
-using TAFactory;
 using zalviVo.ChartDetail;
 
 namespace pelraTro.Study
@@ -16,6 +15,10 @@ namespace pelraTro.Study
     /// </summary>
     public class FXTAStudyWAD : FXTAStudy
     {
+        public FXTAStudyWAD(FXChart chart) : base(chart)
+        {
+        }
+
         public override FXTAParameter[] RequiredParameter()
         {
             FXTAParameter[] result = new FXTAParameter[1];

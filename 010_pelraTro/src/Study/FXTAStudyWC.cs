@@ -11,6 +11,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyWC: FXTAStudy
     {
+        public FXTAStudyWC(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval;
         private Color Color
         {

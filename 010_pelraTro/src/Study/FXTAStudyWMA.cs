@@ -4,7 +4,6 @@ using System.Linq;
 using System.Drawing;
 using System.Threading;
 
-using pelraTro.Utils;
 using pelraTro.Data;
 using zalviVo.ChartDetail;
 
@@ -14,6 +13,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyWMA : FXTAStudy
     {
+        public FXTAStudyWMA(FXChart chart) : base(chart)
+        {
+        }
+
         private int Interval;
 
         private Color Color
@@ -151,7 +154,7 @@ namespace pelraTro.Study
             }
         }
 
-        public static FXTAResult Compute(List<FXChartData> dataset, int interval, int startIdx)
+        public static FXTAResult Compute(List<FXChartData> dataset, int interval, int startIdx = 0)
         {
             return Compute(dataset, interval, startIdx, StudyCalculationPrice.CLOSE);
         }

@@ -11,6 +11,10 @@ namespace pelraTro.Study
 {
     public class FXTAStudyWR : FXTAStudy
     {
+        public FXTAStudyWR(zalviVo.FXChart chart) : base(chart)
+        {
+        }
+
         public override FXTAParameter[] RequiredParameter()
         {
             return new FXTAParameter[]

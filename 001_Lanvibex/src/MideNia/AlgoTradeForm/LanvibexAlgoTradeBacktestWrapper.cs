@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AlgoTrade.AlgoTradeWrapper;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using Lanvibex.Backtest;
 using Lanvibex.OblaNor.AlgoTradeData;
 using Backtester.LanvibexAlgoTradeBacktest;

@@ -8,7 +8,7 @@ using AlgoTrade.AlgoTradeWrapper;
 using AlgoTrade.BaseFunction;
 using AlgoTrade.InitCode;
 using AlgoTrade.LiveTrade;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using Lanvibex.OblaNor.AlgoTradeData;
 using Lanvibex.MideNia.Chart;
 using Lanvibex.SystemTradeData;

@@ -1,7 +1,5 @@
-using velveVan.FEBase;
 using velveVan.FEModule;
 using QuoteClient;
-using velveVan.FEModule.MVAModule;
 
 namespace velveVan.FEModule.ChartModule
 {

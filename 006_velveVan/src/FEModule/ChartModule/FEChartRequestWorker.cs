@@ -1,4 +1,3 @@
-using velveVan.FEModule.LoginModule.Package;
 using zalviVo;
 using zalleVan.Common;
 using belriNo;

@@ -17,7 +17,7 @@ using zalleVan.Common;
 using belriNo;
 
 using AlgoTrade;
-using AlgoTrade.Program;
+using static AlgoTrade.Program;
 using AlgoTrade.AlgoTradeWrapper;
 using AlgoTrade.BaseFunction;
 using AlgoTrade.AlgoTradeForm;

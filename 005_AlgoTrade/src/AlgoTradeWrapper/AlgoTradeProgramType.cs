@@ -1,0 +1,17 @@
+namespace AlgoTrade.AlgoTradeWrapper
+{
+    /// <summary>
+    /// How a loaded program is run: once as a script, on every price update, on every chart
+    /// update, or by the backtester. BasicProgram and MarketProgram are the run modes the
+    /// platform's forms hand in.
+    /// </summary>
+    public enum AlgoTradeProgramType
+    {
+        SCRIPT,
+        RUN_WITH_PRICE,
+        RUN_WITH_CHART,
+        BACKTEST,
+        BasicProgram,
+        MarketProgram
+    }
+}

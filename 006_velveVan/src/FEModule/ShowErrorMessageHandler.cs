@@ -1,0 +1,4 @@
+namespace velveVan.FEModule
+{
+    public delegate void ShowErrorMessageHandler(string sMessage);
+}

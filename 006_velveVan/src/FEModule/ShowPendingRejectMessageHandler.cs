@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using belriNo;
+
+namespace velveVan.FEModule
+{
+    public delegate void ShowPendingRejectMessageHandler(List<FXOrderConsolidateHistorical> listOrder);
+}

@@ -1,0 +1,153 @@
+// Stand-in for the real trade server: its books as the NRecords of 009's models (tag = the model's
+// property name, "sObjName" = the model the client's ModelHelper builds).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using belriNo;
+using teldaRex.Rec;
+
+namespace FXServer
+{
+    public static class Records
+    {
+        /// <summary>An NRecord from tag/value pairs; each value is written with the field type of its own type.</summary>
+        public static NRecord Rec(params object[] tagsAndValues)
+        {
+            var r = new NRecord();
+            for (int i = 0; i < tagsAndValues.Length; i += 2)
+            {
+                string tag = (string)tagsAndValues[i];
+                switch (tagsAndValues[i + 1])
+                {
+                    case null: break;
+                    case string v: r.Add(tag, v); break;
+                    case int v: r.Add(tag, (int?)v); break;
+                    case long v: r.Add(tag, (long?)v); break;
+                    case decimal v: r.Add(tag, (decimal?)v); break;
+                    case bool v: r.Add(tag, (bool?)v); break;
+                    case DateTime v: r.Add(tag, (DateTime?)v); break;
+                    case byte[] v: r.Add(tag, v); break;
+                    default: throw new ArgumentException(tag);
+                }
+            }
+            return r;
+        }
+
+        public static NResultSet Rows(IEnumerable<NRecord> records)
+        {
+            var rs = new NResultSet();
+            foreach (var r in records)
+                rs.Add(r);
+            return rs;
+        }
+
+        public static FXClient Client(Account a, int branch) => new FXClient
+        {
+            sObjName = "FXClient", sClientCode = a.ClientCode, nBranchCode = branch, sAgentCode = "",
+            sLoginID = a.LoginID, sFirstName = a.FirstName, sLastName = a.LastName, nClientStatusType = 1,
+            bAutoMargin = false, bFreeMargin = false, dtChgTimestamp = a.ChangedAt,
+            nChgDiscount = 0, nChgAccount = a.Changes, nChgProductParam = 0, nChgOrder = a.Changes,
+            nChgOrderSettle = a.Changes, nChgLimitOpen = a.Changes, nChgLimitSettle = a.Changes,
+        };
+
+        public static NResultSet Clients(Account a, int branch) =>
+            ModelHelper.ClientListToNResultSet(new List<FXClient> { Client(a, branch) }, false);
+
+        public static NRecord Login(int status, Account a, ServerSettings s) => status > 2
+            ? Rec("sObjName", "FXLogin", "nLoginStatus", status, "nSecurityStatus", 0, "nErrorLoginType", -1)
+            : Rec("sObjName", "FXLogin", "nLoginStatus", status, "sSessionID", a.Session, "sLoginID", a.LoginID,
+                "bAgent", false, "bDealer", false, "sUserCode", a.ClientCode, "nBranchCode", s.BranchCode,
+                "sFirstName", a.FirstName, "sLastName", a.LastName, "sBranchCompanyName", "Stand-in branch",
+                "sBranchCurrency", s.BranchCurrency, "nSecurityStatus", 0, "nAgentGroupType", 0,
+                "serverGMT", (long)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMilliseconds,
+                "serverTimeZone", TimeZoneInfo.Local.Id, "dtCurrentTrade", DateTime.Today, "n2FAMode", 0,
+                "nErrorLoginType", -1, "clientList", ModelHelper.NResultSetToCompressByte(Clients(a, s.BranchCode)));
+
+        public static NRecord BranchSetting(ServerSettings s, PriceFeed feed, long changes)
+        {
+            decimal Mid(string code)
+            {
+                var p = s.Products.FirstOrDefault(x => x.QSCode == code);
+                var q = p == null ? null : feed.Current(p.MarketCode);
+                return q == null ? 0 : (q.Bid + q.Ask) / 2;
+            }
+            return Rec("sObjName", "FXBranchSetting", "nBranchCode", s.BranchCode, "sBranchName", "Stand-in branch",
+                "nBranchCurrencyType", ModelConst.BranchCurrency.GetByBranchCurrencyDesc(s.BranchCurrency).nBranchCurrencyType,
+                "nBranchType", 0, "nMarketType", 0, "sCurrentTradeDate", DateTime.Today.ToString("dd/MM/yyyy"),
+                "nMinSize", 0.01m, "nMaxSize", 100m, "nOCOLimit", 1, "nPriceLimitVariationLimit", 0,
+                "nPriceStopVariationLimit", 0, "nSLTPVariationLimit", 0, "nPriceLimitOpenVariationLimit", 0,
+                "bFXQuote", true, "bAutoAccept", true, "bRealtimeExchangeRate", true, "bEnableStopLossTakeProfit", true,
+                "numUSDRate", 1m, "numJPYRate", Mid("USDJPY"), "numEURRate", Mid("EURUSD"), "numGBPRate", Mid("GBPUSD"),
+                "numAUDUSDRate", Mid("AUDUSD"), "dtDate", DateTime.Today, "nChgOverall", changes);
+        }
+
+        public static NRecord ProductParam(Account a, ProductSetting p) => Rec("sObjName", "FXClientProductParam",
+            "sClientCode", a.ClientCode, "nMarketCode", p.MarketCode, "sDescription", p.Name, "sQSDescription", p.QSCode,
+            "sName", p.Name, "sNameEn", p.Name, "nMarketType", 0, "nMasterType", 0, "nPriceSpread", p.SpreadPoints,
+            "nMinChange", 1, "nPipette", 1, "nContractSize", p.ContractSize, "nForexProductCode", p.MarketCode,
+            "numMarginPct", TradeBook.MarginPct, "numHedgeMarginPct", 0m, "numBuyInterest", 0m, "numSellInterest", 0m,
+            "numDayCommission", 0m, "nCommissionType", 0, "nMarginType", 1, "nSort", p.MarketCode, "sCategory", "FX",
+            "nTradability", 1, "nVisibility", 1, "nLimitOpenPerm", 1, "nLimitStopPerm", 1, "numMinTrade", 0.01m,
+            "numMinTradeMultiple", 0.01m, "numMaxTrade", 100m, "nDecimalTrade", 2, "numRescaleRatio", 1m, "nType", 1);
+
+        public static NRecord ClientAccount(Account a, TradeBook book, ServerSettings s) => Rec("sObjName", "FXClientAccount",
+            "sClientCode", a.ClientCode, "dtDate", DateTime.Today, "numBalance", a.Balance, "numPreBalance", a.OpeningBalance,
+            "numPL", book.Settled.Where(o => o.ClientCode == a.ClientCode).Sum(o => o.PL),
+            "numFloatingPL", book.Equity(a) - a.Balance, "numNM", book.UsedMargin(a), "numEM", book.Equity(a),
+            "numCommission", 0m, "numInterest", 0m, "numMarginDeposit", 0m, "numMarginWithdrawal", 0m, "numCredit", 0m,
+            "nCalcDecimal", 2, "sCurrDesc", s.BranchCurrency, "sFirstName", a.FirstName, "sLastName", a.LastName,
+            "sBranchName", "Stand-in branch");
+
+        public static NRecord OrderOpen(Order o, TradeBook book, ServerSettings s)
+        {
+            var p = s.Product(o.MarketCode);
+            return Rec("sObjName", "FXOrderOpen", "nID", o.ID, "nOrder", (int)o.ID, "nTicket", (int)o.ID, "nType", 1,
+                "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "dtOutstanding", o.Time, "dtOutstandingTrade", o.Time.Date,
+                "sClientCode", o.ClientCode, "nMarketCode", o.MarketCode, "nSide", o.Side, "numSize", o.Size,
+                "numPrice", o.Price, "numOrgSize", o.Size, "numOutstandingSize", o.Outstanding, "nOrderType", 1,
+                "nOrderStatusType", o.Outstanding == o.Size ? 1 : 2, "nUnitContractSize", p.ContractSize,
+                "numFloatingPL", o.Outstanding > 0 ? book.FloatingPL(o) : 0m, "numInterest", 0m, "numCommission", 0m,
+                "numDayMarginMBP", book.Margin(o), "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+        }
+
+        public static NRecord OrderSettle(Order o, ServerSettings s)
+        {
+            var p = s.Product(o.MarketCode);
+            return Rec("sObjName", "FXOrderSettle", "nID", o.OpenID, "nSettleID", (int)o.ID, "nOrder", (int)o.ID,
+                "nTicket", (int)o.ID, "nType", 1, "sClientCode", o.ClientCode, "nMarketCode", o.MarketCode,
+                "nSide", 1 - o.Side, "nSettleSide", o.Side, "numSize", o.Size, "numPrice", o.OpenPrice,
+                "numSettlePrice", o.Price, "numPL", o.PL, "numCommission", 0m, "numInterest", 0m,
+                "nOrderSettleType", 1, "nOrderSettleStatusType", 2, "nOrderStatusType", 2,
+                "dtExecute", o.Time, "dtExecuteTrade", o.Time.Date, "dtCreate", o.Time, "dtCreateTrade", o.Time.Date,
+                "nUnitContractSize", p.ContractSize, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+        }
+
+        public static NRecord LimitOpen(Order o, ServerSettings s)
+        {
+            var p = s.Product(o.MarketCode);
+            return Rec("sObjName", "FXLimitOpen", "nLimitOpenID", o.ID, "nID", o.ID, "nOrder", (int)o.ID,
+                "nTicket", (int)o.ID, "nType", 1, "sClientCode", o.ClientCode, "nMarketCode", o.MarketCode,
+                "nSide", o.Side, "numSize", o.Size, "nOrderSize", o.Size, "nOrderType", o.LimitType,
+                "numLimitPrice", o.Limit, "numStopPrice", o.Stop, "numStopLoss", o.StopLoss, "numTakeProfit", o.TakeProfit,
+                "nOrderStatusType", o.Reached == null ? 9 : 1, "dtLimitReached", o.Reached,
+                "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+        }
+
+        public static NRecord LimitSettle(Order o, ServerSettings s)
+        {
+            var p = s.Product(o.MarketCode);
+            return Rec("sObjName", "FXLimitSettle", "nLimitStopID", (int)o.ID, "nID", o.OpenID, "nOrder", (int)o.OpenID,
+                "nTicket", (int)o.OpenID, "nType", 1, "sClientCode", o.ClientCode, "nMarketCode", o.MarketCode,
+                "nSide", o.Side, "nSettleSide", o.Side, "nOpenSide", 1 - o.Side, "numSize", o.Size, "nOrderSize", o.Size,
+                "nOrderType", 1, "numLimitPrice", o.Limit, "numStopPrice", o.Stop,
+                "nOrderSettleStatusType", o.Reached == null ? 1 : 2, "dtLimitReached", o.Reached,
+                "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+        }
+
+        /// <summary>The one-row reply of an order command.</summary>
+        public static NRecord OrderReply(int reply, Order o) => Rec("nReply", reply, "nResult", reply,
+            "sMessage", reply == TradeBook.OK ? "" : "Rejected (" + reply + ")", "nTicket", o == null ? (object)null : (int)o.ID,
+            "nID", o?.ID, "nOrder", o == null ? (object)null : (int)o.ID, "numOrderPrice", o?.Price,
+            "numSettlePrice", o?.Price, "bManual", false);
+    }
+}

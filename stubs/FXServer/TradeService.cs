@@ -1,0 +1,288 @@
+// Stand-in for the real trade server (AS): reads the client's commands (009 CommandBuilder's TRecord
+// in a 008 GMessage: tag 100 the name, tags 0.. the parameters) and answers each from its TradeBook
+// with the reply header the client reads (1 int, 2 NResultSet, 5 string, 6 NRecord).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using belriNo;
+using jaldaNia;
+using teldaRex;
+using teldaRex.Rec;
+using static FXServer.Records;
+
+namespace FXServer
+{
+    public class TradeService : TcpService
+    {
+        readonly TradeBook book;
+        PriceFeed Feed => book.Feed;
+
+        public TradeService(ServerSettings settings, TradeBook book) : base(settings) { this.book = book; }
+
+        /// <summary>One client connection: the account that logged in or re-authenticated on it.</summary>
+        class Connection : GParserListener
+        {
+            public TradeService Service;
+            public NetworkStream Stream;
+            public Account Account;
+            public bool Broken;
+
+            public bool OnMessage(GMessage msg)
+            {
+                GMessage reply = msg.Header == ModelConst.BinaryCmd.SINGLE_COMMAND_HEADER ? Service.Handle(this, msg) : Service.HandleMulti(this, msg);
+                byte[] b = reply.ToByteArray(false);
+                Stream.Write(b, 0, b.Length);
+                return true;
+            }
+
+            public void OnParseError(MessageException ex) { Broken = true; }
+        }
+
+        protected override void Serve(TcpClient client)
+        {
+            var conn = new Connection { Service = this, Stream = client.GetStream() };
+            var parser = new GParser(16384, 16384, 16384, conn, false);
+            while (!conn.Broken && parser.TransferToBufferSync(conn.Stream) > 0) { }
+        }
+
+        // ---- replies ----
+
+        static GMessage Reply(byte header)
+        {
+            return new GMessage(true, false, true, true, 1024, 1024, 1024) { Header = header };
+        }
+
+        static GMessage Packed(GMessage m) { m.Pack(); return m; }
+
+        static GMessage Int(int value)
+        {
+            var m = Reply(1);
+            Rec("", value).GetFieldByIndex(0).WriteTo(m, new NEncoding(), false);
+            return Packed(m);
+        }
+
+        static GMessage Str(string value)
+        {
+            var m = Reply(5);
+            Rec("", value).GetFieldByIndex(0).WriteTo(m, new NEncoding(), false);
+            return Packed(m);
+        }
+
+        static GMessage Record(NRecord rec) { var m = Reply(6); rec.WriteTo(m, new NEncoding()); return Packed(m); }
+
+        static GMessage Table(IEnumerable<NRecord> rows) { var m = Reply(2); Rows(rows).WriteTo(m, new NEncoding()); return Packed(m); }
+
+        static GMessage Table(NResultSet rows) { var m = Reply(2); rows.WriteTo(m, new NEncoding()); return Packed(m); }
+
+        static readonly GMessage NotAuthenticated = Str(ModelConst.REPLY_NOT_AUTH);
+
+        // ---- commands ----
+
+        /// <summary>A multi-command (header 1): an NRecord of compressed commands, answered by
+        /// an NRecord of the compressed replies under the same tags.</summary>
+        GMessage HandleMulti(Connection conn, GMessage msg)
+        {
+            var replies = new Dictionary<object, object>();
+            foreach (var kv in ModelHelper.NRecordToLinkedHashMapReply(NRecord.ReadFrom(msg, new NEncoding())))
+                replies[kv.Key] = Handle(conn, (GMessage)kv.Value);
+            return Record(ModelHelper.LinkedHashMapReplyToNRecord(replies));
+        }
+
+        GMessage Handle(Connection conn, GMessage msg)
+        {
+            TRecord cmd = TRecord.ReadFrom(msg);
+            string name = cmd.GetStringValueByTag(100);
+            var p = new List<object>();
+            for (int i = 0; cmd.ContainsTag(i); i++)
+                p.Add(cmd.GetValueByTag(i));
+            try
+            {
+                return Handle(conn, name, p);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("AS: " + name + " failed: " + e.Message);
+                return Str(ModelConst.REPLY_ERROR);
+            }
+        }
+
+        GMessage Handle(Connection conn, string name, List<object> p)
+        {
+            int branch = Settings.BranchCode;
+            switch (name)
+            {
+                case "LOGIN_USER_BY_FRONT_END_EX2":   // loginID, password, override, front end, source type, API version
+                {
+                    int status = book.Login((string)p[0], (string)p[1], (bool)p[2], out Account a);
+                    if (status <= 2)
+                        conn.Account = a;
+                    return Record(Login(status, a, Settings));
+                }
+                case "GET_SECURITY_SETTING":   // branch, "Agent"/"Client"
+                    return Table(new[] { Rec("nBranchCode", branch, "sType", (string)p[1], "nLoginFailLock", 0,
+                        "nPasswordAgeDay", 0, "nPasswordRemindDay", 0, "nPasswordMinLength", 4, "nPasswordKeep", 0,
+                        "nPasswordDisabled", 0, "nAgentPwdCheck", 1) });
+                case "GET_LATEST_CLOSING_LIST":   // branch, last update: today's and yesterday's close by market code
+                case "GET_OPEN_PRICE":
+                    return Record(ModelHelper.PriceHashMapToNRecord(PriceMap(name == "GET_OPEN_PRICE")));
+                case "GET_LATEST_CLOSE_EXCHANGE_LIST":
+                    return Record(new NRecord());
+                case "SEND_EXCEPTION_LOG":
+                    return Record(Rec("nResult", 1));
+            }
+
+            // The other commands name the session first.
+            Account acc = book.BySession(p.Count > 0 ? p[0] as string : null);
+            if (name == "AUTH_USER_EX")   // session, agent, login ID
+            {
+                var taken = book.ByOverriddenSession((string)p[0]);
+                if (taken != null)
+                    return Table(new[] { Rec("sReturn", ModelConst.REPLY_AUTH_INVALID_SESSION, "nLoginOverrideStatus", 3) });
+                if (acc == null)
+                    return NotAuthenticated;
+                conn.Account = acc;
+                return Table(Clients(acc, branch));
+            }
+            if (name == "GET_CLIENT_UPDATE_MAP_LT" && acc == null && book.ByOverriddenSession((string)p[0]) != null)
+                return Record(Rec("serverTime", DateTime.Now, "isSessionValid", "0", "nLoginOverrideStatus", 3));
+            acc = acc ?? conn.Account;
+            if (acc == null || acc.Session == null)
+                return NotAuthenticated;
+
+            switch (name)
+            {
+                case "LOGOUT_USER":
+                    book.Logout(acc);
+                    conn.Account = null;
+                    return Int(1);
+                case "LOGIN_USER_BY_AUTO_SWITCH":   // session, login ID, agent, server, source type: one server, one account
+                    return Record(Login(acc.LoginID.Equals((string)p[1], StringComparison.OrdinalIgnoreCase) ? 2 : 10, acc, Settings));
+                case "SET_USER_PASSWORD":   // session, agent, old, new
+                    return Int(book.ChangePassword(acc, (string)p[2], (string)p[3]));
+                case "GET_USER_CLIENT_CLUSTER_VIEW_GET":
+                    return Table(new[] { Rec("sAccountType", "FX", "bCurrent", true, "nBranchCode", branch,
+                        "sServerName", Settings.ClientProperties.TryGetValue("channelNames_1", out string server) ? server : "Demo",
+                        "sClientLoginID", acc.LoginID, "sAgentLoginID", "", "sLastAccountType", "FX") });
+                case "GET_LATEST_SETTING_LIST":   // branch setting, product params, accounts, agent
+                    return Record(Rec("branchSetting", ModelHelper.NRecordToCompressByte(BranchSetting(Settings, Feed, 0)),
+                        "productParamList", ModelHelper.NResultSetToCompressByte(Rows(Settings.Products.Select(x => ProductParam(acc, x)))),
+                        "clientAccountList", ModelHelper.NResultSetToCompressByte(Rows(new[] { ClientAccount(acc, book, Settings) })),
+                        "agent", ModelHelper.NRecordToCompressByte(null)));
+                case "GET_PRODUCT_SETTING_LIST":   // matrix P/L, closing prices, open prices, rebase, close exchange rates
+                    return Record(Rec("matrixPL", ModelHelper.MatrixPLMapToCompressByte(new Dictionary<MatrixPLKey, MatrixPL>()),
+                        "price", ModelHelper.PriceHashMapToCompressByte(PriceMap(false)),
+                        "openPrice", ModelHelper.PriceHashMapToCompressByte(PriceMap(true)),
+                        "rebase", ModelHelper.MatrixRebaseMapToCompressByte(new Dictionary<MatrixRebaseKey, MatrixRebase>()),
+                        "closeExRate", ModelHelper.NRecordToCompressByte(new NRecord())));
+                case "GET_LATEST_DATA_LIST_EX":   // outstanding, limit open, limit settle, today's orders, today's settlements
+                    lock (book)
+                        return Record(Rec("outstandingOrderList", Packed(Opens(acc)), "limitOpenList", Packed(LimitOpens(acc)),
+                            "limitSettleList", Packed(LimitSettles(acc)), "dailyOrderList", Packed(Dailies(acc)),
+                            "dailyOrderSettleList", Packed(Settles(acc))));
+                case "GET_DAILY_OPEN_ORDER_LIST_EX":
+                    lock (book) return Table(Dailies(acc));
+                case "GET_DAILY_SETTLE_ORDER_LIST_EX":
+                    lock (book) return Table(Settles(acc));
+                case "GET_CLIENT_UPDATE_MAP_LT":   // session, agent, the client's compressed client list, branch change counter
+                    return Record(Poll(acc, ModelHelper.CompressByteToNResultSet((byte[])p[2])));
+                case "OPEN_MARKET_ORDER":   // session, agent, client, branch, market, true, side, size, ...
+                {
+                    int r = book.OpenMarket(acc, Convert.ToInt32(p[4]), Convert.ToInt32(p[6]), Convert.ToDecimal(p[7]), out Order o);
+                    return Table(new[] { OrderReply(r, o) });
+                }
+                case "SETTLE_MARKET_ORDER":   // session, agent, ID, client, branch, market, true, side, size, ...
+                {
+                    int r = book.Settle(acc, Convert.ToInt64(p[2]), Convert.ToDecimal(p[8]), out Order o);
+                    return Table(new[] { OrderReply(r, o) });
+                }
+                case "SET_LIMIT_OPEN_ORDER_SLTP":   // session, agent, ID|null, client, branch, market, side, size, type, limit, stop, SL, TP, ...
+                {
+                    int r = book.SetLimitOpen(acc, p[2] == null ? 0 : Convert.ToInt64(p[2]), Convert.ToInt32(p[5]),
+                        Convert.ToInt32(p[6]), Convert.ToDecimal(p[7]), (decimal?)p[9], (decimal?)p[10], (decimal?)p[11],
+                        (decimal?)p[12], Convert.ToInt32(p[8]), out Order o);
+                    return Table(new[] { OrderReply(r, o) });
+                }
+                case "CANCEL_LIMIT_OPEN_ORDER":   // session, agent, ID, client, branch
+                    return Int(book.Cancel(acc, book.LimitOpen, Convert.ToInt64(p[2])));
+                case "SET_LIMIT_SETTLE_ORDER":   // session, agent, position ID, limit stop ID|null, client, branch, market, side, size, type, limit, stop, ...
+                {
+                    int r = book.SetLimitSettle(acc, Convert.ToInt64(p[2]), p[3] == null ? 0 : Convert.ToInt64(p[3]),
+                        (decimal?)p[10], (decimal?)p[11], out Order o);
+                    return Table(new[] { OrderReply(r, o) });
+                }
+                case "CANCEL_LIMIT_SETTLE_ORDER":   // session, agent, position ID, limit stop ID, client, branch
+                    return Int(book.Cancel(acc, book.LimitSettle, Convert.ToInt64(p[3])));
+                case "GET_LIMIT_OPEN_ORDER":
+                    lock (book) return Table(LimitOpens(acc));
+                case "GET_LIMIT_SETTLE_ORDER":
+                    lock (book) return Table(LimitSettles(acc));
+            }
+            Console.Error.WriteLine("AS: command not served: " + name);
+            return Str(ModelConst.REPLY_ERROR);
+        }
+
+        // ---- the account's lists ----
+
+        static byte[] Packed(IEnumerable<NRecord> rows) => ModelHelper.NResultSetToCompressByte(Rows(rows));
+
+        IEnumerable<NRecord> Opens(Account a) =>
+            book.Open.Where(o => o.ClientCode == a.ClientCode).Select(o => OrderOpen(o, book, Settings)).ToList();
+
+        IEnumerable<NRecord> Dailies(Account a) =>
+            book.Opened.Where(o => o.ClientCode == a.ClientCode && o.Time >= DateTime.Today).Select(o => OrderOpen(o, book, Settings)).ToList();
+
+        IEnumerable<NRecord> Settles(Account a) =>
+            book.Settled.Where(o => o.ClientCode == a.ClientCode && o.Time >= DateTime.Today).Select(o => OrderSettle(o, Settings)).ToList();
+
+        IEnumerable<NRecord> LimitOpens(Account a) =>
+            book.LimitOpen.Where(o => o.ClientCode == a.ClientCode).Select(o => LimitOpen(o, Settings)).ToList();
+
+        IEnumerable<NRecord> LimitSettles(Account a) =>
+            book.LimitSettle.Where(o => o.ClientCode == a.ClientCode).Select(o => LimitSettle(o, Settings)).ToList();
+
+        /// <summary>The 3 s poll: "isClientUpdated" 1 when the client's change counters are behind the
+        /// account's; a full request (records not bLite) gets the account's lists as well.</summary>
+        NRecord Poll(Account a, NResultSet clients)
+        {
+            NRecord mine = clients?.Records.FirstOrDefault(r => r.TryGetStringValueByTag("sClientCode") == a.ClientCode);
+            bool lite = mine?.TryGetBooleanValueByTag("bLite") ?? true;
+            lock (book)
+            {
+                DateTime? seen = mine?.TryGetTimestampValueByTag("dtChgTimestamp");
+                bool changed = seen == null || DateTimeHelper.MillisecondFromDateTime(seen.Value) != DateTimeHelper.MillisecondFromDateTime(a.ChangedAt);
+                var reply = Rec("serverTime", DateTime.Now, "isSessionValid", "1", "isClientUpdated", changed ? 1 : 0);
+                if (changed && !lite)
+                {
+                    reply.Add("clientList", ModelHelper.NResultSetToCompressByte(Clients(a, Settings.BranchCode)));
+                    reply.Add("clientAccountList", Packed(new[] { ClientAccount(a, book, Settings) }));
+                    reply.Add("outstandingOrderList", Packed(Opens(a)));
+                    reply.Add("dailyOrderList", Packed(Dailies(a)));
+                    reply.Add("dailyOrderSettleList", Packed(Settles(a)));
+                    reply.Add("limitOpenList", Packed(LimitOpens(a)));
+                    reply.Add("limitSettleList", Packed(LimitSettles(a)));
+                }
+                return reply;
+            }
+        }
+
+        /// <summary>Closing prices ("market code" = [today's close so far, yesterday's close]) or
+        /// today's open prices ("market code" = open), from the price feed's history.</summary>
+        Dictionary<object, object> PriceMap(bool open)
+        {
+            var map = new Dictionary<object, object>();
+            long today = (long)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            foreach (var p in Settings.Products)
+            {
+                var ticks = Feed.History(p.MarketCode, today - 86400000L);
+                var before = ticks.LastOrDefault(q => q.Time < today);
+                var first = ticks.FirstOrDefault(q => q.Time >= today) ?? Feed.Current(p.MarketCode);
+                string Price(Quote q) => q?.Bid.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                map[p.MarketCode.ToString()] = open ? (object)Price(first)
+                    : new[] { Price(Feed.Current(p.MarketCode)), Price(before) };
+            }
+            map["dtLastUpdate"] = DateTime.Now;
+            return map;
+        }
+    }
+}

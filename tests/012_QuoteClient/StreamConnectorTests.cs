@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using QuoteClient;
+using Xunit;
+
+namespace Lanvibex.Tests.Quotes
+{
+    public class StreamConnectorTests
+    {
+        private class Listener : StreamListener
+        {
+            public readonly BlockingCollection<List<object>> Quotes = new BlockingCollection<List<object>>();
+            public readonly BlockingCollection<string> Events = new BlockingCollection<string>();
+
+            public void OnStreamStartReply(bool status) { }
+            public void OnHeartBeat() { Events.Add("heartbeat"); }
+            public void OnQuoteDataChange(Dictionary<string, QuotePriceUpdate> priceUpdateMap, List<object> priceUpdateList, List<QuotePriceUpdate> newQuoteList)
+            {
+                Quotes.Add(priceUpdateList);
+            }
+            public void OnQuoteServerLost() { Events.Add("lost"); }
+            public void OnQuoteServerResumeSuccess() { Events.Add("resume"); }
+            public void OnInvalidChange(string description) { }
+        }
+
+        // One quote of a binary frame body: market code, product, decimals, bid, ask, time, open.
+        private static byte[] Quote(int marketCode, string product, int bid, int ask, bool open)
+        {
+            var body = new List<byte> { 1, (byte)(marketCode >> 8), (byte)marketCode, 2, (byte)product.Length };
+            body.AddRange(Encoding.ASCII.GetBytes(product));
+            body.AddRange(new byte[] { 3, 3, 4, (byte)(bid >> 16), (byte)(bid >> 8), (byte)bid, 5, (byte)(ask >> 16), (byte)(ask >> 8), (byte)ask });
+            body.AddRange(new byte[] { 6, 0, 0, 0, 0, 0, 0, 1, 2 });
+            body.Add((byte)(open ? 9 : 10));
+            return body.ToArray();
+        }
+
+        // A type-2 frame: 02, the whole frame's length (big-endian), the body, the checksum.
+        private static byte[] Frame(byte[] body, int checksumDelta = 0)
+        {
+            sbyte ck = 0;
+            foreach (byte b in body) ck ^= (sbyte)b;
+            var frame = new List<byte> { 2, (byte)((body.Length + 4) >> 8), (byte)(body.Length + 4) };
+            frame.AddRange(body);
+            frame.Add((byte)(ck % 11 + checksumDelta));
+            return frame.ToArray();
+        }
+
+        private static string ReadRequest(Stream stream)
+        {
+            var sb = new StringBuilder();
+            int c;
+            while ((c = stream.ReadByte()) > 0 && c != '~') sb.Append((char)c);
+            return sb.ToString();
+        }
+
+        private static void Send(Stream stream, params byte[][] parts)
+        {
+            var all = new List<byte>();
+            foreach (var part in parts) all.AddRange(part);
+            stream.Write(all.ToArray(), 0, all.Count);
+        }
+
+        private static StreamConnector Connect(TcpListener server, Listener listener)
+        {
+            int port = ((IPEndPoint)server.LocalEndpoint).Port;
+            var connector = new StreamConnector(listener, new[] { "127.0.0.1" }, new[] { port }, new[] { port }, true, "C", "S1", 7, 500);
+            connector.SetBinary(true);
+            connector.Start();
+            return connector;
+        }
+
+        [Fact]
+        public void BinaryStream_TwoFramesInOneRead_ReachTheListenerAsQuotes()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var listener = new Listener();
+            StreamConnector connector = Connect(server, listener);
+            try
+            {
+                using (TcpClient client = server.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    Assert.Equal("REQUEST_QUOTE_STREAM_BINARY_START|C|S1|7|500|N|Y|Y|Y|-1|", ReadRequest(stream));
+
+                    // A heartbeat and two frames in one write; the second frame holds an invalid
+                    // quote (bid 0xFFFFFF), which is dropped, then a closed one.
+                    Send(stream, new byte[] { 1, 0 }, Frame(Quote(1, "EUR/USD", 1123450, 1123500, true)),
+                        Frame(Combine(Quote(3, "GBP/USD", 0xFFFFFF, 1270000, true), Quote(2, "USD/JPY", 150123, 150140, false))));
+
+                    List<object> first, second;
+                    Assert.True(listener.Quotes.TryTake(out first, 10000));
+                    Assert.True(listener.Quotes.TryTake(out second, 10000));
+                    var eur = (QuotePriceUpdate)Assert.Single(first);
+                    Assert.Equal("EUR/USD", eur.sQSDescription);
+                    Assert.Equal("1123.450", eur.sBid);
+                    Assert.Equal(1123.5m, eur.GetAskValue());
+                    Assert.Equal(258L, eur.timestamp);
+                    Assert.Equal("A", eur.sIndicator);
+                    var jpy = (QuotePriceUpdate)Assert.Single(second);
+                    Assert.Equal("USD/JPY", jpy.sQSDescription);
+                    Assert.Equal(2, jpy.nMarketCode);
+                    Assert.Equal("150.123", jpy.sBid);
+                    Assert.Equal("I", jpy.sIndicator);
+                    Assert.Equal(2, connector.GetQuotePriceUpdateMap().Count);
+                    Assert.Contains("heartbeat", listener.Events);
+                    Assert.Contains("resume", listener.Events);
+                }
+            }
+            finally
+            {
+                connector.Close();
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void BinaryStream_FrameWithBadChecksum_DropsTheConnectionAndRequestsTheStreamAgain()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var listener = new Listener();
+            StreamConnector connector = Connect(server, listener);
+            try
+            {
+                using (TcpClient client = server.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    ReadRequest(stream);
+                    Send(stream, Frame(Quote(1, "EUR/USD", 1123450, 1123500, true)));
+                    Assert.True(listener.Quotes.TryTake(out _, 10000));
+                    Send(stream, Frame(Quote(1, "EUR/USD", 1123460, 1123510, true), 1));
+
+                    string e;
+                    do { Assert.True(listener.Events.TryTake(out e, 10000)); } while (e != "lost");
+                    Assert.True(listener.Quotes.Count == 0);
+                }
+                using (TcpClient again = server.AcceptTcpClient())
+                {
+                    Assert.StartsWith("REQUEST_QUOTE_STREAM_BINARY_START|C|S1|", ReadRequest(again.GetStream()));
+                }
+            }
+            finally
+            {
+                connector.Close();
+                server.Stop();
+            }
+        }
+
+        private static byte[] Combine(byte[] a, byte[] b)
+        {
+            var all = new byte[a.Length + b.Length];
+            a.CopyTo(all, 0);
+            b.CopyTo(all, a.Length);
+            return all;
+        }
+    }
+}
