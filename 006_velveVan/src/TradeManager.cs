@@ -636,7 +636,7 @@ namespace velveVan
             return m_reqMgr.OpenGenOptionOrder(
                 nID, nBranchCode, sClientCode, bAgent,
                 nMarketCode, (int?)Trade.OptionType.DNT, (int?)Trade.OptionStrategy.Packaged,
-                (int?)Trade.OrderSide.Bid, (int?)Trade.ScenGroup.High, (int?)Trade.OptionDeliveryType.CASH, nOrderSize,
+                (int?)Trade.OrderSide.BUY.Type, (int?)Trade.ScenGroup.High, (int?)Trade.OptionDeliveryType.CASH, nOrderSize,
                 dtOptionExpiry, nCutTime, null,
                 null, null, numHiTrigger, numLoTrigger,
                 null, numSpotReference, null,
@@ -672,7 +672,7 @@ namespace velveVan
             return m_reqMgr.OpenGenOptionOrder(
                 null, nBranchCode, sClientCode, bAgent,
                 nMarketCode, 12, nStrategy,
-                (int?)Trade.OrderSide.Bid, (int?)Trade.ScenGroup.High, (int?)Trade.OptionDeliveryType.CASH, nOrderSize,
+                (int?)Trade.OrderSide.BUY.Type, (int?)Trade.ScenGroup.High, (int?)Trade.OptionDeliveryType.CASH, nOrderSize,
                 dtExDate, nHourMinute, null,
                 numSpotReference, null, null, null, numOptionPremium, numSpotReference: numSpotReference, 
                 nMaxDevRange: 0,
@@ -731,7 +731,7 @@ namespace velveVan
                 nUBSeq: null, nLBSeq: null, numSpreadReference: numSpreadReference,
                 numOptPremiumRaw: numOptPremiumRaw, numOptPrice: numOptPrice,
                 numMarkupPct1: numMarkupPct1, numMarkupPct2: numMarkupPct2, 
-                blockUntilOrderUpdate:blockUntilOrdersUpdate, numMarkupPct3:numMarkupPct3,
+                blockUntilOrdersUpdate:blockUntilOrdersUpdate, numMarkupPct3:numMarkupPct3,
                 numExchangeRate1:numExchangeRate1, numExchangeRate2:numExchangeRate2
             );
         }
@@ -771,7 +771,7 @@ namespace velveVan
                 nUBSeq: null, nLBSeq: null, numSpreadReference: numSpreadReference,
                 numOptPremiumRaw: numOptPremiumRaw, numOptPrice: numOptPrice,
                 numMarkupPct1: numMarkupPct1, numMarkupPct2: numMarkupPct2,
-                blockUntilOrderUpdate:blockUntilOrdersUpdate, numMarkupPct3:numMarkupPct3,
+                blockUntilOrdersUpdate:blockUntilOrdersUpdate, numMarkupPct3:numMarkupPct3,
                 numExchangeRate1:numExchangeRate1, numExchangeRate2:numExchangeRate2
             );
         }

@@ -462,7 +462,7 @@ namespace zalviVo
                         // one.
                         if (tsTemp > long.MinValue)
                         {
-                            retValue = FXChart.GetTime(chartDetail, tsTemp);
+                            retValue = chartDetail.TimestampTransDateTime(tsTemp);
                         }
                         // Only the first drawing with the name is evaluated.
                         break;

@@ -163,8 +163,8 @@ namespace zalviVo
                         if (index == -1)
                         {
                             chartDetail = GetChartDetailByIdentifier(drawing.ChartIdentifier);
-                            startTick = GetDateTimeTicks(chartDetail, time);
-                            index = GetPointIndexByTime(chartDetail, startTick);
+                            startTick = chartDetail.DateTimeTransTimestamp(time);
+                            index = chartDetail.FindXIndexForTimestamp(startTick);
                             curDrawingTool = GetDrawingTool(drawing);
                         }
 
@@ -226,7 +226,7 @@ namespace zalviVo
                     case FXChartEnumEx.ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE:
                         foreach (FXChartDrawing drawing in listChartDrawing)
                         {
-                            if (StringHelper.Compare(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase))
+                            if (string.Equals(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase))
                             {
                                 // The value of propModifier is the anchor index, so it must lie
                                 // between 0 and the anchor count minus 1. An index outside that
@@ -236,7 +236,7 @@ namespace zalviVo
                                     break;
                                 if (propModifier < 0)
                                     break;
-                                result = drawing.SelectedPoint[propModifier].Value;
+                                result = drawing.SelectedPoint[propModifier].YValue;
                                 break;
                             }
                         }
@@ -245,10 +245,10 @@ namespace zalviVo
                         foreach (FXChartDrawing drawing in listChartDrawing)
                         {
                             if (drawing is FXChartDrawingFanLine &&
-                                StringHelper.Compare(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase) &&
+                                string.Equals(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase) &&
                                 GetDrawingTool(drawing) == DrawingTool.FanLine)
                             {
-                                barCount = ((FXChartDrawingFanLine)drawing).gap.Length;
+                                barCount = ((FXChartDrawingFanLine)drawing).gap.Count;
                                 if (propModifier >= barCount)
                                     break;
                                 if (propModifier < 0)
@@ -265,10 +265,10 @@ namespace zalviVo
                                 break;
 
                             } else if (drawing is FXChartDrawingRetracement 
-                                && StringHelper.Compare(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase) 
+                                && string.Equals(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase) 
                                 && GetDrawingTool(drawing) == DrawingTool.RetracementLine)
                             {
-                                barCount = ((FXChartDrawingRetracement)drawing).gap.Length;
+                                barCount = ((FXChartDrawingRetracement)drawing).gap.Count;
                                 if (propModifier >= barCount)
                                     break;
                                 if (propModifier < 0)
@@ -284,13 +284,13 @@ namespace zalviVo
                         foreach (FXChartDrawing drawing in listChartDrawing)
                         {
                             if (drawing is FXChartDrawingTrendLineByAngle &&
-                                StringHelper.Compare(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase) &&
+                                string.Equals(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase) &&
                                 GetDrawingTool(drawing) == DrawingTool.TrendLineByAngle
                                 )
                             {
                                 // The loop does not stop on a match, so if several objects share
                                 // the name, the last one's angle wins.
-                                result = GetAngle((FXChartDrawingTrendLineByAngle)drawing);
+                                result = ((FXChartDrawingTrendLineByAngle)drawing).GetAngle();
                             }
                         }
                         break;
@@ -357,7 +357,7 @@ namespace zalviVo
                 lock (this.listChartDrawing)
                     foreach (FXChartDrawing drawing in listChartDrawing)
                     {
-                        if (StringHelper.Compare(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(drawing.ObjectName, objectName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             // EditingPoint is set before the move so the draw layer knows which
                             // anchor is being changed.
@@ -366,21 +366,21 @@ namespace zalviVo
                             // The target chart is taken from the anchor's own Identifier, so the
                             // point stays on the window it was drawn on.
                             chartDetail = GetChartDetailByIdentifier(drawing.SelectedPoint[pointIndex].ChartIdentifier);
-                            tick = GetDateTimeTicks(chartDetail, time);
-                            index = GetPointIndexByTime(chartDetail, tick);
+                            tick = chartDetail.DateTimeTransTimestamp(time);
+                            index = chartDetail.FindXIndexForTimestamp(tick);
 
                             // Time is turned into ticks, then a bar index, then a screen
                             // coordinate. This order matters because the coordinate depends on the
                             // index that was resolved.
-                            p = RetrievePointCoord(chartDetail, index, price);
+                            p = chartDetail.PixelPointAt(index, price);
 
                             movedPoint = new FXChartDrawingPoint(p, index, tick, price, drawing.SelectedPoint[pointIndex].ChartIdentifier);
 
-                            this.drawLayer.MoveGraphicPoint(drawing, movedPoint, chartDetail);
+                            drawing.DrawEditingLineOnDrawLayer(this.drawLayer, movedPoint, chartDetail);
 
                             // Runs after the draw layer has moved the point, so the drawing's
                             // stored state reflects the new anchor.
-                            SetMovedPoint(drawing, chartDetail);
+                            drawing.UpdateMousePoint(chartDetail);
 
                             result = true;
                         }

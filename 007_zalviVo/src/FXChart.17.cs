@@ -66,17 +66,17 @@ namespace zalviVo
                         break;
 
                     case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_TOOLTIP://return the mouse over tooltip of the Chart Drawing.
-                        r = draw.ToolTip;
+                        r = draw.DrawingToolTip;
                         break;
 
                     case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_TEXT://return the text of the Drawing if this is a text based drawing.
                         // This cast throws when the drawing is not text-based. The ref overload
                         // catches the exception and returns false.
-                        r = ((FXChartDrawingUniTextbased)draw).text;
+                        r = draw.DrawingDescription;
                         break;
 
                     case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_FONT:
-                        r = (string)draw.strFont;
+                        r = draw.drawFont.Name;
                         break;
 
                     case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_LEVELTEXT://return the Suffix Text of the level of the Retracement Line and FanLine, start from index 0
@@ -258,7 +258,7 @@ namespace zalviVo
                                 // two points throws here, and the catch below logs it.
                                 FXChartDetail chartDetail = GetChartDetailByIdentifier(draw.SelectedPoint[1].ChartIdentifier);
 
-                                ModifyChartTrendLineByAngle((FXChartDrawingTrendLineByAngle)draw, propValue, drawLayer, chartDetail);
+                                ((FXChartDrawingTrendLineByAngle)draw).SetAngle(propValue, drawLayer, chartDetail);
                                 r = true;
                             }
                         }

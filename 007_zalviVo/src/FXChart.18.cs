@@ -94,9 +94,9 @@ namespace zalviVo
 
                                 //Move the requested anchor point and anchor the graphic again.
                                 drawing.EditingPoint = propModifier;
-                                drawing.MoveEditingPoint(drawLayer, point, chartDetail);
-                                drawing.AttachToChartDetail(chartDetail);
-                                drawing.FinishEditing();
+                                drawing.DrawEditingLineOnDrawLayer(drawLayer, point, chartDetail);
+                                drawing.UpdateMousePoint(chartDetail);
+                                drawing.UpdateMousePoint();
                                 UpdateLineDrawing(drawing);
 
                                 resultSet = true;
@@ -116,7 +116,7 @@ namespace zalviVo
                                     // valid level indices are 0 up to that count minus one. The
                                     // retracement case also calls the FXChartFanLine helper to get
                                     // this count.
-                                    retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingRetracement)drawing).gap);
+                                    retIdx = ((FXChartDrawingRetracement)drawing).gap.Count;
 
                                     if (propModifier < retIdx && propModifier >= 0)
                                     {
@@ -124,18 +124,18 @@ namespace zalviVo
                                         // turns it into a Color. Convert.ToInt32 throws
                                         // OverflowException for values outside the int range, and
                                         // that exception lands in the catch below.
-                                        UpdateRetracementLineColor(((FXChartDrawingRetracement)drawing), ColorTranslator.FromWin32(Convert.ToInt32(propValue)), propModifier);
+                                        ((FXChartDrawingRetracement)drawing).SetPenColor(ColorTranslator.FromWin32(Convert.ToInt32(propValue)), propModifier);
                                         UpdateLineDrawing(drawing);
                                         resultSet = true;
                                     }
                                 }
                                 else if (drawing.DrawingTool == DrawingTool.FanLine)
                                 {
-                                    retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingFanLine)drawing).gap);
+                                    retIdx = ((FXChartDrawingFanLine)drawing).gap.Count;
 
                                     if (propModifier < retIdx && propModifier >= 0)
                                     {
-                                        UpdateFanLineColor(((FXChartDrawingFanLine)drawing), ColorTranslator.FromWin32(Convert.ToInt32(propValue)), propModifier);
+                                        ((FXChartDrawingFanLine)drawing).SetPenColor(ColorTranslator.FromWin32(Convert.ToInt32(propValue)), propModifier);
                                         UpdateLineDrawing(drawing);
                                         resultSet = true;
                                     }
@@ -144,25 +144,25 @@ namespace zalviVo
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELSTYLE:
                                 if (drawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
-                                    retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingRetracement)drawing).gap);
+                                    retIdx = ((FXChartDrawingRetracement)drawing).gap.Count;
 
                                     if (propModifier < retIdx && propModifier >= 0)
                                     {
                                         // The raw value is cast straight to ENUM_LINE_STYLE. A
                                         // number with no matching enum member still gets through
                                         // the cast unchanged.
-                                        UpdateRetracementLineStyle(((FXChartDrawingRetracement)drawing), (FXChartEnumEx.ENUM_LINE_STYLE)(int)propValue, propModifier);
+                                        ((FXChartDrawingRetracement)drawing).SetPenStyle((FXChartEnumEx.ENUM_LINE_STYLE)(int)propValue, propModifier);
                                         UpdateLineDrawing(drawing);
                                         resultSet = true;
                                     }
                                 }
                                 else if (drawing.DrawingTool == DrawingTool.FanLine)
                                 {
-                                    retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingFanLine)drawing).gap);
+                                    retIdx = ((FXChartDrawingFanLine)drawing).gap.Count;
 
                                     if (propModifier < retIdx && propModifier >= 0)
                                     {
-                                        UpdateFanLineStyle(((FXChartDrawingFanLine)drawing), (FXChartEnumEx.ENUM_LINE_STYLE)(int)propValue, propModifier);
+                                        ((FXChartDrawingFanLine)drawing).SetPenStyle((FXChartEnumEx.ENUM_LINE_STYLE)(int)propValue, propModifier);
                                         UpdateLineDrawing(drawing);
                                         resultSet = true;
                                     }
@@ -171,7 +171,7 @@ namespace zalviVo
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LEVELWIDTH:
                                 if (drawing.DrawingTool == DrawingTool.RetracementLine)
                                 {
-                                    retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingRetracement)drawing).gap);
+                                    retIdx = ((FXChartDrawingRetracement)drawing).gap.Count;
 
                                     // For retracement levels the width must be positive. A zero or
                                     // negative width leaves the level as it was and returns false.
@@ -179,20 +179,20 @@ namespace zalviVo
                                     {
                                         // The cast to int keeps only the low 32 bits of propValue.
                                         // An oversized value is cut off here rather than rejected.
-                                        UpdateRetracementLineWidth(((FXChartDrawingRetracement)drawing), (int)propValue, propModifier);
+                                        ((FXChartDrawingRetracement)drawing).SetPenWidth((int)propValue, propModifier);
                                         UpdateLineDrawing(drawing);
                                         resultSet = true;
                                     }
                                 }
                                 else if (drawing.DrawingTool == DrawingTool.FanLine)
                                 {
-                                    retIdx = FXChartFanLine.GetGapIndexByPointIndex(((FXChartDrawingFanLine)drawing).gap);
+                                    retIdx = ((FXChartDrawingFanLine)drawing).gap.Count;
 
                                     // The fan-line branch checks only the level index, so a zero
                                     // or negative width is passed through to UpdateFanLineWidth.
                                     if (propModifier < retIdx && propModifier >= 0)
                                     {
-                                        UpdateFanLineWidth(((FXChartDrawingFanLine)drawing), (int)propValue, propModifier);
+                                        ((FXChartDrawingFanLine)drawing).SetPenWidth((int)propValue, propModifier);
                                         UpdateLineDrawing(drawing);
                                         resultSet = true;
                                     }

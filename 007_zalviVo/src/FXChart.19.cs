@@ -56,7 +56,7 @@ namespace zalviVo
                                 // selects. Any other value, including 2 or -1, falls to the else
                                 // branch and clears the selection. A drawing that is not
                                 // selectable is also deselected.
-                                if (propValue == Convert.ToInt64(true) && chartDrawing.IsSelectable())
+                                if (propValue == Convert.ToInt64(true) && chartDrawing.IsSelectable)
                                 {
                                     // The current selection is ended before selection mode is
                                     // entered again, so that only one drawing is in edit mode at a
@@ -78,7 +78,7 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_COLOR:
                             {
-                                chartDrawing.SetPenColor(ReverseColor((int)propValue));
+                                chartDrawing.SetPenColor(ColorTranslator.FromWin32((int)propValue));
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -121,7 +121,7 @@ namespace zalviVo
                                     chartDrawing.DrawingTool == DrawingTool.SettleBuyTool ||
                                     chartDrawing.DrawingTool == DrawingTool.SettleSellTool)
                                 {
-                                    ((FXChartDrawingPicture)chartDrawing).SetPictureHeight((Int32)propValue);
+                                    ((FXChartDrawingPicture)chartDrawing).SetHeight((Int32)propValue);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -137,7 +137,7 @@ namespace zalviVo
                                     chartDrawing.DrawingTool == DrawingTool.SettleBuyTool ||
                                     chartDrawing.DrawingTool == DrawingTool.SettleSellTool)
                                 {
-                                    ((FXChartDrawingPicture)chartDrawing).SetPictureWidth((Int32)propValue);
+                                    ((FXChartDrawingPicture)chartDrawing).SetWidth((Int32)propValue);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -174,11 +174,11 @@ namespace zalviVo
                                 Int32 index = chartDetail.FindXIndexForTimestamp(time);
                                 double price = chartDetail.YValueAt((Int32)propValue);
                                 Point location = chartDetail.PixelPointAt(index, price);
-                                String text = chartDrawing.SelectedPoint[0].Text;
+                                String text = chartDrawing.SelectedPoint[0].ChartIdentifier;
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
 
-                                ((FXChartDrawingPicture)chartDrawing).SetDrawingPoint(point);
+                                ((FXChartDrawingPicture)chartDrawing).UpdatePoint(point);
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -209,12 +209,12 @@ namespace zalviVo
                                 long time = chartDetail.XValueAt((Int32)propValue);
                                 Int32 index = chartDetail.FindXIndexForTimestamp(time);
                                 double price = chartDrawing.SelectedPoint[0].YValue;
-                                String text = chartDrawing.SelectedPoint[0].Text;
+                                String text = chartDrawing.SelectedPoint[0].ChartIdentifier;
                                 Point location = chartDetail.PixelPointAt(index, price);
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
 
-                                ((FXChartDrawingPicture)chartDrawing).SetDrawingPoint(point);
+                                ((FXChartDrawingPicture)chartDrawing).UpdatePoint(point);
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -235,7 +235,7 @@ namespace zalviVo
                                     // runs, so the position is worked out from the new anchor.
                                     if (propValue >= 0 && propValue < 3)
                                     {
-                                        ((FXChartDrawingPicture)chartDrawing).SetArrowAnchor((FXChartEnumEx.ENUM_ARROW_ANCHOR)(Int32)propValue);
+                                        ((FXChartDrawingPicture)chartDrawing).SetAnchor((FXChartEnumEx.ENUM_ARROW_ANCHOR)(Int32)propValue);
 
                                         ((FXChartDrawingPicture)chartDrawing).UpdateAnchorPosition(drawLayer, chartDetail);
 
@@ -247,7 +247,7 @@ namespace zalviVo
                                 else if (chartDrawing.DrawingTool == DrawingTool.Text &&
                                          propValue >= 0 && propValue < 3)
                                 {
-                                    ((FXChartDrawingText)chartDrawing).SetArrowAnchor((FXChartEnumEx.ENUM_ARROW_ANCHOR)(Int32)propValue);
+                                    ((FXChartDrawingText)chartDrawing).SetAnchor((FXChartEnumEx.ENUM_ARROW_ANCHOR)(Int32)propValue);
 
                                     ((FXChartDrawingText)chartDrawing).UpdateAnchorPosition(drawLayer, chartDetail);
 
@@ -259,7 +259,7 @@ namespace zalviVo
                             break;
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ALIGN:
                             {
-                                chartDrawing.SetTextAlign((FXChartEnumEx.ENUM_ANCHOR_POINT)(Int32)propValue);
+                                chartDrawing.SetTextAnchor((FXChartEnumEx.ENUM_ANCHOR_POINT)(Int32)propValue);
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -271,7 +271,7 @@ namespace zalviVo
                                 // The font keeps its current name but takes the new size, and its
                                 // style is always reset to regular. Any bold or italic style is
                                 // lost.
-                                chartDrawing.SetTextFont(chartDrawing.GetTextFont().Name, (Int32)propValue, FXChartEnumEx.ENUM_FONT_STYLE.FONT_REGULAR);
+                                chartDrawing.SetTextFont(chartDrawing.drawFont.Name, (Int32)propValue, FXChartEnumEx.ENUM_FONT_STYLE.FONT_REGULAR);
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -282,7 +282,7 @@ namespace zalviVo
                             {
                                 // Any nonzero value hides the drawing. The draw layer is passed in
                                 // so the drawing can be hidden on that layer.
-                                chartDrawing.SetHidden(drawLayer, Convert.ToBoolean(propValue));
+                                chartDrawing.SetDrawingHidden(drawLayer, !Convert.ToBoolean(propValue));
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -331,7 +331,7 @@ namespace zalviVo
                                 // For text drawings the distance is handled like the picture X
                                 // offset. The stored text is carried into the new point, so moving
                                 // the drawing never loses its label.
-                                String text = chartDrawing.SelectedPoint[0].Text;
+                                String text = chartDrawing.SelectedPoint[0].ChartIdentifier;
                                 long time = chartDetail.XValueAt((Int32)propValue);
                                 Int32 index = chartDetail.FindXIndexForTimestamp(time);
                                 double price = chartDrawing.SelectedPoint[0].YValue;
@@ -339,7 +339,7 @@ namespace zalviVo
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
 
-                                ((FXChartDrawingText)chartDrawing).SetDrawingPoint(point);
+                                ((FXChartDrawingText)chartDrawing).UpdatePoint(point);
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -358,7 +358,7 @@ namespace zalviVo
 
                                 // The time and text of the first point are kept, and only the
                                 // price is recomputed from the pixel row.
-                                String text = chartDrawing.SelectedPoint[0].Text;
+                                String text = chartDrawing.SelectedPoint[0].ChartIdentifier;
                                 long time = chartDrawing.SelectedPoint[0].Timestamp;
                                 Int32 index = chartDetail.FindXIndexForTimestamp(time);
                                 double price = chartDetail.YValueAt((Int32)propValue);
@@ -366,7 +366,7 @@ namespace zalviVo
 
                                 FXChartDrawingPoint point = new FXChartDrawingPoint(location, index, time, price, text);
 
-                                ((FXChartDrawingText)chartDrawing).SetDrawingPoint(point);
+                                ((FXChartDrawingText)chartDrawing).UpdatePoint(point);
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -383,7 +383,7 @@ namespace zalviVo
                                     if (propValue <= 0) break;
 
                                     ((FXChartDrawingRetracement)chartDrawing)
-                                        .ShowArrows(drawLayer, (Int32)propValue);
+                                        .GapSetting(drawLayer, (Int32)propValue);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -394,7 +394,7 @@ namespace zalviVo
                                     if (propValue <= 0) break;
 
                                     ((FXChartDrawingFanLine)chartDrawing)
-                                        .ShowArrows(drawLayer, (Int32)propValue);
+                                        .GapSetting(drawLayer, (Int32)propValue);
 
                                     UpdateLineDrawing(chartDrawing);
 

@@ -51,7 +51,7 @@ namespace zalviVo
                     {
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_STRING.OBJPROP_NAME:
                             {
-                                cd.SetObjName(drawLayer, propValue);
+                                cd.SetObjectName(drawLayer, propValue);
                                 func_success = true;
                                 // The loop keeps going after a match, so every drawing sharing
                                 // this name gets the new value, and the result is true if at least
@@ -68,14 +68,14 @@ namespace zalviVo
                             {
                                 // Only the family changes here; the current size is truncated to a
                                 // whole number and the style is always reset to regular.
-                                cd.SetTextFont(propValue, (int)cd.GetTextFont().Size, FXChartEnumEx.ENUM_FONT_STYLE.FONT_REGULAR);
+                                cd.SetTextFont(propValue, (int)cd.drawFont.Size, FXChartEnumEx.ENUM_FONT_STYLE.FONT_REGULAR);
                                 UpdateLineDrawing(cd);
                                 func_success = true;
                                 continue;
                             }
                         case FXChartEnumEx.ENUM_OBJECT_PROPERTY_STRING.OBJPROP_TEXT:
                             {
-                                cd.SetObjectText(propValue);
+                                cd.SetDescription(propValue);
                                 UpdateLineDrawing(cd);
                                 func_success = true;
                                 continue;
@@ -129,7 +129,7 @@ namespace zalviVo
                     // For a retracement, the index must fall within strgap; an out-of-range index
                     // skips this drawing and the search moves on to the next one with the same
                     // name.
-                    gapCount = ((FXChartDrawingRetracement)cd).strgap.Length;
+                    gapCount = ((FXChartDrawingRetracement)cd).strgap.Count;
                     if (propModifier >= gapCount)
                     {
                         continue;
@@ -148,7 +148,7 @@ namespace zalviVo
 
                 if (cd.DrawingTool == DrawingTool.FanLine)
                 {
-                    gapCount = ((FXChartDrawingFanLine)cd).strgap.Length;
+                    gapCount = ((FXChartDrawingFanLine)cd).strgap.Count;
                     if (propModifier >= gapCount)
                     {
                         continue;
@@ -204,7 +204,7 @@ namespace zalviVo
 
                 // The draw layer finds the text by its old string, so it must be updated before
                 // SelectedPointName is overwritten.
-                drawLayer.SetTextString(cd.SelectedPointName[propModifier], propValue);
+                drawLayer.SetText(cd.SelectedPointName[propModifier], propValue);
                 cd.SelectedPointName[propModifier] = propValue;
                 // Unlike the two branches above, this branch does not break, so every matching
                 // drawing gets the new label.
@@ -322,17 +322,17 @@ namespace zalviVo
                         break;
                 }
 
-                Rectangle mainChartDetailRec = GetRectChartSize(mainChartDetail);
+                Rectangle mainChartDetailRec = mainChartDetail.GetChartBound();
                 if (mainChartDetailRec.Contains(new Point(x, y)))
                 {
-                    ((FXChartDrawingText)selectedChartDrawing).SetObjectText(text);
+                    ((FXChartDrawingText)selectedChartDrawing).SetDescription(text);
                     // The x position snaps to the closest bar time, so the text is anchored to a
                     // bar and not to the exact pixel.
-                    long time = ConvertPixelXToClosestBar(mainChartDetail, x);
-                    double price = ConvertPixelYToPrice(mainChartDetail, y);
-                    selectedChartDrawing.SetColor(color);
+                    long time = mainChartDetail.XValueAtIndex(mainChartDetail.XIndexAtPixelValue(x));
+                    double price = mainChartDetail.YValueAt(y);
+                    selectedChartDrawing.SetTextColor(color);
                     selectedChartDrawing.SetTextAnchor(anchor);
-                    ((FXChartDrawingText)selectedChartDrawing).AddPoint(drawLayer, time, price, mainChartDetail);
+                    ((FXChartDrawingText)selectedChartDrawing).DrawText(drawLayer, time, price, mainChartDetail);
 
                     // Copies the list, adds to the copy and swaps the reference under the lock.
                     // Code that already holds the old list, like the loops above, keeps its own
@@ -345,7 +345,7 @@ namespace zalviVo
                     }
 
                     func_success = true;
-                    drawLayer.ReDraw();
+                    drawLayer.Invalidate();
                     // selectedChartDrawing is cleared only on success. If the point falls outside
                     // the chart or an exception is thrown, the new text drawing stays referenced
                     // there.

@@ -54,7 +54,7 @@ namespace zalviVo {
 									count = chartDrawing.SelectedPoint.Count;
 									if (pointIndex >= 0 && pointIndex < count) {
 										pChart = GetChartDetailByIdentifier(chartDrawing.SelectedPoint[pointIndex].ChartIdentifier);
-										DateTime pointTime = GetDateTimeByTimeStamp(pChart, chartDrawing.SelectedPoint[pointIndex].Timestamp);
+										DateTime pointTime = pChart.TimestampTransDateTime(chartDrawing.SelectedPoint[pointIndex].Timestamp);
 										result = pointTime.Ticks;
 									}
 									break;
@@ -64,7 +64,7 @@ namespace zalviVo {
 									// The bound here is SelectedPointName.Length, while the read
 									// below is from SelectedPoint. The two lengths need to agree
 									// for the check to protect the read.
-									count = chartDrawing.SelectedPointName.Length;
+									count = chartDrawing.SelectedPointName.Count;
 									if (pointIndex >= 0 && pointIndex < count) {
 										result = chartDrawing.SelectedPoint[pointIndex].YValue;
 									}
@@ -73,49 +73,49 @@ namespace zalviVo {
 								// tool leaves result at 0.
 								case 5:
 									if (chartDrawing.DrawingTool == DrawingTool.ParallelLine )
-										result = ((FXChartDrawingParallelLine)chartDrawing).ThirdPointPrice;
+										result = ((FXChartDrawingParallelLine)chartDrawing).valueDistance;
 									else if (chartDrawing.DrawingTool == DrawingTool.ProjectedParallelLine )
-										result = ((FXChartDrawingProjectedParallel)chartDrawing).ThirdPointPrice;
+										result = ((FXChartDrawingProjectedParallel)chartDrawing).valueDistance;
 									break;
 								case 6:
-									result = chartDrawing.LinePen.Color.ToArgb();
+									result = chartDrawing.drawPen.Color.ToArgb();
 									break;
 								case 7:
 									// Returns the numeric value of the DashStyle enum member, not
 									// a pixel pattern.
-									result = Convert.ToDouble(chartDrawing.LinePen.DashStyle);
+									result = Convert.ToDouble(chartDrawing.drawPen.DashStyle);
 									break;
 								case 8:
-									result = chartDrawing.LinePen.Width;
+									result = chartDrawing.drawPen.Width;
 									break;
 								case 13:
 									// This is a direct cast, so a drawing that is not
 									// FXChartDrawingText throws. The catch below then turns that
 									// into NaN.
-									result = ((FXChartDrawingText)chartDrawing).Angle;
+									result = ((FXChartDrawingText)chartDrawing).FontDegree;
 									break;
 								case 100:
-									result = chartDrawing.Font.Size;
+									result = chartDrawing.drawFont.Size;
 									break;
 								// Indexes 101 and 102 give the text anchor's pixel offset from the
 								// left or top edge of the plot area, not from the control. For
 								// example, a point drawn at X=250 in a rectangle whose Left is 40
 								// gives 210.
 								case 101:
-									pChart = GetChartDetailByIdentifier(chartDrawing.Horizontal);
+									pChart = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 									if (chartDrawing.DrawingTool == DrawingTool.Text ) {
 										// Assumes a text drawing has at least one selected point;
 										// if not, the exception makes the result NaN.
-										barIndex = GetIndexByTimeStamp(pChart, chartDrawing.SelectedPoint[0].Timestamp);
-										Point pointX = GetPointByIndexAndPrice(pChart, barIndex, chartDrawing.SelectedPoint[0].YValue);
+										barIndex = pChart.FindXIndexForTimestamp(chartDrawing.SelectedPoint[0].Timestamp);
+										Point pointX = pChart.PixelPointAt(barIndex, chartDrawing.SelectedPoint[0].YValue);
 										result = pointX.X - pChart.GetChartBound().Left;
 									}
 									break;
 								case 102:
-									pChart = GetChartDetailByIdentifier(chartDrawing.Horizontal);
+									pChart = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 									if (chartDrawing.DrawingTool == DrawingTool.Text ) {
-										barIndex = GetIndexByTimeStamp(pChart, chartDrawing.SelectedPoint[0].Timestamp);
-										Point pointY = GetPointByIndexAndPrice(pChart, barIndex, chartDrawing.SelectedPoint[0].YValue);
+										barIndex = pChart.FindXIndexForTimestamp(chartDrawing.SelectedPoint[0].Timestamp);
+										Point pointY = pChart.PixelPointAt(barIndex, chartDrawing.SelectedPoint[0].YValue);
 										result = pointY.Y - pChart.GetChartBound().Top;
 									}
 									break;
@@ -236,20 +236,20 @@ namespace zalviVo {
 						    case DrawingTool.ProjectedTrendLine:
 						    case DrawingTool.ArcLine:
 						    case DrawingTool.RetracementLine:
-	    						pChart = GetChartDetailByIdentifier(chartDrawing.Horizontal);
+	    						pChart = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 							    xTime = chartDrawing.FindTimeStampFromPrice(value, pChart, 0);
-							    result = GetIndexByTimeStamp(pChart, xTime);
+							    result = pChart.FindXIndexForTimestamp(xTime);
 						        break;
 							case DrawingTool.HorizontalLine:
 							case DrawingTool.ParallelLine:
 							case DrawingTool.ProjectedParallelLine:
 								break;
 							case DrawingTool.FanLine:
-	    						pChart = GetChartDetailByIdentifier(chartDrawing.Horizontal);
+	    						pChart = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 							    // FanLine calls its own FindTimeStampFromPrice through a cast, so
 							    // it is kept apart from the shared case above.
 							    xTime = (chartDrawing as FXChartDrawingFanLine).FindTimeStampFromPrice(value, pChart, 0);
-							    result = GetIndexByTimeStamp(pChart, xTime);
+							    result = pChart.FindXIndexForTimestamp(xTime);
 						        break;
 						    default: break;
 						}
@@ -290,7 +290,7 @@ namespace zalviVo {
 							    case DrawingTool.RetracementLine:
 		    						// The chart detail comes from the drawing's Horizontal
 		    						// identifier, so the shift is read on that chart's bar axis.
-		    						pChart = GetChartDetailByIdentifier(chartDrawing.Horizontal);
+		    						pChart = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 								    result = chartDrawing.FindxPriceFromIndex(shift, pChart, 0);
 							        break;
 
@@ -300,7 +300,7 @@ namespace zalviVo {
 							        break;
 
 							    case DrawingTool.FanLine: 
-		    						pChart = GetChartDetailByIdentifier(chartDrawing.Horizontal);
+		    						pChart = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 								    result = (chartDrawing as FXChartDrawingFanLine).FindxPriceFromIndex(shift, pChart, 0);
 							        break;
 

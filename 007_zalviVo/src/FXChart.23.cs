@@ -99,11 +99,11 @@ namespace zalviVo
                                 // anchor.
                                 chartDrawing.EditingPoint = l;
 
-                                chartDrawing.MoveEditingPoint(drawLayer, mouseLocationPoint, chartDetail);
+                                chartDrawing.DrawEditingLineOnDrawLayer(drawLayer, mouseLocationPoint, chartDetail);
 
-                                chartDrawing.UpdateCoordinates(chartDetail);
+                                chartDrawing.UpdateMousePoint(chartDetail);
 
-                                chartDrawing.ResetEditingPoint();
+                                chartDrawing.UpdateMousePoint();
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -136,11 +136,11 @@ namespace zalviVo
 
                                 chartDrawing.EditingPoint = l;
 
-                                chartDrawing.MoveEditingPoint(drawLayer, mouseLocationPoint, chartDetail);
+                                chartDrawing.DrawEditingLineOnDrawLayer(drawLayer, mouseLocationPoint, chartDetail);
 
-                                chartDrawing.UpdateCoordinates(chartDetail);
+                                chartDrawing.UpdateMousePoint(chartDetail);
 
-                                chartDrawing.ResetEditingPoint();
+                                chartDrawing.UpdateMousePoint();
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -226,7 +226,7 @@ namespace zalviVo
                             {
                                 // The colour is decoded from an integer by Utility.GetColorByInt.
                                 // Any fraction in the value is dropped first.
-                                chartDrawing.SetPenColor(Utility.GetColorByInt((int)value));
+                                chartDrawing.SetPenColor(ColorTranslator.FromWin32((int)value));
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -269,7 +269,7 @@ namespace zalviVo
                                 // to a whole number, so 10.7 becomes 10. Other font settings, such
                                 // as style, are not carried over.
                                 chartDrawing.SetTextFont(new System.Drawing.Font(
-                                    chartDrawing.GetTextFont().Name, (float)(int)value));
+                                    chartDrawing.drawFont.Name, (float)(int)value));
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -358,7 +358,7 @@ namespace zalviVo
                                 if (chartDrawing.DrawingTool == DrawingTool.RetracementLine &&
                                     (int)value >= 0 && (int)value < 32)
                                 {
-                                    ((FXChartDrawingRetracement)chartDrawing).SetNumberOfLevels(drawLayer, (int)value);
+                                    ((FXChartDrawingRetracement)chartDrawing).GapSetting(drawLayer, (int)value);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -367,7 +367,7 @@ namespace zalviVo
                                 else if (chartDrawing.DrawingTool == DrawingTool.FanLine &&
                                     (int)value >= 0 && (int)value < 32)
                                 {
-                                    ((FXChartDrawingFanLine)chartDrawing).SetNumberOfLevels(drawLayer, (int)value);
+                                    ((FXChartDrawingFanLine)chartDrawing).GapSetting(drawLayer, (int)value);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -388,7 +388,7 @@ namespace zalviVo
                                     // The other colour and style cases truncate instead. The same
                                     // colour is applied to every existing level.
                                     for (int i = 0; i < retracement.gap.Count; i++)
-                                        retracement.SetLevelColor(Utility.GetColorByInt(Convert.ToInt32(value)), i);
+                                        retracement.SetPenColor(ColorTranslator.FromWin32(Convert.ToInt32(value)), i);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -399,7 +399,7 @@ namespace zalviVo
                                     FXChartDrawingFanLine fanLine = (FXChartDrawingFanLine)chartDrawing;
 
                                     for (int i = 0; i < fanLine.gap.Count; i++)
-                                        fanLine.SetLevelColor(Utility.GetColorByInt(Convert.ToInt32(value)), i);
+                                        fanLine.SetPenColor(ColorTranslator.FromWin32(Convert.ToInt32(value)), i);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -418,7 +418,7 @@ namespace zalviVo
                                     // The style is cast straight from the value with no range
                                     // check, and it is applied to every level in gap.
                                     for (int i = 0; i < retracement.gap.Count; i++)
-                                        retracement.SetLevelStyle((FXChartEnumEx.ENUM_LINE_STYLE)(int)value, i);
+                                        retracement.SetPenStyle((FXChartEnumEx.ENUM_LINE_STYLE)(int)value, i);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -429,7 +429,7 @@ namespace zalviVo
                                     FXChartDrawingFanLine fanLine = (FXChartDrawingFanLine)chartDrawing;
 
                                     for (int i = 0; i < fanLine.gap.Count; i++)
-                                        fanLine.SetLevelStyle((FXChartEnumEx.ENUM_LINE_STYLE)(int)value, i);
+                                        fanLine.SetPenStyle((FXChartEnumEx.ENUM_LINE_STYLE)(int)value, i);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -448,7 +448,7 @@ namespace zalviVo
                                     // Unlike the pen width in case 8, the level width is not
                                     // limited to the range 1 to 5 here.
                                     for (int i = 0; i < retracement.gap.Count; i++)
-                                        retracement.SetLevelWidth((int)value, i);
+                                        retracement.SetPenWidth((int)value, i);
 
                                     UpdateLineDrawing(chartDrawing);
 
@@ -459,7 +459,7 @@ namespace zalviVo
                                     FXChartDrawingFanLine fanLine = (FXChartDrawingFanLine)chartDrawing;
 
                                     for (int i = 0; i < fanLine.gap.Count; i++)
-                                        fanLine.SetLevelWidth((int)value, i);
+                                        fanLine.SetPenWidth((int)value, i);
 
                                     UpdateLineDrawing(chartDrawing);
 

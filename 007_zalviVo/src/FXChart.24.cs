@@ -44,7 +44,7 @@ namespace zalviVo
                             {
                                 FXChartDrawingRetracement tmpGraphic = (FXChartDrawingRetracement)now;
 
-                                sizeGap = tmpGraphic.strgap.Length;
+                                sizeGap = tmpGraphic.strgap.Count;
                                 // An index outside strgap leaves the label unchanged and the
                                 // method returns false. The loop still stops, because object names
                                 // are matched as unique.
@@ -60,7 +60,7 @@ namespace zalviVo
                             {
                                 FXChartDrawingFanLine tmpGraphic = (FXChartDrawingFanLine)now;
 
-                                sizeGap = tmpGraphic.strgap.Length;
+                                sizeGap = tmpGraphic.strgap.Count;
                                 // Fan ratios of exactly 0 and 1 are never relabelled. Only an
                                 // index inside the array whose ratio is strictly between those
                                 // values can take new text.

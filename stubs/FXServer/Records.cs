@@ -41,17 +41,15 @@ namespace FXServer
             return rs;
         }
 
-        public static FXClient Client(Account a, int branch) => new FXClient
-        {
-            sObjName = "FXClient", sClientCode = a.ClientCode, nBranchCode = branch, sAgentCode = "",
-            sLoginID = a.LoginID, sFirstName = a.FirstName, sLastName = a.LastName, nClientStatusType = 1,
-            bAutoMargin = false, bFreeMargin = false, dtChgTimestamp = a.ChangedAt,
-            nChgDiscount = 0, nChgAccount = a.Changes, nChgProductParam = 0, nChgOrder = a.Changes,
-            nChgOrderSettle = a.Changes, nChgLimitOpen = a.Changes, nChgLimitSettle = a.Changes,
-        };
+        /// <summary>The client as FXClient.GetNRecord(false) writes it.</summary>
+        public static NRecord Client(Account a, int branch) => Rec("sObjName", "FXClient", "sClientCode", a.ClientCode,
+            "nBranchCode", branch, "dtChgTimestamp", a.ChangedAt, "bLite", false, "sAgentCode", "", "sLoginID", a.LoginID,
+            "sFirstName", a.FirstName, "sLastName", a.LastName, "nClientStatusType", 1, "bAutoMargin", false,
+            "bFreeMargin", false, "sAgentPassword", "", "nChgDiscount", 0L, "nChgAccount", a.Changes,
+            "nChgProductParam", 0L, "nChgOrder", a.Changes, "nChgOrderSettle", a.Changes, "nChgLimitOpen", a.Changes,
+            "nChgLimitSettle", a.Changes);
 
-        public static NResultSet Clients(Account a, int branch) =>
-            ModelHelper.ClientListToNResultSet(new List<FXClient> { Client(a, branch) }, false);
+        public static NResultSet Clients(Account a, int branch) => Rows(new[] { Client(a, branch) });
 
         public static NRecord Login(int status, Account a, ServerSettings s) => status > 2
             ? Rec("sObjName", "FXLogin", "nLoginStatus", status, "nSecurityStatus", 0, "nErrorLoginType", -1)
@@ -88,7 +86,7 @@ namespace FXServer
             "numMarginPct", TradeBook.MarginPct, "numHedgeMarginPct", 0m, "numBuyInterest", 0m, "numSellInterest", 0m,
             "numDayCommission", 0m, "nCommissionType", 0, "nMarginType", 1, "nSort", p.MarketCode, "sCategory", "FX",
             "nTradability", 1, "nVisibility", 1, "nLimitOpenPerm", 1, "nLimitStopPerm", 1, "numMinTrade", 0.01m,
-            "numMinTradeMultiple", 0.01m, "numMaxTrade", 100m, "nDecimalTrade", 2, "numRescaleRatio", 1m, "nType", 1);
+            "numMinTradeMultiple", 0.01m, "numMaxTrade", 100m, "nDecimalTrade", 2, "numRescaleRatio", 1m, "nType", 1, "nDecimal", p.Decimals);
 
         public static NRecord ClientAccount(Account a, TradeBook book, ServerSettings s) => Rec("sObjName", "FXClientAccount",
             "sClientCode", a.ClientCode, "dtDate", DateTime.Today, "numBalance", a.Balance, "numPreBalance", a.OpeningBalance,
@@ -115,8 +113,8 @@ namespace FXServer
             var p = s.Product(o.MarketCode);
             return Rec("sObjName", "FXOrderSettle", "nID", o.OpenID, "nSettleID", (int)o.ID, "nOrder", (int)o.ID,
                 "nTicket", (int)o.ID, "nType", 1, "sClientCode", o.ClientCode, "nMarketCode", o.MarketCode,
-                "nSide", 1 - o.Side, "nSettleSide", o.Side, "numSize", o.Size, "numPrice", o.OpenPrice,
-                "numSettlePrice", o.Price, "numPL", o.PL, "numCommission", 0m, "numInterest", 0m,
+                "nSide", o.Side, "nSettleSide", o.Side, "nOpenSide", 1 - o.Side, "nOpenOrder", (int)o.OpenID,
+                "numSize", o.Size, "numPrice", o.Price, "numOpenPrice", o.OpenPrice, "numPL", o.PL, "numCommission", 0m, "numInterest", 0m,
                 "nOrderSettleType", 1, "nOrderSettleStatusType", 2, "nOrderStatusType", 2,
                 "dtExecute", o.Time, "dtExecuteTrade", o.Time.Date, "dtCreate", o.Time, "dtCreateTrade", o.Time.Date,
                 "nUnitContractSize", p.ContractSize, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");

@@ -27,6 +27,14 @@ namespace zalviVo.ChartDrawing
         private double newYvalue;
         private FXChartStyle.StyleTheme theme;
 
+        /// <summary>
+        /// Sets the price offset of the parallel line from the first line.
+        /// </summary>
+        public void SetThirdPrice(double value)
+        {
+            valueDistance = value;
+        }
+
         public List<List<FXChartDrawingPoint>> SelectedPointParallelList
         {
             get;
