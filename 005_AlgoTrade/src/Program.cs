@@ -49,6 +49,10 @@ namespace AlgoTrade
         /// </summary>
         public const int MODE_CLOSE = 3;
         /// <summary>
+        ///  indicator line tick volumes
+        /// </summary>
+        public const int MODE_VOLUME = 4;
+        /// <summary>
         ///  indicator line various prices
         /// </summary>
         public const int MODE_TIME = 5;

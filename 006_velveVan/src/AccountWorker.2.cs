@@ -11,6 +11,14 @@ namespace velveVan
     public static partial class AccountWorker
     {
         /// <summary>
+        /// The date format and day bounds the account requests send: the server's date format
+        /// that LogRetrieveWorker uses.
+        /// </summary>
+        public static readonly string SERVER_DATE_FORMAT = LogRetrieveWorker.SERVER_DATE_FORMAT;
+        public static readonly string TIME_START = LogRetrieveWorker.TIME_START;
+        public static readonly string TIME_END = LogRetrieveWorker.TIME_END;
+
+        /// <summary>
         /// Asks the back office for one client's balance as of a date. The first record returned is
         /// taken, so an empty reply is not handled here.
         /// </summary>

@@ -17,6 +17,10 @@ namespace velveVan
 	public partial class ControlManager
 	{
 		#region ValueDeclare
+		/// <summary>FXUserInfo.sSystemType of a currency-trading (FX) and a money-market (MM) user.</summary>
+		public const string SYSTEM_TYPE_FX = "FX";
+		public const string SYSTEM_TYPE_MM = "MM";
+
 		/// <summary>
 		/// デフォルトで使用する通信のタイムアウト時間
 		/// </summary>

@@ -48,12 +48,16 @@ namespace velveVan
                     // listener.
                     var _user = user;
                     await StateListenerManager.NotifyAsync((listener) => listener.OnLoggedIn(_user));
+
+                    // Starts the quotes, the market link and the P/L calculation of the session.
+                    await LoginHandleDataInit(_user);
                 }
 
                 public async void OnConnectionLost()
                 {
                     try
                     {
+                        ASConnectionSuspended();
                     }
                     finally
                     {
@@ -74,31 +78,19 @@ namespace velveVan
 
                 public async void OnResumed(bool endingSession)
                 {
-                    try
-                    {
-                        // Only when the qc log scope is enabled is the market-data status forced
-                        // to Offline before listeners are told of the resume.
-                        if (SettingsStore.IsLogEnabled(LogScopes.qc))
-                        {
-                            // test-only: to reproduce night-time losing state.
-                            MSConnStatus = FEConnectionStatus.Offline;
-                        }
-                    }
-                    finally
-                    {
-                        // Runs even if the settings check throws, so a resume is always passed on.
-                        await StateListenerManager.NotifyAsync((listener) => listener.OnAppResumed(endingSession));
-                    }
+                    // Marks the link connected, resumes the market data and tells the listeners.
+                    OnConnected(endingSession);
                 }
 
                 public void OnOverrided() { }
                 /// <summary>
-                /// Unlike the other handlers, prevState and exception are not forwarded; listeners
-                /// only learn that the session ended.
+                /// The exception is not forwarded; OnStateChanged logs out after an override or a
+                /// resume and closes the market link.
                 /// </summary>
                 public async void OnTerminated(ASConnectionState prevState, Exception exception)
                 {
                     await StateListenerManager.NotifyAsync((listener) => listener.OnAppTerminated());
+                    OnStateChanged(prevState);
                 }
 
             }

@@ -325,6 +325,9 @@ namespace velveVan
                 secSetting.nPasswordDisabled = (int)rec.GetValueByTag("nPasswordDisabled");
             else
                 secSetting.nPasswordDisabled = 0;
+
+            if (rec.ContainsTag("nAgentPwdCheck") && rec.GetValueByTag("nAgentPwdCheck") != null)
+                secSetting.nAgentPwdCheck = (int)rec.GetValueByTag("nAgentPwdCheck");
             // The setting is published on the ControlManager before returning, so the result is
             // read from there; the true return carries no other information, since failures
             // surface as exceptions.

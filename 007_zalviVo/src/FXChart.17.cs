@@ -176,10 +176,10 @@ namespace zalviVo
                             detail = GetChartDetailByIdentifier(tmp.ChartIdentifier);
                             // propValue replaces the price slot of the point. Index, time and
                             // detail identifier are kept.
-                            tmp = new FXChartDrawingPoint(tmp.XValue, tmp.Timestamp, tmp.YValue, propValue, tmp.ChartIdentifier);//new chart point by changing double value
-                            ConvertPointFromViewToDrawing(draw, drawLayer, tmp, detail);
-                            ConvertPointFromDrawingToView(draw, detail);
-                            ClearDrawingEditingPoint(draw);
+                            tmp = new FXChartDrawingPoint(detail.PixelPointAt(tmp.XValue, propValue), tmp.XValue, tmp.Timestamp, propValue, tmp.ChartIdentifier);//new chart point by changing double value
+                            draw.DrawEditingLineOnDrawLayer(drawLayer, tmp, detail);
+                            draw.UpdateMousePoint(detail);
+                            draw.UpdateMousePoint();
                             UpdateLineDrawing();
                             r = true;
                             // Only the first drawing with this name that has enough points is
@@ -311,7 +311,7 @@ namespace zalviVo
                                 // Only the first point is replaced, keeping its index, time and
                                 // detail identifier. No repaint is requested here beyond
                                 // UpdateLineDrawing.
-                                draw.SelectedPoint[0] = (new FXChartDrawingPoint(p.XValue, p.Timestamp, p.YValue, propValue, p.ChartIdentifier));
+                                draw.SelectedPoint[0] = (new FXChartDrawingPoint(p.Point, p.XValue, p.Timestamp, propValue, p.ChartIdentifier));
                                 UpdateLineDrawing();
                                 r = true;
                                 // Stops at the first matching drawing of a supported tool.

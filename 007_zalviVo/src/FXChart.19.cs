@@ -237,7 +237,7 @@ namespace zalviVo
                                     {
                                         ((FXChartDrawingPicture)chartDrawing).SetAnchor((FXChartEnumEx.ENUM_ARROW_ANCHOR)(Int32)propValue);
 
-                                        ((FXChartDrawingPicture)chartDrawing).UpdateAnchorPosition(drawLayer, chartDetail);
+                                        ((FXChartDrawingPicture)chartDrawing).DrawPicture(drawLayer, chartDetail);
 
                                         UpdateLineDrawing(chartDrawing);
 
@@ -249,7 +249,7 @@ namespace zalviVo
                                 {
                                     ((FXChartDrawingText)chartDrawing).SetAnchor((FXChartEnumEx.ENUM_ARROW_ANCHOR)(Int32)propValue);
 
-                                    ((FXChartDrawingText)chartDrawing).UpdateAnchorPosition(drawLayer, chartDetail);
+                                    ((FXChartDrawingText)chartDrawing).DrawText(drawLayer, chartDetail);
 
                                     UpdateLineDrawing(chartDrawing);
 

@@ -76,12 +76,12 @@ namespace zalviVo
                                 chartDetail = GetChartDetailByIdentifier(chartDrawing.ChartIdentifier);
 
                                 // The value is read as DateTime ticks, so it must be a whole tick
-                                // count in the valid DateTime range. GetChartTime maps that time
+                                // count in the valid DateTime range. GetCandleTime maps that time
                                 // onto the chart's time axis, and GetXByTime turns the result into
                                 // a pixel column.
                                 DateTime newTime = new DateTime((long)value);
 
-                                x = chartDetail.GetChartTime(newTime);
+                                x = chartDetail.GetCandleTime(newTime);
 
                                 y = chartDetail.FindXIndexForTimestamp(x);
 
@@ -306,7 +306,7 @@ namespace zalviVo
 
                                 mouseLocationPoint = new FXChartDrawingPoint(dpReturn, y, x, price, identifier);
 
-                                ((FXChartDrawingText)chartDrawing).SetTextPosition(mouseLocationPoint);
+                                ((FXChartDrawingText)chartDrawing).UpdatePoint(mouseLocationPoint);
 
                                 UpdateLineDrawing(chartDrawing);
 
@@ -341,7 +341,7 @@ namespace zalviVo
 
                                 mouseLocationPoint = new FXChartDrawingPoint(dpReturn, y, x, price, identifier);
 
-                                ((FXChartDrawingText)chartDrawing).SetTextPosition(mouseLocationPoint);
+                                ((FXChartDrawingText)chartDrawing).UpdatePoint(mouseLocationPoint);
 
                                 UpdateLineDrawing(chartDrawing);
 

@@ -80,7 +80,7 @@ namespace zalviVo
                 // triggers a repaint.
                 if (ret == true)
                 {
-                    UpdateChart();
+                    UpdateLineDrawing();
                 }
             }
             catch (Exception ex)
@@ -185,7 +185,7 @@ namespace zalviVo
             this.CrossHairEnabled = enable;
             // The draw layer keeps its own crosshair flag, so both are set together to keep them
             // the same. The latest-time label is shown only while the crosshair is on.
-            drawLayer.CrossHairEnabled = CrossHairEnabled;
+            drawLayer.SetCrossHairVisible(CrossHairEnabled);
             lblLatestTime.Visible = enable;
         }
 
@@ -281,7 +281,7 @@ namespace zalviVo
 
             IsDrawingMode = true;
             IsSelectDrawingMode = false;
-            drawLayer.ShowDrawingLayer(true);
+            drawLayer.SetDrawingMode(true);
 
             // IsSelectDrawingMode was just set to false, so these lines clear every tool flag. The
             // switch then sets only the flag for the chosen tool.
@@ -359,7 +359,7 @@ namespace zalviVo
         {
             if (this.selectedChartDrawing != null)
             {
-                if (selectedChartDrawing.IsDrawnOnChart() == true)
+                if (selectedChartDrawing.IsDataReadyToDraw() == true)
                 {
                     List<FXChartDrawing> listChartDrawing = null;
 
@@ -373,7 +373,7 @@ namespace zalviVo
                         if (!listChartDrawing.Contains(this.selectedChartDrawing))
                         {
                             FXChartDetail tmpFXChartDetail = this.GetChartDetailByIdentifier(this.selectedChartDrawing.ChartIdentifier);
-                            this.AddSeriesForDrawingHighLowMarker(tmpFXChartDetail, this.selectedChartDrawing, SeriesChartType.Line, selectedChartDrawing);
+                            tmpFXChartDetail.AddDrawingSeries(this.selectedChartDrawing.DrawingIdentifier, SeriesChartType.Line, selectedChartDrawing);
                             listChartDrawing.Add(this.selectedChartDrawing);
                         }
 
@@ -385,13 +385,13 @@ namespace zalviVo
                 {
                     // A drawing that never reached the chart, such as one cancelled before its
                     // points were placed, is only cleared from the draw layer and is not kept.
-                    this.selectedChartDrawing.RemoveFromChart(drawLayer);                                        
+                    this.selectedChartDrawing.RemoveDrawnLineOnDrawyLayer(drawLayer);                                        
                 }
             }
 
             // The draw layer is hidden and the selection cleared on every exit, whether the
             // drawing was kept or dropped.
-            drawLayer.ShowDrawingLayer(false);            
+            drawLayer.SetDrawingMode(false);            
             this.selectedChartDrawing = null;
 
             // Listeners get the finished list only when the chart data is not being cleared.

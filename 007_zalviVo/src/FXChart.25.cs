@@ -226,7 +226,7 @@ namespace zalviVo
                     // No detail for this identifier means there is no chart to draw on; the
                     // drawing stays in the list untouched.
                     if (detail == null) { continue; }
-                    AddDrawingToChart(detail, drawing.DrawingIdentifier, SeriesChartType.Line, drawing);
+                    detail.AddDrawingSeries(drawing.DrawingIdentifier, SeriesChartType.Line, drawing);
                 }
             }
         }
@@ -272,7 +272,7 @@ namespace zalviVo
             FXChartDetail currentDetail = GetChartDetailByIdentifier(chartIdentifier);
             if (currentDetail != null)
             {
-                RemoveDrawingFromChart(currentDetail, drawingIdentifier, false);
+                currentDetail.RemoveDrawingSeries(drawingIdentifier, false);
             }
         }
         #endregion

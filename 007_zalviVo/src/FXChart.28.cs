@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Drawing.Drawing2D;
@@ -29,6 +31,54 @@ namespace zalviVo
             // number of data points shown at once for all charts unless other code reassigns it
             // later.
             MAX_DATA_SHOWN = 200;
+        }
+
+        public FXChart()
+        {
+            dictChartDetails = new Dictionary<string, FXChartDetail>();
+            listChartDrawing = new List<FXChartDrawing>();
+            lockObj = new object();
+
+            // Pane heights in percent, and the preset shares (adding up to 1) used when the
+            // chart has one to four panes.
+            initChartHeight = new float[4];
+            diffChartHeight = new double[4];
+            initChartHeight1 = new float[] { 1f, 0f, 0f, 0f };
+            initChartHeight2 = new float[] { 0.7f, 0.3f, 0f, 0f };
+            initChartHeight3 = new float[] { 0.6f, 0.2f, 0.2f, 0f };
+            initChartHeight4 = new float[] { 0.55f, 0.15f, 0.15f, 0.15f };
+            chartAdjust.chartNO = chartAdjust.startPosition = -1;
+
+            defaultFontContent.font = new Font("Arial", 8f, FontStyle.Regular);
+            defaultFontContent.font_Style = FXChartEnumEx.ENUM_FONT_STYLE.FONT_REGULAR;
+            numberOfDataShown = MAX_DATA_SHOWN;
+            Theme = FXChartStyle.StyleTheme.DEFAULT;
+            _chartType = FXChartConst.FXChartType.CANDLE;
+            YFields = "High,Low,Open,Close";
+            _IsAutoScrollEnabled = true;
+
+            InitializeComponent();
+            InitializeCustomComponent();
+
+            drawLayer.PrepareCrosshair();
+            drawLayer.PrepareLegend();
+
+            chartContainer.Resize += chartContainer_Resize;
+            chartContainer.PrePaint += chartContainer_PrePaint;
+            chartContainer.PostPaint += chartContainer_PostPaint;
+            chartContainer.Customize += chartContainer_Customize;
+            chartContainer.AxisViewChanging += chartContainer_AxisViewChanging;
+            chartContainer.SelectionRangeChanged += chartContainer_SelectionRangeChanged;
+            chartContainer.MouseDown += chartContainer_MouseDown;
+            chartContainer.MouseUp += chartContainer_MouseUp;
+            chartContainer.MouseClick += chartContainer_MouseClick;
+            chartContainer.MouseMove += Chart1_MouseMove;
+            chartContainer.MouseLeave += Chart1_MouseLeave;
+            chartContainer.MouseEnter += chartContainer_MouseEnter;
+
+            UpdateThemeImage();
+            UpdateColorTheme();
+            OnChartTypeUpdated();
         }
         #endregion
 

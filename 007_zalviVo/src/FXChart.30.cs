@@ -701,13 +701,13 @@ namespace zalviVo
         }
 
         /// <summary>
-        /// The handler gets the clicked price and the series decimal count, and its return value is
-        /// the price that is used.
+        /// The handler gets the clicked price and the identifier of the pane's main data, and its
+        /// return value is the price that is used.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static double InvokeHorizontalLineClicked(object handler, double price, int nDecimal)
+        internal static double InvokeHorizontalLineClicked(object handler, double price, string dataIdentifier)
         {
-            return ((ChartDrawHorizontalLineClickedHandler)handler).Invoke(price, nDecimal);
+            return ((ChartDrawHorizontalLineClickedHandler)handler).Invoke(price, dataIdentifier);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -64,9 +64,9 @@ namespace zalviVo
         /// Callers must check that the event has subscribers before calling this.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void InvokeChartClicked(object handler, object chart, object mouseArgs, Point mouseClickLocation)
+        internal static void InvokeChartClicked(object handler, object chart, object mouseArgs, FXChartDetail clickedDetail)
         {
-            ((FXChart.ChartClickedHandler)handler).Invoke((FXChart)chart, (MouseEventArgs)mouseArgs, mouseClickLocation);
+            ((FXChart.ChartClickedHandler)handler).Invoke((FXChart)chart, (MouseEventArgs)mouseArgs, clickedDetail);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

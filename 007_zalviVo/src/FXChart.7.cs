@@ -27,7 +27,7 @@ namespace zalviVo {
             foreach (FXChartDetail detail in dictChartDetails.Values) {
                 // The new position and size are truncated to whole bars, so a position of 10.7
                 // with a size of 49.9 becomes range 10 with 49 bars.
-                detail.SetViewRange((int) dFirstPosition, (int) dViewSize);
+                UpdateChartViewRange(detail, (int) dFirstPosition, (int) dViewSize);
             }
         }
 

@@ -124,27 +124,27 @@ namespace zalviVo
                 {
                     // Picture, buy and sell tools all share the picture update, so each must be an
                     // FXChartDrawingPicture or the cast fails.
-                    updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
+                    ((FXChartDrawingPicture)drawing).DrawPicture(this.drawLayer, chartDetail);
                 }
                 else if (drawing.DrawingTool == DrawingTool.OpenBuyTool)
                 {
-                    updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
+                    ((FXChartDrawingPicture)drawing).DrawPicture(this.drawLayer, chartDetail);
                 }
                 else if (drawing.DrawingTool == DrawingTool.OpenSellTool)
                 {
-                    updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
+                    ((FXChartDrawingPicture)drawing).DrawPicture(this.drawLayer, chartDetail);
                 }
                 else if (drawing.DrawingTool == DrawingTool.Text)
                 {
-                    updateChartDrawingText((FXChartDrawingText)drawing, this.drawLayer, chartDetail);
+                    ((FXChartDrawingText)drawing).DrawText(this.drawLayer, chartDetail);
                 }
                 else if (drawing.DrawingTool == DrawingTool.SettleBuyTool)
                 {
-                    updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
+                    ((FXChartDrawingPicture)drawing).DrawPicture(this.drawLayer, chartDetail);
                 }
                 else if (drawing.DrawingTool == DrawingTool.SettleSellTool)
                 {
-                    updateChartDrawingPicture((FXChartDrawingPicture)drawing, this.drawLayer, chartDetail);
+                    ((FXChartDrawingPicture)drawing).DrawPicture(this.drawLayer, chartDetail);
                 }
 
                 drawing.UpdateMousePoint(chartDetail);

@@ -159,7 +159,7 @@ namespace zalviVo
 		/// new zoom state already in effect. Details whose ChartArea is still null are skipped.
 		/// dictChartDetails must exist before this setter runs.
 		/// </summary>
-		public bool IsZoomEnabled { get { return _IsZoomEnabled; } private set { _IsZoomEnabled = value; foreach (FXChartDetail chartDetail in dictChartDetails.Values) { if (chartDetail.ChartArea != null) { ResetChartDetailZoom(chartDetail,value); } } OnPropertyChanged("IsZoomEnabled"); } }
+		public bool IsZoomEnabled { get { return _IsZoomEnabled; } private set { _IsZoomEnabled = value; foreach (FXChartDetail chartDetail in dictChartDetails.Values) { if (chartDetail.ChartArea != null) { chartDetail.ZoomEnabled = value; } } OnPropertyChanged("IsZoomEnabled"); } }
 		public bool IsZoomResetEnable { get { return _IsZoomResetEnable; } private set { _IsZoomResetEnable = value; OnPropertyChanged("IsZoomResetEnable"); } }
 		public bool IsAutoScrollEnabled { get { return _IsAutoScrollEnabled; } private set { _IsAutoScrollEnabled = value; OnPropertyChanged("IsAutoScrollEnabled");} }
 		public bool IsHighLowIncludeStripLine { get { return _IsHighLowIncludeStripLine; } private set { _IsHighLowIncludeStripLine = value; OnPropertyChanged("IsHighLowIncludeStripLine"); } }

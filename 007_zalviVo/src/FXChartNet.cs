@@ -41,17 +41,14 @@ namespace zalviVo
 			this.RemoveDrawingFromChart(this.selectedChartDrawing.ChartIdentifier, this.selectedChartDrawing.DrawingIdentifier);
 			// The drawing is taken off the chart before BeginEdit, so while it is edited only its
 			// hotspots on the draw layer are shown.
-			this.selectedChartDrawing.BeginEdit();
+			this.selectedChartDrawing.StartEditingMode();
 
 			// The detail looked up here is used without a null check, so the selected drawing must
 			// belong to a detail that exists.
 			objDetail = this.GetChartDetailByIdentifier(this.selectedChartDrawing.ChartIdentifier);
 
 			//最初に書いたポイント
-			x = this.getSubChartIndexByIdentifier(objDetail, this.selectedChartDrawing.SelectedPoint[0].ChartIdentifier);
-			// SelectedPoint[0] always needs a subchart identifier and an integer PointX, because
-			// int.Parse throws on text that is not a whole number.
-			drawStart = getPointByValue(objDetail, x, int.Parse(this.selectedChartDrawing.SelectedPoint[0].Point.X));
+			drawStart = this.selectedChartDrawing.getPointFromChartDetail(this.selectedChartDrawing.SelectedPoint[0], objDetail);
 
 			// 選択オブジェクトのタイプによって、編集モードに変更される範囲
 			switch (selectedChartDrawing.DrawingTool)
@@ -83,10 +80,9 @@ namespace zalviVo
 
 				default:
 					//２番目に書いたポイント
-					y = this.getSubChartIndexByIdentifier(objDetail,this.selectedChartDrawing.SelectedPoint[1].ChartIdentifier);
 					// Every tool not listed above needs at least two selected points;
 					// SelectedPoint[1] must exist.
-					drawEnd	= getPointByValue(objDetail, y, int.Parse(this.selectedChartDrawing.SelectedPoint[1].Point.X));
+					drawEnd	= this.selectedChartDrawing.getPointFromChartDetail(this.selectedChartDrawing.SelectedPoint[1], objDetail);
 					break;
 			}
 
@@ -103,13 +99,11 @@ namespace zalviVo
 				this.selectedChartDrawing.DrawingTool == FXChart.DrawingTool.ProjectedParallelLine)
 			{
 				//３番目に書いたポイント
-				x = this.getSubChartIndexByIdentifier(objDetail, this.selectedChartDrawing.SelectedPoint[2].ChartIdentifier);
 				// Parallel lines need four selected points; points 2 and 3 hold the second line,
 				// drawn with hotspot index 1, while the first line uses index 0.
-				drawStart = getPointByValue(objDetail, x, int.Parse(this.selectedChartDrawing.SelectedPoint[2].Point.X));
+				drawStart = this.selectedChartDrawing.getPointFromChartDetail(this.selectedChartDrawing.SelectedPoint[2], objDetail);
 				//４番目に書いたポイント
-				y = this.getSubChartIndexByIdentifier(objDetail,this.selectedChartDrawing.SelectedPoint[3].ChartIdentifier);
-				drawEnd	= getPointByValue(objDetail, y, int.Parse(this.selectedChartDrawing.SelectedPoint[3].Point.X));
+				drawEnd	= this.selectedChartDrawing.getPointFromChartDetail(this.selectedChartDrawing.SelectedPoint[3], objDetail);
 
 				this.selectedChartDrawing.DrawHotSpotOnDrawLayer(
 					this.drawLayer,
@@ -130,7 +124,7 @@ namespace zalviVo
 		/// <param name="point"></param>
 		public void EndDrawingEditMode(FXChartDrawing drawing, Point point)
 		{
-			drawing.removeHotSpotOnDrawLayer(this.drawLayer, point);
+			drawing.EndEditingMode(this.drawLayer, point);
 		}
 		#endregion
 
@@ -157,7 +151,7 @@ namespace zalviVo
 
 				// Only the first drawing in list order that is under the pointer and selectable is
 				// taken.
-				if (draw.checkMousePoint(mousePoint, objDetail) == true && draw.IsSelectable == true)
+				if (draw.IsOnTheLine(mousePoint, objDetail) == true && draw.IsSelectable == true)
 				{
 					// If a drawing is already selected, the hit is dropped, so the code below ends
 					// the current edit rather than switching to another drawing.
@@ -272,7 +266,7 @@ namespace zalviVo
 
 				foreach (FXChartDetail objDetail in this.dictChartDetails.Values)
 				{
-					objDetail.ZoomOut(this.clickTimes, xLimit, zoomType);
+					objDetail.Zoom(this.clickTimes, xLimit, zoomType);
 				}
 			}
 			else
@@ -282,7 +276,7 @@ namespace zalviVo
 
 				foreach(FXChartDetail objDetail in this.dictChartDetails.Values)
 				{
-					objDetail.SetScaleView((int)objDetail.ChartArea.AxisX.ScaleView.Position, (int)objDetail.ChartArea.AxisX.ScaleView.Size);
+					UpdateChartViewRange(objDetail, (int)objDetail.ChartArea.AxisX.ScaleView.Position, (int)objDetail.ChartArea.AxisX.ScaleView.Size);
 				}
 			}
 

@@ -360,7 +360,9 @@ namespace zalviVo
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ALIGN:
                                 {
-                                    result = GetChartGraphicAlignment(current);
+                                    // StringAlignment Near, Center and Far have the values of ALIGN_LEFT, ALIGN_CENTER and
+                                    // ALIGN_RIGHT.
+                                    result = (int)current.drawFontFormat.Alignment;
                                     break;
                                 }
                             case FXChartEnumEx.ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ANCHOR:

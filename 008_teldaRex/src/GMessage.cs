@@ -37,6 +37,11 @@ namespace teldaRex
     */ 
     public class GMessage
     {
+        /// <summary>
+        /// The grouping argument that asks for every group of a view (GET_USER_CLIENT_CLUSTER_VIEW_GET).
+        /// </summary>
+        public const string GROUPING_FULL = "FULL";
+
         [Flags]
         private enum MsgTypeMask : byte
         {

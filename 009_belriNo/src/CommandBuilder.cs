@@ -20,6 +20,30 @@ namespace belriNo
         /// </summary>
         private int paramTag;
 
+        /// <summary>
+        /// Builds the named command; the return type is the one its reply is read as: a result set
+        /// (2) for the order, security and strike lists, a record (6) for the others.
+        /// </summary>
+        public CommandBuilder(RequestType requestType, Priority priority)
+            : this(requestType.ToString(), ReturnTypeOf(requestType))
+        {
+        }
+
+        private static byte ReturnTypeOf(RequestType requestType)
+        {
+            switch (requestType)
+            {
+                case RequestType.GET_DAILY_OPEN_ORDER_LIST_EX:
+                case RequestType.GET_DAILY_SETTLE_ORDER_LIST_EX:
+                case RequestType.GET_SECURITY_SETTING:
+                case RequestType.GET_MARKET_ORDER_BATCH:
+                case RequestType.GET_PRODUCT_STRIKE_POINT:
+                    return 2;
+                default:
+                    return 6;
+            }
+        }
+
         public CommandBuilder(string sCmdName, byte nReturnType)
         {
             this.cmd = new TRecord();

@@ -173,6 +173,23 @@ namespace belriNo
         }
         private int _nPasswordDisabled;
 
+        /// <summary>
+        /// 0 when the agent password is checked at login (a security status of -1 or -4 then asks
+        /// for a new agent password).
+        /// </summary>
+        public int nAgentPwdCheck
+        {
+            get
+            {
+                return this._nAgentPwdCheck;
+            }
+            set
+            {
+                this._nAgentPwdCheck = value;
+            }
+        }
+        private int _nAgentPwdCheck;
+
         #endregion
 	}
 }

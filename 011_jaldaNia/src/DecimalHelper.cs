@@ -14,7 +14,11 @@ namespace jaldaNia
         {
             ROUND_HALF_UP,
             ROUND_UP,
-            ROUND_DOWN
+            ROUND_DOWN,
+            /// <summary>Rounds half up, as ROUND_HALF_UP.</summary>
+            DEFAULT,
+            /// <summary>Rounds a tie to the even neighbour.</summary>
+            BANKERS_ROUNDING
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -85,10 +89,17 @@ namespace jaldaNia
                             break;
                         }
                     case FXDecimalRoundingMode.ROUND_HALF_UP:
+                    case FXDecimalRoundingMode.DEFAULT:
                         {
                             // Ties go away from zero: 2.345 becomes 2.35, and -2.345 becomes
                             // -2.35.
                             result = Math.Round(number, (decimalPlace), MidpointRounding.AwayFromZero);
+                            break;
+                        }
+                    case FXDecimalRoundingMode.BANKERS_ROUNDING:
+                        {
+                            // Ties go to the even digit: 2.345 becomes 2.34, 2.355 becomes 2.36.
+                            result = Math.Round(number, (decimalPlace), MidpointRounding.ToEven);
                             break;
                         }
                 }
@@ -111,9 +122,15 @@ namespace jaldaNia
                             break;
                         }
                     case FXDecimalRoundingMode.ROUND_HALF_UP:
+                    case FXDecimalRoundingMode.DEFAULT:
                         {
                             // With -2, 1250 gives Round(12.5) = 13, then 1300.
                             result = Math.Round(number / (decimal)divisible, 0, MidpointRounding.AwayFromZero) * (decimal)divisible;
+                            break;
+                        }
+                    case FXDecimalRoundingMode.BANKERS_ROUNDING:
+                        {
+                            result = Math.Round(number / (decimal)divisible, 0, MidpointRounding.ToEven) * (decimal)divisible;
                             break;
                         }
                 }

@@ -131,7 +131,7 @@ namespace FXServer
         void Handle(Connection conn, GMessage msg)
         {
             TRecord r = TRecord.ReadFrom(msg);
-            int req = r.ContainsTag(MarketConst.CommonTag.REQUEST_ID) ? r.GetIntValueByTag(MarketConst.CommonTag.REQUEST_ID) ?? 0 : 0;
+            int req = Int(r, MarketConst.CommonTag.REQUEST_ID, 0);
             if (!isSession(r.ContainsTag(MarketConst.CommonTag.SESSION_ID) ? r.GetStringValueByTag(MarketConst.CommonTag.SESSION_ID) : null))
             {
                 conn.Send(H.BYTE_ERROR, Reply(req, MarketConst.ResultType.FAIL_INVALID_SESSION)
@@ -148,7 +148,7 @@ namespace FXServer
                 case Q.BYTE_NEWS_SUBSCRIBE:   // language, hours before, from (ms), FIFO
                 {
                     var sub = new Subscription { RequestID = req, Lang = r.GetStringValueByTag(MarketConst.NewsTag.LANG_CODE), NewsSeen = DateTime.Now };
-                    DateTime from = DateTime.Now.AddHours(-(r.GetIntValueByTag(MarketConst.NewsTag.HOUR_BEFORE) ?? 24));
+                    DateTime from = DateTime.Now.AddHours(-(Int(r, MarketConst.NewsTag.HOUR_BEFORE, 24)));
                     lock (conn.News) conn.News.Add(sub);
                     conn.Send(H.BYTE_NEWS_FULL, Headlines(req, sub.Lang, from, sub.NewsSeen, false));
                     break;
@@ -163,8 +163,8 @@ namespace FXServer
                 case Q.BYTE_NEWS_REQUEST:   // language, from, to (ms)
                 {
                     string lang = r.GetStringValueByTag(MarketConst.NewsTag.LANG_CODE);
-                    conn.Send(H.BYTE_NEWS_REQUEST, Headlines(req, lang, Time(r.GetLongValueByTag(MarketConst.NewsTag.TIME_FROM)),
-                        Time(r.GetLongValueByTag(MarketConst.NewsTag.TIME_TO)), true));
+                    conn.Send(H.BYTE_NEWS_REQUEST, Headlines(req, lang, Time(Long(r, MarketConst.NewsTag.TIME_FROM)),
+                        Time(Long(r, MarketConst.NewsTag.TIME_TO)), true));
                     break;
                 }
                 case Q.BYTE_NEWS_STORY:   // language, news ID
@@ -185,11 +185,11 @@ namespace FXServer
                 {
                     var sub = new Subscription
                     {
-                        RequestID = req, MarketCode = r.GetIntValueByTag(MarketConst.ChartTag.MARKET_CODE) ?? 0,
-                        Interval = r.GetIntValueByTag(MarketConst.ChartTag.CHART_INTERVAL) ?? 1,
-                        Points = r.GetIntValueByTag(MarketConst.ChartTag.CHART_POINT) ?? DefaultPoints,
+                        RequestID = req, MarketCode = Int(r, MarketConst.ChartTag.MARKET_CODE, 0),
+                        Interval = Int(r, MarketConst.ChartTag.CHART_INTERVAL, 1),
+                        Points = Int(r, MarketConst.ChartTag.CHART_POINT, DefaultPoints),
                     };
-                    long from = r.ContainsTag(MarketConst.ChartTag.TIME_FROM) ? r.GetLongValueByTag(MarketConst.ChartTag.TIME_FROM) ?? 0 : 0;
+                    long from = Long(r, MarketConst.ChartTag.TIME_FROM) ?? 0;
                     if (settings.Product(sub.MarketCode) == null)
                     {
                         conn.Send(H.BYTE_CHART_FULL, ChartHead(req, sub, MarketConst.ResultType.FAIL_NO_SUCH_PRODUCT));
@@ -201,7 +201,7 @@ namespace FXServer
                 }
                 case Q.BYTE_CHART_UNSUBSCRIBE:   // market code, interval, points
                 {
-                    int market = r.GetIntValueByTag(MarketConst.ChartTag.MARKET_CODE) ?? 0, interval = r.GetIntValueByTag(MarketConst.ChartTag.CHART_INTERVAL) ?? 0;
+                    int market = Int(r, MarketConst.ChartTag.MARKET_CODE, 0), interval = Int(r, MarketConst.ChartTag.CHART_INTERVAL, 0);
                     Subscription sub;
                     lock (conn.Charts)
                     {
@@ -217,6 +217,10 @@ namespace FXServer
                     break;
             }
         }
+
+        static long? Long(TRecord r, int tag) => r.ContainsTag(tag) && r.GetValueByTag(tag) != null ? Convert.ToInt64(r.GetValueByTag(tag)) : (long?)null;
+
+        static int Int(TRecord r, int tag, int absent) => (int)(Long(r, tag) ?? absent);
 
         static DateTime Time(long? ms) => ms == null ? DateTime.Now : jaldaNia.DateTimeHelper.DateTimeFromMillisecond(ms.Value);
 

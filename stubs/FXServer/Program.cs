@@ -1,5 +1,5 @@
 // Stand-in for the real servers the client talks to: starts them all from the settings file
-// (the first argument, else fxserver.properties beside the exe) and runs until Enter or Ctrl+C.
+// (the first argument, else fxserver.properties beside the exe) and runs until Ctrl+C or kill.
 using System;
 using System.Threading;
 
@@ -14,7 +14,6 @@ namespace FXServer
                 + ", AS port " + server.ASPort + ", QS/MS port " + server.QSPort);
             var done = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-            new Thread(() => { if (Console.In.ReadLine() != null) done.Set(); }) { IsBackground = true }.Start();
             done.WaitOne();
             server.Stop();
             return 0;

@@ -88,13 +88,20 @@ namespace FXServer
             "nTradability", 1, "nVisibility", 1, "nLimitOpenPerm", 1, "nLimitStopPerm", 1, "numMinTrade", 0.01m,
             "numMinTradeMultiple", 0.01m, "numMaxTrade", 100m, "nDecimalTrade", 2, "numRescaleRatio", 1m, "nType", 1, "nDecimal", p.Decimals);
 
-        public static NRecord ClientAccount(Account a, TradeBook book, ServerSettings s) => Rec("sObjName", "FXClientAccount",
-            "sClientCode", a.ClientCode, "dtDate", DateTime.Today, "numBalance", a.Balance, "numPreBalance", a.OpeningBalance,
-            "numPL", book.Settled.Where(o => o.ClientCode == a.ClientCode).Sum(o => o.PL),
-            "numFloatingPL", book.Equity(a) - a.Balance, "numNM", book.UsedMargin(a), "numEM", book.Equity(a),
-            "numCommission", 0m, "numInterest", 0m, "numMarginDeposit", 0m, "numMarginWithdrawal", 0m, "numCredit", 0m,
-            "nCalcDecimal", 2, "sCurrDesc", s.BranchCurrency, "sFirstName", a.FirstName, "sLastName", a.LastName,
-            "sBranchName", "Stand-in branch");
+        /// <summary>The account now, or (day given) its statement row of that day.</summary>
+        public static NRecord ClientAccount(Account a, TradeBook book, ServerSettings s, DateTime? day = null)
+        {
+            var settled = book.Settled.Where(o => o.ClientCode == a.ClientCode).ToList();
+            DateTime start = day ?? DateTime.Today, end = start.AddDays(1);
+            decimal before = a.OpeningBalance + settled.Where(o => o.Time < start).Sum(o => o.PL);
+            decimal dayPL = settled.Where(o => o.Time >= start && o.Time < end).Sum(o => o.PL);
+            return Rec("sObjName", "FXClientAccount", "sClientCode", a.ClientCode, "dtDate", start,
+                "numBalance", day == null ? a.Balance : before + dayPL, "numPreBalance", before, "numPL", dayPL,
+                "numFloatingPL", book.Equity(a) - a.Balance, "numNM", book.UsedMargin(a), "numEM", book.Equity(a),
+                "numCommission", 0m, "numInterest", 0m, "numMarginDeposit", 0m, "numMarginWithdrawal", 0m, "numCredit", 0m,
+                "nCalcDecimal", 2, "sCurrDesc", s.BranchCurrency, "sFirstName", a.FirstName, "sLastName", a.LastName,
+                "sBranchName", "Stand-in branch");
+        }
 
         public static NRecord OrderOpen(Order o, TradeBook book, ServerSettings s)
         {
@@ -140,6 +147,28 @@ namespace FXServer
                 "nOrderType", 1, "numLimitPrice", o.Limit, "numStopPrice", o.Stop,
                 "nOrderSettleStatusType", o.Reached == null ? 1 : 2, "dtLimitReached", o.Reached,
                 "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+        }
+
+        /// <summary>An order as FXOrderConsolidate reads it: type 1 position, 2 settlement, 3 limit open, 4 limit settle.</summary>
+        public static NRecord Consolidated(int type, Order o, decimal outstanding, TradeBook book, ServerSettings s)
+        {
+            var p = s.Product(o.MarketCode);
+            var q = book.Feed.Current(o.MarketCode);
+            bool limit = type >= 3;
+            return Rec("sObjName", "FXOrderConsolidate", "nType", type, "sClientCode", o.ClientCode, "nBranchCode", s.BranchCode,
+                "sAgentCode", "", "nOrder", (int)o.ID, "nTicket", (int)o.ID, "nID", type == 2 || type == 4 ? o.OpenID : o.ID,
+                "nSettleID", type == 2 ? (object)(int)o.ID : null, "nLimitOpenID", type == 3 ? (object)o.ID : null,
+                "nLimitStopID", type == 4 ? (object)(int)o.ID : null, "dtCreate", o.Time, "dtCreateTrade", o.Time.Date,
+                "dtProcessed", o.Time, "dtProcessedTrade", o.Time.Date, "nOrderType", limit ? o.LimitType : 1,
+                "nOrderStatusType", type == 1 ? (outstanding == o.Size ? 1 : 2) : type == 3 ? 9 : type == 4 ? 1 : 2,
+                "nMarketCode", o.MarketCode, "nSide", o.Side, "nUnitContractSize", p.ContractSize, "nSize", o.Size,
+                "nOrgOrderSize", o.Size, "nOutstandingSize", outstanding, "numPrice", limit ? (object)null : o.Price,
+                "numLimitPrice", o.Limit, "numStopPrice", o.Stop, "numTakeProfit", o.TakeProfit, "numStopLoss", o.StopLoss,
+                "numMarketPrice", TradeBook.PriceFor(q, type == 1 ? 1 - o.Side : o.Side), "numInterest", 0m, "numCommission", 0m,
+                "numFloatingPL", type == 1 ? book.PL(new Order { MarketCode = o.MarketCode, Side = o.Side, Price = o.Price, Outstanding = outstanding }, TradeBook.PriceFor(q, 1 - o.Side)) : 0m,
+                "numPL", o.PL, "sProductName", p.Name, "nDecimal", p.Decimals,
+                "nOpenOrder", type == 2 ? (object)(int)o.OpenID : null, "numOpenPrice", type == 2 ? (object)o.OpenPrice : null,
+                "numDayMarginMBP", type == 1 ? book.Margin(o) : 0m);
         }
 
         /// <summary>The one-row reply of an order command.</summary>

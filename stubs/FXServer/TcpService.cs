@@ -37,7 +37,7 @@ namespace FXServer
                 new Thread(() =>
                 {
                     try { Serve(client); }
-                    catch (Exception e) when (e is System.IO.IOException || e is SocketException || e is ObjectDisposedException) { }
+                    catch (Exception e) when (e is System.IO.IOException || e is SocketException || e is ObjectDisposedException || e is ThreadAbortException) { }
                     catch (Exception e) { Console.Error.WriteLine(GetType().Name + ": " + e); }
                     finally
                     {

@@ -245,11 +245,13 @@ namespace FXServer
             a.Balance += s.PL;
             open.Outstanding -= size;
             if (open.Outstanding == 0)
-            {
                 Open.Remove(open);
-                foreach (var l in LimitSettle.Where(l => l.OpenID == open.ID).ToList())
+            // A position's take profit / stop loss closes what is left of it.
+            foreach (var l in LimitSettle.Where(l => l.OpenID == open.ID).ToList())
+                if (open.Outstanding == 0)
                     LimitSettle.Remove(l);
-            }
+                else
+                    l.Size = l.Outstanding = open.Outstanding;
             Touch(a);
             return s;
         }

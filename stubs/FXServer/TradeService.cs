@@ -25,7 +25,8 @@ namespace FXServer
         {
             public TradeService Service;
             public NetworkStream Stream;
-            public Account Account;
+            /// <summary>The session that logged in or re-authenticated on this connection.</summary>
+            public string Session;
             public bool Broken;
 
             public bool OnMessage(GMessage msg)
@@ -116,7 +117,7 @@ namespace FXServer
                 {
                     int status = book.Login((string)p[0], (string)p[1], (bool)p[2], out Account a);
                     if (status <= 2)
-                        conn.Account = a;
+                        conn.Session = a.Session;
                     return Record(Login(status, a, Settings));
                 }
                 case "GET_SECURITY_SETTING":   // branch, "Agent"/"Client"
@@ -141,20 +142,20 @@ namespace FXServer
                     return Table(new[] { Rec("sReturn", ModelConst.REPLY_AUTH_INVALID_SESSION, "nLoginOverrideStatus", 3) });
                 if (acc == null)
                     return NotAuthenticated;
-                conn.Account = acc;
+                conn.Session = acc.Session;
                 return Table(Clients(acc, branch));
             }
             if (name == "GET_CLIENT_UPDATE_MAP_LT" && acc == null && book.ByOverriddenSession((string)p[0]) != null)
                 return Record(Rec("serverTime", DateTime.Now, "isSessionValid", "0", "nLoginOverrideStatus", 3));
-            acc = acc ?? conn.Account;
-            if (acc == null || acc.Session == null)
+            acc = acc ?? book.BySession(conn.Session);
+            if (acc == null)
                 return NotAuthenticated;
 
             switch (name)
             {
                 case "LOGOUT_USER":
                     book.Logout(acc);
-                    conn.Account = null;
+                    conn.Session = null;
                     return Int(1);
                 case "LOGIN_USER_BY_AUTO_SWITCH":   // session, login ID, agent, server, source type: one server, one account
                     return Record(Login(acc.LoginID.Equals((string)p[1], StringComparison.OrdinalIgnoreCase) ? 2 : 10, acc, Settings));
@@ -213,6 +214,27 @@ namespace FXServer
                 }
                 case "CANCEL_LIMIT_SETTLE_ORDER":   // session, agent, position ID, limit stop ID, client, branch
                     return Int(book.Cancel(acc, book.LimitSettle, Convert.ToInt64(p[3])));
+                case "GET_CONSOLIDATE_ORDER":   // session: positions, pending limit opens and limit settles
+                    lock (book)
+                        return Table(book.Open.Where(o => o.ClientCode == acc.ClientCode).Select(o => Consolidated(1, o, o.Outstanding, book, Settings))
+                            .Concat(book.LimitOpen.Where(o => o.ClientCode == acc.ClientCode).Select(o => Consolidated(3, o, o.Size, book, Settings)))
+                            .Concat(book.LimitSettle.Where(o => o.ClientCode == acc.ClientCode).Select(o => Consolidated(4, o, o.Size, book, Settings))).ToList());
+                case "GET_CONSOLIDATE_HISTORICAL_ORDER":   // session, from, to: the settlements between
+                    lock (book)
+                        return Table(book.Settled.Where(o => o.ClientCode == acc.ClientCode && o.Time >= (DateTime)p[1] && o.Time <= (DateTime)p[2])
+                            .Select(o => Consolidated(2, o, 0, book, Settings)).ToList());
+                case "GET_ACCOUNT_BALANCE":   // client, branch, "dd/MM/yyyy ...", null, 1: the balance at the end of that day
+                case "GET_ACCOUNT_OUTSTANDING_ORDER":   // client, branch, date, 2, session: the positions open at its end
+                case "GET_ACCOUNT_CONSOLIDATE_OUTSTANDING_ORDER":
+                case "GET_ACCOUNT_STATEMENT_SETTLE_ORDER":   // client, branch, date, 2, session: that day's settlements
+                case "GET_ACCOUNT_STATEMENT_CONSOLIDATE_SETTLE_ORDER":
+                {
+                    var client = book.ByClientCode((string)p[0]);
+                    if (client != acc)
+                        return NotAuthenticated;
+                    DateTime day = DateTime.ParseExact(((string)p[2]).Substring(0, 10), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                    return Table(Statement(name, acc, day, day.AddDays(1)));
+                }
                 case "GET_LIMIT_OPEN_ORDER":
                     lock (book) return Table(LimitOpens(acc));
                 case "GET_LIMIT_SETTLE_ORDER":
@@ -240,6 +262,29 @@ namespace FXServer
 
         IEnumerable<NRecord> LimitSettles(Account a) =>
             book.LimitSettle.Where(o => o.ClientCode == a.ClientCode).Select(o => LimitSettle(o, Settings)).ToList();
+
+        /// <summary>The account's statement of a day: its balance row, the positions open at the
+        /// day's end, or the day's settlements.</summary>
+        List<NRecord> Statement(string name, Account a, DateTime start, DateTime end)
+        {
+            lock (book)
+            {
+                var settled = book.Settled.Where(o => o.ClientCode == a.ClientCode && o.Time < end).ToList();
+                if (name == "GET_ACCOUNT_BALANCE")
+                    return new List<NRecord> { ClientAccount(a, book, Settings, start) };
+                if (name.Contains("SETTLE"))
+                    return settled.Where(o => o.Time >= start).Select(o => name.Contains("CONSOLIDATE")
+                        ? Consolidated(2, o, 0, book, Settings) : OrderSettle(o, Settings)).ToList();
+                var open = new List<NRecord>();
+                foreach (var o in book.Opened.Where(o => o.ClientCode == a.ClientCode && o.Time < end))
+                {
+                    decimal left = o.Size - settled.Where(x => x.OpenID == o.ID).Sum(x => x.Size);
+                    if (left > 0)
+                        open.Add(name.Contains("CONSOLIDATE") ? Consolidated(1, o, left, book, Settings) : OrderOpen(o, book, Settings));
+                }
+                return open;
+            }
+        }
 
         /// <summary>The 3 s poll: "isClientUpdated" 1 when the client's change counters are behind the
         /// account's; a full request (records not bLite) gets the account's lists as well.</summary>

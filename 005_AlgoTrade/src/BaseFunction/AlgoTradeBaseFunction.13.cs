@@ -198,14 +198,14 @@ namespace AlgoTrade.BaseFunction
         {
             StringBuilder sb = new StringBuilder();
             sb.Append('#').Append((int)GetOrderTicket()).Append(' ')
-                .Append(((DateTime)GetOpenOrderTime()).ToString("yyyy.MM.dd HH:mm:ss")).Append(' ')
+                .Append(GetOpenOrderTime().csDatetime.ToString("yyyy.MM.dd HH:mm:ss")).Append(' ')
                 .Append((int)GetOrderType()).Append(' ')
                 .Append((double)GetOrderLotSize()).Append(' ')
                 .Append((string)GetOrderProductDesc()).Append(' ')
                 .Append((double)GetOpenOrderPrice()).Append(' ')
                 .Append((double)GetOrderStopLoss()).Append(' ')
                 .Append((double)GetOrderTakeProfit()).Append(' ')
-                .Append(((DateTime)GetOrderCloseTime()).ToString("yyyy.MM.dd HH:mm:ss")).Append(' ')
+                .Append(GetOrderCloseTime().csDatetime.ToString("yyyy.MM.dd HH:mm:ss")).Append(' ')
                 .Append((double)GetOrderClosePrice()).Append(' ')
                 .Append((double)GetOrderCommission()).Append(' ')
                 .Append((double)GetOrderPL()).Append(' ')

@@ -44,15 +44,15 @@ namespace AlgoTrade.BaseFunction
                 switch (type_int)
                 {
                     case 1:
-                        return (double)quote_info.CurLow;
+                        return double.Parse(quote_info.LowBid, CultureInfo.InvariantCulture);
                     case 2:
-                        return (double)quote_info.CurHigh;
+                        return double.Parse(quote_info.sHighBid, CultureInfo.InvariantCulture);
                     case 5:
-                        return quote_info.CurTime;
+                        return quote_info.timestamp;
                     case 9:
-                        return (double)quote_info.CurBid;
+                        return (double)quote_info.GetBidValue().Value;
                     case 10:
-                        return (double)quote_info.CurAsk;
+                        return (double)quote_info.GetAskValue().Value;
                 }
                 return (MInt)0;
             }

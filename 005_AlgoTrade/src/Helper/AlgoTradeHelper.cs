@@ -446,7 +446,7 @@ namespace AlgoTrade.Helper
             var nOrderType = ModelConst.FOREX_ORDER_TYPE_LIMIT_GTC;
             if (expiration.HasValue)
             {
-                if (expiration.Value.csDatetime.IsSameDate(FEModule.FEControlManager.ServerTradeDate.Value))
+                if (DateTimeHelper.IsSameDate(expiration.Value.csDatetime, FEModule.FEControlManager.ServerTradeDate.Value))
                 {
                     nOrderType = ModelConst.FOREX_ORDER_TYPE_LIMIT_DAILY;
                 }
@@ -457,7 +457,7 @@ namespace AlgoTrade.Helper
                     {
                         var tmpDate = FEModule.FEControlManager.ServerTradeDate.Value;
                         tmpDate = tmpDate.AddDays(monDiffSun);
-                        if (tmpDate.IsSameDate(expiration.Value.csDatetime))
+                        if (DateTimeHelper.IsSameDate(tmpDate, expiration.Value.csDatetime))
                         {
                             nOrderType = ModelConst.FOREX_ORDER_TYPE_LIMIT_GTF; //GTF
                         }

@@ -11,6 +11,7 @@ using zalviVo;
 using pelraTro.Data;
 using pelraTro.Study;
 using AlgoTrade.BaseFunction;
+using AlgoTrade.Helper;
 using System.Diagnostics;
 using velveVan.FEModule.ChartModule;
 namespace AlgoTrade.LiveTrade
@@ -27,9 +28,9 @@ namespace AlgoTrade.LiveTrade
             // A null raw list means chart data for this product and period is not available. The
             // study then returns 0 without setting an error, so callers cannot tell this apart
             // from a real zero value.
-            if ((raw_list = this.GetRawChartDataList(product, period, CStandardFunctionLibrary.StringToInt(0))) == null)
+            if ((raw_list = this.GetRawChartDataList(product, period, 0)) == null)
             {
-                return CStandardFunctionLibrary.IntToDouble(0);
+                return 0;
             }
 
             // The cache key is built from product, period, study type and this list. Any parameter
@@ -50,12 +51,12 @@ namespace AlgoTrade.LiveTrade
             pelraTro.Study.FXTAResult result = GetCachedTAResult(key);
             if (result == null)
             {
-                FXTAStudy.StudyCalculationPrice sp = PriceConverter.IntToPrice(applied_price);
+                FXTAStudy.StudyCalculationPrice sp = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
                 // A null result is returned as 0 and is not cached, so a failed computation is
                 // retried on the next call with the same key.
                 result = FXTAStudyOsMA.Compute(raw_list, fast_ema_period, slow_ema_period, signal_period, 0, sp);
                 if (result == null)
-                    return CStandardFunctionLibrary.IntToDouble(0);
+                    return 0;
                 // Cache insert uses Add, which throws on a duplicate key. This relies on
                 // GetCachedTAResult having returned null only when the key is absent.
                 dictStudyResultCache.Add(key, result);
@@ -69,12 +70,12 @@ namespace AlgoTrade.LiveTrade
         {
             ConvertProductAndPeriod(ref product, ref period);
             List<FXChartData> raw_list;
-            if ((raw_list = this.GetRawChartDataList(product, period, CStandardFunctionLibrary.StringToInt(0))) == null)
+            if ((raw_list = this.GetRawChartDataList(product, period, 0)) == null)
             {
-                return CStandardFunctionLibrary.IntToDouble(0);
+                return 0;
             }
 
-            FXTAStudy.StudyCalculationPrice sp = PriceConverter.IntToPrice(applied_price);
+            FXTAStudy.StudyCalculationPrice sp = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
 
             List<KeyValuePair<string, object>> param_list = new List<KeyValuePair<string, object>>();
             param_list.Add(new KeyValuePair<string, object>("fast_ema_period", (int)fast_ema_period));
@@ -90,7 +91,7 @@ namespace AlgoTrade.LiveTrade
             {
                 result = FXTAStudyMACD.Compute(raw_list, fast_ema_period, slow_ema_period, signal_period, 0, sp);
                 if (result == null)
-                    return CStandardFunctionLibrary.IntToDouble(0);
+                    return 0;
                 dictStudyResultCache.Add(key, result);
             }
 
@@ -122,22 +123,22 @@ namespace AlgoTrade.LiveTrade
         public override MDouble GetStudyOBV(MString product, MInt period, MInt applied_price, MInt shift)
         {
             ConvertProductAndPeriod(ref product, ref period);
-            _LastError = CErrorCodeLibrary.ERROR_CODE_4066_Not_implement;
+            _LastError = 4066;
 
-            CStandardFunctionLibrary.Print_Comment(this, 1, "Data is different from pre-set data (" + GetInstrumentName() + " " + ChartInterval + ")");
-            return CStandardFunctionLibrary.IntToDouble(0);
+            Print("Data is different from pre-set data (" + GetProductDesc() + " " + ChartInterval + ")");
+            return 0;
         }
 
         public override MDouble GetStudyRSI(MString product, MInt period, MInt interval, MInt applied_price, MInt shift)
         {
             ConvertProductAndPeriod(ref product, ref period);
             List<FXChartData> raw_list;
-            if ((raw_list = this.GetRawChartDataList(product, period, CStandardFunctionLibrary.StringToInt(0))) == null)
+            if ((raw_list = this.GetRawChartDataList(product, period, 0)) == null)
             {
-                return CStandardFunctionLibrary.IntToDouble(0);
+                return 0;
             }
 
-            FXTAStudy.StudyCalculationPrice sp = PriceConverter.IntToPrice(applied_price);
+            FXTAStudy.StudyCalculationPrice sp = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
 
             List<KeyValuePair<string, object>> param_list = new List<KeyValuePair<string, object>>();
             param_list.Add(new KeyValuePair<string, object>("interval", (int)interval));
@@ -152,7 +153,7 @@ namespace AlgoTrade.LiveTrade
                 result = FXTAStudyRSI.Compute(raw_list, interval, 0, -1, -1, sp);
 
                 if (result == null)
-                    return CStandardFunctionLibrary.IntToDouble(0);
+                    return 0;
                 dictStudyResultCache.Add(key, result);
             }
 
@@ -185,7 +186,7 @@ namespace AlgoTrade.LiveTrade
             pelraTro.Study.FXTAResult result = FXTAStudyRSI.Compute(raw_list, interval, 0, -1, -1, FXTAStudy.StudyCalculationPrice.Open);
 
             if (result == null)
-                return CStandardFunctionLibrary.IntToDouble(0);
+                return 0;
             return GetSpecificTimeTAResult(result, 0, shift);
         }
 
@@ -193,9 +194,9 @@ namespace AlgoTrade.LiveTrade
         {
             ConvertProductAndPeriod(ref product, ref period);
             List<FXChartData> raw_list;
-            if ((raw_list = this.GetRawChartDataList(product, period, CStandardFunctionLibrary.StringToInt(0))) == null)
+            if ((raw_list = this.GetRawChartDataList(product, period, 0)) == null)
             {
-                return CStandardFunctionLibrary.IntToDouble(0);
+                return 0;
             }
 
             List<KeyValuePair<string, object>> param_list = new List<KeyValuePair<string, object>>();
@@ -211,7 +212,7 @@ namespace AlgoTrade.LiveTrade
                 // join the key.
                 result = FXTAStudyRVI.Compute(raw_list, interval, 4, 0);
                 if (result == null)
-                    return CStandardFunctionLibrary.IntToDouble(0);
+                    return 0;
                 dictStudyResultCache.Add(key, result);
             }
 
@@ -238,9 +239,9 @@ namespace AlgoTrade.LiveTrade
         {
             ConvertProductAndPeriod(ref product, ref period);
             List<FXChartData> raw_list;
-            if ((raw_list = GetRawChartDataList(product, period, CStandardFunctionLibrary.StringToInt(0))) == null)
+            if ((raw_list = GetRawChartDataList(product, period, 0)) == null)
             {
-                return CStandardFunctionLibrary.IntToDouble(0);
+                return 0;
             }
 
             // Step and maximum are stored in the key as doubles, but the computation uses them as
@@ -256,7 +257,7 @@ namespace AlgoTrade.LiveTrade
             {
                 result = FXTAStudySAR.Compute(raw_list, (float)step, (float)maximum, 0);
                 if (result == null)
-                    return CStandardFunctionLibrary.IntToDouble(0);
+                    return 0;
                 dictStudyResultCache.Add(key, result);
             }
 

@@ -80,7 +80,7 @@ namespace AlgoTrade.LiveTrade
                         using (Task<FXResponse> orderTask = FEModule.TradeManager.OpenMarketOrder(product, (decimal)volume, side, currentAccount, strMagic
                             , -1, tempPrice, takeprofit == MDouble.Zero ? null : (decimal?)takeprofit, stoploss == MDouble.Zero ? null : (decimal?)stoploss
                             , null, null, null, slippage, tempPrice == null ? PriceType.LATEST_PRICE : PriceType.PROVIDED_PRICE_WITH_VAR
-                            , iexp, true, 29, comment: comment))
+                            , iexp, true, 29, sRemark: comment))
                         {
                             // ConfigureAwait on a Task that is never awaited has no effect here.
                             // .Result blocks the calling thread until the server replies, and a
@@ -175,7 +175,7 @@ namespace AlgoTrade.LiveTrade
                     {
                         // Here stoploss and takeprofit are passed as non-null decimals, including
                         // zero, unlike the market path, which maps zero to null.
-                        using (Task<FXResponse> orderTask = FEModule.TradeManager.SetLimitOpen(currentAccount, product, side, (decimal)volume, iexp, tp, sl, (decimal)stoploss, (decimal)takeprofit, null, null, null, strMagic, true, 29, comment: comment))
+                        using (Task<FXResponse> orderTask = FEModule.TradeManager.SetLimitOpen(currentAccount, product, side, (decimal)volume, iexp, tp, sl, (decimal)stoploss, (decimal)takeprofit, null, null, null, strMagic, true, 29, sRemark: comment))
                         {
                             orderTask.ConfigureAwait(false);
                             var reply = orderTask.Result;
@@ -241,7 +241,7 @@ namespace AlgoTrade.LiveTrade
                     }
                     else
                     {
-                        using (Task<FXResponse> orderTask = FEModule.TradeManager.SetLimitOpen(currentAccount, product, side, (decimal)volume, iexp, tp, sl, null, null, null, null, null, strMagic, true, 29, comment: comment))
+                        using (Task<FXResponse> orderTask = FEModule.TradeManager.SetLimitOpen(currentAccount, product, side, (decimal)volume, iexp, tp, sl, null, null, null, null, null, strMagic, true, 29, sRemark: comment))
                         {
                             orderTask.ConfigureAwait(false);
                             var reply = orderTask.Result;

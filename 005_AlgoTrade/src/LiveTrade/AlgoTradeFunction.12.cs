@@ -6,6 +6,7 @@ using belriNo;
 using RS = Localization.Localizer;
 using AlgoTrade.Helper;
 using velveVan;
+using velveVan.FEModule;
 using AlgoTrade.BaseFunction;
 using velveVan.FEModule.ChartModule;
 using zalviVo;
@@ -23,7 +24,7 @@ namespace AlgoTrade.LiveTrade
 		/// </summary>
 		FXOrderConsolidate GetSubmittedConsolidate(int nOrderField, long nOrderKey)
 		{
-			List<FXOrderConsolidate> consolidateList = FEControlMgr.OpenOrderConsolidateList;
+			List<FXOrderConsolidate> consolidateList = FEModule.FEControlManager.OpenOrderConsolidateList;
 
 			FXOrderConsolidate submittedConsolidate = null;
 
@@ -129,7 +130,7 @@ namespace AlgoTrade.LiveTrade
 
 				double nPositionValue = Convert.ToDouble(submittedConsolidate.numOpenPrice);
 
-				DrawArrow(name, product, nKeyId, FEProductPriceHelper.GetProductstPriceValue(nPositionValue), arrowColor, sToolTip, submittedConsolidate.dtCreate.Value, true);
+				DrawArrow(name, product, nKeyId, new Program.MDouble(nPositionValue), arrowColor, sToolTip, submittedConsolidate.dtCreate.Value, true);
 				return;
 			}
 
@@ -142,21 +143,21 @@ namespace AlgoTrade.LiveTrade
 				// key with the stop arrow of the same ticket (plus 500000000). Example: ticket 42
 				// draws a limit key of 100000042 and a stop key of 500000042.
 				DrawArrow(name, product, submittedConsolidate.nTicket.Value + 100000000L,
-					FEProductPriceHelper.GetProductstPriceValue(Convert.ToDouble(submittedConsolidate.numLimitPrice)),
+					new Program.MDouble(Convert.ToDouble(submittedConsolidate.numLimitPrice)),
 					arrowColor, sToolTip, submittedConsolidate.dtCreate.Value, true);
 			}
 
 			if (hasStopPrice)
 			{
 				DrawArrow(name, product, submittedConsolidate.nTicket.Value + 500000000L,
-					FEProductPriceHelper.GetProductstPriceValue(Convert.ToDouble(submittedConsolidate.numStopPrice)),
+					new Program.MDouble(Convert.ToDouble(submittedConsolidate.numStopPrice)),
 					arrowColor, sToolTip, submittedConsolidate.dtCreate.Value, true);
 			}
 		}
 
 		/// <summary>
 		/// Builds the tooltip for a changed limit order. The "Type" line is added only when
-		/// GetExpiryTypeString returns non-null.
+		/// GetExpiryTypeDesc returns non-null.
 		/// </summary>
 		string CreateLimitChangeOrderToolTip(Program.MString product, FXOrderConsolidate submittedConsolidate, int nExpiryTypeKey, long nOrderKey)
 		{
@@ -173,7 +174,7 @@ namespace AlgoTrade.LiveTrade
 			decimal? numStopPrice = submittedConsolidate.numStopPrice;
 			hasStopPrice = numStopPrice != null;
 
-			sExpiryType = (string)GetExpiryTypeString(nExpiryTypeKey);
+			sExpiryType = AlgoTradeHelper.GetExpiryTypeDesc(nExpiryTypeKey);
 
 			sToolTip.AppendFormat("#{0} {1} {2} {3} {4}\n", -nOrderKey, FXConsolidateOrderHelper.GetsBuySell(submittedConsolidate.nSide.Value), RS.T("Limit"),
 				submittedConsolidate.nSize, product);
@@ -219,7 +220,7 @@ namespace AlgoTrade.LiveTrade
 					// Uses the same key offset as the initial limit arrow, so the redrawn arrow
 					// takes the limit arrow's key for this ticket.
 					DrawArrow(name, product, submittedConsolidate.nTicket.Value + 100000000L,
-						FEProductPriceHelper.GetProductstPriceValue(Convert.ToDouble(submittedConsolidate.numLimitPrice)),
+						new Program.MDouble(Convert.ToDouble(submittedConsolidate.numLimitPrice)),
 						arrowColor, sToolTip, submittedConsolidate.dtCreate.Value, true);
 				}
 			}
@@ -229,7 +230,7 @@ namespace AlgoTrade.LiveTrade
 				if (submittedConsolidate.numStopPrice != originalConsolidate.numStopPrice)
 				{
 					DrawArrow(name, product, submittedConsolidate.nTicket.Value + 500000000L,
-						FEProductPriceHelper.GetProductstPriceValue(Convert.ToDouble(submittedConsolidate.numStopPrice)),
+						new Program.MDouble(Convert.ToDouble(submittedConsolidate.numStopPrice)),
 						arrowColor, sToolTip, submittedConsolidate.dtCreate.Value, true);
 				}
 			}
@@ -240,7 +241,7 @@ namespace AlgoTrade.LiveTrade
 		/// </summary>
 		FXOrderConsolidateHistorical GetSubmittedCloseConsolidate(int nOrderField, long nOrderKey)
 		{
-			List<FXOrderConsolidateHistorical> consolidateList = FEControlMgr.CloseOrderConsolidateList;
+			List<FXOrderConsolidateHistorical> consolidateList = FEModule.FEControlManager.CloseOrderConsolidateList;
 
 			FXOrderConsolidateHistorical submittedConsolidate = null;
 

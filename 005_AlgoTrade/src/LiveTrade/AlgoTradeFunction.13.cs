@@ -7,8 +7,8 @@ using belriNo.Abstractmodel;
 using RS = Localization.Localizer;
 using jaldaNia;
 using System.Threading;
-using System.Web.Script.Serialization;
 using velveVan.FEModule;
+using AlgoTrade.Helper;
 using velveVan;
 using teldaRex;
 using AlgoTrade.BaseFunction;
@@ -30,9 +30,9 @@ namespace AlgoTrade.LiveTrade
             StringBuilder sbToolTip = new StringBuilder();
             // Shows the order number when there is one and otherwise the ticket; prices are
             // rounded to the order's decimal places.
-            sbToolTip.AppendLine(FXLangUtil.GetString("ArrowMarketSettleToolTip", new string[] { }),
+            sbToolTip.AppendFormat(RS.T("ArrowMarketSettleToolTip", new string[] { }),
                     (submittedConsolidate.nOrder == null ? submittedConsolidate.nTicket : submittedConsolidate.nOrder),
-                    submittedConsolidate.nSide.Value.GetSideDescription(), submittedConsolidate.nSize, product,
+                    FXConsolidateOrderHelper.GetsBuySell(submittedConsolidate.nSide.Value), submittedConsolidate.nSize, product,
                     DecimalHelper.Round(submittedConsolidate.numOpenPrice, submittedConsolidate.nDecimal.Value),
                     DecimalHelper.Round(submittedConsolidate.numPrice, submittedConsolidate.nDecimal.Value)
                 );
@@ -79,16 +79,16 @@ namespace AlgoTrade.LiveTrade
         private string CreateLimitSettleOrderToolTip(MString product, FXOrderConsolidate submittedConsolidate, int nExpiryTypeKey, long nOrderKey)
         {
             StringBuilder sbToolTip = new StringBuilder();
-            sbToolTip.AppendLine(FXLangUtil.GetString("ArrowLimitSettleToolTip1", new string[] { }),
+            sbToolTip.AppendFormat(RS.T("ArrowLimitSettleToolTip1", new string[] { }),
                     -submittedConsolidate.nTicket,
-                    FXLangUtil.GetString("Limit", new string[] { }), submittedConsolidate.nSide.Value.GetSideDescription(), submittedConsolidate.nSize, product,
+                    RS.T("Limit", new string[] { }), FXConsolidateOrderHelper.GetsBuySell(submittedConsolidate.nSide.Value), submittedConsolidate.nSize, product,
                     DecimalHelper.Round(submittedConsolidate.numOpenPrice, submittedConsolidate.nDecimal.Value)
                 );
-            string sOrderType = FXLangUtil.GetString("Limit Settle", new string[] { });
+            string sOrderType = RS.T("Limit Settle", new string[] { });
             sbToolTip.AppendFormat("\n{0} - ", sOrderType);
             if (submittedConsolidate.numLimitPrice != null)
             {
-                sbToolTip.AppendFormat("{0}: {1}", FXLangUtil.GetString("Limit Price", new string[] { }),
+                sbToolTip.AppendFormat("{0}: {1}", RS.T("Limit Price", new string[] { }),
                     DecimalHelper.Round(submittedConsolidate.numLimitPrice, submittedConsolidate.nDecimal.Value));
             }
             if (submittedConsolidate.numStopPrice != null)
@@ -97,7 +97,7 @@ namespace AlgoTrade.LiveTrade
                 // starts straight with the stop price.
                 if (submittedConsolidate.numLimitPrice != null)
                     sbToolTip.Append(", ");
-                sbToolTip.AppendFormat("{0}: {1}\n", FXLangUtil.GetString("Stop Price", new string[] { }),
+                sbToolTip.AppendFormat("{0}: {1}\n", RS.T("Stop Price", new string[] { }),
                     DecimalHelper.Round(submittedConsolidate.numStopPrice, submittedConsolidate.nDecimal.Value));
             }
             else
@@ -106,10 +106,10 @@ namespace AlgoTrade.LiveTrade
                 // line always begins on a new line.
                 sbToolTip.Append("\n");
             }
-            string sExpiryDesc = nExpiryTypeKey.ToExpiryTypeDesc();
+            string sExpiryDesc = AlgoTradeHelper.GetExpiryTypeDesc(nExpiryTypeKey);
             // An expiry key with no description leaves out the Type line entirely.
             if (sExpiryDesc != null)
-                sbToolTip.AppendFormat("{0}: {1}\n", FXLangUtil.GetString("Type", new string[] { }), sExpiryDesc);
+                sbToolTip.AppendFormat("{0}: {1}\n", RS.T("Type", new string[] { }), sExpiryDesc);
             return sbToolTip.ToString();
         }
 
@@ -151,13 +151,13 @@ namespace AlgoTrade.LiveTrade
                 // The graphic name is the given name, a dash and the arrow key, e.g. "A-100000123"
                 // for ticket 123 at its limit price.
                 CreateChartGraphic(name + "-" + arrowKey.ToString(), 
-                                                24, 0, dtCreateDate.ToDateMNumer(),price1, 
+                                                24, 0, new MDateTime(dtCreateDate),price1, 
                     null, null, null, null, null, null, null, null, null, null, 
                     null, null, null, null, null, null, null, null, null, null, 
                     null, null, null, null, null, null, null, null, null, null,
                     null, null, null, null, null, null, null, null, null, null,
                     null, null, null, null, null, null, null, null, null, null,
-                    null, null, null, null, null, null, null, null, null, null,
+                    null, null, null, null, null, null, null, null,
                      arrowColor, sToolTip, bOpenOrder);
             }
         }

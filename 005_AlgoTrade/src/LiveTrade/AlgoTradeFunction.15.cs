@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using velveVan;
+using velveVan.FEModule;
 using velveVan.FEModule.ChartModule;
 using velveVan.Trade;
 using belriNo;
@@ -20,21 +21,21 @@ namespace AlgoTrade.LiveTrade
             string productCode = (string)product;
             // Checked before any lookup so a closed market fails with error 132 and a user-visible
             // message, not a later server rejection.
-            if (!IsMarketActive(productCode))
+            if (!AlgoTrade.Helper.AlgoTradeHelper.IsProductActive(productCode))
             {
                 _LastError = 132;
-                this.ModuleErrorMsgCB(new Program.MInt(1), Language.FindWord("Err_Market_Inactive_Fail"));
+                this.OnLogMessage(Localization.Localizer.T("Err_Market_Inactive_Fail"));
                 return new Program.MInt(-1);
             }
 
-            string clientCode = AccountInfo.sClientCode;
+            string clientCode = FEModule.User.sUserCode;
             int BuySellType = -1;
             int Direction = -1;
             int OTypeCode = -1;
 
             // A null parameter means the product is unknown for this client; this returns 4051
             // without sending a message to the user.
-            FXClientProductParam clientProductParam = (FXClientProductParam)ClientProperty.FXInstance.GetProductParamFromAllClientProductParams(AccountInfo.sClientCode, productCode);
+            FXClientProductParam clientProductParam = (FXClientProductParam)FEModule.FEControlManager.GetProductParam(FEModule.User.sUserCode, productCode);
             if (clientProductParam == null)
             {
                 _LastError = 4051;
@@ -79,7 +80,7 @@ namespace AlgoTrade.LiveTrade
             FXGenOptionPlan optionPlan = null;
             try
             {
-                Task<teldaRex.Rec.NResultSet> optionPlanListTask = TradeManager.GetInstance().GetOptionPlanList(MarketCode, OTypeCode);
+                Task<teldaRex.Rec.NResultSet> optionPlanListTask = FEModule.TradeManager.GetOptionPlanList(MarketCode, OTypeCode);
                 // ConfigureAwait only returns a configured awaitable and does not change the task;
                 // the wait happens at .Result.
                 optionPlanListTask.ConfigureAwait(true);
@@ -88,12 +89,12 @@ namespace AlgoTrade.LiveTrade
                 // so the server's row order decides between equal tenors.
                 while (resultSet.Next())
                 {
-                    teldaRex.Rec.NRecord record = (teldaRex.Rec.NRecord)resultSet.Current;
+                    teldaRex.Rec.NRecord record = resultSet.CurrentRecord;
 
                     // nDeliveryType may be absent from the record, in which case the plan is built
                     // with a null delivery type.
                     int? delivery = null;
-                    if (record.ContainsColumn("nDeliveryType"))
+                    if (record.ContainsTag("nDeliveryType"))
                     {
                         delivery = record.GetIntValueByTag("nDeliveryType");
                     }
@@ -151,13 +152,13 @@ namespace AlgoTrade.LiveTrade
             }
 
             QuotePriceUpdate quotePriceUpdateAsk = null;
-            bool isQSSuccess = ClientProperty.FXInstance.QSManager.GetFullQuotePriceUpdateMap().TryGetValue(productCode, out quotePriceUpdateAsk);
+            bool isQSSuccess = FEModule.FEControlManager.QSManager.GetFullQuotePriceUpdateMap().TryGetValue(productCode, out quotePriceUpdateAsk);
             // -1 stays as the price only if the quote lookup fails, and in that case pricing is
             // skipped and 129 is returned below.
             decimal d1edAskPrice = Convert.ToDecimal(-1);
             decimal d1edBidPrice = Convert.ToDecimal(-1);
 
-            FXClientProductParam tradeProductParam = (FXClientProductParam)ClientProperty.FXInstance.GetClientProductParam(clientCode, MarketCode);
+            FXClientProductParam tradeProductParam = FEModule.FEControlManager.GetProductParam(clientCode, MarketCode);
             decimal amount = (decimal)volume;
             // Vanilla amounts are in units: for example, volume 2 with a contract size of 1000
             // gives 2000. Binary orders send the volume unchanged.
@@ -176,15 +177,15 @@ namespace AlgoTrade.LiveTrade
                     d1edAskPrice = Convert.ToDecimal(quotePriceUpdateAsk.Ask);
                     d1edBidPrice = Convert.ToDecimal(quotePriceUpdateAsk.Bid);
 
-                    Task<teldaRex.Rec.NResultSet> optionPricingTask = TradeManager.GetInstance().GetOptionPricing(ClientProperty.FXInstance.BranchSetting.nBranchCode.Value, MarketCode, OTypeCode, BuySellType, Direction,
-                        optionPlan.PlanData, d1edAskPrice, d1edBidPrice, (decimal)strike, 0m, 0m, 0m, amount, optionPlan.OptExpiryTime, AccountInfo.sClientCode, optionPlan.PlanID, false);
+                    Task<teldaRex.Rec.NResultSet> optionPricingTask = FEModule.TradeManager.GetOptionPricing(FEModule.FEControlManager.BranchSetting.nBranchCode.Value, MarketCode, OTypeCode, BuySellType, Direction,
+                        optionPlan.OptionExpiryTrade, d1edBidPrice, d1edAskPrice, (decimal)strike, 0m, 0m, 0m, amount, optionPlan.CutTime, clientCode, optionPlan.PlanID, false);
                     optionPricingTask.ConfigureAwait(true);
                     teldaRex.Rec.NResultSet recordSet = optionPricingTask.Result;
                     // Only the first pricing row is used. An empty result leaves genOptionPricing
                     // null and leads to error 129.
                     if (recordSet.Next())
                     {
-                        teldaRex.Rec.NRecord record1 = (teldaRex.Rec.NRecord)recordSet.Current;
+                        teldaRex.Rec.NRecord record1 = recordSet.CurrentRecord;
                         genOptionPricing = new FXGenOptionPricing(record1.GetDateValueByTag("dtOptionExpiryTrade"), record1.GetIntValueByTag("nOptionType"), record1.GetIntValueByTag("nStrategy"),
                             record1.GetIntValueByTag("nCalcDecimal"), record1.GetDecimalValueByTag("numPrice"), null,
                             record1.GetDecimalValueByTag("numOptPremium"), record1.GetDecimalValueByTag("numFloatingPL"),
@@ -216,17 +217,17 @@ namespace AlgoTrade.LiveTrade
             // argument and add the payout rate from pricing.
             if (OTypeCode == 2)
             {
-                OpentHKTask = TradeManager.GetInstance().OpenVanillaOrder(ClientProperty.FXInstance.BranchSetting.nBranchCode, ClientProperty.FXInstance.TradeAccount.sClientCode, ClientProperty.FXInstance.TradeAccount.sIBCode, MarketCode, Direction,
+                OpentHKTask = FEModule.TradeManager.OpenVanillaOrder(FEModule.FEControlManager.BranchSetting.nBranchCode, FEModule.User.sUserCode, FEModule.User.bAgent, MarketCode, Direction,
                     (decimal)volume, estBuyPrice, optionPlan.PlanID, estProfit, 1, BuySellType, (decimal)strike,
                     genOptionPricing.OptPremium, genOptionPricing.FloatingPL, genOptionPricing.OutDelta, genOptionPricing.OutVega, genOptionPricing.OutVolity,
-                    optionPlan.PlanData, optionPlan.OptExpiryTime, null, null, null, null, true, null, null, null);
+                    optionPlan.OptionExpiryTrade, optionPlan.CutTime, null, null, null, null, true, null, null, null);
             }
             else if (OTypeCode == 8)
             {
-                OpentHKTask = TradeManager.GetInstance().OpenBinaryOrder(ClientProperty.FXInstance.BranchSetting.nBranchCode, ClientProperty.FXInstance.TradeAccount.sClientCode, ClientProperty.FXInstance.TradeAccount.sIBCode, MarketCode, Direction,
+                OpentHKTask = FEModule.TradeManager.OpenBinaryOrder(FEModule.FEControlManager.BranchSetting.nBranchCode, FEModule.User.sUserCode, FEModule.User.bAgent, MarketCode, Direction,
                     (decimal)volume, estBuyPrice, optionPlan.PlanID, estProfit, BuySellType, (decimal)strike,
                     genOptionPricing.OptPremium, genOptionPricing.FloatingPL, genOptionPricing.OutDelta, genOptionPricing.OutVega, genOptionPricing.OutVolity,
-                    optionPlan.PlanData, optionPlan.OptExpiryTime, genOptionPricing.PayoutRate, null, null, null, null, true, null, null, null);
+                    optionPlan.OptionExpiryTrade, optionPlan.CutTime, genOptionPricing.PayoutRate, null, null, null, null, true, null, null, null);
             }
 
             // OpentHKTask is set only for type codes 2 and 8. An earlier plan or pricing failure
@@ -234,13 +235,13 @@ namespace AlgoTrade.LiveTrade
             OpentHKTask.ConfigureAwait(true);
             FXResponse response = OpentHKTask.Result;
             // A null response and a non-success code are both reported as error 3.
-            if (response == null || response.Code != WorkerConstant.SUCCESS_CODE) //下單失敗
+            if (response == null || response.Reply != WorkerConstant.SUCCESS_CODE) //下單失敗
             {
                 _LastError = 3;
                 return new Program.MInt(-1);
             }
 
-            GenOptionOrderReply reply = (GenOptionOrderReply)response.Data;
+            GenOptionOrderReply reply = (GenOptionOrderReply)response.ObjResponse;
             // Error 0 is recorded once the server accepts the order, even if no order number comes
             // back and -1 is returned.
             _LastError = 0;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using velveVan;
+using velveVan.FEModule;
 using velveVan.FEModule.ChartModule;
 using velveVan.Trade;
 using teldaRex.Rec;
@@ -23,7 +24,7 @@ namespace AlgoTrade.LiveTrade
 
         public override MInt OptionOrderClose(MInt ticket, MDouble volume)
         {
-            List<FXOrderConsolidate> openOrders = FEManager.GetConsolidatedOpenOrderList();
+            List<FXOrderConsolidate> openOrders = FEModule.FEControlManager.OpenOrderConsolidateList;
             FXOrderConsolidate closeOrder = null;
             foreach (FXOrderConsolidate order in openOrders)
             {
@@ -42,14 +43,14 @@ namespace AlgoTrade.LiveTrade
                 _LastError = 3;
                 return MInt.Eval(-1);
             }
-            else if (!IsMarketOpen(closeOrder.GetProductCode()))
+            else if (!AlgoTrade.Helper.AlgoTradeHelper.IsProductActive(closeOrder.sProductName))
             {
                 _LastError = 132;
-                Msg(ErrorLevel.ERR_LEVEL_ERR, GetLocalizedString("Err_Market_Inactive_Fail"));
+                OnLogMessage(Localization.Localizer.T("Err_Market_Inactive_Fail"));
                 return MInt.Eval(false);
             }
 
-            FXClientProductParam productParam = (FXClientProductParam)FEManager.GetClientProductParam(AccountSetting.ProductKey, closeOrder.nMarketCode.Value);
+            FXClientProductParam productParam = FEModule.FEControlManager.GetProductParam(FEModule.User.sUserCode, closeOrder.nMarketCode.Value);
             decimal actualVolume;
 
             // For this option type the requested volume is in contracts and is scaled by the
@@ -76,18 +77,18 @@ namespace AlgoTrade.LiveTrade
             {
                 // Without a quote entry for the product the close stops here with error 129 before
                 // any pricing request is sent.
-                if (!((QSManager)FEManager.GetQuoteManager()).GetFullQuotePriceUpdateMap().TryGetValue(productParam.GetProductCode(), out quotePriceUpdate))
+                if (!FEModule.FEControlManager.QSManager.GetFullQuotePriceUpdateMap().TryGetValue(productParam.sQSDescription, out quotePriceUpdate))
                 {
                     _LastError = 129;
                     return MInt.Eval(-1);
                 }
 
-                isPriceNumeric = decimal.TryParse(quotePriceUpdate.GetQuotePrice(), out quotePrice);
-                isUnderlyingPriceNumeric = decimal.TryParse(quotePriceUpdate.GetUnderlyingPrice(), out underlyingPrice);
+                isPriceNumeric = decimal.TryParse(quotePriceUpdate.Bid, out quotePrice);
+                isUnderlyingPriceNumeric = decimal.TryParse(quotePriceUpdate.Ask, out underlyingPrice);
 
                 // An unparseable quote or underlying price is passed as null rather than zero, so
                 // pricing is not asked to use a made-up price.
-                pricingTask = TradeManager.GetOptionSettlePricing(closeOrder, actualVolume, isPriceNumeric ? (decimal?)quotePrice : null, isUnderlyingPriceNumeric ? (decimal?)underlyingPrice : null);
+                pricingTask = FEModule.TradeManager.GetOptionSettlePricing(closeOrder, actualVolume, isPriceNumeric ? (decimal?)quotePrice : null, isUnderlyingPriceNumeric ? (decimal?)underlyingPrice : null);
                 pricingTask.ConfigureAwait(true);
                 // Result blocks this thread until pricing returns; ConfigureAwait on the line
                 // above has no effect on a blocking Result, and its returned awaitable is
@@ -96,17 +97,17 @@ namespace AlgoTrade.LiveTrade
 
                 premium = 0.0m;
                 // With no pricing records the order is still settled, with a premium of 0.
-                if (settlePricing.HasRecords())
+                if (settlePricing.RecordCount > 0)
                 {
-                    NRecord settlePricingReply = (NRecord)settlePricing.GetFirstRecord();
+                    NRecord settlePricingReply = settlePricing.GetRecord(0);
                     premium = settlePricingReply.GetDecimalValueByTag("numOptPremium").Value;
                 }
 
                 // Settlement is sent with the unscaled volume, while only the pricing request uses
                 // the scaled actualVolume.
-                task = TradeManager.SettleGenOptionOrder(((FXBranchSettingModel)FEManager.GetBranchSetting()).nBranchCode.Value,
-                    closeOrder.GetCltOrderRef(),
-                    AccountSetting.IsHedgeModeValid,
+                task = FEModule.TradeManager.SettleGenOptionOrder(FEModule.FEControlManager.BranchSetting.nBranchCode.Value,
+                    closeOrder.sClientCode,
+                    FEModule.User.bAgent,
                     closeOrder.nID.Value,
                     (decimal)volume,
                     premium);
@@ -115,9 +116,9 @@ namespace AlgoTrade.LiveTrade
                 fxResponse = task.Result;
                 if (fxResponse != null)
                 {
-                    if (fxResponse.Code == WorkerConstant.SUCCESS_CODE)
+                    if (fxResponse.Reply == WorkerConstant.SUCCESS_CODE)
                     {
-                        GenOptionOrderReply genOptionOrderReply = (GenOptionOrderReply)fxResponse.Reply;
+                        GenOptionOrderReply genOptionOrderReply = (GenOptionOrderReply)fxResponse.ObjResponse;
 
                         _LastError = 0;
                         return MInt.Eval(genOptionOrderReply.Order.Value);
@@ -139,11 +140,12 @@ namespace AlgoTrade.LiveTrade
 
         public override MInt GetPeriod()
         {
-            return MInt.Eval(IntervalToPeriod(ChartInterval));
+            return MInt.Eval(AlgoTrade.Helper.AlgoTradeHelper.IFXIntervalToMTTimeframe(ChartInterval));
         }
 
         public override MBool ReloadCachedQuote()
         {
+            DataBarThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
             // An empty or missing latest list returns false with error 0, which means nothing new
             // to load, not a failure.
             if (latestProductChartList == null || latestProductChartList.Count == 0) 
@@ -165,7 +167,7 @@ namespace AlgoTrade.LiveTrade
 
             // Chart times are epoch milliseconds in UTC; 1,700,000,000,000 ms maps to a DateTime
             // in November 2023, Kind Utc, not converted to local time.
-            Time = productChartList.Select(chartData => MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)chartData.Time.Value))).Reverse().ToArray();
+            Time = productChartList.Select(chartData => MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)chartData.Timestamp))).Reverse().ToArray();
             Close = productChartList.Select(chartData => MDouble.Eval((double)chartData.Close.Value)).Reverse().ToArray();
             // Tick data carries only a price, so Open, High and Low share the Close array instance
             // instead of separate copies.
@@ -181,17 +183,17 @@ namespace AlgoTrade.LiveTrade
                 High = productChartList.Select(chartData => MDouble.Eval((double)chartData.High.Value)).Reverse().ToArray();
                 Low = productChartList.Select(chartData => MDouble.Eval((double)chartData.Low.Value)).Reverse().ToArray();
             }
-            Volume = productChartList.Select(chartData => MDouble.Eval((double)chartData.Volume.Value)).Reverse().ToArray();
+            Volume = productChartList.Select(chartData => MDouble.Eval((double)chartData.Volume)).Reverse().ToArray();
 
             // Bars counts every element in the list, equal to the length of each series array.
             Bars = MInt.Eval(productChartList.Count);
 
-            // Ask, Bid, Point and Digits are read through GetQuote with selector codes 10, 9, 11
-            // and 12 for the selected product.
-            Ask = GetQuote(MString.Eval(SelectedProduct.GetProductCode()), MInt.Eval(10));
-            Bid = GetQuote(MString.Eval(SelectedProduct.GetProductCode()), MInt.Eval(9));
-            Point = GetQuote(MString.Eval(SelectedProduct.GetProductCode()), MInt.Eval(11));
-            Digits = MInt.Eval(GetQuote(MString.Eval(SelectedProduct.GetProductCode()), MInt.Eval(12)));
+            // Ask, Bid, Point and Digits are read through the market-info codes of the base
+            // GetCurrentQuote, selector codes 10, 9, 11 and 12, for the selected product.
+            Ask = base.GetCurrentQuote(MString.Eval(SelectedProduct.sQSDescription), MInt.Eval(10));
+            Bid = base.GetCurrentQuote(MString.Eval(SelectedProduct.sQSDescription), MInt.Eval(9));
+            Point = base.GetCurrentQuote(MString.Eval(SelectedProduct.sQSDescription), MInt.Eval(11));
+            Digits = MInt.Eval(base.GetCurrentQuote(MString.Eval(SelectedProduct.sQSDescription), MInt.Eval(12)));
 
             _LastError = 0;
             // Cached study results are recalculated only after all series and quotes have been
@@ -213,7 +215,7 @@ namespace AlgoTrade.LiveTrade
             else
             {
                 _LastError = 0;
-                return MString.Eval(SelectedProduct.GetProductCode());
+                return MString.Eval(SelectedProduct.sQSDescription);
             }
         }
 
@@ -243,12 +245,12 @@ namespace AlgoTrade.LiveTrade
 
         private static MDateTime TimeOf(object productChartData)
         {
-            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Time.Value));
+            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Timestamp));
         }
 
         private static MDateTime TimeOf2(object productChartData)
         {
-            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Time.Value));
+            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Timestamp));
         }
 
         private static MDouble CloseOf2(object productChartData)
@@ -271,7 +273,7 @@ namespace AlgoTrade.LiveTrade
 
         private static MDateTime TimeOf3(object productChartData)
         {
-            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Time.Value));
+            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Timestamp));
         }
 
         private static MDouble CloseOf3(object productChartData)
@@ -286,7 +288,7 @@ namespace AlgoTrade.LiveTrade
 
         private static MDateTime TimeOf4(object productChartData)
         {
-            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Time.Value));
+            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Timestamp));
         }
 
         private static MDouble OpenOf3(object productChartData)
@@ -316,7 +318,7 @@ namespace AlgoTrade.LiveTrade
 
         private static MDateTime TimeOf5(object productChartData)
         {
-            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Time.Value));
+            return MDateTime.Eval(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Timestamp));
         }
 
         private static MDouble OpenOf4(object productChartData)

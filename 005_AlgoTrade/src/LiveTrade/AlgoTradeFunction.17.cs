@@ -25,7 +25,7 @@ namespace AlgoTrade.LiveTrade
         /// throws as well.
         /// Volume is the bar's tick count, not traded size, widened to double.
         /// </summary>
-        private static Program.MDouble VolumeOf(object productChartData){ return (double)((FXChartData)productChartData).TickQty;}
+        private static Program.MDouble VolumeOf(object productChartData){ return (double)((FXChartData)productChartData).Volume;}
         /// <summary>
         /// Only attributes declared directly on the member count, since inherit is false.
         /// </summary>
@@ -39,12 +39,12 @@ namespace AlgoTrade.LiveTrade
         /// <summary>
         /// Same epoch conversion as TimeOf; both must stay in step.
         /// </summary>
-        private static Program.MDateTime RateTimeOf(object productChartData){ return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Time.Value);}
+        private static Program.MDateTime RateTimeOf(object productChartData){ return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((double)((FXChartData)productChartData).Timestamp);}
         private static Program.MDouble RateCloseOf(object productChartData){ return (double)((FXChartData)productChartData).Close.Value;}
         private static Program.MDouble RateOpenOf(object productChartData){ return (double)((FXChartData)productChartData).Open.Value;}
         private static Program.MDouble RateHighOf(object productChartData){ return (double)((FXChartData)productChartData).High.Value;}
         private static Program.MDouble RateLowOf(object productChartData){ return (double)((FXChartData)productChartData).Low.Value;}
-        private static Program.MDouble RateVolumeOf(object productChartData){ return (double)((FXChartData)productChartData).TickQty;}
+        private static Program.MDouble RateVolumeOf(object productChartData){ return (double)((FXChartData)productChartData).Volume;}
 
 
         #endregion

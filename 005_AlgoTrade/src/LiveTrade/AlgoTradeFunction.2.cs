@@ -81,16 +81,16 @@ namespace AlgoTrade.LiveTrade
                         // The service list is reversed so that its order matches the loaded
                         // chart's arrays, letting the same index arithmetic below serve both
                         // sources.
-                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.open)).Reverse().ToArray();
+                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.Open)).Reverse().ToArray();
                         break;
                     case 1:
-                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.low)).Reverse().ToArray();
+                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.Low)).Reverse().ToArray();
                         break;
                     case 2:
-                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.high)).Reverse().ToArray();
+                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.High)).Reverse().ToArray();
                         break;
                     case 3:
-                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.close)).Reverse().ToArray();
+                        prices = list.Select(item => (MDouble)Convert.ToDouble(item.Close)).Reverse().ToArray();
                         break;
                 }
             }
@@ -175,7 +175,7 @@ namespace AlgoTrade.LiveTrade
                 }
                 // Bar times come from time_w_start, and are reversed like the prices so each index
                 // lines up with the same bar across the copy methods.
-                times = list.Select(item => (MDateTime)item.time_w_start).Reverse().ToArray();   //正順に直す
+                times = list.Select(item => new MDateTime(item.Timestamp / 1000.0)).Reverse().ToArray();   //正順に直す
             }
 
             Int32 wk_start_pos_next = (Int32)start_pos + (Int32)count - 1;    //pos -> 配列のインデックスへ
@@ -240,13 +240,13 @@ namespace AlgoTrade.LiveTrade
                 }
 
                 //正順に直す
-                times = list.Select(item => (MDateTime)item.time_w_start).Reverse().ToArray();
+                times = list.Select(item => new MDateTime(item.Timestamp / 1000.0)).Reverse().ToArray();
                 // All five series come from the same list and are reversed in the same way, so
                 // index i refers to a single bar in every array.
-                closes = list.Select(item => (MDouble)Convert.ToDouble(item.close)).Reverse().ToArray();
-                highs = list.Select(item => (MDouble)Convert.ToDouble(item.high)).Reverse().ToArray();
-                lows = list.Select(item => (MDouble)Convert.ToDouble(item.low)).Reverse().ToArray();
-                opens = list.Select(item => (MDouble)Convert.ToDouble(item.open)).Reverse().ToArray();
+                closes = list.Select(item => (MDouble)Convert.ToDouble(item.Close)).Reverse().ToArray();
+                highs = list.Select(item => (MDouble)Convert.ToDouble(item.High)).Reverse().ToArray();
+                lows = list.Select(item => (MDouble)Convert.ToDouble(item.Low)).Reverse().ToArray();
+                opens = list.Select(item => (MDouble)Convert.ToDouble(item.Open)).Reverse().ToArray();
             }
 
             Int32 wk_start_pos_next = (Int32)start_pos + (Int32)count - 1;    //pos -> 配列のインデックスへ

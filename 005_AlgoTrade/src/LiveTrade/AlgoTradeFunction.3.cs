@@ -108,7 +108,7 @@ namespace AlgoTrade.LiveTrade
                 }
                 // The service list is reversed here so that index 0 is the newest bar, the same
                 // order the chart arrays use.
-                array =  fXChartData.Select(new Func<FXChartData, MDateTime>(FXChartData.FunctionTimeGet)).Reverse().ToArray();
+                array =  fXChartData.Select(v => new MDateTime(v.Timestamp / 1000.0)).Reverse().ToArray();
             }
             MDateTime time2 = 0;
             MInt result = -1;
@@ -204,7 +204,7 @@ namespace AlgoTrade.LiveTrade
                     this.OnLogMessage(AlgoTradeHelper.GetCurrentMethod(1),  "Data is different from pre-set data (" + this.GetProductDesc() + " " + this.ChartInterval + ")");
                     return -1;
                 }
-                array = fXChartData.Select(new Func<FXChartData, MDouble>(FXChartData.FunctionCloseGet)).Reverse().ToArray();
+                array = fXChartData.Select(v => (MDouble)v.Close).Reverse().ToArray();
             }
             int num = (int)shift;
             // A shift that is negative or past the last bar returns -1 with _LastError set to 0. A
@@ -248,7 +248,7 @@ namespace AlgoTrade.LiveTrade
                     this.OnLogMessage(AlgoTradeHelper.GetCurrentMethod(1), "Data is different from pre-set data (" + this.GetProductDesc() + " " + this.ChartInterval + ")");
                     return -1;
                 }
-                array = fXChartData.Select(new Func<FXChartData, MDouble>(FXChartData.FunctionHighGet)).Reverse().ToArray();
+                array = fXChartData.Select(v => (MDouble)v.High).Reverse().ToArray();
             }
             int num = (int)shift;
             bool flag3 = num >= 0;
@@ -307,7 +307,7 @@ namespace AlgoTrade.LiveTrade
                 {
                     int marketCodeBySymbol2 = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                     List<FXChartData> fXChartData2 = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCodeBySymbol2, (int)period);
-                    array =  fXChartData2.Select(new Func<FXChartData, MDateTime>(FXChartData.FunctionTimeGet)).Reverse().ToArray();
+                    array =  fXChartData2.Select(v => new MDateTime(v.Timestamp / 1000.0)).Reverse().ToArray();
                 }
                 else
                 {
@@ -370,28 +370,28 @@ namespace AlgoTrade.LiveTrade
                     bool flag11 = type == 0;
                     if (flag11)
                     {
-                        array2 =   fXChartData3.Select(new Func<FXChartData, MDouble>(FXChartData.FunctionOpenGet)).Reverse().ToArray();
+                        array2 =   fXChartData3.Select(v => (MDouble)v.Open).Reverse().ToArray();
                     }
                     else
                     {
                         bool flag12 = type == 1;
                         if (flag12)
                         {
-                            array2 =   fXChartData3.Select(new Func<FXChartData, MDouble>(FXChartData.FunctionLowGet)).Reverse().ToArray();
+                            array2 =   fXChartData3.Select(v => (MDouble)v.Low).Reverse().ToArray();
                         }
                         else
                         {
                             bool flag13 = type == 2;
                             if (flag13)
                             {
-                                array2 =   fXChartData3.Select(new Func<FXChartData, MDouble>(FXChartData.FunctionHighGet)).Reverse().ToArray();
+                                array2 =   fXChartData3.Select(v => (MDouble)v.High).Reverse().ToArray();
                             }
                             else
                             {
                                 bool flag14 = type == 3;
                                 if (flag14)
                                 {
-                                    array2 =   fXChartData3.Select(new Func<FXChartData, MDouble>(FXChartData.FunctionCloseGet)).Reverse().ToArray();
+                                    array2 =   fXChartData3.Select(v => (MDouble)v.Close).Reverse().ToArray();
                                 }
                                 else
                                 {

@@ -42,7 +42,7 @@ namespace AlgoTrade.LiveTrade
 
                 // Bars are reversed so that index 0 is the newest bar, matching the shift
                 // convention of the Low series used when the request matches the current chart.
-                lowArray = chart.Select(v => (MDouble)v.unLow).Reverse().ToArray();
+                lowArray = chart.Select(v => (MDouble)v.Low).Reverse().ToArray();
             }
             else lowArray = Low;
 
@@ -95,7 +95,7 @@ namespace AlgoTrade.LiveTrade
             // For VOLUME_CNT the search is over bar times, not volumes. It returns the index of
             // the earliest time in the range. Because the series is newest-first, that is normally
             // the highest index scanned.
-            if (type == (int)PRICE.VOLUME_CNT)
+            if (type == MODE_VOLUME)
             {
                 MDateTime[] timeArray = null;
                 if (!checkCommonParameters(product, period))
@@ -106,7 +106,7 @@ namespace AlgoTrade.LiveTrade
                     // This reads the chart again without a null check. It depends on the chart
                     // having been found non-null at the top of the method for the same market code
                     // and period.
-                    timeArray = chart.Select(v => (MDateTime)v.csDatetime).Reverse().ToArray();
+                    timeArray = chart.Select(v => new MDateTime(v.Timestamp / 1000.0)).Reverse().ToArray();
                 }
                 else timeArray = this.Time;
 
@@ -148,17 +148,17 @@ namespace AlgoTrade.LiveTrade
                     chart = FEChartRequestManager.Instance.GetFXChartData(marketCode, (int)period);
                     switch ((int)type)
                     {
-                        case (int)PRICE.OPEN:
-                            priceArray = chart.Select(v => (MDouble)v.unOpen).Reverse().ToArray();
+                        case MODE_OPEN:
+                            priceArray = chart.Select(v => (MDouble)v.Open).Reverse().ToArray();
                             break;
-                        case (int)PRICE.LOW:
-                            priceArray = chart.Select(v => (MDouble)v.unLow).Reverse().ToArray();
+                        case MODE_LOW:
+                            priceArray = chart.Select(v => (MDouble)v.Low).Reverse().ToArray();
                             break;
-                        case (int)PRICE.HIGH:
-                            priceArray = chart.Select(v => (MDouble)v.unHigh).Reverse().ToArray();
+                        case MODE_HIGH:
+                            priceArray = chart.Select(v => (MDouble)v.High).Reverse().ToArray();
                             break;
-                        case (int)PRICE.CLOSE:
-                            priceArray = chart.Select(v => (MDouble)v.unClose).Reverse().ToArray();
+                        case MODE_CLOSE:
+                            priceArray = chart.Select(v => (MDouble)v.Close).Reverse().ToArray();
                             break;
 
                         default:
@@ -170,16 +170,16 @@ namespace AlgoTrade.LiveTrade
                 {
                     switch ((int)type)
                     {
-                        case (int)PRICE.OPEN:
+                        case MODE_OPEN:
                             priceArray = this.Open;
                             break;
-                        case (int)PRICE.LOW:
+                        case MODE_LOW:
                             priceArray = this.Low;
                             break;
-                        case (int)PRICE.HIGH:
+                        case MODE_HIGH:
                             priceArray = this.High;
                             break;
-                        case (int)PRICE.CLOSE:
+                        case MODE_CLOSE:
                             priceArray = this.Close;
                             break;
 
@@ -236,7 +236,7 @@ namespace AlgoTrade.LiveTrade
                 }
 
                 // The series is reversed so that shift 0 is the newest bar.
-                openArray = chart.Select(v => (MDouble)v.unOpen).Reverse().ToArray();
+                openArray = chart.Select(v => (MDouble)v.Open).Reverse().ToArray();
             }
             else openArray = Open;   // call property once only
 
@@ -277,7 +277,7 @@ namespace AlgoTrade.LiveTrade
                     return (MDateTime)(-1);
                 }
 
-                timeArray = chart.Select(v => (MDateTime)v.csDatetime).Reverse().ToArray();
+                timeArray = chart.Select(v => new MDateTime(v.Timestamp / 1000.0)).Reverse().ToArray();
             }
             else timeArray = Time;  // call property once only 
 
@@ -317,7 +317,7 @@ namespace AlgoTrade.LiveTrade
                     return -1;
                 }
 
-                volumeArray = chart.Select(v => (MDouble)v.unVolume).Reverse().ToArray();
+                volumeArray = chart.Select(v => (MDouble)v.Volume).Reverse().ToArray();
             }
             else volumeArray = Volume; // call property once only 
 
@@ -354,11 +354,11 @@ namespace AlgoTrade.LiveTrade
             else newChartInterval = (int)period;
 
             // 未傳入product，即使用cAlgoTrade對應的商品
-            if (product.csString == null) product = (MString)SelectedProduct.ProductCode;
+            if (product.csString == null) product = (MString)SelectedProduct.sQSDescription;
 
             // Product codes must match exactly. A different product always counts as a mismatch,
             // even when the period is the same.
-            if (!(product == (MString)SelectedProduct.ProductCode)) return false;
+            if (!(product == (MString)SelectedProduct.sQSDescription)) return false;
 
             // After the product matches, the request counts as the current chart only when the
             // resolved interval equals ChartInterval.

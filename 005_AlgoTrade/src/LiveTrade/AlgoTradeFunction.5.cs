@@ -76,7 +76,7 @@ namespace AlgoTrade.LiveTrade
         {
             // Only a closed candle refreshes the buffers. Other update types are ignored here, so
             // indicators are recalculated once per bar rather than on every tick.
-            if (updateType == FEChartRequestWorker.ChartDataUpdateType.OnFinishedCandle)
+            if (updateType == FEChartRequestWorker.ChartDataUpdateType.QUOTE_AND_CHART_DATA_UPDATE)
             {
                 // The lock stops overlapping callbacks from changing the chart fields and the
                 // indicator buffers at the same time.
@@ -125,7 +125,7 @@ namespace AlgoTrade.LiveTrade
                 MInt prev_calculated;
                 if (ShiftLeft == true)
                 {
-                    dataPointsShiftLeft = AppendShiftLeftData(productChartList, chartData.ConvertToQuoteForDotNet(), chartData.GetFormerLatestDate());
+                    dataPointsShiftLeft = AppendShiftLeftData(productChartList, chartData.GetInterval(), chartData.GetDecimalPoint());
                 }
                 else
                 {
@@ -175,7 +175,7 @@ namespace AlgoTrade.LiveTrade
 
                 LoadChartDataToBuffers(chartData, SelectedProduct.nDecimal.Value);
 
-                for (int index = 0; index < m_resultSetList.Length; index++)
+                for (int index = 0; index < m_resultSetList.Count; index++)
                 {
                     if (m_resultSetList[index] != null)
                     {
@@ -219,7 +219,7 @@ namespace AlgoTrade.LiveTrade
 
                 caller.OnCalculate(bars, prev_calculated, time, open, high, low, close, volume);
 
-                AssignIndexBuffersToStudy(productChartList, dataPointsShiftLeft, 0, chartData.GetFormerLatestDate());
+                AssignIndexBuffersToStudy(productChartList, dataPointsShiftLeft, 0, chartData.GetDecimalPoint());
 
                 reversedArray.Remove(time);
                 reversedArray.Remove(open);
@@ -254,7 +254,7 @@ namespace AlgoTrade.LiveTrade
             // values. The return value is always 0.
             switch ((int)series_index)
             {
-                case (int)MarketSeriesType.MODE_OPEN:
+                case MODE_OPEN:
                     MDouble[] open = new MDouble[AlgoProductMaxBars];
                     CopyOpen( symbol,  timeframe.Value,  (MInt)0,  AlgoProductMaxBars,  out open);
                     Array.Copy(open, array, AlgoProductMaxBars);
@@ -279,7 +279,7 @@ namespace AlgoTrade.LiveTrade
             try
             {
                 _LastError = MTError.ERR_NO_ERROR;
-                leverage = FEControlManager.Instance.GetProductLeverage(sQSDescription, nSide, numSize);
+                leverage = FEModule.FEControlManager.GetProductLeverage(sQSDescription, nSide, numSize);
                 // Any failure lands in the catch below, including a null leverage read through
                 // .Value. The caller then gets 0 with error 4106.
                 result = (MDouble)leverage.Value;
@@ -297,12 +297,12 @@ namespace AlgoTrade.LiveTrade
         {
             MDouble result;
 
-            int nProductCode = FEControlManager.Instance.GetProductCode(sQSDescription);
+            int nProductCode = FEModule.FEControlManager.GetMarketCode(sQSDescription);
             result = 0;
             try
             {
-                int nBranchCode = FEControlManager.Instance.CommonModel.FXBranchSetting.nBranchCode.Value;
-                Task<double> TaskResult = MiscellaneousWorker.GetProductStrikePoint(FEModuleManager.GetControlManager(), nBranchCode, nProductCode, FEConstant.USERID, FEConstant.TOKEN);
+                int nBranchCode = FEModule.FEControlManager.BranchSetting.nBranchCode.Value;
+                Task<double> TaskResult = MiscellaneousWorker.GetProductStrikePoint(FEModule.TradeManager.ControlManager, nBranchCode, nProductCode, FEModule.FEControlManager.ServerTradeDate.Value, FEModule.FEControlManager.CurrentServerTime);
                 using (TaskResult)
                 {
                     // Reading .Result blocks this thread until the strike-point request completes.
@@ -376,9 +376,9 @@ namespace AlgoTrade.LiveTrade
             int count;
             Double? value;
             // The result set index must exist. Otherwise the method falls through and returns 0.
-            if (taresult != null && taresult.ResultValueList.Count() > resultSetIndex)
+            if (taresult != null && taresult.resultSets.Count() > resultSetIndex)
             {
-                rawlist = (List<Double?>)(taresult.ResultValueList)[resultSetIndex];
+                rawlist = (List<Double?>)(taresult.resultSets)[resultSetIndex];
                 count = rawlist.Count();
                 if (dataIndex < count && count > 0)
                 {
@@ -399,7 +399,7 @@ namespace AlgoTrade.LiveTrade
             if (period <= 0)
                 period = ChartInterval;
             else
-                period = AlgoTradeHelper.ConvertPeriodToInterval((int)period);
+                period = AlgoTradeHelper.MQLTimeframeToIFXInterval((int)period);
             // A null product means the selected product.
             if (product == null)
                 product = SelectedProduct.sQSDescription;
@@ -422,10 +422,10 @@ namespace AlgoTrade.LiveTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // Input parameters are the public instance fields marked with AlgoTradeAttribute.
+                // Input parameters are the public instance fields marked with InputParameter.
                 // Inherited attributes count as well.
                 var fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
-                return fields.Where(f => f.GetCustomAttributes(typeof(AlgoTradeAttribute), true).Length > 0);
+                return fields.Where(f => f.GetCustomAttributes(typeof(InputParameter), true).Length > 0);
             }
         }
 

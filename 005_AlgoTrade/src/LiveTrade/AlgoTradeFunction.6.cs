@@ -9,6 +9,7 @@ using jaldaNia;
 using System.Collections.Generic;
 using System.Data.Common;
 using AlgoTrade.BaseFunction;
+using AlgoTrade.Helper;
 
 namespace AlgoTrade.LiveTrade
 {
@@ -124,8 +125,8 @@ namespace AlgoTrade.LiveTrade
             if (fta_res == null) {
                 // The conversions run only on a cache miss, because a hit already holds a result
                 // built from the same raw codes.
-                ma_method_value = ConvertMovingAverageMethodValue((int)ma_method);
-                applied_price_value = ConvertCalculationPriceValue((int)applied_price);
+                ma_method_value = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove((int)ma_method);
+                applied_price_value = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode((int)applied_price);
 
                 fta_res = FXTAStudyAlligator.Compute(raw_chart_data_list
                     , (int)jaw_period, (int)jaw_shift
@@ -201,7 +202,7 @@ namespace AlgoTrade.LiveTrade
             fta_res = GetCachedTAResult(cache_key);
 
             if (fta_res == null) {
-                applied_price_value = ConvertCalculationPriceValue((int)applied_price);
+                applied_price_value = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode((int)applied_price);
 
                 fta_res = FXTAStudyADX.Compute(raw_chart_data_list
                     , (int)interval, 0
@@ -352,7 +353,7 @@ namespace AlgoTrade.LiveTrade
             fta_res = GetCachedTAResult(cache_key);
 
             if (fta_res == null) {
-                applied_price_value = ConvertCalculationPriceValue((int)applied_price);
+                applied_price_value = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode((int)applied_price);
 
                 // The interval is passed through unchecked. Whatever Compute does with a zero or
                 // negative value is what gets cached under this key.

@@ -1,4 +1,5 @@
 using AlgoTrade.BaseFunction;
+using AlgoTrade.Helper;
 using AlgoTrade.Interface;
 using System;
 using pelraTro.Study;
@@ -47,7 +48,7 @@ namespace AlgoTrade.LiveTrade
 
             if (study == null)
             {
-                FXTAStudy.StudyCalculationPrice calPrice = GetStudyCalculationPrice(applied_price);
+                FXTAStudy.StudyCalculationPrice calPrice = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
                 study = FXTAStudyBOL.Compute(chartDataRaw, period, (float)deviation, 0, calPrice);
 
                 // Only a non-null result is cached; a null result returns 0 and is recomputed on
@@ -121,7 +122,7 @@ namespace AlgoTrade.LiveTrade
 
             if (study == null)
             {
-                FXTAStudy.StudyCalculationPrice calPrice = GetStudyCalculationPrice(applied_price);
+                FXTAStudy.StudyCalculationPrice calPrice = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
                 study = FXTAStudyBullPower.Compute(chartDataRaw, interval, 0, calPrice);
 
                 if (study != null) dictStudyResultCache.Add(studyKey, study);
@@ -153,7 +154,7 @@ namespace AlgoTrade.LiveTrade
 
             if (study == null)
             {
-                FXTAStudy.StudyCalculationPrice calPrice = GetStudyCalculationPrice(applied_price);
+                FXTAStudy.StudyCalculationPrice calPrice = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
                 // 0.015 is the standard CCI scaling constant, so about 70 to 80 percent of values
                 // fall between -100 and +100.
                 study = FXTAStudyCCI.Compute(chartDataRaw, interval, 0.015f, 0, calPrice);
@@ -215,7 +216,7 @@ namespace AlgoTrade.LiveTrade
 
             if (!File.Exists(selectedCustomIndicatorDll))
             {
-                ShowMessage(fileName + " does not exist in \"" + dirPath + "\"");
+                OnLogMessage(fileName + " does not exist in \"" + dirPath + "\"");
                 return result2;
             }
 
@@ -289,11 +290,11 @@ namespace AlgoTrade.LiveTrade
             }
             catch (FileNotFoundException)
             {
-                ShowMessage("File not Found: " + assemblyFile);
+                OnLogMessage("File not Found: " + assemblyFile);
             }
             catch (Exception)
             {
-                ShowMessage("Load File Failed");
+                OnLogMessage("Load File Failed");
             }
 
             return result;

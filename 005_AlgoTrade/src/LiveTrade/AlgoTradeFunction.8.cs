@@ -6,6 +6,7 @@ using StudyParameters = System.Collections.Generic.List<System.Collections.Gener
 using zalviVo;
 using pelraTro.Study;
 using AlgoTrade.BaseFunction;
+using AlgoTrade.Helper;
 using pelraTro.Data;
 
 namespace AlgoTrade.LiveTrade
@@ -90,8 +91,8 @@ namespace AlgoTrade.LiveTrade
                 FXTAStudy.StudyMovingAverageMethod Method;
                 // The raw integer codes are parsed into library enums only on a cache miss,
                 // because the key already holds the raw codes.
-                appliedPrice = EnumUtils.ParseStudyCalculationPrice(applied_price);
-                Method = EnumUtils.ParseStudyMovingAverageMethod(ma_method);
+                appliedPrice = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
+                Method = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(ma_method);
 
                 //計算技術指標
                 studyResult = FXTAStudyEnvelopes.Compute(sourceDatas, interval, deviation, 0, appliedPrice, Method);
@@ -146,7 +147,7 @@ namespace AlgoTrade.LiveTrade
                 data.Add(fxData);
             }
 
-            method = EnumUtils.ParseStudyMovingAverageMethod(ma_method);
+            method = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(ma_method);
             // Unlike GetStudyEnvelopes, there is no null check on the compute result before Shift
             // is called on it.
             ret = FXTAStudyEnvelopes.Compute(data, interval, deviation, 0, default(FXTAStudy.StudyCalculationPrice), method);
@@ -251,8 +252,8 @@ namespace AlgoTrade.LiveTrade
             if (studyResult == null)
             {
                 //設定參數調整
-                studyCalculationPrice = EnumUtils.ParseStudyCalculationPrice(applied_price);
-                studyMovingAverageMethod = EnumUtils.ParseStudyMovingAverageMethod(ma_method);
+                studyCalculationPrice = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
+                studyMovingAverageMethod = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(ma_method);
 
                 //計算技術指標
                 studyResult = FXTAStudyAlligator.Compute(sourceDatas, jaw_period, jaw_shift, teeth_period, teeth_shift, lips_period, lips_shift, 0, studyMovingAverageMethod, studyCalculationPrice);

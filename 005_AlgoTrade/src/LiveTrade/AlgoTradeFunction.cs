@@ -84,9 +84,9 @@ namespace AlgoTrade.LiveTrade
                     switch (type.Value)
                     {
                         case 1:
-                            return Convert.ToDouble(quoteObj.BidPrice);
+                            return Convert.ToDouble(quoteObj.GetBidValue());
                         case 2:
-                            return Convert.ToDouble(quoteObj.AsskePrice);
+                            return Convert.ToDouble(quoteObj.GetAskValue());
                         case 5:
                             return (double)quoteObj.MedianPrice;
                         case 9:

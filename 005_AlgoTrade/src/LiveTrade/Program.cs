@@ -50,7 +50,7 @@ namespace AlgoTrade.LiveTrade
         private AlgoTradeSignalOrderDidChagnedHandler _doSignalOrderDidChangedHandler;
         // Backing field of TradeMode.
         private int cz;
-        private EventLogger m_logger;
+        private EventLogger m_logger = new EventLogger("AlgoTradeFunction");
         private int oldVal;
         #endregion
         #region utility functions
@@ -333,7 +333,7 @@ namespace AlgoTrade.LiveTrade
 
             switch ((int)series_index)
             {
-                case (int)MSeriesInfoInteger.PRICE_OPEN:
+                case MODE_OPEN:
                     MDouble[] openArray = new MDouble[AlgoProductMaxBars];
                     CopyOpen(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out openArray);
                     // Array.Copy copies exactly AlgoProductMaxBars elements. The array returned by
@@ -341,22 +341,22 @@ namespace AlgoTrade.LiveTrade
                     // Array.Copy throws. The same holds for the other series cases.
                     System.Array.Copy(openArray, array, AlgoProductMaxBars);
                     break;
-                case (int)MSeriesInfoInteger.PRICE_HIGH:
+                case MODE_HIGH:
                     MDouble[] highArray = new MDouble[AlgoProductMaxBars];
                     CopyHigh(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out highArray);
                     System.Array.Copy(highArray, array, AlgoProductMaxBars);
                     break;
-                case (int)MSeriesInfoInteger.PRICE_LOW:
+                case MODE_LOW:
                     MDouble[] lowArray = new MDouble[AlgoProductMaxBars];
                     CopyLow(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out lowArray);
                     System.Array.Copy(lowArray, array, AlgoProductMaxBars);
                     break;
-                case (int)MSeriesInfoInteger.PRICE_CLOSE:
+                case MODE_CLOSE:
                     MDouble[] closeArray = new MDouble[AlgoProductMaxBars];
                     CopyClose(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out closeArray);
                     System.Array.Copy(closeArray, array, AlgoProductMaxBars);
                     break;
-                case (int)MSeriesInfoInteger.PRICE_TIME:
+                case MODE_TIME:
                     MDateTime[] timeArray = new MDateTime[AlgoProductMaxBars];
                     CopyTime(symbol, timeframe.Value, (MInt)0, AlgoProductMaxBars, out timeArray);
                     // For PRICE_TIME the elements are MDateTime, so T must accept MDateTime rather

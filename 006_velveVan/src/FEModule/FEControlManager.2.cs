@@ -140,23 +140,8 @@ namespace velveVan.FEModule
         {
             // The open list is refreshed first, then history, which also rebuilds the pending
             // maps.
-            await this.RefreshOpenConsolidateList();
+            await this.ProcessConsolidateOrder();
             await this.RefreshHistoricalConsolidateList();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async Task RefreshOpenConsolidateList()
-        {
-            this.OpenOrderConsolidateList = await CenterSubjectManager.TradeService.FXOrderConsolidateGetListAsync(CenterSubjectManager.FESocketService.SessionID);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async Task RefreshHistoricalConsolidateList()
-        {
-            // The history list is replaced before it is processed, so ProcessingOrderInfo always
-            // works on the latest fetch.
-            this.m_closeOrderList = await CenterSubjectManager.TradeService.FXOrderHistConGetListAsync(CenterSubjectManager.FESocketService.SessionID);
-            this.ProcessingOrderInfo();
         }
 
         /// <summary>
@@ -182,11 +167,11 @@ namespace velveVan.FEModule
                     // status.
                     int status = order.nOrderStatusType.Value;
                     if (order.IsOpenOrder
-                        && (status == (int)FXOrderOpenStatusType.DEALER_PENDING
-                            || status == (int)FXOrderOpenStatusType.REQUOTE
-                            || status == (int)FXOrderOpenStatusType.FXCM_PENDING
-                            || status == (int)FXOrderOpenStatusType.BML_PROCESSING
-                            || status == (int)FXOrderOpenStatusType.CLIENT_PENDING))
+                        && (status == FXOrderOpenStatusType.DEALER_PENDING.nType
+                            || status == FXOrderOpenStatusType.REQUOTE.nType
+                            || status == FXOrderOpenStatusType.FXCM_PENDING.nType
+                            || status == FXOrderOpenStatusType.BML_PROCESSING.nType
+                            || status == FXOrderOpenStatusType.CLIENT_PENDING.nType))
                     {
                         // The first order seen for a ticket wins; later pending entries for the
                         // same ticket do not replace it.
@@ -196,11 +181,11 @@ namespace velveVan.FEModule
                         }
                     }
                     else if (order.IsCloseOrder
-                        && (status == (int)FXOrderCloseStatusType.DEALER_PENDING
-                            || status == (int)FXOrderCloseStatusType.REQUOTE
-                            || status == (int)FXOrderCloseStatusType.FXCM_PENDING
-                            || status == (int)FXOrderCloseStatusType.BML_PROCESSING
-                            || status == (int)FXOrderCloseStatusType.CLIENT_PENDING))
+                        && (status == FXOrderCloseStatusType.DEALER_PENDING.nType
+                            || status == FXOrderCloseStatusType.REQUOTE.nType
+                            || status == FXOrderCloseStatusType.FXCM_PENDING.nType
+                            || status == FXOrderCloseStatusType.BML_PROCESSING.nType
+                            || status == FXOrderCloseStatusType.CLIENT_PENDING.nType))
                     {
                         if (!m_pendingSettleOrder.ContainsKey(ticket))
                         {
@@ -216,20 +201,20 @@ namespace velveVan.FEModule
                 {
                     int status = order.nOrderStatusType.Value;
                     if (order.IsOpenOrder
-                        && (status == (int)FXOrderOpenStatusType.DEALER_PENDING
-                            || status == (int)FXOrderOpenStatusType.REQUOTE
-                            || status == (int)FXOrderOpenStatusType.FXCM_PENDING
-                            || status == (int)FXOrderOpenStatusType.BML_PROCESSING
-                            || status == (int)FXOrderOpenStatusType.CLIENT_PENDING))
+                        && (status == FXOrderOpenStatusType.DEALER_PENDING.nType
+                            || status == FXOrderOpenStatusType.REQUOTE.nType
+                            || status == FXOrderOpenStatusType.FXCM_PENDING.nType
+                            || status == FXOrderOpenStatusType.BML_PROCESSING.nType
+                            || status == FXOrderOpenStatusType.CLIENT_PENDING.nType))
                     {
                         continue;
                     }
                     if (order.IsCloseOrder
-                        && (status == (int)FXOrderCloseStatusType.DEALER_PENDING
-                            || status == (int)FXOrderCloseStatusType.REQUOTE
-                            || status == (int)FXOrderCloseStatusType.FXCM_PENDING
-                            || status == (int)FXOrderCloseStatusType.BML_PROCESSING
-                            || status == (int)FXOrderCloseStatusType.CLIENT_PENDING))
+                        && (status == FXOrderCloseStatusType.DEALER_PENDING.nType
+                            || status == FXOrderCloseStatusType.REQUOTE.nType
+                            || status == FXOrderCloseStatusType.FXCM_PENDING.nType
+                            || status == FXOrderCloseStatusType.BML_PROCESSING.nType
+                            || status == FXOrderCloseStatusType.CLIENT_PENDING.nType))
                     {
                         continue;
                     }
@@ -239,7 +224,7 @@ namespace velveVan.FEModule
                     // with no pending entry is never shown to the user.
                     if (order.IsCloseOrder && m_pendingSettleOrder.ContainsKey(ticket))
                     {
-                        if (status == (int)FXOrderCloseStatusType.REJECT || status == (int)FXOrderCloseStatusType.TIMEOUT)
+                        if (status == FXOrderCloseStatusType.REJECT.nType || status == FXOrderCloseStatusType.TIMEOUT.nType)
                         {
                             m_pendingSettleOrder.Remove(ticket);
                             rejectList.Add(order);
@@ -247,7 +232,7 @@ namespace velveVan.FEModule
                     }
                     else if (order.IsOpenOrder && m_pendingOrder.ContainsKey(ticket))
                     {
-                        if (status == (int)FXOrderOpenStatusType.REJECTED || status == (int)FXOrderOpenStatusType.TIMEOUT)
+                        if (status == FXOrderOpenStatusType.REJECTED.nType || status == FXOrderOpenStatusType.TIMEOUT.nType)
                         {
                             m_pendingOrder.Remove(ticket);
                             rejectList.Add(order);

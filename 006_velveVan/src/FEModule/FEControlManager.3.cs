@@ -33,7 +33,7 @@ namespace velveVan.FEModule
                 {
                     // Only option orders for activated clients count; orders for other clients are
                     // ignored.
-                    if (fxOrderOpen.nOrderType == FXOrderType.OPTION && this.m_mapClientOutstandingPremium.ContainsKey(fxOrderOpen.sClient))
+                    if (fxOrderOpen.nOrderType == FXOrderType.OPTION.nType && this.m_mapClientOutstandingPremium.ContainsKey(fxOrderOpen.sClient))
                     {
                         Decimal? nullable1 = this.m_mapClientOutstandingPremium[fxOrderOpen.sClient];
                         Decimal num = nullable1.HasValue ? nullable1.Value : 0M;
@@ -64,22 +64,6 @@ namespace velveVan.FEModule
             return m_controlManager.GetMatrixRebase(nBranchCurrency, nProductCurrency, nMarketCode);
         }
 
-        private async Task RefreshSetting(bool switchAccount = false)
-        {
-            // The order matters: clients are notified first, then branch and product settings,
-            // then the hedge-setting flag is raised. The switchAccount argument is not used.
-            this.ActivatedClientList_ChangedNotifySubscriber.RaiseChangedEvent(ObjectChangeState.All);
-            this.NotifyBranchAndProductParamChanged();
-            this.NotifyClientProductParamChanged();
-            AppSettings.SetHedgeSettingChanged(true);
-        }
-
-        internal async Task RefreshLatestSetting(bool switchAccount)
-        {
-            //refresh branchSetting and productList
-            await RefreshSetting(switchAccount);
-        }
-
         private void RebuildBranchParameter()
         {
             FXBranchSetting fxBranchSetting = this.BranchSetting;
@@ -87,14 +71,14 @@ namespace velveVan.FEModule
             {
                 // Without a branch setting, the server properties keep their previous branch
                 // values.
-                FEServerProperties.GetInstance().UpdatePropertiesWithBranchParameter(fxBranchSetting.GetBranchParameters());
+                FEServerProperties.FEInstance.UpdatePropertiesWithBranchParameter(fxBranchSetting.GetBranchParameters());
             }
         }
 
         private void RebuildAgentAndClientParameter()
         {
             IDictionary<string, object> clientParameters;
-            if (!m_controlManager.IsClientAccount)
+            if (m_controlManager.UserInfo.bAgent)
             {
                 // With no agent loaded, the read-only client flag is left unchanged.
                 if (this.m_fxAgent != null)
@@ -104,11 +88,11 @@ namespace velveVan.FEModule
                     // value counts as not read-only.
                     if (clientParameters.ContainsKey("nReadOnly") && clientParameters["nReadOnly"].Equals("1"))
                     {
-                        FEServerProperties.GetInstance().SetIsReadOnlyClient(true);
+                        FEServerProperties.FEInstance.IsUserReadOnly = true;
                     }
                     else
                     {
-                        FEServerProperties.GetInstance().SetIsReadOnlyClient(false);
+                        FEServerProperties.FEInstance.IsUserReadOnly = false;
                     }
                 }
             }
@@ -119,17 +103,17 @@ namespace velveVan.FEModule
                 clientParameters = ClientList[0].clientParameters;
                 if (clientParameters != null && clientParameters.ContainsKey("nReadOnly") && clientParameters["nReadOnly"].Equals("1"))
                 {
-                    FEServerProperties.GetInstance().SetIsReadOnlyClient(true);
+                    FEServerProperties.FEInstance.IsUserReadOnly = true;
                 }
                 else
                 {
-                    FEServerProperties.GetInstance().SetIsReadOnlyClient(false);
+                    FEServerProperties.FEInstance.IsUserReadOnly = false;
                 }
             }
 
             // The read-only agent flag only ever turns on here: it stays set once any of the three
             // read-only flags was true.
-            FEServerProperties.GetInstance().SetIsReadOnlyAgent(FEServerProperties.GetInstance().IsReadOnlyAgent() || FEServerProperties.GetInstance().IsReadOnlyClient() || FEServerProperties.GetInstance().IsReadOnlySuperClient());
+            FEServerProperties.FEInstance.IsReadOnly = FEServerProperties.FEInstance.IsReadOnly || FEServerProperties.FEInstance.IsUserReadOnly || FEServerProperties.FEInstance.IsBranchReadOnly;
         }
 
         /// <summary>
@@ -142,7 +126,7 @@ namespace velveVan.FEModule
             m_productLock.AcquireWriterLock(-1);
             try
             {
-                if (!m_controlManager.IsClientAccount)
+                if (m_controlManager.UserInfo.bAgent)
                 {
                     //Group the productParam by sBranchSetCode
                     List<FXClientProductParam> copyProductParamLight = new List<FXClientProductParam>();
@@ -258,7 +242,7 @@ namespace velveVan.FEModule
             try
             {
                 //prepare basic data
-                String[] nTradeLimitSetArray = FEServerProperties.GetInstance().GetTradeLimitSetting();
+                String[] nTradeLimitSetArray = FEServerProperties.FEInstance.GetTradeLimitSetting();
                 this.m_productDescriptionList = new List<string>();
                 this.m_productQSDescriptionList = new List<string>();
                 this.m_productMarketCodeList = new List<int>();
@@ -355,7 +339,7 @@ namespace velveVan.FEModule
                     // symbol lists.
                     this.m_productMarketCodeList.Add(productParamObj.nMarketCode.HasValue ? productParamObj.nMarketCode.Value : 0);
 
-                    if (FEServerProperties.GetInstance().IsQuoteTabEnabled())
+                    if (FEServerProperties.FEInstance.IsSupportQuoteTab)
                     {
                         //get product quotetype list
                         try
@@ -370,7 +354,7 @@ namespace velveVan.FEModule
                     } //end of if
                 }//end of foreach
 
-                if (FEServerProperties.GetInstance().IsQuoteTabEnabled() && isQuoteTabSettingValid && quoteTabs.Count() > 0)
+                if (FEServerProperties.FEInstance.IsSupportQuoteTab && isQuoteTabSettingValid && quoteTabs.Count() > 0)
                 {
                     // This repeats the Count check already made on the line above, so it is always
                     // true here.
@@ -404,7 +388,7 @@ namespace velveVan.FEModule
                     FXClientProductParam forwardPointObj = this.m_productParamList[0];
                     int? forwardPoint = forwardPointObj.nInterestType;
 
-                    FEServerProperties.GetInstance().SetForwardPoint(forwardPoint.GetValueOrDefault() == 1 && forwardPoint.HasValue);
+                    FEServerProperties.FEInstance.SetForwardPoint(forwardPoint.GetValueOrDefault() == 1 && forwardPoint.HasValue);
                 }
 
                 // Subscribers are notified while the writer lock is still held.

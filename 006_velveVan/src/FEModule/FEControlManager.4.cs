@@ -18,7 +18,7 @@ namespace velveVan.FEModule
             FEQuoteTabDetail qtd;
 
             // Agents only group products that are not bound to a client.
-            if (UserInfo.IsAgent && cpp.sClientCode != "")
+            if (UserInfo.bAgent && cpp.sClientCode != "")
             {
                 return;
             }
@@ -57,8 +57,8 @@ namespace velveVan.FEModule
             {
                 // nType must have a value here, or reading Value throws.
                 qtd = new FEQuoteTabDetail(cpp.sProductDescription, cpp.nType.Value);
-                dictQuoteType.Add(qtd.sQuoteTabName, qtd);
-                listQuoteType.Add(qtd.sQuoteTabName);
+                dictQuoteType.Add(qtd.QuoteTypeName, qtd);
+                listQuoteType.Add(qtd.QuoteTypeName);
 
                 // Add FXClientProductParam to the group list
                 if (qtd.ListAllProduct.Contains(cpp))
@@ -121,7 +121,7 @@ namespace velveVan.FEModule
                     }
                     continue;
                 }
-                else if (cpp.nMarketCode == nMarketCode && UserInfo.IsAgent)
+                else if (cpp.nMarketCode == nMarketCode && UserInfo.bAgent)
                 {
                     if (cpp.sClientCode == "")
                     {
@@ -131,11 +131,11 @@ namespace velveVan.FEModule
                 }
             }
 
-            if (UserInfo.IsAgent)
+            if (UserInfo.bAgent)
             {
                 // An agent asking for itself or for no client gets the default; any other client
                 // code falls through to an exact client match.
-                if (sClientCode == "" || sClientCode == UserInfo.sClientCode)
+                if (sClientCode == "" || sClientCode == UserInfo.sUserCode)
                 {
                     return defaultProduct;
                 }
@@ -329,7 +329,7 @@ namespace velveVan.FEModule
                     {
                         // The first product whose description matches decides the code, and a
                         // matching product with no market code throws on Value.
-                        if (GetQsDescription(cpp) == sQSDescription)
+                        if (cpp.sQSDescription == sQSDescription)
                         {
                             nMarketCode = cpp.nMarketCode.Value;
                             break;
@@ -364,7 +364,7 @@ namespace velveVan.FEModule
                     int? fxClientBranchCode = client.nBranchCode;
                     // Only clients in this control manager's branch match, and a client with no
                     // branch code never equals it.
-                    int clientBranchCode = m_controlManager.nBranchCode;
+                    int clientBranchCode = m_controlManager.BranchCode;
                     if ((fxClientBranchCode == clientBranchCode) && (client.sClientCode == sClientCode))
                     {
                         fxClient = client;

@@ -35,15 +35,15 @@ namespace velveVan.FEModule
                     m_plManager = null;
                 }
 
-                await RefreshSetting(false);
+                await RefreshAllSetting(false);
                 await RefreshOrderList();
                 // Closed positions span the seven days up to the server trade date, e.g. 3rd to
                 // 10th. Throws if ServerTradeDate is null.
                 m_controlManager.CloseOrderRange = new DateTime[] { ServerTradeDate.Value.AddDays(-7), ServerTradeDate.Value };
                 await RefreshHistoricalConsolidateList();
-                await RefreshOpenConsolidateList();
+                await ProcessConsolidateOrder();
 
-                ClientActivate();
+                NotifyClientActivated();
                 m_bSuspendClientUpdatePolling = false;
 
                 // A repeat call only reloads data; one background thread is kept.
@@ -58,7 +58,7 @@ namespace velveVan.FEModule
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
-                m_eventLogger.Log(EventLogLevel.ERROR, ex.Message, ex);
+                Logger.Log(EventLogLevel.ERROR, ex.Message, ex);
                 return false;
             }
 

@@ -19,7 +19,7 @@ namespace velveVan.FEModule
     {
         #region Login
 
-        public async Task NotifyOrderListChange()
+        public async Task RefreshIntradayOrderList()
         {
             NRecord record = await MiscellaneousWorker.RefreshOrderList(m_controlManager, m_controlManager.SessionID, m_controlManager.UserInfo.bAgent);
 
@@ -122,12 +122,12 @@ namespace velveVan.FEModule
         {
             FXResponse respone = await FEModule.TradeManager.GetConsolidateOrderList();
             // On any other return code the current consolidated list is left unchanged.
-            if (respone.RetCode == WorkerConstant.SUCCESS_CODE)
+            if (respone.Reply == WorkerConstant.SUCCESS_CODE)
             {
                 m_orderLock.AcquireWriterLock(-1);
                 try
                 {
-                    m_openOrderList = (List<FXOrderConsolidate>)respone.ResponseData;
+                    m_openOrderList = (List<FXOrderConsolidate>)respone.ObjResponse;
                     m_controlManager.OrderConsolidateChanged(m_openOrderList);
                 }
                 finally
@@ -138,7 +138,7 @@ namespace velveVan.FEModule
                 // published.
                 if (m_plManager != null)
                 {
-                    m_plManager.RecalculateOrderPL();
+                    m_plManager.RecalculateOrderPL(null, null);
                 }
             }
         }

@@ -22,7 +22,7 @@ namespace velveVan.FEModule
             FXResponse fxObj = null;
             try
             {
-                fxObj = await FEModule.TradeManager.GetConsolidateHistoricalOrderList(base.m_controlManager.CloseOrderRange[0], base.m_controlManager.CloseOrderRange[1]);
+                fxObj = await FEModule.TradeManager.GetConsolidateHistoricalOrderList(this.m_controlManager.CloseOrderRange[0], this.m_controlManager.CloseOrderRange[1]);
             }
             catch (Exception e_check)
             {
@@ -68,8 +68,8 @@ namespace velveVan.FEModule
             bool lockTaken;
             // The record carries four compressed parts by index: 0 branch setting, 1 product
             // params, 2 accounts, 3 agent.
-            NRecord branchSetting = await AccountWorker.RefreshLatestSetting(base.m_controlManager, base.m_controlManager.SessionID, base.m_controlManager.UserInfo.bAgent, base.m_controlManager.BranchCode);
-            base.m_controlManager.BranchSetting = new FXBranchSetting((NRecord)(ModelHelper.CompressByteToNRecord((byte[])branchSetting.GetValueByIndex(0))));
+            NRecord branchSetting = await AccountWorker.RefreshLatestSetting(this.m_controlManager, this.m_controlManager.SessionID, this.m_controlManager.UserInfo.bAgent, this.m_controlManager.BranchCode);
+            this.m_controlManager.BranchSetting = new FXBranchSetting((NRecord)(ModelHelper.CompressByteToNRecord((byte[])branchSetting.GetValueByIndex(0))));
             this.RebuildBranchParameter();
             lockTaken = false;
             try

@@ -34,77 +34,21 @@ namespace velveVan.FEModule
 		[MethodImpl (MethodImplOptions.NoInlining)]
 		public async Task<bool> Init ()
 		{
-			LatestSavedServerTime = CustomDate.Now;
-			
-			int nServerPending = 0;
-			// Waits in 200 ms steps for the server time offset, up to about requestErrorTimeout
-			// ms; with no offset by then, Init returns false before any other setup runs.
-			while (m_controlManager.ServerTimeDiff == null) {
-				await Task.Delay (200);
-				nServerPending++;
-				if (nServerPending * 200 > ControlManager.requestErrorTimeout && m_controlManager.ServerTimeDiff == null)
-					break;
-			}
-			if (m_controlManager.ServerTimeDiff == null)
-				return false;
-			else
-				ServerLocalTimeDiff = m_controlManager.ServerTimeDiff.Value;
-			
-			// Only queries PAMM status when the control manager doesn't have it yet; otherwise the
-			// known value is saved directly.
-			if (m_controlManager.isUserPAMM.HasValue == false) {
-				await checkUserPAMM ();
-			}
-			else {
-				LatestSavedPAMM = isPAMM;
-			}
-			
-			// The chart's current product param is cleared before new params are requested, so
-			// charts don't keep the previous set.
-			iFXChartClientFactory.currentProductParam = null;
+			LatestSavedServerTime = DateTime.Now;
 
-			bool requestProductParamResult = await FEModule.FEControlManager.NonConfigControlManager.requestProductParam (User.sUserCode);
-			bool loadProductParamsResult = false;
-			// Market defaults are added only when the request succeeds; they are appended to the
-			// existing list, so calling Init again adds duplicates.
-			if (requestProductParamResult) {
-				loadProductParamsResult = loadProductParams ();
-				if (FEModule.FEControlManager.NonConfigControlManager != null && FEModule.FEControlManager.NonConfigControlManager.ClientServerMarket != null)
-					foreach (belriNo.FXCfgMarketSession cfgMarketSession in FEModule.FEControlManager.NonConfigControlManager.ClientServerMarket) {
-						belriNo.FXClientMarketDefault clientMarketDefault = new belriNo.FXClientMarketDefault ();
-						clientMarketDefault.nMarketCode = cfgMarketSession.nMarketCode;
-						clientMarketDefault.sMarketDesc = cfgMarketSession.sMarketDesc;
-						NonConfigControlManager.ClientMarketDefaultList.Add (clientMarketDefault);
-					}
+			// Loads the settings, product params and consolidated orders and starts the timer
+			// thread; the intraday order lists and the client update polling follow.
+			bool isStarted = await StartTimer ();
+			if (isStarted) {
+				await RefreshIntradayOrderList ();
+				StartClientUpdatePolling ();
 			}
-			
-			bool setupIntradayDataResult = await setupIntradayData ();
-			
-			// Client product params are requested only for non-PAMM users.
-			if (IsPAMM == false)
-				m_controlManager.RequestClientProductParam ();
-			
-			// Registered for agent updates here; Stop removes the registration.
-			m_controlManager.AddAgentUpdateListener (this);
-			
+
 			// Saved server time is taken again after the awaits, so CurrentLocalTime reflects the
 			// end of Init rather than its start.
-			LatestSavedServerTime = CustomDate.Now;
+			LatestSavedServerTime = DateTime.Now;
 
-			bool loadBranchCurrency = false;
-			if (m_controlManager.UserInfo != null) {
-                loadBranchCurrency = loadBranchCurrencyData ();
-			} else {
-				loadBranchCurrency = loadBranchCurrencyData ();
-			}
-
-			GetAgentProfileInfo();
-			await m_controlManager.RequestParamSetting();
-			await checkRequestTimestamp ();
-			
-			// Init reports success only if product params, intraday data and branch currency all
-			// loaded; a failure in any of them gives false even though setup continued.
-			return requestProductParamResult && setupIntradayDataResult && loadProductParamsResult && loadBranchCurrency;
+			return isStarted;
 		}
 		
 		[MethodImpl (MethodImplOptions.NoInlining)]
@@ -156,7 +100,7 @@ namespace velveVan.FEModule
 		[MethodImpl (MethodImplOptions.NoInlining)]
 		public void Stop ()
 		{
-			m_controlManager.RemoveAgentUpdateListener (this);
+			m_controlManager.RemoveClientUpdateListener (this);
 			// After Stop, the pass-through properties that check for null return null, while those
 			// that don't check will throw.
 			m_controlManager = null;
@@ -243,7 +187,7 @@ namespace velveVan.FEModule
 			{
 				// Server time is local time minus the measured offset; an offset of +2 h with
 				// local 12:00 gives 10:00.
-				return CustomDate.Now.Subtract (ServerLocalTimeDiff);
+				return DateTime.Now.Subtract (ServerLocalTimeDiff);
 			}
 		}
 
@@ -635,21 +579,21 @@ namespace velveVan.FEModule
 		[MethodImpl (MethodImplOptions.NoInlining)]
 		public List<Int32> GetLimitOpenOrderType (int nMarketCode)
 		{
-			String sClientCode = User.sUserCode;
+			String sClientCode = FEModule.User.sUserCode;
 			var prodparam = GetProductParam (sClientCode, nMarketCode);
 			// Throws if no product param is found for this user and market, or if its open
 			// permission is unset.
-			return FEModule.FEUtilWorker.GetOrderType (prodparam.nLimitOpenPerm.Value);
+			return FEUtilWorker.GetOrderType (prodparam.nLimitOpenPerm.Value);
 		}
 
 		[MethodImpl (MethodImplOptions.NoInlining)]
 		public List<Int32> GetLimitStopOrderType (int nMarketCode)
 		{
-			String sClientCode = User.sUserCode;
+			String sClientCode = FEModule.User.sUserCode;
 			var prodparam = GetProductParam (sClientCode, nMarketCode);
 			// Throws if no product param is found for this user and market, or if its stop
 			// permission is unset.
-			return FEModule.FEUtilWorker.GetOrderType (prodparam.nLimitStopPerm.Value);
+			return FEUtilWorker.GetOrderType (prodparam.nLimitStopPerm.Value);
 		}
 
 		[MethodImpl (MethodImplOptions.NoInlining)]
@@ -674,11 +618,10 @@ namespace velveVan.FEModule
 
 			decimal totalLimitSettleSize = new decimal (0);
 
-			// Settles are matched to this order by its report number; settles for other orders are
-			// ignored.
+			// Settles are matched to this order by its ID; settles for other orders are ignored.
 			var filteredListSettle = listSettle.Where ((item) =>
 			{
-				return item.nOpenReportNo == orderOpen.nReportNo;
+				return item.nID == orderOpen.nID;
 			})
 			.ToList ();
 

@@ -33,24 +33,6 @@ namespace velveVan.FEModule
                 await FEModule.StateListenerManager.NotifyAsync((listener) => listener.OnMSConnected());
             }
 
-            /// <summary>
-            /// A SwitchServerLogin value of 1 marks a drop caused by a deliberate server switch.
-            /// That drop is absorbed once, by resetting the value to -1, and listeners are not
-            /// told. Any later loss is reported as usual.
-            /// </summary>
-            public async void OnConnectionLost()
-            {
-                if (FEControlManager.FEInstance.SwitchServerLogin == 1)
-                {
-                    FEControlManager.FEInstance.SwitchServerLogin = -1;
-                    return;
-                }
-                // MSConnStatus is left unchanged here, so it still reads Connected after a loss.
-                // Only OnConnected writes it.
-                await FEModule.StateListenerManager.NotifyAsync((listener) => listener.OnMSConnectionLost());
-
-            }
-
             public string GetLangCode()
             {
                 return "LangCode";

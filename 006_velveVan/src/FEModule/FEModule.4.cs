@@ -27,9 +27,9 @@ namespace velveVan.FEModule
                 // any other previous state skips logout but still closes market control and
                 // notifies listeners.
                 if (prevState == ASConnectionState.Overrided)
-                    await LogoutUserAsync(true);
+                    await LogoutUser(true);
                 else if (prevState == ASConnectionState.Resumed)
-                    await LogoutUserAsync(false);
+                    await LogoutUser(false);
 
                 if (FEMarketControlManager != null)
                 {
@@ -52,7 +52,7 @@ namespace velveVan.FEModule
 
             public async void OnQuoteServerConnected()
             {
-                return;
+                OnConnected();
             }
 
             public async void OnQuoteServerLost()

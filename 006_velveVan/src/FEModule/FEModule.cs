@@ -144,36 +144,29 @@ namespace velveVan.FEModule
                     Properties.QSHosts[channelIndex],
                     Properties.QSFromPorts[channelIndex],
                     Properties.QSToPorts[channelIndex],
-                    Properties.QSSslEnabled[channelIndex]
+                    Properties.AnnouncementURL[channelIndex]
                 );
-                // Set on every new trade manager, together with the listeners below, since a new
-                // instance starts without any of them.
-                _tradeManager.QuoteClient.UseAccurateTime = true;
-                _tradeManager.MainSocketManager.AddNotificationListener(new ASConnectionStateHandler());
-                _tradeManager.QuoteClient.AddQuoteListener(new QSConnectionStateHandler());
+                // Set on every new trade manager, since a new instance starts without listeners.
+                _tradeManager.AddASConnectionStateListener(new ASConnectionStateHandler());
+                _tradeManager.AddQuoteListener(new QSConnectionStateHandler());
 
-                // The same cluster is stored under both the first and the second account host of
-                // the channel, so a lookup by either host finds it. The host list of each channel
-                // must hold at least two entries, or this indexing throws.
-                _tradeManager.ServerClusterMap[Properties.ASHosts[channelIndex][0]] =
-                    new APIData.SwitchAccount.ServerCluster(Properties.ASHosts[channelIndex],
-                    Properties.ASFromPorts[channelIndex],
-                    Properties.ASToPorts[channelIndex],
-                    Properties.ASSslEnabled[channelIndex],
-                    Properties.QSHosts[channelIndex],
-                    Properties.QSFromPorts[channelIndex],
-                    Properties.QSToPorts[channelIndex],
-                    Properties.QSSslEnabled[channelIndex]);
-
-                _tradeManager.ServerClusterMap[Properties.ASHosts[channelIndex][1]] =
-                    new APIData.SwitchAccount.ServerCluster(Properties.ASHosts[channelIndex],
-                    Properties.ASFromPorts[channelIndex],
-                    Properties.ASToPorts[channelIndex],
-                    Properties.ASSslEnabled[channelIndex],
-                    Properties.QSHosts[channelIndex],
-                    Properties.QSFromPorts[channelIndex],
-                    Properties.QSToPorts[channelIndex],
-                    Properties.QSSslEnabled[channelIndex]);
+                // The same cluster is stored under every account host of the channel, so a lookup by
+                // any of them finds it.
+                foreach (string asHost in Properties.ASHosts[channelIndex])
+                {
+                    _tradeManager.ControlManager.ServerClusterMap[asHost] =
+                        new APIData.SwitchAccount.ServerCluster(Properties.ASHosts[channelIndex],
+                        Properties.ASFromPorts[channelIndex],
+                        Properties.ASToPorts[channelIndex],
+                        Properties.ASSslEnabled[channelIndex],
+                        Properties.MSHosts[channelIndex],
+                        Properties.MSFromPorts[channelIndex],
+                        Properties.MSToPorts[channelIndex],
+                        Properties.QSHosts[channelIndex],
+                        Properties.QSFromPorts[channelIndex],
+                        Properties.QSToPorts[channelIndex],
+                        Properties.AnnouncementURL[channelIndex]);
+                }
             }
         }
 
@@ -212,10 +205,9 @@ namespace velveVan.FEModule
         public static void ReconnectMarketServer()
         {
                 // _tradeManager must already be set by InitTradeManager before this call; the
-                // quote client's current host is the key used to find the cluster in
-                // ServerClusterMap.
-                string _currentDemoHost = _tradeManager.QuoteClient.CurrentServerHost;
-                APIData.SwitchAccount.ServerCluster serverCluster = null;
+                // current server name is the key used to find the cluster in ServerClusterMap.
+            string _currentDemoHost = _tradeManager.ControlManager.CurrentServer;
+            APIData.SwitchAccount.ServerCluster serverCluster = null;
             int channelIndex;
             // A market connection is only built when none exists; if one is already set the method
             // returns and leaves it unchanged, so a caller that wants a fresh connection has to
@@ -223,38 +215,39 @@ namespace velveVan.FEModule
             if (FEModule.FEMarketControlManager == null)
             {
                 channelIndex = LoginedChannelIndex;
-                if (_currentDemoHost != null && TradeManager.ServerClusterMap.ContainsKey(_currentDemoHost))
+                if (_currentDemoHost != null && TradeManager.ControlManager.ServerClusterMap.ContainsKey(_currentDemoHost))
                 {
-                    serverCluster = TradeManager.ServerClusterMap[_currentDemoHost];
+                    serverCluster = TradeManager.ControlManager.ServerClusterMap[_currentDemoHost];
                 }
-                // When the current quote host has no cluster in the map, the quote settings of the
-                // logged-in channel in Properties are used instead.
+                ControlManager controlManager = _tradeManager.ControlManager;
+                // When the current server has no cluster in the map, the market server settings of
+                // the logged-in channel in Properties are used instead.
                 if (serverCluster != null)
                 {
                     FEModule.FEMarketControlManager = new FEMarketControlManager(
-                        serverCluster.QSHosts,
-                        serverCluster.QSFromPorts,
-                        serverCluster.QSToPorts,
+                        serverCluster.MSHosts,
+                        serverCluster.MSFromPorts,
+                        serverCluster.MSToPorts,
                         60000,
                         "",
                         "",
-                        FEModule.FEControlManager.SessionId,
-                        FEModule.FEControlManager.ServiceId,
+                        controlManager.SessionID,
+                        controlManager.BranchCode,
                         1,
-                        FEModule.FEControlManager.AccountUsername
+                        controlManager.UserInfo.sLoginID
                         );
                 }
                 else
                 {
-                    FEModule.FEMarketControlManager = new FEMarketControlManager(Properties.QSHosts[channelIndex], Properties.QSFromPorts[channelIndex], Properties.QSToPorts[channelIndex],
-                    60000, "", "", FEModule.FEControlManager.SessionId, FEModule.FEControlManager.ServiceId, 1, FEModule.FEControlManager.AccountUsername);
+                    FEModule.FEMarketControlManager = new FEMarketControlManager(Properties.MSHosts[channelIndex], Properties.MSFromPorts[channelIndex], Properties.MSToPorts[channelIndex],
+                    60000, "", "", controlManager.SessionID, controlManager.BranchCode, 1, controlManager.UserInfo.sLoginID);
                 }
                 // ServerGMT is used when the server has sent it; otherwise the client time zone
-                // offset is turned into milliseconds, for example a 2 hour offset gives 7200000.
-                FEModule.FEMarketControlManager.ServerTimeZone = FEModule.FEControlManager.ServerGMT ?? (long)FEModule.FEControlManager.ClientTimeZone.TotalMilliseconds;
+                // offset the market control manager starts with is kept.
+                FEModule.FEMarketControlManager.ServerTimeZone = FEModule.FEControlManager.ServerGMT ?? FEModule.FEMarketControlManager.ServerTimeZone;
                 // The listener is added after the time zone is set, so status updates from the
                 // market connection feed MSConnStatus.
-                FEModule.FEMarketControlManager.AddQuoteListener(new MSConnectionStateHandler());
+                FEModule.FEMarketControlManager.AddNewsListener(new MSConnectionStateHandler());
             }
             else
             {
@@ -269,7 +262,7 @@ namespace velveVan.FEModule
             {
                 // Gives null until a trade manager exists, and also when its user is not an
                 // FXUserInfo.
-                return _tradeManager == null ? null : _tradeManager.User as belriNo.FXUserInfo;
+                return _tradeManager == null ? null : _tradeManager.ControlManager.UserInfo;
             }
         }
 

@@ -43,7 +43,7 @@ namespace velveVan.FEModule
 
         // 初始化交易用戶
 
-        public static async Task<FXResponse> LoginUser(int channelIndex, string sLoginID, string sPassword,
+        public static async Task<FXResponse> LoginUserAsync(int channelIndex, string sLoginID, string sPassword,
             bool bOverride)
         {
             // The trade manager is set up for the chosen channel before connecting; channelIndex
@@ -70,7 +70,7 @@ namespace velveVan.FEModule
         // 修改交易用戶密碼
         public static async Task<int> ChangeUserPassword(string sCurrentPassword, string sNewPassword)
         {
-            var FXResponse = await TradeManager.ChangeUserPassword(sCurrentPassword, sNewPassword);
+            var FXResponse = await TradeManager.ChangePassword(sCurrentPassword, sNewPassword);
 
             return FXResponse.Reply;
         }

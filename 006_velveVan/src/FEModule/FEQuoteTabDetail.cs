@@ -86,6 +86,13 @@ namespace velveVan.FEModule
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public FEQuoteTabDetail(string sQuoteTypeName, int nQuoteType) : this()
+		{
+			QuoteTypeName = sQuoteTypeName;
+			QuoteType = nQuoteType;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public FEQuoteTabDetail(List<string> listPerferenceProduct, List<FXClientProductParam> listAllProduct, string sQuoteTypeName, int nQuoteType)
 		{
 			// Keeps the caller's list itself, so later additions here are seen by the caller too.

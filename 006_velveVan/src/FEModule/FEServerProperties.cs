@@ -402,6 +402,29 @@ namespace velveVan.FEModule
             // Reached only when every URL failed or timed out. Callers treat null as failure.
             return null;
         }
+        /// <summary>
+        /// The product pairs (sQSPair) the product list shows first, in this order, from the
+        /// "tradeLimitSetting" key; none when the key is absent.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public String[] GetTradeLimitSetting()
+        {
+            String setting = PropertiesDict == null ? "" : DictionaryHelper.GetValue<String, String>(PropertiesDict, "tradeLimitSetting", "");
+            return setting.Split(new Char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        /// <summary>
+        /// Whether prices are quoted as forward points; FEControlManager sets it from the product
+        /// parameters.
+        /// </summary>
+        public bool IsForwardPoint { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] private set; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetForwardPoint(bool isForwardPoint)
+        {
+            IsForwardPoint = isForwardPoint;
+        }
+
         #endregion Public Methods
 
         #region Protected Methods

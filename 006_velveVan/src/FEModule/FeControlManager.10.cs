@@ -53,7 +53,7 @@ namespace velveVan.FEModule
                 // notification is sent.
                 await RefreshOrderList();
                 await RefreshHistoricalConsolidateList();
-                await RefreshOpenConsolidateList();
+                await ProcessConsolidateOrder();
                 NotifyOrderListChange();
             }
             catch (Exception ex)
