@@ -161,7 +161,7 @@ namespace Backtester
             try
             {
                 Portfolio backtestResult = PortfolioEvaluator.PortfolioEvaluator
-                    .GeneratePortfolio(new Decimal(0), backtestFunction.GetTradeMap().Values.ToArray());
+                    .GeneratePortfolio(initBalance, backtestFunction.GetTradeMap().Values.ToArray());
             }
             catch (Exception ex)
             {
@@ -183,9 +183,9 @@ namespace Backtester
             // in StartOptimization.
             historicalDataDict.Add(rawChartData.GetInterval(), rawChartData);
 
-            // Only a StandardUpdate releases the waiting loop in StartOptimization; any other
-            // update type leaves it sleeping until a later standard update arrives.
-            bRequestedChartUpdate = updateType == FEChartRequestWorker.ChartDataUpdateType.StandardUpdate;
+            // Only an update carrying chart data releases the waiting loop in StartOptimization;
+            // any other update type leaves it sleeping until a later chart-data update arrives.
+            bRequestedChartUpdate = updateType == FEChartRequestWorker.ChartDataUpdateType.QUOTE_AND_CHART_DATA_UPDATE;
         }
     }
 }

@@ -60,6 +60,7 @@ namespace AlgoTrade
             // No FileAccess is passed, so the stream opens with read/write access for every mode.
             // FileMode.Append, however, only permits writing, so read+write flags open a stream
             // that cannot be read.
+            directory.Create();
             FileStream stream = new FileStream(Path.Combine(directory.FullName, file_Name), mode);
             AlgoTradeFileInfo fileInfo = new AlgoTradeFileInfo();
             fileInfo.Stream = stream;

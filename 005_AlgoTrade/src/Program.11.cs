@@ -176,14 +176,6 @@ namespace AlgoTrade
                 return c.ToArgb() & 0xffffff;
             }
 
-            /// <summary>
-            /// The colour as an unsigned ARGB value, alpha included.
-            /// </summary>
-            public uint ToUInt32()
-            {
-                return unchecked((uint)csColor.ToArgb());
-            }
-
             public static implicit operator MColor(MInt value)
             {
                 return new MColor(value);

@@ -56,6 +56,21 @@ namespace AlgoTrade
         ///  indicator line various prices
         /// </summary>
         public const int MODE_TIME = 5;
+        /// <summary>
+        /// Product information that GetCurrentQuote returns, in MarketInfo numbering.
+        /// </summary>
+        public const int MODE_BID = 9;
+        public const int MODE_ASK = 10;
+        public const int MODE_POINT = 11;
+        public const int MODE_DIGITS = 12;
+        public const int MODE_SPREAD = 13;
+        public const int MODE_STOPLEVEL = 14;
+        public const int MODE_LOTSIZE = 15;
+        public const int MODE_TICKVALUE = 16;
+        public const int MODE_TICKSIZE = 17;
+        public const int MODE_TRADEALLOWED = 22;
+        public const int MODE_MINLOT = 23;
+        public const int MODE_LOTSTEP = 24;
         #endregion
 
         #region Type Conversion Function

@@ -11,12 +11,15 @@ namespace velveVan
     public static partial class AccountWorker
     {
         /// <summary>
-        /// The date format and day bounds the account requests send: the server's date format
-        /// that LogRetrieveWorker uses.
+        /// The date format and day bounds the account requests send (they stand with the older
+        /// requests in AccountWorker.cs, which is not built).
         /// </summary>
-        public static readonly string SERVER_DATE_FORMAT = LogRetrieveWorker.SERVER_DATE_FORMAT;
-        public static readonly string TIME_START = LogRetrieveWorker.TIME_START;
-        public static readonly string TIME_END = LogRetrieveWorker.TIME_END;
+        public static readonly string TIME_START = " 00:00:00";
+        public static readonly string TIME_END = " 23:59:59";
+        /// <summary>
+        /// Day first, 24-hour clock: 5 March 2024 14:07:09 becomes "05/03/2024 14:07:09".
+        /// </summary>
+        public static readonly string SERVER_DATE_FORMAT = "dd/MM/yyyy HH:mm:ss";
 
         /// <summary>
         /// Asks the back office for one client's balance as of a date. The first record returned is

@@ -54,7 +54,7 @@ namespace velveVan
         /// </summary>
         public static CommandBuilder GetLoginClientByAgentCommand(string sSessionID, string sClientCode, int nBranchCode, string sPassword)
         {
-            CommandBuilder cmd = new CommandBuilder("LOGIN_CLIENT_BY_AGENT", 1);
+            CommandBuilder cmd = new CommandBuilder("LOGIN_CLIENT", 1);
             cmd.Add(sSessionID);
             cmd.Add(sClientCode);
             cmd.Add(nBranchCode);
@@ -67,7 +67,7 @@ namespace velveVan
         /// </summary>
         public static CommandBuilder GetLogoutClientByAgentCommand(string sSessionID, string sClientCode, int nBranchCode)
         {
-            CommandBuilder cmd = new CommandBuilder("LOGOUT_CLIENT_BY_AGENT", 1);
+            CommandBuilder cmd = new CommandBuilder("LOGOUT_CLIENT", 1);
             cmd.Add(sSessionID);
             cmd.Add(sClientCode);
             cmd.Add(nBranchCode);

@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Windows.Forms.DataVisualization.Charting;
-using System.Windows.Forms.DataVisualization.Charting.Utilities;
 using System.Windows.Forms;
 using jaldaNia;
 using System.Runtime.CompilerServices;

@@ -151,12 +151,12 @@ namespace zalviVo
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CopyChart(int width, int height, String title)
         {
-            // The bitmap is released once it is on the clipboard, so the clipboard must hold its
-            // own copy of the image.
+            // The bitmap is released once it is on the clipboard, so the clipboard is given its
+            // own copy of the image (Mono's clipboard keeps the object it is handed).
             Bitmap bmp = GetChartImageWithSize(width, height, title);
             try
             {
-                Clipboard.SetImage(bmp);
+                Clipboard.SetImage(new Bitmap(bmp));
             }
             finally
             {

@@ -44,9 +44,7 @@ namespace zalviVo
 		{
 			get
 			{
-				// Reads a non-public ButtonBase property by name through reflection on every call,
-				// so this throws if the framework's ButtonBase has no such property.
-				return (bool)(typeof(ButtonBase).GetProperty("MouseIsPressed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(this, null));
+				return ButtonState("MouseIsPressed");
 			}
 		}
 
@@ -54,7 +52,7 @@ namespace zalviVo
 		{
 			get
 			{
-				return (bool)(typeof(ButtonBase).GetProperty("MouseIsDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(this, null));
+				return ButtonState("MouseIsDown");
 			}
 		}
 
@@ -62,8 +60,18 @@ namespace zalviVo
 		{
 			get
 			{
-				return (bool)(typeof(ButtonBase).GetProperty("MouseIsOver", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(this, null));
+				return ButtonState("MouseIsOver");
 			}
+		}
+
+		/// <summary>
+		/// Reads a non-public ButtonBase property by name through reflection; false where the
+		/// framework's ButtonBase has no such property (Mono's has none of them).
+		/// </summary>
+		private bool ButtonState(string propertyName)
+		{
+			System.Reflection.PropertyInfo property = typeof(ButtonBase).GetProperty(propertyName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			return property != null && (bool)property.GetValue(this, null);
 		}
 
 		private Image _selectedImage;

@@ -18,11 +18,13 @@ namespace jaldaNia
             /// <summary>Rounds half up, as ROUND_HALF_UP.</summary>
             DEFAULT,
             /// <summary>Rounds a tie to the even neighbour.</summary>
-            BANKERS_ROUNDING
+            BANKERS_ROUNDING,
+            /// <summary>Rounds half up, as ROUND_HALF_UP.</summary>
+            Round = ROUND_HALF_UP
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static String ToStringFormat(decimal value, int nDecimal, FXDecimalRoundingMode roundingMode)
+        public static String ToStringFormat(decimal value, int nDecimal, FXDecimalRoundingMode roundingMode = FXDecimalRoundingMode.DEFAULT)
         {
             NumberFormatInfo format = null;
             String numForm ="0.00";

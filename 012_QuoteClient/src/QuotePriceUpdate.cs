@@ -64,6 +64,14 @@ namespace QuoteClient
             return ToDecimal(Ask);
         }
 
+        /// <summary>
+        /// The day's median (high + low) / 2, typical (high + low + bid) / 3 and weighted
+        /// (high + low + 2 bid) / 4 prices; null while a part is missing.
+        /// </summary>
+        public decimal? MedianPrice { get { return (ToDecimal(sHighBid) + ToDecimal(LowBid)) / 2; } }
+        public decimal? TypicalPrice { get { return (ToDecimal(sHighBid) + ToDecimal(LowBid) + GetBidValue()) / 3; } }
+        public decimal? WeightedPrice { get { return (ToDecimal(sHighBid) + ToDecimal(LowBid) + 2 * GetBidValue()) / 4; } }
+
         private static decimal? ToDecimal(string price)
         {
             decimal value;

@@ -16,11 +16,11 @@ using Q = zalleVan.Common.MarketConst.RequestHeader;
 
 namespace FXServer
 {
-    public class MarketService
+    public class MarketService : TcpService
     {
         class Story
         {
-            public string ID, Category, Lang, Headline, Text;
+            public string ID, Lang, Headline, Text;
             public DateTime Time;
         }
 
@@ -61,23 +61,21 @@ namespace FXServer
         }
 
         const int HeartbeatMs = 10000, DefaultPoints = 500;
-        readonly ServerSettings settings;
         readonly PriceFeed feed;
         readonly Func<string, bool> isSession;
         readonly List<Story> stories = new List<Story>();
         readonly List<Connection> connections = new List<Connection>();
         long lastHeartbeat;
 
-        public MarketService(ServerSettings settings, PriceFeed feed, Func<string, bool> isSession)
+        public MarketService(ServerSettings settings, PriceFeed feed, Func<string, bool> isSession) : base(settings)
         {
-            this.settings = settings;
             this.feed = feed;
             this.isSession = isSession;
-            ReadNews(settings.PathOf(settings.NewsFile));
+            ReadNews(Settings.PathOf(Settings.NewsFile));
             feed.Ticked += OnTick;
         }
 
-        /// <summary>News file: "id|minutes before start (negative: after)|category|language|headline",
+        /// <summary>News file: "id|minutes before start (negative: after)|language|headline",
         /// then the story's lines up to a line ".".</summary>
         void ReadNews(string path)
         {
@@ -87,10 +85,10 @@ namespace FXServer
             {
                 if (story == null)
                 {
-                    string[] f = line.Split(new[] { '|' }, 5);
-                    if (line.StartsWith("#") || f.Length < 5)
+                    string[] f = line.Split(new[] { '|' }, 4);
+                    if (line.StartsWith("#") || f.Length < 4)
                         continue;
-                    story = new Story { ID = f[0], Time = start.AddMinutes(-double.Parse(f[1])), Category = f[2], Lang = f[3], Headline = f[4], Text = "" };
+                    story = new Story { ID = f[0], Time = start.AddMinutes(-double.Parse(f[1], System.Globalization.CultureInfo.InvariantCulture)), Lang = f[2], Headline = f[3], Text = "" };
                 }
                 else if (line.Trim() == ".")
                 {
@@ -102,14 +100,14 @@ namespace FXServer
             }
         }
 
-        public void Serve(Stream stream, byte first)
+        protected override void Serve(TcpClient client)
         {
+            var stream = client.GetStream();
             var conn = new Connection { Service = this, Stream = stream };
             var parser = new GParser(1024, 1024, 1024, conn, false);
             lock (connections) connections.Add(conn);
             try
             {
-                parser.TransferToBuffer(new[] { first }, 0, 1);
                 while (!conn.Closed && parser.TransferToBufferSync(stream) > 0) { }
             }
             finally { lock (connections) connections.Remove(conn); }
@@ -135,7 +133,7 @@ namespace FXServer
             if (!isSession(r.ContainsTag(MarketConst.CommonTag.SESSION_ID) ? r.GetStringValueByTag(MarketConst.CommonTag.SESSION_ID) : null))
             {
                 conn.Send(H.BYTE_ERROR, Reply(req, MarketConst.ResultType.FAIL_INVALID_SESSION)
-                    .Add(MarketConst.ErrorMsgTag.ERROR_TYPE, MarketConst.ResultType.FAIL_INVALID_SESSION)
+                    .Add(MarketConst.ErrorMsgTag.ERROR_TYPE, (int?)MarketConst.ResultType.FAIL_INVALID_SESSION)
                     .Add(MarketConst.ErrorMsgTag.ERROR_MSG, "Invalid session"));
                 conn.Closed = true;
                 return;
@@ -190,7 +188,7 @@ namespace FXServer
                         Points = Int(r, MarketConst.ChartTag.CHART_POINT, DefaultPoints),
                     };
                     long from = Long(r, MarketConst.ChartTag.TIME_FROM) ?? 0;
-                    if (settings.Product(sub.MarketCode) == null)
+                    if (Settings.Product(sub.MarketCode) == null)
                     {
                         conn.Send(H.BYTE_CHART_FULL, ChartHead(req, sub, MarketConst.ResultType.FAIL_NO_SUCH_PRODUCT));
                         break;
@@ -232,7 +230,7 @@ namespace FXServer
             {
                 var row = new NewsItem(s.ID, s.Time, s.Time, s.Lang, s.Headline, "utf-8", 0, true).ToHeadlineTRecord();
                 if (range)
-                    row.Add(MarketConst.NewsTag.NEWS_CHARSET, "utf-8").Add(MarketConst.NewsTag.NEWS_TIMEZONE, 0);
+                    row.Add(MarketConst.NewsTag.NEWS_CHARSET, "utf-8").Add(MarketConst.NewsTag.NEWS_TIMEZONE, (int?)0);
                 rows.Add(row);
             }
             return Reply(req, MarketConst.ResultType.SUCCESS).Add(MarketConst.NewsTag.LANG_CODE, lang)
@@ -240,7 +238,7 @@ namespace FXServer
         }
 
         TRecord ChartHead(int req, Subscription sub, int result) => Reply(req, result)
-            .Add(MarketConst.ChartTag.MARKET_CODE, sub.MarketCode).Add(MarketConst.ChartTag.PRODUCT_DESC, settings.Product(sub.MarketCode)?.Name ?? "")
+            .Add(MarketConst.ChartTag.MARKET_CODE, sub.MarketCode).Add(MarketConst.ChartTag.PRODUCT_DESC, Settings.Product(sub.MarketCode)?.QSCode ?? "")
             .Add(MarketConst.ChartTag.CHART_INTERVAL, sub.Interval).Add(MarketConst.ChartTag.CHART_POINT, sub.Points);
 
         /// <summary>The newest bars (or ticks, interval 0) from a time on, newest first, built from the

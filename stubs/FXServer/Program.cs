@@ -11,7 +11,7 @@ namespace FXServer
         {
             var server = StandInServer.Start(ServerSettings.Load(args.Length > 0 ? args[0] : null));
             Console.WriteLine("Stand-in server on " + server.Settings.Host + ": properties " + server.PropertiesUrl
-                + ", AS port " + server.ASPort + ", QS/MS port " + server.QSPort);
+                + ", AS port " + server.ASPort + ", QS port " + server.QSPort + ", MS port " + server.MSPort);
             var done = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
             done.WaitOne();

@@ -1,8 +1,5 @@
 // Stand-in for the real quote server (QS): takes the text handshake of 012's StreamConnector and
 // streams binary quote frames (the layout BinaryPacketParser reads) for the products of its settings.
-// The client opens its market-server link (003 MarketClient) to the QS hosts and ports too
-// (FEModule.ReconnectMarketServer), so a connection whose first byte is a GMessage flags byte
-// (below 0x10; the text starts with 'R') is handed to the market server.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +10,7 @@ namespace FXServer
 {
     public class QuoteService : TcpService
     {
-        class Stream
+        class Subscriber
         {
             public NetworkStream Net;
             public bool Started;
@@ -23,34 +20,39 @@ namespace FXServer
 
         readonly PriceFeed feed;
         readonly Func<string, bool> isSession;
-        readonly MarketService market;
-        readonly List<Stream> streams = new List<Stream>();
+        readonly List<Subscriber> streams = new List<Subscriber>();
 
-        public QuoteService(ServerSettings settings, PriceFeed feed, Func<string, bool> isSession, MarketService market)
+        public QuoteService(ServerSettings settings, PriceFeed feed, Func<string, bool> isSession)
             : base(settings)
         {
             this.feed = feed;
             this.isSession = isSession;
-            this.market = market;
             feed.Ticked += OnTick;
         }
 
         protected override void Serve(TcpClient client)
         {
-            var s = new Stream { Net = client.GetStream() };
-            int b = s.Net.ReadByte();
-            if (b >= 0 && b < 0x10)
-            {
-                market.Serve(s.Net, (byte)b);
-                return;
-            }
+            var s = new Subscriber { Net = client.GetStream() };
             lock (streams) streams.Add(s);
             try
             {
                 var command = new StringBuilder();
-                for (; b >= 0; b = s.Net.ReadByte())
+                const string next = "REQUEST_QUOTE_STREAM_";
+                for (int b = s.Net.ReadByte(); b >= 0; b = s.Net.ReadByte())
                 {
-                    if (b != '~') { command.Append((char)b); continue; }
+                    // A command ends at '~', or where the next one starts (the stop of
+                    // StreamConnector.stopStreamOnly is sent without '~').
+                    if (b != '~')
+                    {
+                        command.Append((char)b);
+                        string text = command.ToString();
+                        if (text.Length <= next.Length || !text.EndsWith(next))
+                            continue;
+                        if (!Handle(s, text.Substring(0, text.Length - next.Length).Trim()))
+                            return;
+                        command.Clear().Append(next);
+                        continue;
+                    }
                     if (!Handle(s, command.ToString().Trim()))
                         return;
                     command.Clear();
@@ -60,7 +62,7 @@ namespace FXServer
         }
 
         /// <summary>Returns false to drop the connection (unknown session).</summary>
-        bool Handle(Stream s, string command)
+        bool Handle(Subscriber s, string command)
         {
             string[] f = command.Split('|');
             switch (f[0])
@@ -92,7 +94,7 @@ namespace FXServer
 
         void OnTick(IList<Quote> quotes)
         {
-            Stream[] all;
+            Subscriber[] all;
             lock (streams) all = streams.ToArray();
             long now = PriceFeed.NowMs();
             foreach (var s in all)
@@ -106,10 +108,10 @@ namespace FXServer
                 }
         }
 
-        static void Send(Stream s, byte[] frame) => s.Net.Write(frame, 0, frame.Length);
+        static void Send(Subscriber s, byte[] frame) => s.Net.Write(frame, 0, frame.Length);
 
         /// <summary>One frame: 02, length (whole frame, big-endian), the quotes, then the checksum.</summary>
-        static byte[] Frame(Stream s, IEnumerable<Quote> quotes)
+        static byte[] Frame(Subscriber s, IEnumerable<Quote> quotes)
         {
             var body = new MemoryStream();
             foreach (var q in quotes)
@@ -140,7 +142,7 @@ namespace FXServer
 
         static long Scaled(decimal price, int decimals) => (long)Math.Round(price * (decimal)Math.Pow(10, decimals));
 
-        static void Put(System.IO.Stream o, long value, int bytes)
+        static void Put(Stream o, long value, int bytes)
         {
             for (int i = bytes - 1; i >= 0; i--)
                 o.WriteByte((byte)(value >> (8 * i)));

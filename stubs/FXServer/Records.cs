@@ -10,7 +10,8 @@ namespace FXServer
 {
     public static class Records
     {
-        /// <summary>An NRecord from tag/value pairs; each value is written with the field type of its own type.</summary>
+        /// <summary>An NRecord from tag/value pairs; each value is written with the field type of its own
+        /// type, and a Type stands for a null of that type (nulls are left out).</summary>
         public static NRecord Rec(params object[] tagsAndValues)
         {
             var r = new NRecord();
@@ -27,6 +28,10 @@ namespace FXServer
                     case bool v: r.Add(tag, (bool?)v); break;
                     case DateTime v: r.Add(tag, (DateTime?)v); break;
                     case byte[] v: r.Add(tag, v); break;
+                    case Type t when t == typeof(int): r.Add(tag, (int?)null); break;
+                    case Type t when t == typeof(decimal): r.Add(tag, (decimal?)null); break;
+                    case Type t when t == typeof(DateTime): r.Add(tag, (DateTime?)null); break;
+                    case Type t when t == typeof(string): r.Add(tag, (string)null); break;
                     default: throw new ArgumentException(tag);
                 }
             }
@@ -71,7 +76,7 @@ namespace FXServer
             }
             return Rec("sObjName", "FXBranchSetting", "nBranchCode", s.BranchCode, "sBranchName", "Stand-in branch",
                 "nBranchCurrencyType", ModelConst.BranchCurrency.GetByBranchCurrencyDesc(s.BranchCurrency).nBranchCurrencyType,
-                "nBranchType", 0, "nMarketType", 0, "sCurrentTradeDate", DateTime.Today.ToString("dd/MM/yyyy"),
+                "nBranchType", 0, "nMarketType", 0, "sCurrentTradeDate", DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture),
                 "nMinSize", 0.01m, "nMaxSize", 100m, "nOCOLimit", 1, "nPriceLimitVariationLimit", 0,
                 "nPriceStopVariationLimit", 0, "nSLTPVariationLimit", 0, "nPriceLimitOpenVariationLimit", 0,
                 "bFXQuote", true, "bAutoAccept", true, "bRealtimeExchangeRate", true, "bEnableStopLossTakeProfit", true,
@@ -79,13 +84,21 @@ namespace FXServer
                 "numAUDUSDRate", Mid("AUDUSD"), "dtDate", DateTime.Today, "nChgOverall", changes);
         }
 
-        public static NRecord ProductParam(Account a, ProductSetting p) => Rec("sObjName", "FXClientProductParam",
+        /// <summary>Limit orders allowed on every product: daily and good till cancelled (bits by
+        /// order type), at least 10 points from the market.</summary>
+        const int LimitPerm = (1 << FXOrderType.TYPE_LIMIT_DAILY) | (1 << FXOrderType.TYPE_LIMIT_GTC);
+
+        public static NRecord ProductParam(Account a, ProductSetting p, ServerSettings s) => Rec("sObjName", "FXClientProductParam",
             "sClientCode", a.ClientCode, "nMarketCode", p.MarketCode, "sDescription", p.Name, "sQSDescription", p.QSCode,
             "sName", p.Name, "sNameEn", p.Name, "nMarketType", 0, "nMasterType", 0, "nPriceSpread", p.SpreadPoints,
+            "nBidSide", 1, "nAskSide", 0, "nConversionType", 0,
+            "nCurrencyType", ModelConst.ProductCurrency.GetProductCurrencyType(p.QSCode.Substring(p.QSCode.Length - 3)),
+            "nMarginPctRoundUp", -ModelConst.BranchCurrency.GetByBranchCurrencyDesc(s.BranchCurrency).nCalcDecimal,
             "nMinChange", 1, "nPipette", 1, "nContractSize", p.ContractSize, "nForexProductCode", p.MarketCode,
             "numMarginPct", TradeBook.MarginPct, "numHedgeMarginPct", 0m, "numBuyInterest", 0m, "numSellInterest", 0m,
             "numDayCommission", 0m, "nCommissionType", 0, "nMarginType", 1, "nSort", p.MarketCode, "sCategory", "FX",
-            "nTradability", 1, "nVisibility", 1, "nLimitOpenPerm", 1, "nLimitStopPerm", 1, "numMinTrade", 0.01m,
+            "nTradability", 1, "nVisibility", 1, "nLimitOpenPerm", LimitPerm, "nLimitStopPerm", LimitPerm, "numMinTrade", 0.01m,
+            "nPriceLimitVariationLimit", 10, "nPriceStopVariationLimit", 10, "nSLTPVariationLimit", 10, "nOCOLimit", 10, "nOCOStop", 10,
             "numMinTradeMultiple", 0.01m, "numMaxTrade", 100m, "nDecimalTrade", 2, "numRescaleRatio", 1m, "nType", 1, "nDecimal", p.Decimals);
 
         /// <summary>The account now, or (day given) its statement row of that day.</summary>
@@ -134,7 +147,7 @@ namespace FXServer
                 "nTicket", (int)o.ID, "nType", 1, "sClientCode", o.ClientCode, "nMarketCode", o.MarketCode,
                 "nSide", o.Side, "numSize", o.Size, "nOrderSize", o.Size, "nOrderType", o.LimitType,
                 "numLimitPrice", o.Limit, "numStopPrice", o.Stop, "numStopLoss", o.StopLoss, "numTakeProfit", o.TakeProfit,
-                "nOrderStatusType", o.Reached == null ? 9 : 1, "dtLimitReached", o.Reached,
+                "nOrderStatusType", o.Reached != null ? 1 : o.Cancelled ? 4 : 9, "dtLimitReached", o.Reached,
                 "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
         }
 
@@ -145,7 +158,7 @@ namespace FXServer
                 "nTicket", (int)o.OpenID, "nType", 1, "sClientCode", o.ClientCode, "nMarketCode", o.MarketCode,
                 "nSide", o.Side, "nSettleSide", o.Side, "nOpenSide", 1 - o.Side, "numSize", o.Size, "nOrderSize", o.Size,
                 "nOrderType", 1, "numLimitPrice", o.Limit, "numStopPrice", o.Stop,
-                "nOrderSettleStatusType", o.Reached == null ? 1 : 2, "dtLimitReached", o.Reached,
+                "nOrderSettleStatusType", o.Reached != null ? 2 : o.Cancelled ? 3 : 1, "dtLimitReached", o.Reached,
                 "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
         }
 
@@ -169,6 +182,24 @@ namespace FXServer
                 "numPL", o.PL, "sProductName", p.Name, "nDecimal", p.Decimals,
                 "nOpenOrder", type == 2 ? (object)(int)o.OpenID : null, "numOpenPrice", type == 2 ? (object)o.OpenPrice : null,
                 "numDayMarginMBP", type == 1 ? book.Margin(o) : 0m);
+        }
+
+        /// <summary>A row of the trading log as FXHistoricalOrder reads it ("nOpenClose" 0 a position
+        /// opened, 1 a settlement), every tag present.</summary>
+        public static NRecord History(Order o, ServerSettings s)
+        {
+            var p = s.Product(o.MarketCode);
+            bool settle = o.OpenID > 0;
+            return Rec("nOpenClose", settle ? 1 : 0, "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sClientCode", o.ClientCode,
+                "sAgentCode", "", "sDescription", p.Name, "nMarketCode", o.MarketCode, "nOpenSide", settle ? 1 - o.Side : o.Side,
+                "nSize", o.Size, "nTicket", (int)o.ID, "numOpenPrice", settle ? o.OpenPrice : o.Price,
+                "nOpenOrder", (int)(settle ? o.OpenID : o.ID), "nOrder", (int)o.ID, "nID", settle ? o.OpenID : o.ID,
+                "nDecimal", p.Decimals, "nAgentGroupType", 0, "numPremium", typeof(decimal), "dtOptionExpiry", typeof(DateTime),
+                "numPayoutRate", typeof(decimal), "numStrikeLevel", typeof(decimal), "numSpotPrice", typeof(decimal),
+                "sExpiryDesc", typeof(string), "nOptionStatusType", typeof(int), "nOrderType", 1, "nOrderStatusType", settle ? 2 : 1,
+                "dtOutstanding", o.Time, "dtOutstandingTrade", o.Time.Date, "nSettleID", (int)o.ID, "dtExecute", o.Time,
+                "dtExecuteTrade", o.Time.Date, "numSettlePrice", settle ? (object)o.Price : typeof(decimal),
+                "numPL", settle ? (object)o.PL : typeof(decimal), "nSettleOrder", (int)o.ID, "nSourceType", 1, "sRefID", "");
         }
 
         /// <summary>The one-row reply of an order command.</summary>

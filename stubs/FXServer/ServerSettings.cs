@@ -25,7 +25,7 @@ namespace FXServer
     {
         public string Folder;
         public string Host = "127.0.0.1";
-        public int PropertiesPort, ASPort, QSPort;
+        public int PropertiesPort, ASPort, QSPort, MSPort;
         public int Seed = 1;
         public int QuoteIntervalMs = 500;
         public int HistoryHours = 48;
@@ -69,6 +69,7 @@ namespace FXServer
                 case "PropertiesPort": PropertiesPort = int.Parse(value); break;
                 case "ASPort": ASPort = int.Parse(value); break;
                 case "QSPort": QSPort = int.Parse(value); break;
+                case "MSPort": MSPort = int.Parse(value); break;
                 case "Seed": Seed = int.Parse(value); break;
                 case "QuoteIntervalMs": QuoteIntervalMs = int.Parse(value); break;
                 case "HistoryHours": HistoryHours = int.Parse(value); break;

@@ -1,6 +1,6 @@
 // Stand-in for the real servers the client talks to (server properties, trade, quote and market
-// servers), all on 127.0.0.1; the market server answers on the quote server's port. Tests start it in-process: Start(settings) with ports set to 0 binds
-// free ports, which the properties text then names.
+// servers), each on its own port of 127.0.0.1. Tests start it in-process: Start(settings) with ports
+// set to 0 binds free ports, which the properties text then names.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -25,7 +25,7 @@ namespace FXServer
             properties = new PropertiesService(settings, PropertiesText);
             trade = new TradeService(settings, Book);
             market = new MarketService(settings, Feed, Book.IsSession);
-            quotes = new QuoteService(settings, Feed, Book.IsSession, market);
+            quotes = new QuoteService(settings, Feed, Book.IsSession);
         }
 
         public static StandInServer Start(ServerSettings settings)
@@ -33,6 +33,7 @@ namespace FXServer
             var server = new StandInServer(settings);
             server.trade.Start(settings.ASPort);
             server.quotes.Start(settings.QSPort);
+            server.market.Start(settings.MSPort);
             server.properties.Start(settings.PropertiesPort);
             server.Feed.Start();
             return server;
@@ -41,8 +42,7 @@ namespace FXServer
         public int PropertiesPort => properties.Port;
         public int ASPort => trade.Port;
         public int QSPort => quotes.Port;
-        /// <summary>The market server shares the quote server's port (see QuoteService).</summary>
-        public int MSPort => quotes.Port;
+        public int MSPort => market.Port;
         public string PropertiesUrl => "http://" + Settings.Host + ":" + PropertiesPort + "/server.properties";
 
         /// <summary>The key=value text of the properties URL: the client.* settings, then every
@@ -75,6 +75,7 @@ namespace FXServer
             properties.Stop();
             trade.Stop();
             quotes.Stop();
+            market.Stop();
         }
     }
 }

@@ -34,6 +34,7 @@ namespace FXServer
         public decimal? Limit, Stop, StopLoss, TakeProfit;
         public int LimitType;
         public DateTime? Reached;
+        public bool Cancelled;
     }
 
     public class TradeBook
@@ -311,6 +312,8 @@ namespace FXServer
                 if (l == null)
                     return NOT_FOUND;
                 list.Remove(l);
+                l.Cancelled = true;
+                DoneLimits.Add(l);
                 Touch(a);
                 return OK;
             }

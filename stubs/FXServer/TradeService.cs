@@ -164,12 +164,14 @@ namespace FXServer
                 case "GET_USER_CLIENT_CLUSTER_VIEW_GET":
                     return Table(new[] { Rec("sAccountType", "FX", "bCurrent", true, "nBranchCode", branch,
                         "sServerName", Settings.ClientProperties.TryGetValue("channelNames_1", out string server) ? server : "Demo",
-                        "sClientLoginID", acc.LoginID, "sAgentLoginID", "", "sLastAccountType", "FX") });
+                        "sClientLoginID", acc.LoginID, "sAgentLoginID", "", "sClientCode", acc.ClientCode, "sAgentCode", "",
+                        "sLastAccountType", "FX") });
                 case "GET_LATEST_SETTING_LIST":   // branch setting, product params, accounts, agent
-                    return Record(Rec("branchSetting", ModelHelper.NRecordToCompressByte(BranchSetting(Settings, Feed, 0)),
-                        "productParamList", ModelHelper.NResultSetToCompressByte(Rows(Settings.Products.Select(x => ProductParam(acc, x)))),
-                        "clientAccountList", ModelHelper.NResultSetToCompressByte(Rows(new[] { ClientAccount(acc, book, Settings) })),
-                        "agent", ModelHelper.NRecordToCompressByte(null)));
+                    lock (book)
+                        return Record(Rec("branchSetting", ModelHelper.NRecordToCompressByte(BranchSetting(Settings, Feed, 0)),
+                            "productParamList", ModelHelper.NResultSetToCompressByte(Rows(Settings.Products.Select(x => ProductParam(acc, x, Settings)))),
+                            "clientAccountList", ModelHelper.NResultSetToCompressByte(Rows(new[] { ClientAccount(acc, book, Settings) })),
+                            "agent", ModelHelper.NRecordToCompressByte(null)));
                 case "GET_PRODUCT_SETTING_LIST":   // matrix P/L, closing prices, open prices, rebase, close exchange rates
                     return Record(Rec("matrixPL", ModelHelper.MatrixPLMapToCompressByte(new Dictionary<MatrixPLKey, MatrixPL>()),
                         "price", ModelHelper.PriceHashMapToCompressByte(PriceMap(false)),
@@ -232,9 +234,28 @@ namespace FXServer
                     var client = book.ByClientCode((string)p[0]);
                     if (client != acc)
                         return NotAuthenticated;
-                    DateTime day = DateTime.ParseExact(((string)p[2]).Substring(0, 10), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                    DateTime day = Day((string)p[2], "dd/MM/yyyy");
                     return Table(Statement(name, acc, day, day.AddDays(1)));
                 }
+                case "GET_HISTORICAL_TRADING_LOG":   // session, agent, from, to ("MM/dd/yyyy ..."): positions opened and settlements
+                case "GET_LIMIT_OPEN_HISTORY":   // session, agent, from, to: limit opens done, cancelled or pending
+                case "GET_LIMIT_SETTLE_HISTORY":
+                {
+                    DateTime from = Day((string)p[2]), to = Day((string)p[3]).AddDays(1);
+                    lock (book)
+                    {
+                        bool In(Order o) => o.ClientCode == acc.ClientCode && o.Time >= from && o.Time < to;
+                        if (name == "GET_HISTORICAL_TRADING_LOG")
+                            return Table(book.Opened.Concat(book.Settled).Where(In).OrderBy(o => o.Time).Select(o => History(o, Settings)).ToList());
+                        bool opens = name == "GET_LIMIT_OPEN_HISTORY";
+                        return Table(book.DoneLimits.Concat(opens ? book.LimitOpen : book.LimitSettle).Where(o => In(o) && (o.OpenID == 0) == opens)
+                            .Select(o => opens ? LimitOpen(o, Settings) : LimitSettle(o, Settings)).ToList());
+                    }
+                }
+                case "GET_TRADING_LOG_BY_NID_BY_API":   // session, agent, client, branch, position ID: its opening and settlements
+                    lock (book)
+                        return Table(book.Opened.Concat(book.Settled).Where(o => o.ClientCode == acc.ClientCode && (o.ID == Convert.ToInt64(p[4]) && o.OpenID == 0 || o.OpenID == Convert.ToInt64(p[4])))
+                            .OrderBy(o => o.Time).Select(o => History(o, Settings)).ToList());
                 case "GET_LIMIT_OPEN_ORDER":
                     lock (book) return Table(LimitOpens(acc));
                 case "GET_LIMIT_SETTLE_ORDER":
@@ -243,6 +264,9 @@ namespace FXServer
             Console.Error.WriteLine("AS: command not served: " + name);
             return Str(ModelConst.REPLY_ERROR);
         }
+
+        static DateTime Day(string text, string format = "MM/dd/yyyy") =>
+            DateTime.ParseExact(text.Substring(0, 10), format, System.Globalization.CultureInfo.InvariantCulture);
 
         // ---- the account's lists ----
 

@@ -10,7 +10,6 @@ using Lanvibex.MideNia.Login;
 using Lanvibex.MideNia.Main;
 using Lanvibex.MideNia.News;
 using Lanvibex.MideNia.Position.CloseOrderConsolidate;
-using Lanvibex.MideNia.Position.OpenConsolidate;
 using Lanvibex.MideNia.Position.OpenOrderConsolidate;
 using Lanvibex.MideNia.Position.PortfolioSummary;
 using Lanvibex.MideNia.Preference;

@@ -6,13 +6,10 @@ using System.Linq;
 using System.IO;
 using static AlgoTrade.Program;
 using AlgoTrade.Helper;
-using AlgoTrade.DataStructure;
 using AlgoTrade.BaseFunction;
 using AlgoTrade;
 using zalviVo;
 using pelraTro.Study;
-using AlgoTrade.DataStructure.Enum;
-using iFXAPINet.Enum;
 
 namespace Backtester.LanvibexAlgoTradeBacktest
 {

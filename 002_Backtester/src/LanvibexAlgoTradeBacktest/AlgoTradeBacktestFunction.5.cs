@@ -6,12 +6,10 @@ using System.Windows.Forms;
 using static AlgoTrade.Program;
 using AlgoTrade.Helper;
 using AlgoTrade.BaseFunction;
-using AlgoTrade.Action;
 
 using System.Linq.Expressions;
 
 using zalviVo;
-using zalviVo.Study;
 
 using pelraTro.Study;
 

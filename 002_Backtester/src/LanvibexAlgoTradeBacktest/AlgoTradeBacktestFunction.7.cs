@@ -511,7 +511,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
       if (this.SelectedOrder.bIsOutstandingOrder || this.SelectedOrder.bIsClosed)
       {
         this._LastError = 0;
-        return this.SelectedOrder.nSide == FXBuySell.BUY ? OrderType.OP_BUY : OrderType.OP_SELL;
+        return this.SelectedOrder.nSide == (int)FXSide.Buy ? (int)AlgoTrade.LiveTrade.OrderTypes.Buy : (int)AlgoTrade.LiveTrade.OrderTypes.Sell;
       }
       // The pending type is decided by which prices are set: limit price only gives a limit order,
       // stop price only gives a stop order, and both give a stop-limit order. When neither is set,
@@ -522,17 +522,17 @@ namespace Backtester.LanvibexAlgoTradeBacktest
         if (this.SelectedOrder.numLimitPrice != null && this.SelectedOrder.numStopPrice == null)
         {
           this._LastError = 0;
-          return sideType == FXBuySell.BUY ? OrderType.OP_BUYLIMIT : OrderType.OP_SELLLIMIT;
+          return sideType == (int)FXSide.Buy ? (int)AlgoTrade.LiveTrade.OrderTypes.BuyLimit : (int)AlgoTrade.LiveTrade.OrderTypes.SellLimit;
         }
         if (this.SelectedOrder.numStopPrice != null && this.SelectedOrder.numLimitPrice == null)
         {
           this._LastError = 0;
-          return sideType == FXBuySell.BUY ? OrderType.OP_BUYSTOP : OrderType.OP_SELLSTOP;
+          return sideType == (int)FXSide.Buy ? (int)AlgoTrade.LiveTrade.OrderTypes.BuyStop : (int)AlgoTrade.LiveTrade.OrderTypes.SellStop;
         }
         if (this.SelectedOrder.numStopPrice != null && this.SelectedOrder.numLimitPrice != null)
         {
           this._LastError = 0;
-          return sideType == FXBuySell.BUY ? OrderType.OP_BUYSTOPLIMIT : OrderType.OP_SELLSTOPLIMIT;
+          return sideType == (int)FXSide.Buy ? (int)AlgoTrade.LiveTrade.OrderTypes.BuyStopLimit : (int)AlgoTrade.LiveTrade.OrderTypes.SellStopLimit;
         }
       }
       this._LastError = 2; // COMMON_ERROR

@@ -4,8 +4,7 @@ using System.Linq;
 
 using AlgoTrade.BaseFunction;
 using static AlgoTrade.Program;
-using AlgoTrade.Indicator;
-using AlgoTrade.SDKEvent;
+using static AlgoTrade.LiveTrade.MTError;
 using velveVan;
 using belriNo;
 
@@ -22,12 +21,12 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 		{
 			// The pending list is copied under its lock so that orders can be removed from the
 			// original while this loop walks the copy.
-			List<belriNo.GalvoFen> limitOpenOrderListCopy;
+			List<GalvoFen> limitOpenOrderListCopy;
 			lock (limitOpenOrderList)
 			{
-				limitOpenOrderListCopy = new List<belriNo.GalvoFen>(limitOpenOrderList);
+				limitOpenOrderListCopy = new List<GalvoFen>(limitOpenOrderList);
 			}
-			foreach (belriNo.GalvoFen fxt in limitOpenOrderListCopy)
+			foreach (GalvoFen fxt in limitOpenOrderListCopy)
 			{
 				// Expiry is checked before any fill test, so an expired order is dropped even if
 				// the current quote would have filled it.
@@ -89,8 +88,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 		{
 			// The list is copied because SubmitCloseOrder removes fully closed trades from
 			// openOrderFXList during this loop.
-			List<belriNo.GalvoFen> openOrderFXListCopy = new List<belriNo.GalvoFen>(openOrderFXList);
-			foreach (belriNo.GalvoFen fxt in openOrderFXListCopy)
+			List<GalvoFen> openOrderFXListCopy = new List<GalvoFen>(openOrderFXList);
+			foreach (GalvoFen fxt in openOrderFXListCopy)
 			{
 				if (fxt.bIsSLTPOrder == true)
 				{
@@ -130,13 +129,192 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 		}
 
 		/// <summary>
+		/// Places an order in the simulation and returns its ticket, or -1 with _LastError set.
+		/// cmd 0/1 opens a buy/sell position at once, at price or, when price is 0, at the current
+		/// ask/bid, and charges the commission of its lots; 2/3 place a buy/sell limit and 4/5 a
+		/// buy/sell stop at price; 6/7 place a buy/sell OCO order whose limit leg is takeprofit and
+		/// stop leg stoploss. CheckAllLimitOrder fills the pending kinds. A stop loss or take profit
+		/// of 0 means none. Every order takes the next order and ticket numbers, which therefore stay
+		/// equal, so a position is found by either.
+		/// </summary>
+		public override MInt SubmitOpenOrder(MString product, MInt cmd, MDouble volume, MDouble price, MInt slippage, MDouble stoploss, MDouble takeprofit, MString? comment, MInt? magic, MDateTime? expiration, MColor? arrowcolor)
+		{
+			int nCmd = cmd.csInt;
+			if (nCmd < 0 || nCmd > 7)
+			{
+				_LastError = 3;
+				return -1;
+			}
+			if (volume.csDouble <= 0)
+			{
+				_LastError = ERR_INVALID_TRADE_VOLUME;
+				return -1;
+			}
+
+			int nOrder;
+			lock (orderNumberLock)
+			{
+				nOrder = nOrderNumber++;
+			}
+			int nNewTicket;
+			lock (ticketNumberLock)
+			{
+				nNewTicket = nTicketNumber++;
+			}
+
+			DateTime dtNow = GetServerTimeNow().csDatetime;
+			decimal numLots = (decimal)volume.csDouble;
+			GalvoFen order = new GalvoFen();
+			order.sProductName = product.csString;
+			order.nOrder = nOrder;
+			order.nTicket = nNewTicket;
+			order.nMagicNumber = magic.HasValue ? magic.Value.csInt : 0;
+			order.nSide = nCmd % 2 == 0 ? (int)FXSide.Buy : (int)FXSide.Sell;
+			order.nOrderType = nCmd;
+			order.numSize = numLots;
+			order.numOutstandingSize = numLots;
+			order.nMarketCode = productParam.nMarketCode.Value;
+			order.nDecimal = productParam.nDecimal.Value;
+			order.nUnitContractSize = productParam.nContractSize.Value;
+			order.dtCreate = dtNow;
+			order.dtCreateTrade = dtNow;
+			order.sRemark = comment.HasValue ? comment.Value.csString : null;
+
+			if (nCmd <= 1)
+			{
+				decimal numOpenPrice = price.csDouble != 0 ? (decimal)price.csDouble : (decimal)(nCmd == 0 ? numAsk : numBid).csDouble;
+				order.nOpenOrder = nOrder;
+				order.numPrice = numOpenPrice;
+				order.numOpenPrice = numOpenPrice;
+				order.numOpenSize = numLots;
+				order.dtProcessed = dtNow;
+				order.dtOpenProcessedTrade = dtNow;
+				order.bIsOutstandingOrder = true;
+				order.numStopLoss = stoploss.csDouble != 0 ? (decimal?)stoploss.csDouble : null;
+				order.numTakeProfit = takeprofit.csDouble != 0 ? (decimal?)takeprofit.csDouble : null;
+				order.bIsSLTPOrder = order.numStopLoss != null || order.numTakeProfit != null;
+				order.numCommission = FXCalcWorker.GetBacktestCommission(numCommissionPerLot.Value, numLots, productParam.nMarketCode.Value);
+				numAcctBalance -= order.numCommission;
+				openOrderFXList.Add(order);
+				RefreshFPL();
+				_LastError = ERR_NO_ERROR;
+				return nOrder;
+			}
+
+			if (nCmd <= 5)
+			{
+				order.bIsLimitOrder = nCmd <= 3;
+				order.bIsStopOrder = nCmd >= 4;
+				order.numPrice = (decimal)price.csDouble;
+				if (order.bIsLimitOrder)
+					order.numLimitPrice = (decimal)price.csDouble;
+				else
+					order.numStopPrice = (decimal)price.csDouble;
+				order.numStopLoss = stoploss.csDouble != 0 ? (decimal?)stoploss.csDouble : null;
+				order.numTakeProfit = takeprofit.csDouble != 0 ? (decimal?)takeprofit.csDouble : null;
+			}
+			else
+			{
+				order.bIsOCOOrder = true;
+				order.numLimitPrice = (decimal)takeprofit.csDouble;
+				order.numStopPrice = (decimal)stoploss.csDouble;
+			}
+			order.dtExpiration = expiration.HasValue && expiration.Value.csDatetime > new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) ? (DateTime?)expiration.Value.csDatetime : null;
+			lock (limitOpenOrderList)
+			{
+				limitOpenOrderList.Add(order);
+			}
+			_LastError = ERR_NO_ERROR;
+			return nNewTicket;
+		}
+
+		/// <summary>
+		/// Commands 0 to 5 take the shorter overload as they are; 6 and 7 (OCO) take limitprice and
+		/// stopprice as their two legs.
+		/// </summary>
+		public override MInt SubmitOpenOrder(MString product, MInt cmd, MDouble volume, MDouble price, MInt slippage, MDouble stoploss, MDouble takeprofit, MString? comment, MInt? magic, MDateTime? expiration, MColor? arrowcolor, MDouble limitprice, MDouble stopprice)
+		{
+			if (cmd.csInt == 6 || cmd.csInt == 7)
+				return SubmitOpenOrder(product, cmd, volume, price, slippage, stopprice, limitprice, comment, magic, expiration, arrowcolor);
+			return SubmitOpenOrder(product, cmd, volume, price, slippage, stoploss, takeprofit, comment, magic, expiration, arrowcolor);
+		}
+
+		public override MBool SubmitChangeOrder(MInt ticket, MDouble price, MDouble stoploss, MDouble takeprofit, MDateTime expiration, MColor? arrowcolor)
+		{
+			return SubmitChangeOrder(ticket, price, stoploss, takeprofit, expiration, arrowcolor, price, price, 0);
+		}
+
+		/// <summary>
+		/// Changes an open position's stop loss and take profit (0 removes one), or a pending
+		/// order's prices, stop loss, take profit and expiry: a limit order takes limitprice, a stop
+		/// order stopprice and an OCO order both as its legs. An unknown ticket gives false and
+		/// error 4108.
+		/// </summary>
+		public override MBool SubmitChangeOrder(MInt ticket, MDouble price, MDouble stoploss, MDouble takeprofit, MDateTime? expiration, MColor? arrowcolor, MDouble limitprice, MDouble stopprice, MInt cmd)
+		{
+			decimal? numStopLoss = stoploss.csDouble != 0 ? (decimal?)stoploss.csDouble : null;
+			decimal? numTakeProfit = takeprofit.csDouble != 0 ? (decimal?)takeprofit.csDouble : null;
+			foreach (GalvoFen fxt in openOrderFXList)
+			{
+				if (fxt.nTicket == ticket.csInt)
+				{
+					fxt.numStopLoss = numStopLoss;
+					fxt.numTakeProfit = numTakeProfit;
+					fxt.bIsSLTPOrder = numStopLoss != null || numTakeProfit != null;
+					_LastError = 0;
+					return true;
+				}
+			}
+			lock (limitOpenOrderList)
+			{
+				foreach (GalvoFen fxt in limitOpenOrderList)
+				{
+					if (fxt.nTicket == ticket.csInt)
+					{
+						if (fxt.bIsLimitOrder || fxt.bIsOCOOrder)
+							fxt.numLimitPrice = (decimal)limitprice.csDouble;
+						if (fxt.bIsStopOrder || fxt.bIsOCOOrder)
+							fxt.numStopPrice = (decimal)stopprice.csDouble;
+						if (!fxt.bIsOCOOrder)
+						{
+							fxt.numStopLoss = numStopLoss;
+							fxt.numTakeProfit = numTakeProfit;
+						}
+						fxt.dtExpiration = expiration.HasValue && expiration.Value.csDatetime > new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) ? (DateTime?)expiration.Value.csDatetime : null;
+						_LastError = 0;
+						return true;
+					}
+				}
+			}
+			_LastError = 4108;
+			return false;
+		}
+
+		/// <summary>
+		/// Closes every open position whose magic number is magic, or every one when magic is 0,
+		/// at the current bid (buy) or ask (sell). It returns false if any close failed.
+		/// </summary>
+		public MBool OrderCloseAll(MInt magic, MColor? arrowcolor = null)
+		{
+			bool bAllClosed = true;
+			foreach (GalvoFen fxt in new List<GalvoFen>(openOrderFXList))
+			{
+				if (magic.csInt != 0 && fxt.nMagicNumber != magic.csInt)
+					continue;
+				if (!SubmitCloseOrder((MInt)fxt.nTicket, (MDouble)(double)fxt.numOutstandingSize, (fxt.nSide == (int)FXSide.Buy) ? numBid : numAsk, (MInt)0, arrowcolor))
+					bAllClosed = false;
+			}
+			return bAllClosed;
+		}
+
+		/// <summary>
 		/// Closes all or part of an open trade, books the profit and commission to the account, and
 		/// records the trade for portfolio evaluation. It returns false and sets _LastError if the
 		/// ticket is unknown or lots exceed the outstanding size.
 		/// </summary>
 		public override MBool SubmitCloseOrder(MInt ticket, MDouble lots, MDouble price, MInt slippage, MColor? arrowcolor)
 		{
-			belriNo.GalvoFen openTrade = null;
+			GalvoFen openTrade = null;
 			foreach (GalvoFen fxt in openOrderFXList)
 			{
 				if ((MInt)fxt.nTicket == ticket)
@@ -193,7 +371,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
 			// The profit is computed for the closed lots only, not for the whole original size.
 			decimal numPL = FXCalcWorker.GetBacktestPL(numPrice, numClosePrice, (int)productParam.nMarketCode.Value, (int)productParam.nContractSize.Value, (decimal)lots, openTrade.nSide, GetServerTimeNow().csDatetime.Ticks, branchCurrency, (int)nBacktestPLCalculationType);
-			belriNo.GalvoFen closeTrade = new belriNo.GalvoFen();
+			GalvoFen closeTrade = new GalvoFen();
 			closeTrade.nOrder = nOrder;
 			closeTrade.nOpenOrder = openTrade.nOrder;
 			closeTrade.dtCreate = this.GetServerTimeNow().csDatetime;
@@ -254,7 +432,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 		/// </summary>
 		public override MBool SubmitCancelOrder(MInt ticket, MColor? arrowcolor)
 		{
-			belriNo.GalvoFen cancelTrade = null;
+			GalvoFen cancelTrade = null;
 
 			lock (limitOpenOrderList)
 			{

@@ -16,6 +16,7 @@ using belriNo;
 using pelraTro.Study;
 using PortfolioEvaluator;
 using static AlgoTrade.Program;
+using static AlgoTrade.LiveTrade.MTError;
 
 namespace Backtester.LanvibexAlgoTradeBacktest
 {
@@ -501,7 +502,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             get
             {
                 MDateTime[] array;
-                CopyTime(_symbol,nHistoricalTimeInterval , 0, int.MaxValue, out array);
+                CopyTime(_symbol,nHistoricalTimeInterval , (MInt)0, int.MaxValue, out array);
                 return array;
             }
             protected set { Time = value; }
@@ -512,7 +513,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             get
             {
                 MDouble[] array;
-                CopyLow(_symbol, nHistoricalTimeInterval, 0, int.MaxValue, out array);
+                CopyLow(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
             protected set { Low = value; }
@@ -523,7 +524,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             get
             {
                 MDouble[] array;
-                CopyHigh(_symbol, nHistoricalTimeInterval, 0, int.MaxValue, out array);
+                CopyHigh(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
             protected set { High = value; }
@@ -534,7 +535,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             get
             {
                 MDouble[] array;
-                CopyOpen(_symbol, nHistoricalTimeInterval, 0, int.MaxValue, out array);
+                CopyOpen(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
             protected set { Open = value; }
@@ -545,7 +546,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             get
             {
                 MDouble[] array;
-                CopyClose(_symbol, nHistoricalTimeInterval, 0, int.MaxValue, out array);
+                CopyClose(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
             protected set { Close = value; }
@@ -579,11 +580,11 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             Ask = numAsk;
             MDouble[] low, high, open, close;
             MDateTime[] time;
-            CopyTime(_symbol, nHistoricalTimeInterval, 0, int.MaxValue, out time);
-            CopyLow( _symbol,  nHistoricalTimeInterval,  0,  int.MaxValue, out low);
-            CopyHigh ( _symbol,  nHistoricalTimeInterval,  0,  int.MaxValue, out high);
-            CopyOpen( _symbol,  nHistoricalTimeInterval,  0,  int.MaxValue, out open);
-            CopyClose( _symbol,  nHistoricalTimeInterval,  0, int.MaxValue, out close);
+            CopyTime(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out time);
+            CopyLow( _symbol,  nHistoricalTimeInterval,  (MInt)0,  int.MaxValue, out low);
+            CopyHigh ( _symbol,  nHistoricalTimeInterval,  (MInt)0,  int.MaxValue, out high);
+            CopyOpen( _symbol,  nHistoricalTimeInterval,  (MInt)0,  int.MaxValue, out open);
+            CopyClose( _symbol,  nHistoricalTimeInterval,  (MInt)0, int.MaxValue, out close);
             Time = time;
             Low = low;
             High = high;
@@ -607,7 +608,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 // A buy is valued at the bid and a sell at the ask, the price each position would
                 // close at. productParam must be set before the first bar, or this dereference
                 // fails.
-                numAcctFPL += FXCalcWorker.GetBacktestPL(galvoFen.numOpenPrice.Value, (decimal)(galvoFen.nSide == Jalmerex.BUY ? numBid : numAsk),
+                numAcctFPL += FXCalcWorker.GetBacktestPL(galvoFen.numOpenPrice.Value, (decimal)(galvoFen.nSide == (int)FXSide.Buy ? numBid : numAsk),
                     productParam.nMarketCode.Value, productParam.nContractSize.Value, galvoFen.numOutstandingSize, galvoFen.nSide,
                     GetServerTimeNow().csDatetime.Ticks, branchCurrency, nBacktestPLCalculationType);
             }

@@ -55,10 +55,10 @@ namespace AlgoTrade.BaseFunction
                 shiftBarCount = Math.Min(shiftBarCount, nMaxShiftLeftData);
                 for (int nDummyIndex = 0; nDummyIndex < shiftBarCount; nDummyIndex++)
                 {
-                    // Each placeholder has open, high, low and close all 0 and keeps the caller's
-                    // interval and decimal places. Placeholder i lies at baseTime + i *
+                    // Each placeholder has open, high, low, close and volume all 0 and keeps the
+                    // caller's interval and decimal places. Placeholder i lies at baseTime + i *
                     // baseSeconds, so the times rise evenly.
-                    FEChartDataPoint feDummyDataPoint = new FEChartDataPoint(baseTime + nDummyIndex * baseSeconds, 0d, 0d, 0d, 0d, dataInterval, decimalPoint);
+                    FEChartDataPoint feDummyDataPoint = new FEChartDataPoint(baseTime + nDummyIndex * baseSeconds, 0d, 0d, 0d, 0d, dataInterval, decimalPoint, 0L);
                     FXChartData fxDummyDataPoint = (FXChartData)feDummyDataPoint;
                     extraFxChartDataList.Add(fxDummyDataPoint);
                 }

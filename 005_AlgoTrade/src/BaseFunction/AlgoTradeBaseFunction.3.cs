@@ -79,10 +79,9 @@ namespace AlgoTrade.BaseFunction
             if (array == null || array.Length == 0)
                 return -1;
             int total;
-            // With no count, total stays 0, the loop does not run, and the start index is
-            // returned.
+            // With no count, the whole array from start is scanned.
             if (count == null)
-                total = 0;
+                total = array.Length - (int)(start ?? 0);
             else if (count < 0)
                 return false;
             else
@@ -94,7 +93,7 @@ namespace AlgoTrade.BaseFunction
             // The scan starts at offset 1 because the element at start already seeds max; a strict
             // comparison keeps the first index on ties.
             for (int i = 1; i < total; i++)
-                if (array.GetValue((int)(start.Value + i)) > max)
+                if ((dynamic)array.GetValue((int)(start.Value + i)) > max)
                 {
                     idx = (int)(start.Value + i);
                     max = array.GetValue((int)(start.Value + i));
@@ -111,10 +110,9 @@ namespace AlgoTrade.BaseFunction
             if (array == null || array.Length == 0)
                 return -1;
             int total;
-            // With no count, total stays 0, the loop does not run, and the start index is
-            // returned.
+            // With no count, the whole array from start is scanned.
             if (count == null)
-                total = 0;
+                total = array.Length - (int)(start ?? 0);
             else if (count < 0)
                 return false;
             else
@@ -126,7 +124,7 @@ namespace AlgoTrade.BaseFunction
             // The scan starts at offset 1 because the element at start already seeds the minimum;
             // a strict comparison keeps the first index on ties.
             for (int i = 1; i < total; i++)
-                if (array.GetValue((int)(start.Value + i)) < max)
+                if ((dynamic)array.GetValue((int)(start.Value + i)) < max)
                 {
                     idx = (int)(start.Value + i);
                     max = array.GetValue((int)(start.Value + i));

@@ -140,7 +140,7 @@ namespace AlgoTrade.BaseFunction
                 lineWidth = null;
             }
 
-            CustomIndicator.SetIndexStyle(index.csInt, chartType, lineStyle, lineWidth, clr.ToUInt32());
+            CustomIndicator.SetIndexStyle(index.csInt, chartType, lineStyle, lineWidth, clr.csColor);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -166,7 +166,7 @@ namespace AlgoTrade.BaseFunction
                 lineWidth = null;
             }
 
-            CustomIndicator.UpdateHorizontalLevelStyle(lineStyle, lineWidth, clr.ToUInt32());
+            CustomIndicator.UpdateHorizontalLevelStyle(lineStyle, lineWidth, clr.csColor);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -50,7 +50,7 @@ namespace AlgoTrade.BaseFunction
                     // Series flagged in reversedArray are read in reverse order so that index 0
                     // lines up with the chart's buffer order.
                     if (reversedArray.ContainsKey(m_resultSetList[i]) && reversedArray[m_resultSetList[i]])
-                        values = m_resultSetList[i].Reverse().ToArray();
+                        values = Enumerable.Reverse(m_resultSetList[i]).ToArray();
                     else
                         values = m_resultSetList[i];
                     for (int j = 0; j < nDataCount; j++)
@@ -76,7 +76,7 @@ namespace AlgoTrade.BaseFunction
                         nBeginValue = lBeginValue[i];
 
                     if (reversedArray.ContainsKey(m_resultSetList[i]) && reversedArray[m_resultSetList[i]])
-                        values = m_resultSetList[i].Reverse().ToArray();
+                        values = Enumerable.Reverse(m_resultSetList[i]).ToArray();
                     else
                         values = m_resultSetList[i];
                     for (int j = 0; j < nDataCount; j++)

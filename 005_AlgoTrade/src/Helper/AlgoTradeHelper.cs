@@ -583,53 +583,53 @@ namespace AlgoTrade.Helper
             switch (objectType)
             {
                 case 0:
-                    return ENUM_OBJECT.OBJ_ARROW_THUMB_UP;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 1:
-                    return ENUM_OBJECT.OBJ_ARROW_CHECK;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 2:
                     return ENUM_OBJECT.OBJ_TREND;
                 case 3:
                     return ENUM_OBJECT.OBJ_ARROW;
                 case 4:
-                    return ENUM_OBJECT.OBJ_ARROW_STOP;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 5:
-                    return ENUM_OBJECT.OBJ_ARROW_CHECK_MARK;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 6:
-                    return ENUM_OBJECT.OBJ_ARROW_THUMB_DOWN;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 7:
                     return ENUM_OBJECT.OBJ_RECTANGLE;
                 case 8:
-                    return ENUM_OBJECT.OBJ_STANDARDDEVIATION;
+                    return ENUM_OBJECT.OBJ_STDDEVCHANNEL;
                 case 9:
-                    return ENUM_OBJECT.OBJ_ARROW_PRICE_TAG;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 10:
-                    return ENUM_OBJECT.OBJ_ARROW_RIGHT_PRICE;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 11:
-                    return ENUM_OBJECT.OBJ_ARROW_CHECK_SIGN;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 12:
-                    return ENUM_OBJECT.OBJ_ARROW_LEFT_PRICE;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 13:
-                    return ENUM_OBJECT.OBJ_ARROW_DOWN;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 14:
-                    return ENUM_OBJECT.OBJ_ARROW_UP;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 15:
                     return ENUM_OBJECT.OBJ_TEXT;
                 case 16:
                     return ENUM_OBJECT.OBJ_VLINE;
                 case 17:
-                    return ENUM_OBJECT.OBJ_ARROW_LEFT_PRICE_INTERVAL;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 18:
-                    return ENUM_OBJECT.OBJ_ARROW_RIGHT_PRICE_INTERVAL;
+                    return ENUM_OBJECT.OBJ_ARROW;
                 case 19:
-                    return ENUM_OBJECT.OBJ_CUSTOM_TEXT;
+                    return ENUM_OBJECT.OBJ_TEXT;
                 case 20:
                     return ENUM_OBJECT.OBJ_HLINE;
                 case 21:
                     return ENUM_OBJECT.OBJ_ELLIPSE;
                 case 22:
-                    return ENUM_OBJECT.OBJ_ARROW_BUY;
+                    return ENUM_OBJECT.OBJ_OPEN_BUY;
                 case 23:
-                    return ENUM_OBJECT.OBJ_ARROW_SELL;
+                    return ENUM_OBJECT.OBJ_OPEN_SELL;
                 case 24:
                     return ENUM_OBJECT.OBJ_LABEL;
                 default:
@@ -641,53 +641,25 @@ namespace AlgoTrade.Helper
         {
             switch (ifxObject)
             {
-                case ENUM_OBJECT.OBJ_ARROW_THUMB_UP:
+                case ENUM_OBJECT.OBJ_ARROW:
                     return 0;
-                case ENUM_OBJECT.OBJ_ARROW_CHECK:
-                    return 1;
                 case ENUM_OBJECT.OBJ_TREND:
                     return 2;
-                case ENUM_OBJECT.OBJ_ARROW:
-                    return 3;
-                case ENUM_OBJECT.OBJ_ARROW_STOP:
-                    return 4;
-                case ENUM_OBJECT.OBJ_ARROW_CHECK_MARK:
-                    return 5;
-                case ENUM_OBJECT.OBJ_ARROW_THUMB_DOWN:
-                    return 6;
                 case ENUM_OBJECT.OBJ_RECTANGLE:
                     return 7;
-                case ENUM_OBJECT.OBJ_STANDARDDEVIATION:
+                case ENUM_OBJECT.OBJ_STDDEVCHANNEL:
                     return 8;
-                case ENUM_OBJECT.OBJ_ARROW_PRICE_TAG:
-                    return 9;
-                case ENUM_OBJECT.OBJ_ARROW_RIGHT_PRICE:
-                    return 10;
-                case ENUM_OBJECT.OBJ_ARROW_CHECK_SIGN:
-                    return 11;
-                case ENUM_OBJECT.OBJ_ARROW_LEFT_PRICE:
-                    return 12;
-                case ENUM_OBJECT.OBJ_ARROW_DOWN:
-                    return 13;
-                case ENUM_OBJECT.OBJ_ARROW_UP:
-                    return 14;
                 case ENUM_OBJECT.OBJ_TEXT:
                     return 15;
                 case ENUM_OBJECT.OBJ_VLINE:
                     return 16;
-                case ENUM_OBJECT.OBJ_ARROW_LEFT_PRICE_INTERVAL:
-                    return 17;
-                case ENUM_OBJECT.OBJ_ARROW_RIGHT_PRICE_INTERVAL:
-                    return 18;
-                case ENUM_OBJECT.OBJ_CUSTOM_TEXT:
-                    return 19;
                 case ENUM_OBJECT.OBJ_HLINE:
                     return 20;
                 case ENUM_OBJECT.OBJ_ELLIPSE:
                     return 21;
-                case ENUM_OBJECT.OBJ_ARROW_BUY:
+                case ENUM_OBJECT.OBJ_OPEN_BUY:
                     return 22;
-                case ENUM_OBJECT.OBJ_ARROW_SELL:
+                case ENUM_OBJECT.OBJ_OPEN_SELL:
                     return 23;
                 case ENUM_OBJECT.OBJ_LABEL:
                     return 24;
@@ -697,23 +669,17 @@ namespace AlgoTrade.Helper
         }
 
         /// <summary>
-        /// The codes here differ from the integer and string property codes; for example, 16 here
-        /// is the expansion value. Unknown codes give -1 cast to the enum.
+        /// The codes here differ from the integer and string property codes. Codes the chart has no
+        /// property for give -1 cast to the enum.
         /// </summary>
         public static ENUM_OBJECT_PROPERTY_DOUBLE MQLPropIDToIFXChartObjectPropertyDouble(int propID)
         {
             switch (propID)
             {
-                case 18:
-                    return ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_TIME1;
-                case 17:
-                    return ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_TIME2;
                 case 12:
-                    return ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE1;
+                    return ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE;
                 case 13:
-                    return ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE2;
-                case 16:
-                    return ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_EXPANSION_VALUE;
+                    return ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE;
                 default:
                     return unchecked((ENUM_OBJECT_PROPERTY_DOUBLE)(-1));
             }
@@ -723,23 +689,15 @@ namespace AlgoTrade.Helper
         {
             switch (objPropDouble)
             {
-                case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_TIME1:
-                    return 18;
-                case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_TIME2:
-                    return 17;
-                case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE1:
+                case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE:
                     return 12;
-                case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE2:
-                    return 13;
-                case ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_EXPANSION_VALUE:
-                    return 16;
                 default:
                     return -1;
             }
         }
 
         /// <summary>
-        /// Codes 3, 7, 11, 18 and 27 have no mapping and give -1, like any other unlisted code.
+        /// Codes the chart has no property for give -1, like any other unlisted code.
         /// </summary>
         public static ENUM_OBJECT_PROPERTY_INTEGER MQLPropIDToIFXChartObjectPropertyInteger(int propID)
         {
@@ -751,50 +709,18 @@ namespace AlgoTrade.Helper
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_STYLE;
                 case 1:
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_WIDTH;
-                case 2:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BACK;
                 case 4:
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_TIMEFRAMES;
                 case 5:
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_COLOR;
-                case 6:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BORDER_TYPE;
-                case 8:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BARS;
-                case 9:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_COLOR_BACKGROUND;
-                case 10:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_FONT_SIZE;
-                case 12:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_FONT_STYLE;
-                case 13:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_HEIGHT;
                 case 14:
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HIDDEN;
                 case 15:
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_TYPE;
-                case 16:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ZORDER;
                 case 17:
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ANCHOR;
-                case 19:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_FILL;
-                case 20:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BOARDER_COLOR;
-                case 21:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LINE_COLOR;
-                case 22:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_COLOR_BACKGROUND;
-                case 23:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_COLOR_BORDER;
-                case 24:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_INFO;
-                case 25:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_EXPANSION_PROPERTY;
                 case 26:
                     return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_SELECTABLE;
-                case 28:
-                    return ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_SHOW_PRICE_LABEL;
                 default:
                     return unchecked((ENUM_OBJECT_PROPERTY_INTEGER)(-1));
             }
@@ -808,50 +734,18 @@ namespace AlgoTrade.Helper
                     return 0;
                 case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_WIDTH:
                     return 1;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BACK:
-                    return 2;
                 case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_TIMEFRAMES:
                     return 4;
                 case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_COLOR:
                     return 5;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BORDER_TYPE:
-                    return 6;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BARS:
-                    return 8;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_COLOR_BACKGROUND:
-                    return 9;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_FONT_SIZE:
-                    return 10;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_FONT_STYLE:
-                    return 12;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_HEIGHT:
-                    return 13;
                 case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HIDDEN:
                     return 14;
                 case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_TYPE:
                     return 15;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ZORDER:
-                    return 16;
                 case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_ANCHOR:
                     return 17;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_FILL:
-                    return 19;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_BOARDER_COLOR:
-                    return 20;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_LINE_COLOR:
-                    return 21;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_COLOR_BACKGROUND:
-                    return 22;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_COLOR_BORDER:
-                    return 23;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_HEADER_INFO:
-                    return 24;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_EXPANSION_PROPERTY:
-                    return 25;
                 case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_SELECTABLE:
                     return 26;
-                case ENUM_OBJECT_PROPERTY_INTEGER.OBJPROP_SHOW_PRICE_LABEL:
-                    return 28;
             }
             return -1;
         }
@@ -864,14 +758,12 @@ namespace AlgoTrade.Helper
                     return unchecked((ENUM_OBJECT_PROPERTY_STRING)(-1));
                 case 0:
                     return ENUM_OBJECT_PROPERTY_STRING.OBJPROP_NAME;
-                case 1:
-                    return ENUM_OBJECT_PROPERTY_STRING.OBJPROP_SHORTNAME;
                 case 2:
                     return ENUM_OBJECT_PROPERTY_STRING.OBJPROP_TEXT;
                 case 3:
                     return ENUM_OBJECT_PROPERTY_STRING.OBJPROP_FONT;
                 case 4:
-                    return ENUM_OBJECT_PROPERTY_STRING.OBJPROP_FONT_FAMILY;
+                    return ENUM_OBJECT_PROPERTY_STRING.OBJPROP_FONT;
                 default:
                     return unchecked((ENUM_OBJECT_PROPERTY_STRING)(-1));
             }
@@ -883,14 +775,10 @@ namespace AlgoTrade.Helper
             {
                 case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_NAME:
                     return 0;
-                case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_SHORTNAME:
-                    return 1;
                 case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_TEXT:
                     return 2;
                 case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_FONT:
                     return 3;
-                case ENUM_OBJECT_PROPERTY_STRING.OBJPROP_FONT_FAMILY:
-                    return 4;
             }
             return -1;
         }
@@ -902,15 +790,11 @@ namespace AlgoTrade.Helper
                 case -1:
                     return unchecked((ENUM_FONT_STYLE)(-1));
                 case 0:
-                    return ENUM_FONT_STYLE.Regular;
+                    return ENUM_FONT_STYLE.FONT_REGULAR;
                 case 1:
-                    return ENUM_FONT_STYLE.Bold;
+                    return ENUM_FONT_STYLE.FONT_BOLD;
                 case 2:
-                    return ENUM_FONT_STYLE.Italic;
-                case 3:
-                    return ENUM_FONT_STYLE.ItalicBold;
-                case 4:
-                    return ENUM_FONT_STYLE.BoldItalic;
+                    return ENUM_FONT_STYLE.FONT_ITALIC;
                 default:
                     return unchecked((ENUM_FONT_STYLE)(-1));
             }
@@ -920,16 +804,12 @@ namespace AlgoTrade.Helper
         {
             switch (objFontStyle)
             {
-                case ENUM_FONT_STYLE.Regular:
+                case ENUM_FONT_STYLE.FONT_REGULAR:
                     return 0;
-                case ENUM_FONT_STYLE.Bold:
+                case ENUM_FONT_STYLE.FONT_BOLD:
                     return 1;
-                case ENUM_FONT_STYLE.Italic:
+                case ENUM_FONT_STYLE.FONT_ITALIC:
                     return 2;
-                case ENUM_FONT_STYLE.ItalicBold:
-                    return 3;
-                case ENUM_FONT_STYLE.BoldItalic:
-                    return 4;
             }
             return -1;
         }
@@ -945,39 +825,15 @@ namespace AlgoTrade.Helper
                 case -1:
                     return unchecked((DrawingTool)(-1));
                 case 0:
-                    return DrawingTool.LineDrawer;
-                case 1:
-                    return DrawingTool.RectangleDrawer;
-                case 2:
-                    return DrawingTool.OvalDrawer;
+                    return DrawingTool.TrendLine;
                 case 3:
-                    return DrawingTool.ArrowDrawer;
-                case 4:
-                    return DrawingTool.TextTagDrawer;
-                case 5:
-                    return DrawingTool.PolygonDrawer;
+                    return DrawingTool.Arrow;
                 case 6:
-                    return DrawingTool.TextDrawer;
-                case 7:
-                    return DrawingTool.PenDrawer;
+                    return DrawingTool.Text;
                 case 8:
-                    return DrawingTool.VerticalDrawer;
+                    return DrawingTool.VerticalLine;
                 case 9:
-                    return DrawingTool.HorizontalDrawer;
-                case 10:
-                    return DrawingTool.HelloDrawer;
-                case 11:
-                    return DrawingTool.RayDrawer;
-                case 12:
-                    return DrawingTool.PitchforkDrawer;
-                case 13:
-                    return DrawingTool.AndrewsPitchforkDrawer;
-                case 14:
-                    return DrawingTool.GannLineDrawer;
-                case 15:
-                    return DrawingTool.GannFanDrawer;
-                case 16:
-                    return DrawingTool.FibonacciTimeZoneDrawer;
+                    return DrawingTool.HorizontalLine;
                 default:
                     return default(DrawingTool);
             }
@@ -992,40 +848,16 @@ namespace AlgoTrade.Helper
             {
                 case unchecked((DrawingTool)(-1)):
                     return -1;
-                case DrawingTool.LineDrawer:
+                case DrawingTool.TrendLine:
                     return 0;
-                case DrawingTool.RectangleDrawer:
-                    return 1;
-                case DrawingTool.OvalDrawer:
-                    return 2;
-                case DrawingTool.ArrowDrawer:
+                case DrawingTool.Arrow:
                     return 3;
-                case DrawingTool.TextTagDrawer:
-                    return 4;
-                case DrawingTool.PolygonDrawer:
-                    return 5;
-                case DrawingTool.TextDrawer:
+                case DrawingTool.Text:
                     return 6;
-                case DrawingTool.PenDrawer:
-                    return 7;
-                case DrawingTool.VerticalDrawer:
+                case DrawingTool.VerticalLine:
                     return 8;
-                case DrawingTool.HorizontalDrawer:
+                case DrawingTool.HorizontalLine:
                     return 9;
-                case DrawingTool.HelloDrawer:
-                    return 10;
-                case DrawingTool.RayDrawer:
-                    return 11;
-                case DrawingTool.PitchforkDrawer:
-                    return 12;
-                case DrawingTool.AndrewsPitchforkDrawer:
-                    return 13;
-                case DrawingTool.GannLineDrawer:
-                    return 14;
-                case DrawingTool.GannFanDrawer:
-                    return 15;
-                case DrawingTool.FibonacciTimeZoneDrawer:
-                    return 16;
                 default:
                     return 0;
             }

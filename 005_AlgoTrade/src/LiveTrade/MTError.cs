@@ -8,5 +8,6 @@ namespace AlgoTrade.LiveTrade
     {
         public const int ERR_NO_ERROR = 0;
         public const int ERR_INVALID_TRADE_VOLUME = 131;
+        public const int ERR_NOT_ENOUGH_MONEY = 134;
     }
 }

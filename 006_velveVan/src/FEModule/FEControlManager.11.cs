@@ -7,7 +7,6 @@ using System.Collections.Concurrent;
 using zalleVan;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
-using System.Web.Script.Serialization;
 using System.Security.Cryptography;
 
 namespace velveVan.FEModule

@@ -42,7 +42,7 @@ namespace velveVan.FEModule
             {
                 foreach (var pair in list)
                 {
-                    if (pair.nMarketCode.Value != nMarketCode)
+                    if (pair.nMarketCode != nMarketCode)
                     {
                         continue;
                     }
@@ -408,8 +408,7 @@ namespace velveVan.FEModule
         /// </summary>
         public MatrixPL GetMatrixPL(int nBranchCurrency, int nProductCurrency, int nMarketCode)
         {
-            var mx = (MatrixPL)m_controlManager.MatrixPLDictionary[nBranchCurrency][nProductCurrency][nMarketCode];
-            return mx;
+            return m_controlManager.GetMatrixPL(nBranchCurrency, nProductCurrency, nMarketCode);
         }
 
 
@@ -470,7 +469,7 @@ namespace velveVan.FEModule
             }
 
             int nMarketCode = GetMarketCode(sQSDescription);
-            var productParam = GetProductParam(User.sUserCode, nMarketCode);
+            var productParam = GetProductParam(FEModule.User.sUserCode, nMarketCode);
             // The explicit cast from decimal? to double throws if the margin calculation returns
             // null.
             return (double)FXCalcWorker.GetProductNecessaryMargin(nMarketCode, nSide, numSize, productParam, BranchCurrency, m_controlManager, BranchSetting, QSManager.StreamProductTradingList);
@@ -516,7 +515,7 @@ namespace velveVan.FEModule
         public bool IsSupportQuoteTab()
         {
             // Both the branch setting and the local quote tab check must hold.
-            return BranchSetting.IsSupportQuoteTab() && isQuoteTabSettingValid;
+            return FEServerProperties.FEInstance.IsSupportQuoteTab && isQuoteTabSettingValid;
         }
         /// <summary>
         /// This builds the full set of price feeds the open orders need. It takes each order's own
@@ -559,7 +558,7 @@ namespace velveVan.FEModule
                 // because that description was added above before this check.
                 productParam = GetProductParam(order.sClientCode, order.nMarketCode.Value);
                 if (productParam == null) continue;
-                string[] sProduct = m_plManager.GetSubscribeProductList(productParam, BranchCurrency, order.nMarketCode.Value);
+                string[] sProduct = m_plManager.GetRelatedExchangeRateProductName(productParam, BranchCurrency, order.nMarketCode.Value);
                 if (sProduct == null) continue;
                 for(int j=0;j<sProduct.Length;j++)
                 {

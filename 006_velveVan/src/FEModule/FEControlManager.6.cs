@@ -19,14 +19,15 @@ namespace velveVan.FEModule
         #region Event handling for price update
 
         /// <summary>
-        /// This is async void, so an exception from ReloadFloatingPL cannot be awaited by the
+        /// This is async void, so an exception from the P&amp;L reload cannot be awaited by the
         /// caller. Task.Run keeps the P&amp;L reload off the thread that raised the price event.
         /// </summary>
         public async void OnPriceRateUpdateMapChanged()
         {
-            await Task.Run(async () =>
+            await Task.Run(() =>
             {
-                await ReloadFloatingPL();
+                if (m_plManager != null)
+                    m_plManager.RecalculateOrderPL(null, null);
             }).ConfigureAwait(false);
         }
 
@@ -159,18 +160,7 @@ namespace velveVan.FEModule
 
         public async void OnOrderConsolidateHistChanged()
         {
-            if (UserConfig.CopyOrderCloseReasonToCloseNotice)
-            {
-                if (this.UserInfo.bAgent)
-                {
-                    var hisorderTask = BackendClient.Instance.AcquireLatestCloseOrder();
-                    // This assignment does not take m_orderLock, unlike
-                    // OnOrderConsolidateHistoricalChanged. It runs only for agents who have
-                    // CopyOrderCloseReasonToCloseNotice enabled.
-                    m_closeOrderList = await hisorderTask;
-                    ProcessingOrderInfo(true);
-                }
-            }
+            await RefreshHistoricalConsolidateList();
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace velveVan.FEModule
             bool lockTaken;
             // The record carries four compressed parts by index: 0 branch setting, 1 product
             // params, 2 accounts, 3 agent.
-            NRecord branchSetting = await AccountWorker.RefreshLatestSetting(this.m_controlManager, this.m_controlManager.SessionID, this.m_controlManager.UserInfo.bAgent, this.m_controlManager.BranchCode);
+            NRecord branchSetting = await AccountWorker.GetLatestSettingAsync(this.m_controlManager, this.m_controlManager.SessionID, this.m_controlManager.UserInfo.bAgent, this.m_controlManager.BranchCode);
             this.m_controlManager.BranchSetting = new FXBranchSetting((NRecord)(ModelHelper.CompressByteToNRecord((byte[])branchSetting.GetValueByIndex(0))));
             this.RebuildBranchParameter();
             lockTaken = false;
@@ -85,7 +85,7 @@ namespace velveVan.FEModule
             }
             // Rebuilt after the product lock is released so it reads the full new list.
             this.RebuildProductParamListLight();
-            this.UpdateVariableAfterRefreshBranchSettingProduct(switchAccount);
+            this.RebuildProductList(switchAccount);
             lockTaken = false;
             try
             {
@@ -102,10 +102,7 @@ namespace velveVan.FEModule
                     this.m_accountLock.ReleaseWriterLock();
             }
             this.ChangeOrderExtraProduct();
-            // Quote setting follows the branch currency, so it must come after the branch setting
-            // is replaced.
-            this.m_controlManager.UpdateQuoteSetting(TradeHelpers.GetCurrencySymbol(((FXBranchSettingModel)this.m_controlManager.BranchSettingModel).nBranchCurrencyType.Value));
-            this.NotifyBranchSettingChange();
+            this.OnBranchSettingChange();
         }
     }
 }

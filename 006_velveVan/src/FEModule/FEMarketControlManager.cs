@@ -744,7 +744,7 @@ namespace velveVan.FEModule
 
                 // Listeners that are MSConnectionStateHandler are not re-subscribed to news, but
                 // they are still told about the reconnect.
-                if (!(listener is MSConnectionStateHandler))
+                if (!(listener is FEModule.MSConnectionStateHandler))
                     await SubscribeNews(listener);
 
                 // A listener found in both maps gets OnConnected only once.

@@ -16,8 +16,9 @@ namespace zalviVo.ChartDrawing {
 	/// DrawingIdentifierList[0] names the line and entries 1..lines name the arcs.
 	/// </summary>
 	class FXChartDrawingArcLine : FXChartDrawing {
-		int lines;
-		int linewidth;
+		// Three arcs, each one radius step wider than the one before.
+		int lines = 3;
+		int linewidth = 1;
 		StyleTheme theme;
 
 		public List<List<FXChartDrawingPoint>> SelectedPointList { get; protected set; }

@@ -131,6 +131,7 @@ namespace Dapfor.Net.Ui
 
         internal void OnColumnSortChanged(Column c)
         {
+            SyncColumns();
             Rebuild();
             ColumnSortChanged?.Invoke(this, new GridColumnEventArgs(c));
         }
@@ -344,7 +345,6 @@ namespace Dapfor.Net.Ui
             foreach (Column other in Header.SortedColumns.Where(x => x != c).ToList())
                 other.SortDirection = SortDirection.None;
             c.SortDirection = next;
-            SyncColumns();
         }
 
         /// <summary>A press on a cell of a column with an editor lets the editor edit it.</summary>

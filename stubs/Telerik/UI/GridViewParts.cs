@@ -338,6 +338,21 @@ namespace Telerik.WinControls.UI
 
     public delegate void RowFormattingEventHandler(object sender, RowFormattingEventArgs e);
 
+    public class GridViewCellEventArgs : EventArgs
+    {
+        internal GridViewCellEventArgs(GridViewRowInfo row, GridViewColumn column)
+        {
+            Row = row;
+            Column = column;
+        }
+
+        public GridViewRowInfo Row { get; }
+
+        public GridViewColumn Column { get; }
+    }
+
+    public delegate void GridViewCellEventHandler(object sender, GridViewCellEventArgs e);
+
     public class ContextMenuOpeningEventArgs : CancelEventArgs
     {
     }

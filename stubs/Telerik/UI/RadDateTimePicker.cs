@@ -55,6 +55,7 @@ namespace Telerik.WinControls.UI
                     return;
                 this.value = value;
                 UpdateText();
+                DateTimePickerElement.Calendar.ShowMonth(value, value);
                 OnValueChanged(EventArgs.Empty);
             }
         }
@@ -107,11 +108,11 @@ namespace Telerik.WinControls.UI
 
         private void ShowDropDown()
         {
+            DateTimePickerElement.Calendar.ShowMonth(value, value);
             var args = new CancelEventArgs();
             OnOpening(args);
             if (args.Cancel)
                 return;
-            DateTimePickerElement.Calendar.ShowMonth(value, value);
             dropDown.Show(this, new Point(0, Height));
         }
 

@@ -90,6 +90,8 @@ namespace Telerik.WinControls.UI
         public event EventHandler<GridViewBindingCompleteEventArgs> DataBindingComplete;
         public event EventHandler<RowHeightChangingEventArgs> RowHeightChanging;
         public event EventHandler<GridViewCollectionChangedEventArgs> SortChanged;
+        /// <summary>A click on the button of a command column's cell in a data row.</summary>
+        public event GridViewCellEventHandler CommandCellClick;
 
         public GridViewTemplate MasterTemplate { get; }
 
@@ -149,7 +151,7 @@ namespace Telerik.WinControls.UI
             set
             {
                 int r = value == null ? -1 : displayRows.IndexOf(value);
-                DataGridViewColumn first = view.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+                DataGridViewColumn first = view.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).FirstOrDefault();
                 view.CurrentCell = r < 0 || first == null ? null : view[first.Index, r];
             }
         }
@@ -479,6 +481,11 @@ namespace Telerik.WinControls.UI
             {
                 g.IsExpanded = !g.IsExpanded;
                 Relayout();
+            }
+            else if (e.RowIndex >= 0 && e.RowIndex < displayRows.Count && e.ColumnIndex >= 0
+                && view.Columns[e.ColumnIndex].Tag is GridViewCommandColumn command && displayRows[e.RowIndex].DataBoundItem != null)
+            {
+                CommandCellClick?.Invoke(this, new GridViewCellEventArgs(displayRows[e.RowIndex], command));
             }
         }
 

@@ -146,8 +146,8 @@ namespace Telerik.WinControls
     }
 
     /// <summary>
-    /// Base of the stand-in controls: a painted UserControl with a root element. A colour set on the
-    /// root element becomes the control's own colour.
+    /// Base of the stand-in controls: a painted UserControl with a root element. A background colour set
+    /// on the root element becomes the control's own.
     /// </summary>
     public class RadControl : UserControl, ISupportInitialize
     {
@@ -176,8 +176,6 @@ namespace Telerik.WinControls
         {
             if (RootElement.IsSet("BackColor") && RootElement.BackColor != BackColor)
                 BackColor = RootElement.BackColor;
-            if (RootElement.IsSet("ForeColor") && RootElement.ForeColor != ForeColor)
-                ForeColor = RootElement.ForeColor;
             base.OnPaintBackground(e);
         }
     }

@@ -1,5 +1,4 @@
 using jaldaNia;
-using iFXUtil.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;

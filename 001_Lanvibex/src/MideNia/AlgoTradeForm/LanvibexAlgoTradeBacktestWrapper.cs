@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using AlgoTrade.AlgoTradeWrapper;
 using static AlgoTrade.Program;
-using Lanvibex.Backtest;
 using Lanvibex.OblaNor.AlgoTradeData;
 using Backtester.LanvibexAlgoTradeBacktest;
 using velveVan.FEModule;
@@ -88,6 +87,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
         private void SetEditedBacktest(Dictionary<AlgoTradeLaunchForm.BackTestParameter, object> backtestData)
         {
             cpp = (FXClientProductParam)backtestData[AlgoTradeLaunchForm.BackTestParameter.BackTestClientProductParam];
+            initBalance = (decimal)backtestData[AlgoTradeLaunchForm.BackTestParameter.BackTestInitBalance];
             commissionPerLot = (decimal)backtestData[AlgoTradeLaunchForm.BackTestParameter.BackTestCommission];
             spread = (decimal)backtestData[AlgoTradeLaunchForm.BackTestParameter.BackTestSpread];
 

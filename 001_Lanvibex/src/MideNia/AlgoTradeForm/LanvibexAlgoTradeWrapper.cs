@@ -6,29 +6,18 @@ using System.Windows.Forms;
 using AlgoTrade;
 using AlgoTrade.AlgoTradeWrapper;
 using AlgoTrade.BaseFunction;
-using AlgoTrade.InitCode;
 using AlgoTrade.LiveTrade;
 using static AlgoTrade.Program;
 using Lanvibex.OblaNor.AlgoTradeData;
 using Lanvibex.MideNia.Chart;
-using Lanvibex.SystemTradeData;
 using velveVan.FEModule;
 using belriNo;
 using belriNo.Abstractmodel;
-using AlgoTrade.SystemTradeOrderControl;
 using System.Data;
-using Lanvibex.Backtest;
 using System.Media;
-using Lanvibex.SystemTradeOrderControl;
-using static AlgoTrade.SystemTradeOrderControl.RiskManagementOrderTiming;
-using AlgoTrade.AlgoTradeWrapper.DST;
-using Lanvibex.Report;
-using velveVan.Helper;
 using System.Drawing;
 using Telerik.WinControls.UI;
-using Lanvibex.MideNia.Chart.TAChart;
-using pelraTro.TAModel;
-using AlgoTrade.Function;
+using jaldaNia;
 
 namespace Lanvibex.MideNia.AlgoTradeForm
 {

@@ -55,6 +55,15 @@ namespace Lanvibex.MideNia.AlgoTradeForm
         {
             return false;
         }        
+
+        /// <summary>
+        /// A colour cell shows no text: its colour is painted instead.
+        /// </summary>
+        /// <param name="dataField">The data field.</param>
+        public string Format(Dapfor.Net.Data.IDataField dataField)
+        {
+            return string.Empty;
+        }
         
         /// <summary>
         /// Parsing is not supported.

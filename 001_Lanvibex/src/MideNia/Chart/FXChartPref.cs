@@ -1,6 +1,6 @@
 using Lanvibex.Preference;
 using zalviVo.ChartDrawing;
-using zalviVo.Themes.FXChartStyle;
+using static zalviVo.Themes.FXChartStyle;
 using teldaRex;
 using System;
 using System.CodeDom.Compiler;

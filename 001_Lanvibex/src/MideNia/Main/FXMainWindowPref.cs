@@ -1,4 +1,3 @@
-using Lanvibex.MideNia.Trading;
 using belriNo;
 using jaldaNia;
 using System;

@@ -1,5 +1,4 @@
 using Lanvibex.MideNia.Base.Control.FXTelerik;
-using Lanvibex.DALSATRAModel;
 using Lanvibex.Preference;
 
 namespace Lanvibex.MideNia.Position

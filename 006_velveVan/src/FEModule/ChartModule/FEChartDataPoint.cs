@@ -29,7 +29,7 @@ namespace velveVan.FEModule.ChartModule
         private String fullTimeStampFormat;
 
         public FEChartDataPoint(Double timestamp, Double open, Double high,
-            Double low, Double close, int interval, int numberOfDecimal)
+            Double low, Double close, int interval, int numberOfDecimal, long volume)
         {
             int nIntervalInMin = interval;
             // Intraday intervals label each bar by clock time and group by month-day; 0 means tick
@@ -67,6 +67,7 @@ namespace velveVan.FEModule.ChartModule
             rawHigh = high;
             rawLow = low;
             rawClose = close;
+            rawVolume = volume;
             
             // Only NumberDecimalDigits is set, so the "F" formats below round to that many places,
             // e.g. 2 digits gives 1.23456 as "1.23".

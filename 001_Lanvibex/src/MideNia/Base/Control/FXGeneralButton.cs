@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
-using Lanvibex.MideNia.Properties;
 using Lanvibex;
 using Dapfor.Net;
-using Lanvibex.Rule;
 using Lanvibex.Themes;
 namespace Lanvibex.MideNia.Base.Control
 {

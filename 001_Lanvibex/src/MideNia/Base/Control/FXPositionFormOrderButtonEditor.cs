@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 
-using Lanvibex.MideNia.Form;
 using Lanvibex.OblaNor.Position;
-using Lanvibex.DALSATRAUtil;
 using Lanvibex.Util;
 using Lanvibex.Themes;
 using Lanvibex.Preference;

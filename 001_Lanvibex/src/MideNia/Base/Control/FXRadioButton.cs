@@ -6,7 +6,6 @@ using System.ComponentModel.Design.Serialization;
 
 namespace Lanvibex.MideNia.Base.Control
 {
-    using Lanvibex.Properties;
 
     public class FXRadioButton : FXBaseRadioButton
     {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using Lanvibex.Properties;
 
 namespace Lanvibex.MideNia.Base.Form
 {

@@ -4,7 +4,6 @@ namespace Lanvibex.MideNia.Base.Form
     using Lanvibex.MideNia.Main.Menu;
     using Lanvibex.OblaNor.Menu;
     using Lanvibex.MideNia.Base.Control;
-    using Lanvibex.DALSATRAModel;
     using Lanvibex.Preference;
     using Lanvibex.Util;
     using Lanvibex.Themes;
@@ -14,9 +13,7 @@ namespace Lanvibex.MideNia.Base.Form
     using System.Linq;
     using System.Windows.Forms;
     using Lanvibex.MideNia.Base.Control.FXTelerik;
-    using Language;
     using jaldaNia;
-    using Lanvibex.MideNia.Panel;
     using System.Threading;
     using System.Configuration;
 
@@ -188,7 +185,7 @@ namespace Lanvibex.MideNia.Base.Form
 
             if (this.Pane != null)
             {
-                this.Pane.DockPanel.Skin = FXStyle.CreateFXDockPaneSkin();
+                this.Pane.DockPanel.Theme = FXStyle.CreateFXDockPaneTheme();
             }
 
             // The worker thread only marshals back. AsyncOnLoadInitializationThreadSafe posts to

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Lanvibex.MideNia.Main.Window;
 using Lanvibex.Themes;
 
 namespace Lanvibex.MideNia.Main.Menu

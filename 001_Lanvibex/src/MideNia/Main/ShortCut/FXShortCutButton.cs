@@ -1,11 +1,7 @@
 using System.Windows.Forms;
 using System.ComponentModel;
-using Lanvibex.Resources;
-using Lanvibex.UserMessage;
 using Lanvibex.OblaNor.Menu;
 using Lanvibex.Themes;
-using Lanvibex.MideNia.Main.Window;
-using Lanvibex.DALSATRAUtil.Special;
 using Lanvibex.Preference;
 using Lanvibex.MideNia.Base.Control;
 

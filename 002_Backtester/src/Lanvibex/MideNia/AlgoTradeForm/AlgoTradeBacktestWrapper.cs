@@ -10,7 +10,6 @@ using System.Linq;
 using System;
 
 using velveVan.FEModule;
-using velveVan.FEModule.CommonTF;
 using velveVan.FEModule.ChartModule;
 using zalleVan;
 using zalleVan.Common;
@@ -20,7 +19,6 @@ using AlgoTrade;
 using static AlgoTrade.Program;
 using AlgoTrade.AlgoTradeWrapper;
 using AlgoTrade.BaseFunction;
-using AlgoTrade.AlgoTradeForm;
 
 namespace Lanvibex.MideNia.AlgoTradeForm
 {
@@ -63,9 +61,9 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             // Each interval is stored once. Dictionary.Add throws ArgumentException if a second
             // callback delivers an interval that is already present.
             historicalDataDict.Add(rawChartData.GetInterval(), rawChartData);
-            // LoadHistorical waits on this flag. Only a FULL_DATA update releases it, so any other
-            // update type leaves the wait loop running.
-            bRequestedChartUpdate = (updateType == FEChartRequestWorker.ChartDataUpdateType.FULL_DATA);
+            // LoadHistorical waits on this flag. Only an update carrying chart data releases it,
+            // so any other update type leaves the wait loop running.
+            bRequestedChartUpdate = (updateType == FEChartRequestWorker.ChartDataUpdateType.QUOTE_AND_CHART_DATA_UPDATE);
         }
         #endregion
 
@@ -176,7 +174,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                                                              FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
                         return tick;
                     }
-                    tick = new Backtester.QuoteCandle(sProduct, date.Value, bid.Value, bid.Value, 0, 0);
+                    tick = new Backtester.QuoteCandle(sProduct, date.Value, bid.Value, ask.Value, 0, 0);
                     break;
 
                 case DataParsingFormat.MT_TICK:
@@ -251,7 +249,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                                                              FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
                         return tick;
                     }
-                    tick = new Backtester.QuoteCandle(sProduct, date.Value, bid.Value, bid.Value, bidVol.Value, askVol.Value);
+                    tick = new Backtester.QuoteCandle(sProduct, date.Value, bid.Value, ask.Value, bidVol.Value, askVol.Value);
                     break;
             }
             return tick;
@@ -424,7 +422,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
                         return candle;
                     }
-                    candle = new Backtester.QuoteCandle(sProduct, date.Value, open.Value, high.Value, low.Value, close.Value, 0);
+                    candle = new Backtester.QuoteCandle(sProduct, date.Value, open.Value, high.Value, low.Value, close.Value, vol.Value);
                     break;
             }
             return candle;
@@ -663,6 +661,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             historicalData = historicalDataDict[historicalTimeInterval];
 
             algoFunction.SetHistoricalDataDict(historicalDataDict);
+            algoFunction.SetAcctBalance(initBalance);
             algoFunction.SetSpread(spread);
             algoFunction.SetHistoricalTimeInterval(historicalTimeInterval);
             algoFunction.SetIntervalFXChartDataMap(intervalFXChartDataMap);
@@ -752,7 +751,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                 // finally still unloads the program.
                 try
                 {
-                    PortfolioEvaluator.Portfolio portfolio = PortfolioEvaluator.PortfolioEvaluator.GeneratePortfolio(0, algoFunction.GetTradeMap().Values.ToArray());
+                    PortfolioEvaluator.Portfolio portfolio = PortfolioEvaluator.PortfolioEvaluator.GeneratePortfolio(initBalance, algoFunction.GetTradeMap().Values.ToArray());
                     CreateReport(portfolio);
                 }
                 catch (Exception e1)
@@ -775,14 +774,28 @@ namespace Lanvibex.MideNia.AlgoTradeForm
         }
 
         /// <summary>
-        /// Builds the HTML report. First comes one row per trade in GetTradeMap order, then a total
-        /// row, then a summary table from the portfolio statistics. The file is written and then
-        /// opened.
+        /// Writes the HTML report beside the program and opens it.
         /// </summary>
         protected virtual void CreateReport(PortfolioEvaluator.Portfolio portfolio)
         {
             OnLogMessage(portfolio.ToString());
 
+            // The report goes beside the program; FileMode.Create overwrites any earlier one.
+            string sReportPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "result.htm");
+            using (StreamWriter sw = new StreamWriter(new FileStream(sReportPath, FileMode.Create)))
+            {
+                sw.Write(ReportHtml(portfolio, ((Backtester.LanvibexAlgoTradeBacktest.AlgoTradeBacktestFunction)iGalvoFenFunction).GetTradeMap().Values));
+            }
+            // Opens the report with the shell's default handler for .htm files.
+            Process.Start(sReportPath);
+        }
+
+        /// <summary>
+        /// The HTML report. First comes one row per trade in the given order, then a total row,
+        /// then a summary table from the portfolio statistics.
+        /// </summary>
+        public static string ReportHtml(PortfolioEvaluator.Portfolio portfolio, IEnumerable<PortfolioEvaluator.Trade> trades)
+        {
             StringBuilder sb = new StringBuilder().Append("<html>").Append("\r\n")
                 .Append("<head>").Append("\r\n")
                 .Append("<style>").Append("\r\n")
@@ -812,7 +825,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             // The Ticket column is a 1-based running count in report order, not an identifier
             // taken from the trade.
             int cnt = 0;
-            foreach (PortfolioEvaluator.Trade trade in ((Backtester.LanvibexAlgoTradeBacktest.AlgoTradeBacktestFunction)iGalvoFenFunction).GetTradeMap().Values)
+            foreach (PortfolioEvaluator.Trade trade in trades)
             {
                 sb.Append("<tr>\r\n")
                     .Append("<td>").Append(++cnt).Append("</td>").Append("\r\n")
@@ -925,14 +938,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
             sb.Append("</body>").Append("\r\n")
                 .Append("</html>").Append("\r\n");
-
-            // FileMode.Create overwrites any earlier report at this fixed path.
-            using (StreamWriter sw = new StreamWriter(new FileStream("D:/result.htm", FileMode.Create)))
-            {
-                sw.Write(sb);
-            }
-            // Opens the report with the shell's default handler for .htm files.
-            Process.Start("D:/result.htm");
+            return sb.ToString();
         }
     }
 }

@@ -292,7 +292,7 @@ namespace Lanvibex.MideNia.Base.Control.FXTelerik
             }
             catch (Exception ex)
             {
-                jaldaNia.Logger.Log(jaldaNia.EventLogLevel.Medium, "Failed to export table csv data", ex);
+                Logger.Log(jaldaNia.EventLogLevel.Medium, "Failed to export table csv data", ex);
                 Util.MessageBoxHelper.ShowError(Localization.Localizer.T("Failed to export CSV file", new string[0]), this);
             }
         }

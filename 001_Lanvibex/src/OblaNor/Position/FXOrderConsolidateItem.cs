@@ -1,0 +1,73 @@
+using System;
+using belriNo.Abstractmodel;
+using Lanvibex.Util;
+using velveVan.FEModule;
+using RS = Localization.Localizer;
+
+namespace Lanvibex.OblaNor.Position
+{
+    /// <summary>
+    /// A row of the positions grid for one consolidated order (nPos is its place in the list).
+    /// The floating profit and loss follows the engine's live value; the settle action is enabled
+    /// while the order is not pending.
+    /// </summary>
+    public class FXOrderConsolidateItem : FXPositionGridData
+    {
+        protected FXConsolidateOrderModel order;
+        public int nPos;
+
+        public FXOrderConsolidateItem(FXConsolidateOrderModel order, int nPos)
+        {
+            this.order = order;
+            this.nPos = nPos;
+            positionType = order.IsClose ? FXPositionType.CLOSE_POSITION : FXPositionType.OPEN_POSITION;
+            nOrderStatus = order.nOrderStatusType.GetValueOrDefault();
+            numFloatingPL = order.numFloatingPL;
+        }
+
+        public FXConsolidateOrderModel Order { get { return order; } }
+
+        public bool isActionEnabled
+        {
+            get
+            {
+                return positionType == FXPositionType.POSITION ? !OrderHelper.IsOpenPending(nOrderStatus) : !OrderHelper.IsClosePending(nOrderStatus);
+            }
+        }
+
+        public virtual long? nID { get { return order.nID; } }
+        public virtual int? nTicket { get { return order.nTicket; } }
+        public virtual string sClientCode { get { return order.sClientCode; } }
+        public virtual string sProductName { get { return order.sProductName; } }
+        public virtual string sBuySell { get { return order.nSide == 1 ? RS.T("Buy") : RS.T("Sell"); } }
+        public virtual decimal? numSize { get { return order.nSize; } }
+        public virtual decimal? numLot { get { return numSize; } }
+        public virtual decimal? numOpenPrice { get { return order.numOpenPrice ?? order.numPrice; } }
+        public virtual decimal? numMarketPrice { get { return order.numMarketPrice; } }
+        public virtual decimal? numLimitPrice { get { return order.numLimitPrice; } }
+        public virtual decimal? numStopPrice { get { return order.numStopPrice; } }
+        public virtual decimal? numTakeProfit { get { return order.numTakeProfit; } }
+        public virtual decimal? numStopLoss { get { return order.numStopLoss; } }
+        public virtual decimal? numInterest { get { return order.numInterest; } }
+        public virtual decimal? numCommission { get { return order.numCommission; } }
+        public virtual decimal? numPL { get { return order.numPL; } }
+        public virtual DateTime? dtCreate { get { return order.dtCreate; } }
+        public decimal? numFloatingPL { get; protected set; }
+        public string sAction { get { return order.IsLimitOrder ? RS.T("Cancel") : RS.T("Settle"); } }
+
+        /// <summary>
+        /// Takes the engine's current floating profit and loss of the order, when it has one.
+        /// </summary>
+        public virtual void UpdateFloatingPL()
+        {
+            if (order.nID.HasValue && FEModule.FEControlManager != null)
+            {
+                decimal? numPL = FEModule.FEControlManager.GetOrderFloatingPL(order.nID.Value);
+                if (numPL.HasValue)
+                {
+                    numFloatingPL = numPL;
+                }
+            }
+        }
+    }
+}

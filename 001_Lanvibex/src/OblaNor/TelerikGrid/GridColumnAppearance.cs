@@ -1,0 +1,14 @@
+using System.Drawing;
+
+namespace Lanvibex.OblaNor.TelerikGrid
+{
+    /// <summary>
+    /// How a column of a reply table shows its cells: alignment, and the format of the values
+    /// (null shows them as they are).
+    /// </summary>
+    public class GridColumnAppearance
+    {
+        public ContentAlignment CellTextAlignment { get; set; } = ContentAlignment.MiddleLeft;
+        public CommonFormat Format { get; set; }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Drawing;
+using System.IO;
+using AlgoTrade;
+using AlgoTrade.Interface;
+using Xunit;
+using static AlgoTrade.Program;
+using LiveHost = AlgoTrade.LiveTrade.AlgoTradeFunction;
+
+namespace Lanvibex.Tests.AlgoTrade
+{
+    /// <summary>
+    /// The script API a strategy calls from Start, run against the live host without a server.
+    /// </summary>
+    public class ScriptFunctionTests
+    {
+        class Script : Program
+        {
+            public Script(IAlgoTradeFunction function) : base(function) { }
+        }
+
+        const int FILE_READ = 1, FILE_WRITE = 2, FILE_CSV = 8;
+
+        [Fact]
+        public void ValueTypesConvertTheMqlWay()
+        {
+            MInt seven = 7, two = 2;
+            Assert.Equal(3.5, (double)(seven / two));
+            Assert.Equal(1, seven % two);
+
+            MDateTime day = new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc);
+            Assert.Equal(86400, (int)(MInt)day);
+            Assert.Equal("86400", (string)(MString)day);
+            Assert.Equal(day.csDatetime, ((MDateTime)86400).csDatetime);
+
+            MColor red = Color.Red;
+            Assert.Equal(0xFF0000, (int)red);
+            Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), ((MColor)0x0000FF).csColor.ToArgb());
+            Assert.True(red.Equals((MColor)Color.FromArgb(16, 255, 0, 0)));
+            Assert.False((bool)(MBool)0.5);
+        }
+
+        [Fact]
+        public void StringTimeMathAndArrayFunctions()
+        {
+            Assert.Equal("1970.01.02 00:01:05", (string)ConvertTimeToStr(86465, 1 | 4));
+            Assert.Equal(2, (int)FindStr("abcdef", "cd"));
+            Assert.Equal("cde", (string)ExtractStr("abcdef", 2, 3));
+            Assert.Equal(1.25, (double)ConvertStrToDouble("1.25"));
+            Assert.Equal(8.0, (double)MathPow(2, 3));
+
+            var script = new Script(new LiveHost());
+            var values = new MDouble[] { 3, 9, 1, 4 };
+            Assert.Equal(1, (int)script.ArrayIndexOfMax(values));
+            Assert.Equal(4, (int)script.ArrayInitWithValue(values, (MDouble)0.5));
+            Assert.All(values, v => Assert.Equal(0.5, (double)v));
+        }
+
+        [Fact]
+        public void FilesAreWrittenAndReadInTheSandbox()
+        {
+            var script = new Script(new LiveHost());
+            string path = Path.Combine(AlgoTradeFile.directory.FullName, "algo-test.txt");
+            try
+            {
+                int handle = script.FileOpen("algo-test.txt", FILE_WRITE);
+                Assert.True(handle >= 0);
+                Assert.Equal(5, (int)script.FileWriteString(handle, "hello", 5));
+                script.FileClose(handle);
+                Assert.Equal("hello", File.ReadAllText(path));
+
+                handle = script.FileOpen("algo-test.txt", FILE_READ);
+                Assert.Equal("hello", (string)script.FileReadString(handle, 5));
+                script.FileClose(handle);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void TheSandboxRefusesPathsOutsideIt()
+        {
+            var script = new Script(new LiveHost());
+            foreach (string name in new[] { "../outside.txt", Path.Combine(Path.GetTempPath(), "outside.txt") })
+            {
+                Assert.Equal(-1, (int)script.FileOpen(name, FILE_WRITE | FILE_CSV));
+                Assert.Equal(4101, (int)script.GetLastExecuteError());
+            }
+            Assert.False(File.Exists(Path.Combine(AlgoTradeFile.directory.Parent.FullName, "outside.txt")));
+        }
+    }
+}
