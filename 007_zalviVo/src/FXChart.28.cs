@@ -75,6 +75,14 @@ namespace zalviVo
             chartContainer.MouseMove += Chart1_MouseMove;
             chartContainer.MouseLeave += Chart1_MouseLeave;
             chartContainer.MouseEnter += chartContainer_MouseEnter;
+            // Mono's Windows Forms does not honour the draw layer's HTTRANSPARENT hit test, so the
+            // layer gets the mouse there; it hands it on to the chart below.
+            drawLayer.MouseDown += (s, e) => chartContainer_MouseDown(chartContainer, e);
+            drawLayer.MouseUp += (s, e) => chartContainer_MouseUp(chartContainer, e);
+            drawLayer.MouseClick += (s, e) => chartContainer_MouseClick(chartContainer, e);
+            drawLayer.MouseMove += (s, e) => Chart1_MouseMove(chartContainer, e);
+            drawLayer.MouseLeave += (s, e) => Chart1_MouseLeave(chartContainer, e);
+            drawLayer.MouseEnter += (s, e) => chartContainer_MouseEnter(chartContainer, e);
 
             UpdateThemeImage();
             UpdateColorTheme();

@@ -67,7 +67,7 @@ namespace jaldaNia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static decimal RoundDecimal(decimal number, int decimalPlace, FXDecimalRoundingMode roundingMode)
+        public static decimal RoundDecimal(decimal number, int decimalPlace, FXDecimalRoundingMode roundingMode = default(FXDecimalRoundingMode))
         {
             decimal result = number;
             if (decimalPlace >= 0)
@@ -208,7 +208,7 @@ namespace jaldaNia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static String ToCurrencyFormat(String symbol, decimal? bd, int nDecimal, bool bNeedSeparator)
+        public static String ToCurrencyFormat(String symbol, decimal? bd, int nDecimal, bool bNeedSeparator = true)
         {
             // A null amount is formatted as 0 rather than an empty string.
             decimal newbd = (bd == null) ? 0 : (decimal)bd;
@@ -249,7 +249,7 @@ namespace jaldaNia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static String ToPercentageFormat(decimal percentage, int nDecimal, bool bNeedSeparator)
+        public static String ToPercentageFormat(decimal percentage, int nDecimal, bool bNeedSeparator = true)
         {
             NumberFormatInfo format = null;
 

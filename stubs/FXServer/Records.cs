@@ -206,6 +206,6 @@ namespace FXServer
         public static NRecord OrderReply(int reply, Order o) => Rec("nReply", reply, "nResult", reply,
             "sMessage", reply == TradeBook.OK ? "" : "Rejected (" + reply + ")", "nTicket", o == null ? (object)null : (int)o.ID,
             "nID", o?.ID, "nOrder", o == null ? (object)null : (int)o.ID, "numOrderPrice", o?.Price,
-            "numSettlePrice", o?.Price, "bManual", false);
+            "numSettlePrice", o?.Price, "nSettleSize", o?.Size, "bManual", false);
     }
 }

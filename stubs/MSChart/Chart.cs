@@ -109,16 +109,23 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            bool raiseEvents = ownPaint || !Controls.Cast<Control>().Any();
+            RectangleF[] before = ChartAreas.Select(area => area.PlotRectangle()).ToArray();
             painting = true;
             try
             {
-                PaintChart(e, ownPaint || !Controls.Cast<Control>().Any());
+                PaintChart(e, raiseEvents);
             }
             finally
             {
                 painting = false;
             }
             base.OnPaint(e);
+
+            // Paint handlers that moved the areas get one more paint with the new layout; the
+            // layout settles, so this stops.
+            if (raiseEvents && IsHandleCreated && !before.SequenceEqual(ChartAreas.Select(area => area.PlotRectangle())))
+                BeginInvoke(new MethodInvoker(Invalidate));
         }
 
         private void PaintChart(PaintEventArgs e, bool raiseEvents)

@@ -28,7 +28,7 @@ namespace Lanvibex.Tests.AlgoTrade
     /// Strategies loaded and run by AlgoTradeWrapper on the live host, logged in to the stand-in
     /// server. They report through global variables, which every host shares.
     /// </summary>
-    public class StrategyRunTests : IClassFixture<StandInSession>
+    public class StrategyRunTests : IClassFixture<StandInSession>, IDisposable
     {
         private readonly StandInSession session;
         private static readonly AlgoTradeFunction Globals = new AlgoTradeFunction();
@@ -40,6 +40,11 @@ namespace Lanvibex.Tests.AlgoTrade
             // message loop serves, and the awaits after them would never resume.
             WindowsFormsSynchronizationContext.AutoInstall = false;
             Globals.RemoveAllGlobalVars(null);
+        }
+
+        public void Dispose()
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = true;
         }
 
         public class RecordingStrategy : Program
@@ -103,6 +108,13 @@ namespace Lanvibex.Tests.AlgoTrade
                 SelectedProductParam = param;
                 Period = 1;
                 Point = 50;
+            }
+
+            public override void Unload()
+            {
+                base.Unload();
+                if (AlgoTradeRunMode == AlgoTradeProgramType.MarketProgram || AlgoTradeRunMode == AlgoTradeProgramType.BasicProgram)
+                    Host.requireProductChartUnsubsciptionByEA();
             }
 
             protected override IDictionary<string, MValue> PromptForEditInputParameter(IDictionary<FieldInfo, MValue> dictionary)

@@ -12,7 +12,6 @@ using Lanvibex.MideNia.News;
 using Lanvibex.MideNia.Position.CloseOrderConsolidate;
 using Lanvibex.MideNia.Position.OpenOrderConsolidate;
 using Lanvibex.MideNia.Position.PortfolioSummary;
-using Lanvibex.MideNia.Preference;
 using Lanvibex.MideNia.Product;
 using Lanvibex.MideNia.Quote;
 using Lanvibex.MideNia.SMS;

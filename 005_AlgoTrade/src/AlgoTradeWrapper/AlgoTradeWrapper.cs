@@ -548,8 +548,9 @@ namespace AlgoTrade.AlgoTradeWrapper
             if (this.isStopped)
                 return;
             // Threads are keyed by their hash code so Unload can abort them; the entry is removed
-            // in finally, and Unload iterates the same dictionary under a lock.
-            this.dictRunningThread[Thread.CurrentThread.GetHashCode()] = Thread.CurrentThread;
+            // in finally, and every access to the dictionary takes its lock.
+            lock (this.dictRunningThread)
+                this.dictRunningThread[Thread.CurrentThread.GetHashCode()] = Thread.CurrentThread;
             this.lastException = null;
             try
             {
@@ -585,7 +586,8 @@ namespace AlgoTrade.AlgoTradeWrapper
             }
             finally
             {
-                this.dictRunningThread.Remove(Thread.CurrentThread.GetHashCode());
+                lock (this.dictRunningThread)
+                    this.dictRunningThread.Remove(Thread.CurrentThread.GetHashCode());
                 this.bWithPriceRunning = false;
             }
         }
@@ -604,7 +606,8 @@ namespace AlgoTrade.AlgoTradeWrapper
             if (this.isStopped)
                 return;
 
-            this.dictRunningThread[Thread.CurrentThread.GetHashCode()] = Thread.CurrentThread;
+            lock (this.dictRunningThread)
+                this.dictRunningThread[Thread.CurrentThread.GetHashCode()] = Thread.CurrentThread;
             this.lastException = null;
             try
             {
@@ -627,7 +630,8 @@ namespace AlgoTrade.AlgoTradeWrapper
             }
             finally
             {
-                this.dictRunningThread.Remove(Thread.CurrentThread.GetHashCode());
+                lock (this.dictRunningThread)
+                    this.dictRunningThread.Remove(Thread.CurrentThread.GetHashCode());
                 this.bWithPriceRunning = false;
             }
         }

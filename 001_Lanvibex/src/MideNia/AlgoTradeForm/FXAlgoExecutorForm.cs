@@ -49,7 +49,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
         {
             this.Key = FXMenuItemKey.ViewAATExecutor;
             Text = RS.T("Algo Executor");
-            Size = new Size(640, 420);
+            Size = new Size(760, 440);
             tbProgram = new TextBox { ReadOnly = true, Width = 230 };
             Button btnBrowse = new Button { Text = RS.T("Browse"), AutoSize = true };
             cbMode = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 120 };

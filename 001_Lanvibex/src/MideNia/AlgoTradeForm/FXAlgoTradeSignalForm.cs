@@ -116,6 +116,20 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             }
         }
 
+        /// <summary>
+        /// The main window keeps the one signal form for every program, so closing it only hides
+        /// it.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                Hide();
+            }
+        }
+
         /// <summary>The market open or settle of a signal; null for the kinds not sent from here.</summary>
         private static Task<FXResponse> Send(FXSignalConsolidateOrderModel order)
         {

@@ -45,6 +45,8 @@ namespace Lanvibex.MideNia.Chart
         private bool bStudiesRestored;
         private FXTAStudyCustom customIndicator;
         private FXChartPref fallbackPref;
+        /// <summary>The type each added study was made from, which the studies do not keep.</summary>
+        private readonly Dictionary<FXTAStudy, FXTAChartConst.FXTAStudy> studyTypes = new Dictionary<FXTAStudy, FXTAChartConst.FXTAStudy>();
 
         /// <summary>The chart windows now open, for the launch dialog to hook a program to.</summary>
         public static IList<FXChartForm> OpenCharts
@@ -61,7 +63,7 @@ namespace Lanvibex.MideNia.Chart
         {
             IsSupportMultiOpen = true;
             this.Key = Lanvibex.OblaNor.Menu.FXMenuItemKey.ViewChart;
-            Size = new Size(800, 500);
+            Size = new Size(1000, 600);
 
             Chart = new FXChart { Dock = DockStyle.Fill };
             StudyManager = new FXTAChartManager(Chart);
@@ -77,13 +79,13 @@ namespace Lanvibex.MideNia.Chart
                 if (FXTAChartManager.DescriptionForStudies(s).Length > 0)
                     cbStudy.Items.Add(new StudyItem(s));
             }
+            cbStudy.SelectedIndex = 0;
             cbAddedStudy = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 150 };
-            cbAddedStudy.Format += (s, e) => e.Value = ((FXTAStudy)e.ListItem).GetLegendTitle();
             Button btnAdd = new Button { Text = RS.T("Add"), AutoSize = true };
             Button btnRemove = new Button { Text = RS.T("Remove"), AutoSize = true };
             Button btnIndicator = new Button { Text = RS.T("Custom Indicator"), AutoSize = true };
             btnAdd.Click += (s, e) => { if (cbStudy.SelectedItem != null) AddStudy(((StudyItem)cbStudy.SelectedItem).Study); };
-            btnRemove.Click += (s, e) => { if (cbAddedStudy.SelectedItem != null) RemoveStudy((FXTAStudy)cbAddedStudy.SelectedItem); };
+            btnRemove.Click += (s, e) => { if (cbAddedStudy.SelectedIndex >= 0) RemoveStudy(AddedStudies[cbAddedStudy.SelectedIndex]); };
             btnIndicator.Click += (s, e) => RunCustomIndicator();
 
             FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 30, WrapContents = false };
@@ -133,8 +135,7 @@ namespace Lanvibex.MideNia.Chart
         /// </summary>
         public void ChangeChart(FXClientProductParam newProduct, int newInterval)
         {
-            if (product != null && !bRestoreOnData)
-                SaveDrawings();
+            SaveDrawings();
             product = newProduct;
             interval = newInterval;
             Pref.MarketCode = product.nMarketCode.ToString();
@@ -193,12 +194,12 @@ namespace Lanvibex.MideNia.Chart
             Chart.SetLatestPrice(price, decimalPlace);
             if (bRestoreOnData)
             {
-                bRestoreOnData = false;
                 RestoreStudies();
                 var theme = Pref.LookAndFeel;
                 Chart.SetDrawingDetails(Pref.GetAllDrawingsForProduct(product.nMarketCode.Value)
                     .Select(d => FXChartDrawing.GetChartDrawingFromString(d.StringDescription(), theme)).Where(d => d != null).ToList());
                 Chart.UpdateDrawing(FXChartConst.MAIN_CHART);
+                bRestoreOnData = false;
             }
         }
 
@@ -220,6 +221,7 @@ namespace Lanvibex.MideNia.Chart
             FXTAParameter[] param = EditParameters(study.GetName(), study.RequiredParameter());
             if (param == null)
                 return null;
+            studyTypes[study] = studyType;
             AddStudy(study, param);
             SaveStudies();
             return study;
@@ -236,14 +238,21 @@ namespace Lanvibex.MideNia.Chart
         public void RemoveStudy(FXTAStudy study)
         {
             StudyManager.RemoveStudy(study);
+            studyTypes.Remove(study);
             UpdateStudyList();
             SaveStudies();
+        }
+
+        /// <summary>The studies the user added, as the remove list shows them.</summary>
+        private List<FXTAStudy> AddedStudies
+        {
+            get { return StudyManager.ListStudy.Where(s => !s.IsAlgoTradeCustomStudy()).ToList(); }
         }
 
         private void UpdateStudyList()
         {
             cbAddedStudy.Items.Clear();
-            cbAddedStudy.Items.AddRange(StudyManager.ListStudy.Where(s => !s.IsAlgoTradeCustomStudy()).Cast<object>().ToArray());
+            cbAddedStudy.Items.AddRange(AddedStudies.Select(s => (object)s.GetLegendTitle()).ToArray());
             if (cbAddedStudy.Items.Count > 0)
                 cbAddedStudy.SelectedIndex = cbAddedStudy.Items.Count - 1;
         }
@@ -280,8 +289,8 @@ namespace Lanvibex.MideNia.Chart
         /// <summary>Studies as "type%_%param%_%param" joined by FXChartPref.STUDY_SEP.</summary>
         private void SaveStudies()
         {
-            Pref.Studies = string.Join(FXChartPref.STUDY_SEP, StudyManager.ListStudy.Where(s => s.StudyIdentifier.HasValue && !s.IsAlgoTradeCustomStudy())
-                .Select(s => string.Join(FXChartPref.STUDY_PARM_SEP, new[] { ((int)s.StudyIdentifier.Value).ToString() }
+            Pref.Studies = string.Join(FXChartPref.STUDY_SEP, AddedStudies.Where(s => studyTypes.ContainsKey(s))
+                .Select(s => string.Join(FXChartPref.STUDY_PARM_SEP, new[] { ((int)studyTypes[s]).ToString() }
                     .Concat(s.GetParameter().Select(p => p.GetStringRepresentation())))));
             SavePref();
         }
@@ -294,9 +303,12 @@ namespace Lanvibex.MideNia.Chart
             foreach (string sStudy in Pref.Studies.Split(new[] { FXChartPref.STUDY_SEP }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] parts = sStudy.Split(new[] { FXChartPref.STUDY_PARM_SEP }, StringSplitOptions.None);
-                FXTAStudy study = StudyManager.GetStudy((FXTAChartConst.FXTAStudy)int.Parse(parts[0]));
-                if (study != null)
-                    AddStudy(study, parts.Skip(1).Select(FXTAParameter.ParseFromStringRepresentation).ToArray());
+                FXTAChartConst.FXTAStudy studyType = (FXTAChartConst.FXTAStudy)int.Parse(parts[0]);
+                FXTAStudy study = StudyManager.GetStudy(studyType);
+                if (study == null)
+                    continue;
+                studyTypes[study] = studyType;
+                AddStudy(study, parts.Skip(1).Select(FXTAParameter.ParseFromStringRepresentation).ToArray());
             }
         }
         #endregion
@@ -352,11 +364,19 @@ namespace Lanvibex.MideNia.Chart
         }
         #endregion
 
+        /// <summary>
+        /// Keeps the drawings of the product shown; not while the chart is emptied for another
+        /// product or interval and its drawings are not back yet.
+        /// </summary>
         private void SaveDrawings()
         {
-            if (product == null)
+            if (product == null || bRestoreOnData)
                 return;
-            Pref.SetAllDrawingsForProduct(product.nMarketCode.Value, new List<FXChartDrawing>(Chart.AllDrawingDetails()));
+            List<FXChartDrawing> drawings = new List<FXChartDrawing>(Chart.AllDrawingDetails());
+            // The chart leaves a new drawing's market code unset; the preference groups by it.
+            foreach (FXChartDrawing drawing in drawings)
+                drawing.MarketCode = product.nMarketCode.Value;
+            Pref.SetAllDrawingsForProduct(product.nMarketCode.Value, drawings);
             SavePref();
         }
 
@@ -372,8 +392,7 @@ namespace Lanvibex.MideNia.Chart
             FEChartRequestManager.Instance.UnsubscribeChart(this);
             if (Wrapper != null)
                 Wrapper.Unload();
-            if (!bRestoreOnData)
-                SaveDrawings();
+            SaveDrawings();
             base.OnClosed(e);
         }
     }

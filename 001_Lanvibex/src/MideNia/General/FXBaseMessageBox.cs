@@ -26,8 +26,6 @@ namespace Lanvibex.MideNia.General
             MinimizeBox = false;
             MaximizeBox = false;
             ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
             StartPosition = FormStartPosition.CenterParent;
             BackColor = FXStyle.ColorForKey("BackColor");
             ForeColor = FXStyle.ColorForKey("ForeColor");
@@ -56,6 +54,18 @@ namespace Lanvibex.MideNia.General
             FXConfirmButton okButton = new FXConfirmButton { AutoSize = true, Text = Localization.Localizer.T("OK"), DialogResult = DialogResult.OK };
             SetCustomButtons(new List<FXBaseButton> { okButton });
             AcceptButton = okButton;
+        }
+
+        /// <summary>
+        /// Sizes the box to its message and buttons (Mono lays out auto-sized forms wrongly).
+        /// </summary>
+        protected override void OnLoad(System.EventArgs e)
+        {
+            base.OnLoad(e);
+            Size text = lblMessage.GetPreferredSize(new Size(lblMessage.MaximumSize.Width, 0));
+            Size buttons = panelButtons.GetPreferredSize(Size.Empty);
+            ClientSize = new Size(System.Math.Max(lblMessage.Left + text.Width + 16, buttons.Width + 16),
+                System.Math.Max(lblMessage.Top + text.Height, picIcon.Visible ? picIcon.Bottom : 0) + 12 + buttons.Height);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace Lanvibex.MideNia.Login
             btnLogin.SetBounds(125, 190, 85, 28);
             btnExit.SetBounds(220, 190, 85, 28);
             btnLogin.Enabled = false;
-            btnLogin.Click += async (sender, e) => await Login();
+            btnLogin.Click += async (sender, e) => await Login(txtLoginID.Text.Trim(), txtPassword.Text);
             btnExit.Click += (sender, e) => { DialogResult = DialogResult.Cancel; Close(); };
             Controls.AddRange(new Control[] { lblStatus, btnLogin, btnExit });
             AcceptButton = btnLogin;
@@ -118,16 +118,36 @@ namespace Lanvibex.MideNia.Login
 
         private void ShowStatus(string message)
         {
+            lblStatus.ForeColor = FXStyle.ColorForKey("ForeColor");
             lblStatus.Text = message;
         }
 
         /// <summary>
-        /// The server properties: from the platform's URLs (cached AES-encrypted beside the
-        /// program), else from that cache; then the languages and channels they name.
+        /// The line under the fields: progress, or why the login failed.
         /// </summary>
-        protected override async void OnLoad(EventArgs e)
+        public string Status
+        {
+            get { return lblStatus.Text; }
+        }
+
+        /// <summary>
+        /// Reads the server properties when the window opens: from the platform's URLs (cached
+        /// AES-encrypted beside the program), else from that cache; then the languages and
+        /// channels they name.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            Loading = LoadServerProperties();
+        }
+
+        /// <summary>
+        /// The reading of the server properties that the window starts when it opens.
+        /// </summary>
+        public Task Loading { get; private set; }
+
+        private async Task LoadServerProperties()
+        {
             ShowStatus(RS.T("Connecting..."));
             string localCachePropertiesPath = Path.Combine(Path.GetDirectoryName(FileHelper.ExecutablePath), LANVIBEX_PROPERTIES);
             bool serverPropertiesRes = await ServerProperties.Instance.GetServerProperties(Platform.instance.GetServerPropertiesUrls(), localCachePropertiesPath);
@@ -179,7 +199,7 @@ namespace Lanvibex.MideNia.Login
         /// Logs in on the chosen channel; the form closes with OK on success and shows the reply's
         /// message otherwise.
         /// </summary>
-        public async Task<bool> Login()
+        public async Task<bool> Login(string sLoginID, string sPassword)
         {
             string sLanguage = SelectedLanguage;
             // The language must be one of the server's codes; otherwise the server is not
@@ -199,7 +219,7 @@ namespace Lanvibex.MideNia.Login
             {
                 // Must run before LoginUserAsync, which goes through this module.
                 FEModule.Initialize(ServerProperties.Instance, typeof(FXSocket));
-                FXResponse response = await FEModule.LoginUserAsync(cboServer.SelectedIndex, txtLoginID.Text.Trim(), txtPassword.Text, true);
+                FXResponse response = await FEModule.LoginUserAsync(cboServer.SelectedIndex, sLoginID, sPassword, true);
 
                 // Replies 1 and 2 are the only success codes. Replies 13 and 17 both mean a
                 // duplicate logon, and any other code shows the server's own message.
@@ -236,14 +256,15 @@ namespace Lanvibex.MideNia.Login
 
             if (!bLoginSuccess)
             {
-                ShowStatus("");
+                ShowStatus(message);
+                lblStatus.ForeColor = FXStyle.ColorForKey("DownColor");
                 btnLogin.Enabled = true;
-                MessageBoxHelper.ShowError(message, this);
+                txtPassword.Text = "";
                 txtPassword.Select();
                 return false;
             }
 
-            LoginPref.LoginID = txtLoginID.Text.Trim();
+            LoginPref.LoginID = sLoginID;
             //test whether the main form panel is saved in the preferences or not, if not then create a default one
             if (FEPreferenceManager.Instance.GetPanelPreferences(((int)FXMenuItemKey.MainForm).ToString(), false) == null)
             {

@@ -12,6 +12,7 @@ using Lanvibex.MideNia.Tickets;
 using Lanvibex.OblaNor.Menu;
 using Lanvibex.OblaNor.Quote;
 using Lanvibex.OblaNor.TelerikGrid;
+using Lanvibex.Themes;
 using Lanvibex.Util;
 using QuoteClient;
 using Telerik.WinControls.UI;
@@ -70,6 +71,8 @@ namespace Lanvibex.MideNia.Quote
             if (cell != null)
             {
                 cell.CommandButton.Text = RS.T(text);
+                cell.CommandButton.ButtonFillElement.BackColor = FXStyle.ColorForKey("ConfirmButtonBackColor");
+                cell.CommandButton.TextElement.ForeColor = FXStyle.ColorForKey("ConfirmButtonForeColor");
             }
         }
 
@@ -149,7 +152,8 @@ namespace Lanvibex.MideNia.Quote
             ticket.Side = side;
             if (DockPanel != null)
             {
-                ticket.Show(DockPanel, DockState.Float);
+                Point location = PointToScreen(new Point(Width / 2, 40));
+                ticket.Show(DockPanel, new Rectangle(location, ticket.Size));
             }
             else
             {

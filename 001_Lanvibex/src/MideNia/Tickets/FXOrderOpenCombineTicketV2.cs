@@ -18,6 +18,7 @@ using Lanvibex.Preference;
 using Lanvibex.Util;
 using QuoteClient;
 using Telerik.WinControls.UI;
+using velveVan;
 using velveVan.FEModule;
 using velveVan.Trade;
 using velveVan.Trade.Listener;
@@ -39,7 +40,7 @@ namespace Lanvibex.MideNia.Tickets
         private readonly FXLabel lblAsk = new FXLabel();
         private readonly RadioButton rdoBuy = new RadioButton();
         private readonly RadioButton rdoSell = new RadioButton();
-        private readonly LotSizeUpDown numLot = new LotSizeUpDown();
+        private readonly NumericUpDown numLot = new NumericUpDown();
         private readonly ComboBox cboOrderType = new ComboBox();
         private readonly NumericUpDown numPrice = new NumericUpDown();
         private readonly NumericUpDown numMaxDev = new NumericUpDown();
@@ -170,11 +171,13 @@ namespace Lanvibex.MideNia.Tickets
             quote = new FXProductQuote(param.nMarketCode.Value, param.sDescription);
             FXMainWindowPref pref = FEPreferenceManager.MainPreference();
 
-            numLot.MinTrade = param.numMinTrade ?? 0.01m;
-            numLot.MinTradeMultiple = param.numMinTradeMultiple ?? 0.01m;
-            numLot.MaxTrade = param.numMaxTrade ?? 100m;
-            numLot.Minimum = numLot.MinTrade;
-            numLot.Value = Math.Max(numLot.MinTrade, pref.DefaultLotSize > 0 ? pref.DefaultLotSize : numLot.MinTrade * 100);
+            // The size runs from the product's minimum trade up to its maximum in steps of its
+            // trade multiple.
+            numLot.DecimalPlaces = param.nDecimalTrade ?? 2;
+            numLot.Minimum = param.numMinTrade ?? 0.01m;
+            numLot.Maximum = param.numMaxTrade ?? 100m;
+            numLot.Increment = param.numMinTradeMultiple ?? 0.01m;
+            numLot.Value = Math.Min(numLot.Maximum, Math.Max(numLot.Minimum, pref.DefaultLotSize > 0 ? pref.DefaultLotSize : 1m));
 
             numPrice.DecimalPlaces = orderParam.Decimal;
             numPrice.Increment = (decimal)Math.Pow(10, -orderParam.Decimal);
@@ -236,7 +239,7 @@ namespace Lanvibex.MideNia.Tickets
         public async Task<bool> Submit()
         {
             FXClientProductParam param = SelectedProduct;
-            if (param == null || !numLot.IsValidSize)
+            if (param == null || numLot.Value <= 0 || (numLot.Value - numLot.Minimum) % numLot.Increment != 0)
             {
                 MessageBoxHelper.ShowError(RS.T("Invalid Size"), this);
                 return false;
@@ -299,7 +302,7 @@ namespace Lanvibex.MideNia.Tickets
             for (int i = 0; i < table.Titles.Length; i++)
             {
                 GridViewDataColumn column = new GridViewDataColumn("c" + i) { HeaderText = table.Titles[i] };
-                if (table.Appearances != null && i < table.Appearances.Length)
+                if (table.Appearances != null && i < table.Appearances.Length && table.Appearances[i] != null)
                 {
                     column.TextAlignment = table.Appearances[i].CellTextAlignment;
                 }

@@ -39,7 +39,7 @@ namespace Lanvibex.OblaNor.Position
         public virtual int? nTicket { get { return order.nTicket; } }
         public virtual string sClientCode { get { return order.sClientCode; } }
         public virtual string sProductName { get { return order.sProductName; } }
-        public virtual string sBuySell { get { return order.nSide == 1 ? RS.T("Buy") : RS.T("Sell"); } }
+        public virtual string sBuySell { get { return order.nSide == belriNo.ModelConst.ORDER_SIDE_BUY ? RS.T("Buy") : RS.T("Sell"); } }
         public virtual decimal? numSize { get { return order.nSize; } }
         public virtual decimal? numLot { get { return numSize; } }
         public virtual decimal? numOpenPrice { get { return order.numOpenPrice ?? order.numPrice; } }

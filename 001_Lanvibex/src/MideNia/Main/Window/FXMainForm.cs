@@ -85,6 +85,7 @@ namespace Lanvibex.MideNia.Main.Window
             dockPanel.Dock = DockStyle.Fill;
             dockPanel.DockBackColor = FXStyle.ColorForKey("MainBackColor");
             dockPanel.DocumentStyle = DocumentStyle.DockingWindow;
+            dockPanel.DockLeftPortion = 430;
 
             BuildMenu();
             BuildShortCuts();
@@ -257,7 +258,16 @@ namespace Lanvibex.MideNia.Main.Window
                 multiWindowKey++;
             }
             FXBaseForm form = FormHelper.GetFormByMenuItem(FormHelper.GetMenuItem(key), multiWindowKey.ToString());
-            if (form != null)
+            if (form == null)
+            {
+                return null;
+            }
+            if (DefaultDockState(key) == DockState.Float)
+            {
+                // A floating window opens in the middle of the main window, at its own size.
+                form.Show(dockPanel, new Rectangle(new Point(Left + (Width - form.Width) / 2, Top + (Height - form.Height) / 3), form.Size));
+            }
+            else
             {
                 form.Show(dockPanel, DefaultDockState(key));
             }

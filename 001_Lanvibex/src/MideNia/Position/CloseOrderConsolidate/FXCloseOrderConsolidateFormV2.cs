@@ -81,7 +81,7 @@ namespace Lanvibex.MideNia.Position.CloseOrderConsolidate
         protected override async void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (Pref != null)
+            if (Pref != null && Pref.ColumnList != null)
             {
                 Pref.ApplyColumnListState(Pref.ColumnList, grid);
                 Pref.ApplySorting(grid);

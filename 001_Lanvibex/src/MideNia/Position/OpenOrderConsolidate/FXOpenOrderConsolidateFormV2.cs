@@ -68,7 +68,7 @@ namespace Lanvibex.MideNia.Position.OpenOrderConsolidate
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (Pref != null)
+            if (Pref != null && Pref.ColumnList != null)
             {
                 Pref.ApplyColumnListState(Pref.ColumnList, grid);
                 Pref.ApplySorting(grid);
@@ -153,12 +153,11 @@ namespace Lanvibex.MideNia.Position.OpenOrderConsolidate
                 }
                 else
                 {
-                    FXOrderOpen open = FEModule.FEControlManager.OutstandingOrderList.First(o => o.nID == order.nID);
-                    decimal size = open.nOutstandingSize ?? order.nSize ?? 0;
-                    FXResponse response = await FEModule.TradeManager.CloseMarketOrder(open, size, null, null, 0, PriceType.LATEST_PRICE, true);
+                    decimal size = order.nOutstandingSize ?? order.nSize ?? 0;
+                    FXResponse response = await FEModule.TradeManager.CloseMarketOrder(order, size, null, null, null, null, null, 0, PriceType.LATEST_PRICE, true);
                     MarketOrderReply reply = response.ObjResponse as MarketOrderReply ?? new MarketOrderReply { Reply = response.Reply, Message = response.Message };
                     FXMarketSettleReplyTicketV2 table = new FXMarketSettleReplyTicketV2();
-                    table.AddReplies(new[] { open }, new[] { size }, new[] { reply });
+                    table.AddReplies(new[] { order }, new[] { size }, new[] { reply });
                     return table;
                 }
             }
