@@ -88,6 +88,14 @@ namespace FXServer
         /// order type), at least 10 points from the market.</summary>
         const int LimitPerm = (1 << FXOrderType.TYPE_LIMIT_DAILY) | (1 << FXOrderType.TYPE_LIMIT_GTC);
 
+        /// <summary>The margin of one lot in the branch currency, at the product's starting price:
+        /// MarginPct of the contract value, as the book charges it.</summary>
+        static decimal DayMargin(ProductSetting p, ServerSettings s)
+        {
+            decimal value = p.ContractSize * p.StartMid * TradeBook.MarginPct / 100;
+            return Math.Round(p.QSCode.StartsWith(s.BranchCurrency) && !p.QSCode.EndsWith(s.BranchCurrency) ? value / p.StartMid : value, 2);
+        }
+
         public static NRecord ProductParam(Account a, ProductSetting p, ServerSettings s) => Rec("sObjName", "FXClientProductParam",
             "sClientCode", a.ClientCode, "nMarketCode", p.MarketCode, "sDescription", p.Name, "sQSDescription", p.QSCode,
             "sName", p.Name, "sNameEn", p.Name, "nMarketType", 0, "nMasterType", 0, "nPriceSpread", p.SpreadPoints,
@@ -95,7 +103,7 @@ namespace FXServer
             "nCurrencyType", ModelConst.ProductCurrency.GetProductCurrencyType(p.QSCode.Substring(p.QSCode.Length - 3)),
             "nMarginPctRoundUp", -ModelConst.BranchCurrency.GetByBranchCurrencyDesc(s.BranchCurrency).nCalcDecimal,
             "nMinChange", 1, "nPipette", 1, "nContractSize", p.ContractSize, "nForexProductCode", p.MarketCode,
-            "numMarginPct", TradeBook.MarginPct, "numHedgeMarginPct", 0m, "numBuyInterest", 0m, "numSellInterest", 0m,
+            "numMarginPct", TradeBook.MarginPct, "numDayMargin", DayMargin(p, s), "numHedgeMarginPct", 0m, "numBuyInterest", 0m, "numSellInterest", 0m,
             "numDayCommission", 0m, "nCommissionType", 0, "nMarginType", 1, "nSort", p.MarketCode, "sCategory", "FX",
             "nTradability", 1, "nVisibility", 1, "nLimitOpenPerm", LimitPerm, "nLimitStopPerm", LimitPerm, "numMinTrade", 0.01m,
             "nPriceLimitVariationLimit", 10, "nPriceStopVariationLimit", 10, "nSLTPVariationLimit", 10, "nOCOLimit", 10, "nOCOStop", 10,
@@ -114,6 +122,21 @@ namespace FXServer
                 "numCommission", 0m, "numInterest", 0m, "numMarginDeposit", 0m, "numMarginWithdrawal", 0m, "numCredit", 0m,
                 "nCalcDecimal", 2, "sCurrDesc", s.BranchCurrency, "sFirstName", a.FirstName, "sLastName", a.LastName,
                 "sBranchName", "Stand-in branch");
+        }
+
+        /// <summary>The account's statement row of a period: the balance before it, the P/L booked
+        /// in it, and the margin and floating P/L now; no deposits, fees or interest are booked.</summary>
+        public static NRecord PeriodBalance(Account a, TradeBook book, ServerSettings s, DateTime from, DateTime to)
+        {
+            var settled = book.Settled.Where(o => o.ClientCode == a.ClientCode).ToList();
+            return Rec("sObjName", "FXClientAccount", "sClientCode", a.ClientCode, "sFirstName", a.FirstName, "sLastName", a.LastName,
+                "numPreviousBalance", a.OpeningBalance + settled.Where(o => o.Time < from).Sum(o => o.PL),
+                "numPL", settled.Where(o => o.Time >= from && o.Time < to).Sum(o => o.PL),
+                "numNecessaryMargin", book.UsedMargin(a), "numFloatingPL", book.Equity(a) - a.Balance,
+                "numDeposit", 0m, "nuMWithdrawal", 0m, "numAdjustment", 0m, "numCommission", 0m, "numClientCommission", 0m,
+                "numAgentCommission", 0m, "numInterest", 0m, "numCustodianFee", 0m, "numBOE", 0m, "numOptLongFloatingPL", 0m,
+                "numOptShortBinaryPayout", 0m, "numOptShortBinaryFloatingPL", 0m, "numOptPremium", 0m, "numCredit", 0m,
+                "numSettlementLimit", 0m);
         }
 
         public static NRecord OrderOpen(Order o, TradeBook book, ServerSettings s)

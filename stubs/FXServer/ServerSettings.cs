@@ -33,6 +33,7 @@ namespace FXServer
         public string BranchCurrency = "USD";
         public string AccountFile = "accounts.txt";
         public string NewsFile = "news.txt";
+        public string AnnouncementFile = "announcements.txt";
         public List<ProductSetting> Products = new List<ProductSetting>();
         /// <summary>Lines "client.key=value": served as they are by the properties URL.</summary>
         public Dictionary<string, string> ClientProperties = new Dictionary<string, string>();
@@ -77,6 +78,7 @@ namespace FXServer
                 case "BranchCurrency": BranchCurrency = value; break;
                 case "AccountFile": AccountFile = value; break;
                 case "NewsFile": NewsFile = value; break;
+                case "AnnouncementFile": AnnouncementFile = value; break;
                 default: throw new FormatException("Unknown setting " + key);
             }
         }

@@ -237,6 +237,19 @@ namespace FXServer
                     DateTime day = Day((string)p[2], "dd/MM/yyyy");
                     return Table(Statement(name, acc, day, day.AddDays(1)));
                 }
+                case "GET_ACCOUNT_BALANCE_MONTHLY":   // from, to ("dd/MM/yyyy ..."), client, branch: the period's balance row
+                case "GET_ACCOUNT_OUTSTANDING_ORDER_MONTHLY":   // from, to, client, branch[, 2]: the positions open at its end
+                case "GET_ACCOUNT_CONSOLIDATE_OUTSTANDING_ORDER_MONTHLY":
+                case "GET_ACCOUNT_STATEMENT_SETTLE_ORDER_MONTHLY":   // from, to, client, branch[, 2]: the period's settlements
+                case "GET_ACCOUNT_STATEMENT_CONSOLIDATE_SETTLE_ORDER_MONTHLY":
+                {
+                    if (book.ByClientCode((string)p[2]) != acc)
+                        return NotAuthenticated;
+                    DateTime from = Day((string)p[0], "dd/MM/yyyy"), to = Day((string)p[1], "dd/MM/yyyy").AddDays(1);
+                    if (name == "GET_ACCOUNT_BALANCE_MONTHLY")
+                        lock (book) return Table(new[] { PeriodBalance(acc, book, Settings, from, to) });
+                    return Table(Statement(name, acc, from, to));
+                }
                 case "GET_HISTORICAL_TRADING_LOG":   // session, agent, from, to ("MM/dd/yyyy ..."): positions opened and settlements
                 case "GET_LIMIT_OPEN_HISTORY":   // session, agent, from, to: limit opens done, cancelled or pending
                 case "GET_LIMIT_SETTLE_HISTORY":

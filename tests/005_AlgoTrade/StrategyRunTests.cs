@@ -67,13 +67,9 @@ namespace Lanvibex.Tests.AlgoTrade
 
             private int Count(string name)
             {
-                return (int)(double)SetGlobalVarAndGet(name, GetGlobalVar(name) + 1);
-            }
-
-            private MDouble SetGlobalVarAndGet(string name, MDouble value)
-            {
-                SetGlobalVar(name, value);
-                return value;
+                MDouble count = GetGlobalVar(name) + 1;
+                SetGlobalVar(name, count);
+                return (int)(double)count;
             }
         }
 

@@ -56,7 +56,8 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             Match title = Regex.Match(html, "<h1>(.*?)</h1>", RegexOptions.Singleline);
             if (title.Success)
                 tables.Controls.Add(new Label { Text = Cell(title.Groups[1].Value), AutoSize = true, Font = new Font(Font.FontFamily, 11f, FontStyle.Bold), Margin = new Padding(6) });
-            foreach (Match table in Regex.Matches(html, "<table[^>]*>(.*?)</table>", RegexOptions.Singleline))
+            // The figures table is closed only by the end of the body.
+            foreach (Match table in Regex.Matches(html, "<table[^>]*>(.*?)(</table>|</body>)", RegexOptions.Singleline))
                 tables.Controls.Add(Grid(table.Groups[1].Value));
         }
 
@@ -77,7 +78,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                 grid.Columns.Add("c" + i, "");
             foreach (string[] row in rows)
                 grid.Rows.Add(row);
-            grid.Height = grid.Rows.GetRowsHeight(DataGridViewElementStates.None) + 4;
+            grid.Height = grid.RowTemplate.Height * rows.Count + 4;
             return grid;
         }
 

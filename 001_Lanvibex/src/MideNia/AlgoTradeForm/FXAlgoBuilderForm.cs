@@ -1,5 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -31,6 +32,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
         private readonly TextBox tbSource;
         private readonly ListBox lbMessages;
         private string fileName;
+        private List<CompilerError> errors = new List<CompilerError>();
 
         public FXAlgoBuilderForm()
         {
@@ -118,6 +120,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             if (!Save(false))
                 return null;
             lbMessages.Items.Clear();
+            errors.Clear();
             string output = Path.Combine(AlgoTradeConst.AlgoTradeExeuctableFolder, Path.GetFileNameWithoutExtension(fileName) + "." + AlgoTradeConst.ALGOTRADE_EXECUTABLE_EXTENSION);
             CompilerParameters options = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll", typeof(AlgoTrade.Program).Assembly.Location }, output);
             try
@@ -125,8 +128,9 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                 using (CSharpCodeProvider provider = new CSharpCodeProvider())
                 {
                     CompilerResults results = provider.CompileAssemblyFromSource(options, tbSource.Text);
-                    foreach (CompilerError error in results.Errors)
-                        lbMessages.Items.Add(error);
+                    errors = results.Errors.Cast<CompilerError>().ToList();
+                    foreach (CompilerError error in errors)
+                        lbMessages.Items.Add(string.Format("({0},{1}) {2} {3}: {4}", error.Line, error.Column, error.IsWarning ? "warning" : "error", error.ErrorNumber, error.ErrorText));
                     if (results.Errors.HasErrors)
                         return null;
                 }
@@ -143,7 +147,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
         private void GoToMessage()
         {
-            CompilerError error = lbMessages.SelectedItem as CompilerError;
+            CompilerError error = lbMessages.SelectedIndex >= 0 && lbMessages.SelectedIndex < errors.Count ? errors[lbMessages.SelectedIndex] : null;
             if (error == null || error.Line <= 0 || error.Line > tbSource.Lines.Length)
                 return;
             int start = tbSource.GetFirstCharIndexFromLine(error.Line - 1);

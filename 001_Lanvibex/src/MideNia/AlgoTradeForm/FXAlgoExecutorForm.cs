@@ -72,7 +72,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             btnStart.Click += (s, e) => Execute();
             btnStop.Click += (s, e) => Stop();
 
-            FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 30, WrapContents = false };
+            FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             bar.Controls.AddRange(new Control[] { new Label { Text = RS.T("Program"), AutoSize = true, Margin = new Padding(3, 7, 0, 0) }, tbProgram, btnBrowse,
                 new Label { Text = RS.T("Mode"), AutoSize = true, Margin = new Padding(3, 7, 0, 0) }, cbMode, btnStart, btnStop });
             Controls.Add(tbLog);

@@ -88,7 +88,7 @@ namespace Lanvibex.MideNia.Chart
             btnRemove.Click += (s, e) => { if (cbAddedStudy.SelectedIndex >= 0) RemoveStudy(AddedStudies[cbAddedStudy.SelectedIndex]); };
             btnIndicator.Click += (s, e) => RunCustomIndicator();
 
-            FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 30, WrapContents = false };
+            FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             bar.Controls.AddRange(new Control[] {
                 new Label { Text = RS.T("Product"), AutoSize = true, Margin = new Padding(3, 7, 0, 0) }, cbProduct,
                 new Label { Text = RS.T("Interval"), AutoSize = true, Margin = new Padding(3, 7, 0, 0) }, cbInterval,

@@ -183,7 +183,7 @@ namespace Lanvibex.MideNia.Login
             (txtLoginID.Text.Length == 0 ? txtLoginID : (Control)txtPassword).Select();
         }
 
-        private static string LanguageName(string code)
+        internal static string LanguageName(string code)
         {
             switch (code)
             {

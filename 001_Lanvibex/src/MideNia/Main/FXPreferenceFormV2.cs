@@ -41,8 +41,8 @@ namespace Lanvibex.MideNia.Main
                 box.Width = 180;
             }
             languageCodes.AddRange(ServerProperties.Instance.AvailableLanguageCodes ?? new[] { RS.ENGLISH });
-            cboLanguage.Items.AddRange(languageCodes.ToArray());
-            cboLanguage.SelectedItem = RS.Instance.LanguageCode;
+            cboLanguage.Items.AddRange(languageCodes.Select(code => (object)Login.FXLoginForm.LanguageName(code)).ToArray());
+            cboLanguage.SelectedIndex = languageCodes.IndexOf(RS.Instance.LanguageCode);
             chkGreenUp.Text = RS.T("Green Up/Red Down");
             chkGreenUp.AutoSize = true;
             chkGreenUp.Checked = pref.IsGreenUp;
@@ -89,7 +89,7 @@ namespace Lanvibex.MideNia.Main
             pref.ShowReplyDialog = (ShowReplyDialog)cboShowReply.SelectedIndex;
             FEPreferenceManager.Instance.SavePreferencesToFile();
 
-            string language = (string)cboLanguage.SelectedItem;
+            string language = cboLanguage.SelectedIndex < 0 ? null : languageCodes[cboLanguage.SelectedIndex];
             if (language != null && language != RS.Instance.LanguageCode)
             {
                 if (Program.MainForm != null)

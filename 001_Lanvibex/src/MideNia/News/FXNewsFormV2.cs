@@ -89,8 +89,25 @@ namespace Lanvibex.MideNia.News
                 return;
             }
             manager.AddNewsListener(this);
-            await manager.RequestNews(this, langCode, DateTime.Now.AddDays(-2), DateTime.Now.AddMinutes(1));
-            await manager.SubscribeNews(this);
+            if (manager.isConnected)
+            {
+                await RequestHeadlines();
+                await manager.SubscribeNews(this);
+            }
+            else
+            {
+                // The market server is connected on demand; once it is, the manager subscribes
+                // the news listeners and OnConnected asks for the headlines.
+                manager.MarketServerResumed(false);
+            }
+        }
+
+        private async System.Threading.Tasks.Task RequestHeadlines()
+        {
+            if (FEModule.FEMarketControlManager != null)
+            {
+                await FEModule.FEMarketControlManager.RequestNews(this, langCode, DateTime.Now.AddDays(-2), DateTime.Now.AddMinutes(1));
+            }
         }
 
         protected override async void OnClosed(EventArgs e)
@@ -155,7 +172,10 @@ namespace Lanvibex.MideNia.News
         public int GetInterval() { return 0; }
         public int GetPoint() { return 0; }
         public long GetLastChartTime() { return 0; }
-        public void OnConnected() { }
+        public async void OnConnected()
+        {
+            await RequestHeadlines();
+        }
         public void OnConnectionLost() { }
         public void OnConnectionFailed() { }
         public void OnChartDataPublication(bool fullUpdate, zalleVan.Common.ChartData data) { }

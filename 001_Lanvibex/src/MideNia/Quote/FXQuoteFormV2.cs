@@ -19,7 +19,6 @@ using Telerik.WinControls.UI;
 using velveVan.FEModule;
 using velveVan.Trade;
 using velveVan.Trade.Listener;
-using WeifenLuo.WinFormsUI.Docking;
 using RS = Localization.Localizer;
 
 namespace Lanvibex.MideNia.Quote
@@ -150,15 +149,11 @@ namespace Lanvibex.MideNia.Quote
             FXOrderOpenCombineTicketV2 ticket = (FXOrderOpenCombineTicketV2)FormHelper.GetFormByMenuItem(FormHelper.GetMenuItem(FXMenuItemKey.MarketOrderLimitOpenCombineTicket), null);
             ticket.SetSelectedProduct(nMarketCode);
             ticket.Side = side;
-            if (DockPanel != null)
-            {
-                Point location = PointToScreen(new Point(Width / 2, 40));
-                ticket.Show(DockPanel, new Rectangle(location, ticket.Size));
-            }
-            else
-            {
-                ticket.Show();
-            }
+            // The ticket is a window of its own beside the quotes, owned by the main window.
+            ticket.StartPosition = FormStartPosition.Manual;
+            ticket.Location = PointToScreen(new Point(Width / 2, 40));
+            Form owner = TopLevelControl as Form;
+            ticket.Show(owner == this ? null : owner);
             return ticket;
         }
 

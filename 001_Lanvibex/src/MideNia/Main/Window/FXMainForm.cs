@@ -85,7 +85,8 @@ namespace Lanvibex.MideNia.Main.Window
             dockPanel.Dock = DockStyle.Fill;
             dockPanel.DockBackColor = FXStyle.ColorForKey("MainBackColor");
             dockPanel.DocumentStyle = DocumentStyle.DockingWindow;
-            dockPanel.DockLeftPortion = 430;
+            dockPanel.DockLeftPortion = 0.36;
+            dockPanel.Layout += (sender, e) => KeepAutoHideStripBehind();
 
             BuildMenu();
             BuildShortCuts();
@@ -104,6 +105,8 @@ namespace Lanvibex.MideNia.Main.Window
             MainMenuStrip = menuStrip;
 
             FEModule.AddStateListener(this);
+            // The menu items are made anew for each login; they take the language of the login.
+            ChangeLanguage(RS.Instance.LanguageCode);
         }
 
         #region Menu
@@ -147,6 +150,7 @@ namespace Lanvibex.MideNia.Main.Window
                 }
                 top.DropDownItems.Add(item);
             }
+            top.DropDown.Renderer = menuStrip.Renderer;
             menuStrip.Items.Add(top);
         }
 
@@ -225,7 +229,7 @@ namespace Lanvibex.MideNia.Main.Window
             {
                 button.Text = button.MenuItem.Title;
             }
-            foreach (FXBaseForm form in dockPanel.Contents.OfType<FXBaseForm>())
+            foreach (FXBaseForm form in dockPanel.Contents.OfType<FXBaseForm>().Concat(OwnedForms.OfType<FXBaseForm>()))
             {
                 if (form.MenuItem != null)
                 {
@@ -245,7 +249,7 @@ namespace Lanvibex.MideNia.Main.Window
         /// </summary>
         public FXBaseForm ShowForm(FXMenuItemKey key)
         {
-            List<FXBaseForm> open = dockPanel.Contents.OfType<FXBaseForm>().Where(f => f.Key == key).ToList();
+            List<FXBaseForm> open = dockPanel.Contents.OfType<FXBaseForm>().Concat(OwnedForms.OfType<FXBaseForm>()).Where(f => f.Key == key).ToList();
             if (open.Count > 0 && !open[0].IsSupportMultiOpen)
             {
                 open[0].Activate();
@@ -264,14 +268,31 @@ namespace Lanvibex.MideNia.Main.Window
             }
             if (DefaultDockState(key) == DockState.Float)
             {
-                // A floating window opens in the middle of the main window, at its own size.
-                form.Show(dockPanel, new Rectangle(new Point(Left + (Width - form.Width) / 2, Top + (Height - form.Height) / 3), form.Size));
+                // Tickets and settings open as windows of their own over the main window.
+                form.StartPosition = FormStartPosition.Manual;
+                form.Location = new Point(Left + (Width - form.Width) / 2, Top + (Height - form.Height) / 3);
+                form.Show(this);
             }
             else
             {
                 form.Show(dockPanel, DefaultDockState(key));
             }
             return form;
+        }
+
+        /// <summary>
+        /// The auto-hide strip spans the whole dock panel and relies on its region to leave the
+        /// dock windows free; Mono ignores the region, so the strip has to stay behind them.
+        /// </summary>
+        private void KeepAutoHideStripBehind()
+        {
+            foreach (AutoHideStripBase strip in dockPanel.Controls.OfType<AutoHideStripBase>().ToList())
+            {
+                if (dockPanel.Controls.GetChildIndex(strip) != dockPanel.Controls.Count - 1)
+                {
+                    strip.SendToBack();
+                }
+            }
         }
 
         private static DockState DefaultDockState(FXMenuItemKey key)
