@@ -15,7 +15,6 @@ namespace FXServer
             public NetworkStream Net;
             public bool Started;
             public long IntervalMs, LastSent;
-            public short Increment;
         }
 
         readonly PriceFeed feed;
@@ -117,7 +116,7 @@ namespace FXServer
             foreach (var q in quotes)
             {
                 int dec = q.Product.Decimals;
-                body.WriteByte(1); Put(body, ++s.Increment, 2);
+                body.WriteByte(1); Put(body, q.Product.MarketCode, 2);
                 byte[] code = Encoding.ASCII.GetBytes(q.Product.QSCode);
                 body.WriteByte(2); body.WriteByte((byte)code.Length); body.Write(code, 0, code.Length);
                 body.WriteByte(3); body.WriteByte((byte)dec);

@@ -148,7 +148,7 @@ namespace FXServer
                 "numPrice", o.Price, "numOrgSize", o.Size, "numOutstandingSize", o.Outstanding, "nOrderType", 1,
                 "nOrderStatusType", o.Outstanding == o.Size ? 1 : 2, "nUnitContractSize", p.ContractSize,
                 "numFloatingPL", o.Outstanding > 0 ? book.FloatingPL(o) : 0m, "numInterest", 0m, "numCommission", 0m,
-                "numDayMarginMBP", book.Margin(o), "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+                "numDayMarginMBP", book.Margin(o), "sProductName", p.QSCode, "nDecimal", p.Decimals, "sAgentCode", "");
         }
 
         public static NRecord OrderSettle(Order o, ServerSettings s)
@@ -160,7 +160,7 @@ namespace FXServer
                 "numSize", o.Size, "numPrice", o.Price, "numOpenPrice", o.OpenPrice, "numPL", o.PL, "numCommission", 0m, "numInterest", 0m,
                 "nOrderSettleType", 1, "nOrderSettleStatusType", 2, "nOrderStatusType", 2,
                 "dtExecute", o.Time, "dtExecuteTrade", o.Time.Date, "dtCreate", o.Time, "dtCreateTrade", o.Time.Date,
-                "nUnitContractSize", p.ContractSize, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+                "nUnitContractSize", p.ContractSize, "sProductName", p.QSCode, "nDecimal", p.Decimals, "sAgentCode", "");
         }
 
         public static NRecord LimitOpen(Order o, ServerSettings s)
@@ -171,7 +171,7 @@ namespace FXServer
                 "nSide", o.Side, "numSize", o.Size, "nOrderSize", o.Size, "nOrderType", o.LimitType,
                 "numLimitPrice", o.Limit, "numStopPrice", o.Stop, "numStopLoss", o.StopLoss, "numTakeProfit", o.TakeProfit,
                 "nOrderStatusType", o.Reached != null ? 1 : o.Cancelled ? 4 : 9, "dtLimitReached", o.Reached,
-                "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+                "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.QSCode, "nDecimal", p.Decimals, "sAgentCode", "");
         }
 
         public static NRecord LimitSettle(Order o, ServerSettings s)
@@ -182,7 +182,7 @@ namespace FXServer
                 "nSide", o.Side, "nSettleSide", o.Side, "nOpenSide", 1 - o.Side, "numSize", o.Size, "nOrderSize", o.Size,
                 "nOrderType", 1, "numLimitPrice", o.Limit, "numStopPrice", o.Stop,
                 "nOrderSettleStatusType", o.Reached != null ? 2 : o.Cancelled ? 3 : 1, "dtLimitReached", o.Reached,
-                "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.Name, "nDecimal", p.Decimals, "sAgentCode", "");
+                "dtCreate", o.Time, "dtCreateTrade", o.Time.Date, "sProductName", p.QSCode, "nDecimal", p.Decimals, "sAgentCode", "");
         }
 
         /// <summary>An order as FXOrderConsolidate reads it: type 1 position, 2 settlement, 3 limit open, 4 limit settle.</summary>
@@ -202,8 +202,8 @@ namespace FXServer
                 "numLimitPrice", o.Limit, "numStopPrice", o.Stop, "numTakeProfit", o.TakeProfit, "numStopLoss", o.StopLoss,
                 "numMarketPrice", TradeBook.PriceFor(q, type == 1 ? 1 - o.Side : o.Side), "numInterest", 0m, "numCommission", 0m,
                 "numFloatingPL", type == 1 ? book.PL(new Order { MarketCode = o.MarketCode, Side = o.Side, Price = o.Price, Outstanding = outstanding }, TradeBook.PriceFor(q, 1 - o.Side)) : 0m,
-                "numPL", o.PL, "sProductName", p.Name, "nDecimal", p.Decimals,
-                "nOpenOrder", type == 2 ? (object)(int)o.OpenID : null, "numOpenPrice", type == 2 ? (object)o.OpenPrice : null,
+                "numPL", o.PL, "sProductName", p.QSCode, "nDecimal", p.Decimals,
+                "nOpenOrder", type == 2 ? (object)(int)o.OpenID : null, "numOpenPrice", type == 2 ? (object)o.OpenPrice : type == 1 ? (object)o.Price : null,
                 "numDayMarginMBP", type == 1 ? book.Margin(o) : 0m);
         }
 

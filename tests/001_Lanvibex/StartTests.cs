@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -58,11 +59,25 @@ namespace Lanvibex.Tests.Shell
             File.Delete(FEPreferenceManager.PrefFilePath);
         }
 
-        /// <summary>Runs the job on a Windows Forms synchronization context, pumping messages until it ends.</summary>
+        /// <summary>Runs the awaits' continuations on the thread that pumps the windows' messages.</summary>
+        private sealed class PumpContext : SynchronizationContext
+        {
+            public readonly ConcurrentQueue<Action> Queue = new ConcurrentQueue<Action>();
+            public override void Post(SendOrPostCallback d, object state) { Queue.Enqueue(() => d(state)); }
+        }
+
+        /// <summary>
+        /// Runs the job on this thread, pumping messages until it ends. Mono's WinForms context posts
+        /// to the thread that first used it, which another test may own, so a context of its own runs
+        /// the continuations here.
+        /// </summary>
         private static T OnUI<T>(Func<Task<T>> job)
         {
             SynchronizationContext previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            bool autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            var context = new PumpContext();
+            SynchronizationContext.SetSynchronizationContext(context);
             try
             {
                 Task<T> task = job();
@@ -70,6 +85,8 @@ namespace Lanvibex.Tests.Shell
                 while (!task.IsCompleted)
                 {
                     Application.DoEvents();
+                    while (context.Queue.TryDequeue(out Action next))
+                        next();
                     Thread.Sleep(10);
                     if (watch.ElapsedMilliseconds > 60000)
                         throw new TimeoutException();
@@ -78,6 +95,7 @@ namespace Lanvibex.Tests.Shell
             }
             finally
             {
+                WindowsFormsSynchronizationContext.AutoInstall = autoInstall;
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }

@@ -12,6 +12,7 @@ using belriNo;
 using Lanvibex.MideNia.AlgoTradeForm;
 using Lanvibex.Tests.Engine;
 using velveVan.FEModule;
+using zalleVan.Common;
 using Xunit;
 
 namespace Lanvibex.Tests.Backtest
@@ -54,10 +55,13 @@ namespace Lanvibex.Tests.Backtest
                 historicalTimeInterval = 60;
                 historicalPriceType = 3;        // the close is the bid
                 backtestPLCalculationType = 0;  // P/L in money
-                customFilePathList = new List<KeyValuePair<int, string>> { new KeyValuePair<int, string>(60, file) };
+                historicalPoints = 30;
+                // No file: the history comes from the stand-in market server.
+                customFilePathList = file == null ? null : new List<KeyValuePair<int, string>> { new KeyValuePair<int, string>(60, file) };
             }
 
             public AlgoTradeBacktestFunction Function => (AlgoTradeBacktestFunction)iGalvoFenFunction;
+            public ChartData History => historicalData;
 
             public void Run()
             {
@@ -114,6 +118,24 @@ namespace Lanvibex.Tests.Backtest
                 Assert.Contains("<td><b>Relative Drawdown:</b></td>\r\n<td>120.00</td>", html);
             }
             File.Delete(file);
+        }
+
+        [Fact]
+        public void ServerHistory_OfOneMinute_GivesOneMinuteBars()
+        {
+            using (var session = new StandInSession())
+            {
+                FXUserInfo user = session.Login().Result;
+                var backtest = new CsvBacktest(FEModule.FEControlManager.GetProductParam(user.sUserCode, "EURUSD"), null);
+                bool loaded = false;
+                var thread = new Thread(() => loaded = backtest.LoadHistorical()) { IsBackground = true };
+                thread.Start();
+                Assert.True(thread.Join(60000), "the history did not arrive");
+                Assert.True(loaded);
+                double[] times = backtest.History.GetRawData()[0];
+                Assert.True(times.Length > 1);
+                Assert.Equal(60000, times[1] - times[0]);
+            }
         }
     }
 }

@@ -129,7 +129,7 @@ namespace Lanvibex.Tests.AlgoTrade
 
             public override int OnCalculate(MInt rates_total, MInt prev_calculated, MDateTime[] time, MDouble[] open, MDouble[] high, MDouble[] low, MDouble[] close, MDouble[] volume)
             {
-                for (int i = 0; i < rates_total; i++)
+                for (int i = 0; i < rates_total - 1; i++) // the oldest bar is left unset
                     Doubled[i] = close[i] * 2;
                 SetGlobalVar("calculated", rates_total);
                 return rates_total;
@@ -141,7 +141,7 @@ namespace Lanvibex.Tests.AlgoTrade
         {
             public volatile FXTAStudyCustom Study, Updated;
             public void SetCustomIndicator(FXTAStudyCustom study) { Study = study; }
-            public void AddCustomIndicator(FXTAStudyCustom study) { study.SetChart(new FXChart()); }
+            public void AddCustomIndicator(FXTAStudyCustom study) { study.SetChart(new FXChart()); study.SetParameter(study.RequiredParameter()); }
             public void UpdateStudySeries(FXTAStudyCustom study) { Updated = study; }
         }
 
@@ -221,7 +221,9 @@ namespace Lanvibex.Tests.AlgoTrade
                 Assert.True(run.Host.SelectOrder(ticket, 1, null));
                 Assert.Equal(ticket, (int)run.Host.GetOrderTicket());
                 Assert.Equal(0, (int)run.Host.GetOrderType());
-                Assert.Equal("EUR/USD", (string)run.Host.GetOrderProductDesc());
+                Assert.Equal("EURUSD", (string)run.Host.GetOrderProductDesc());
+                Assert.True(run.Strategy.SubmitCloseOrder(ticket, 1, run.Strategy.Bid, 3));
+                Assert.True(await StandInSession.WaitFor(() => FEModule.FEControlManager.OpenOrderFXList.All(o => o.nOrder != ticket)));
             }
             finally
             {
@@ -250,6 +252,9 @@ namespace Lanvibex.Tests.AlgoTrade
                 Assert.Equal(bars, indicator.Doubled.Length);
                 Assert.Equal(bars, chart.Updated.RawData.Count);
                 Assert.Equal(2 * chart.Updated.RawData.Last().Close.Value, (double)indicator.Doubled[0], 5);
+                chart.Updated.ComputeAll();
+                Assert.Equal("", chart.Updated.GetDataDescriptionAt(0)[1].Text);
+                Assert.NotEqual("", chart.Updated.GetDataDescriptionAt(bars - 1)[1].Text);
             }
             finally
             {

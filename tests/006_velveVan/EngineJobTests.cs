@@ -88,7 +88,8 @@ namespace Lanvibex.Tests.Engine
                 // next poll brings the new account data.
                 await FEModule.TradeManager.OpenMarketOrder("EURUSD", 1m, OrderSide.BUY, client, "open-3", -1, null, null, null, null, null, null, 0, PriceType.LATEST_PRICE, 0, false);
 
-                Assert.True(await StandInSession.WaitFor(() => updates.Accounts != null));
+                // The account is pushed before the positions of the same poll: wait for the position.
+                Assert.True(await StandInSession.WaitFor(() => updates.Accounts != null && updates.Opens != null && updates.Opens.Count == 1));
                 FXClientAccount account = updates.Accounts.Single();
                 Assert.Equal(client, account.sClientCode);
                 Assert.True(account.numBalance > 0);
@@ -108,6 +109,35 @@ namespace Lanvibex.Tests.Engine
                 Assert.True(await StandInSession.WaitFor(() => quotes.FullQuoteMap != null && quotes.FullQuoteMap.ContainsKey("EURUSD")));
                 var eurusd = quotes.FullQuoteMap["EURUSD"];
                 Assert.True(decimal.Parse(eurusd.sBid) < decimal.Parse(eurusd.sAsk));
+            });
+        }
+
+        [Fact]
+        public async Task FloatingPL_FollowsTheQuotes()
+        {
+            await InSession(async client =>
+            {
+                var updates = new UpdateRecorder();
+                FEModule.TradeManager.AddClientUpdateListener(updates);
+                FEControlManager fe = FEModule.FEControlManager;
+                await FEModule.TradeManager.OpenMarketOrder("EURUSD", 1m, OrderSide.BUY, client, "open-4", -1, null, null, null, null, null, null, 0, PriceType.LATEST_PRICE, 0, true);
+                Assert.True(await StandInSession.WaitFor(() => fe.OpenOrderFXList.Count == 1 && updates.Opens != null && updates.Opens.Count == 1));
+                FXOrderConsolidate position = fe.OpenOrderFXList[0];
+
+                // The P/L of the position is worked out on the client at each quote: it matches the
+                // bid of the moment and takes at least two values as the price moves.
+                var seen = new HashSet<decimal>();
+                bool follows = await StandInSession.WaitFor(() =>
+                {
+                    decimal bid = decimal.Parse(fe.QSManager.GetFullQuotePriceUpdateMap()["EURUSD"].sBid);
+                    decimal? pl = fe.GetOrderFloatingPL(position.nID.Value);
+                    if (pl == null || pl != (bid - position.numOpenPrice) * position.nUnitContractSize || pl != fe.GetClientTotalFPL(client))
+                        return false;
+                    seen.Add(pl.Value);
+                    return seen.Count > 1;
+                });
+                await FEModule.TradeManager.CloseMarketOrder(updates.Opens[0], 1m, null, "settle-4", 0, PriceType.LATEST_PRICE, true);
+                Assert.True(follows);
             });
         }
 

@@ -108,8 +108,12 @@ namespace Lanvibex.Tests.Quotes
                     Assert.Equal("150.123", jpy.sBid);
                     Assert.Equal("I", jpy.sIndicator);
                     Assert.Equal(2, connector.GetQuotePriceUpdateMap().Count);
-                    Assert.Contains("heartbeat", listener.Events);
-                    Assert.Contains("resume", listener.Events);
+                    // The events come through the connector's dispatcher, maybe after the quotes.
+                    var events = new List<string>();
+                    while (!(events.Contains("heartbeat") && events.Contains("resume")) && listener.Events.TryTake(out string e, 10000))
+                        events.Add(e);
+                    Assert.Contains("heartbeat", events);
+                    Assert.Contains("resume", events);
                 }
             }
             finally

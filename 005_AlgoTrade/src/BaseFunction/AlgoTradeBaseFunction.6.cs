@@ -43,8 +43,8 @@ namespace AlgoTrade.BaseFunction
                 int nDataCount = m_resultSetList[i].Count();
                 MDouble[] values;
                 List<double?> indexBuffer = new List<double?>();
-                // When a line has neither an empty value nor a begin value configured, every value
-                // is copied as is and no point is hidden.
+                // When a line has neither an empty value nor a begin value configured, only the
+                // default empty value (int.MaxValue, a bar not yet computed) is hidden.
                 if (i >= lEmptyValue.Count && i >= lBeginValue.Count)
                 {
                     // Series flagged in reversedArray are read in reverse order so that index 0
@@ -55,7 +55,7 @@ namespace AlgoTrade.BaseFunction
                         values = m_resultSetList[i];
                     for (int j = 0; j < nDataCount; j++)
                     {
-                        indexBuffer.Add((double)values[j]); 
+                        indexBuffer.Add(Math.Abs(values[j].csDouble - 0x7fffffff) < eps ? (double?)null : (double)values[j]);
                     }
                 }
                 else
@@ -68,7 +68,7 @@ namespace AlgoTrade.BaseFunction
                     if (i >= lEmptyValue.Count)
                         nEmptyValue = 0x7fffffff;
                     else
-                        nEmptyValue = lEmptyValue[i];
+                        nEmptyValue = lEmptyValue[i] ?? 0x7fffffff;
 
                     if (i >= lBeginValue.Count)
                         nBeginValue = null;

@@ -193,6 +193,11 @@ namespace AlgoTrade.LiveTrade
                             // is therefore sized to the current bar count before the indicator
                             // writes into it.
                             Array.Resize(ref outBuffer, (int)bars);
+                            // The added bars hold the buffer's empty value (EMPTY_VALUE unless
+                            // set) until OnCalculate computes them, so they are not drawn as 0.
+                            List<double?> empty = CustomIndicator.GetEmptyValueList();
+                            for (int j = origianlBuffer.Length; j < outBuffer.Length; j++)
+                                outBuffer[j] = index < empty.Count ? empty[index] ?? 0x7fffffff : 0x7fffffff;
 
                             // The reversed flag belongs to the array instance, so it is moved from
                             // the old buffer to the resized one.

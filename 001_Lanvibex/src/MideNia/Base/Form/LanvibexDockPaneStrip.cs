@@ -9,7 +9,8 @@ namespace Lanvibex.MideNia.Base.Form
 {
     /// <summary>
     /// The title tabs of a pane, side by side from the left, each as wide as its text (narrowed
-    /// alike when they don't fit), the active one in the style's active tab colours.
+    /// alike when they don't fit), the active one in the style's active tab colours. A document
+    /// pane, which has no caption, shows the close button of its active window at the right end.
     /// </summary>
     public class LanvibexDockPaneStrip : DockPaneStripBase
     {
@@ -40,7 +41,8 @@ namespace Lanvibex.MideNia.Base.Form
                 widths[i] = TextRenderer.MeasureText(TabText(Tabs[i]) ?? "", Font).Width + TAB_PADDING;
                 total += widths[i];
             }
-            double scale = total > Width && total > 0 ? (double)Width / total : 1;
+            int room = Width - CloseButtonBounds.Width;
+            double scale = total > room && total > 0 ? (double)room / total : 1;
             int x = 0;
             for (int i = 0; i < Tabs.Count; i++)
             {
@@ -55,6 +57,21 @@ namespace Lanvibex.MideNia.Base.Form
         {
             int index = Tabs.IndexOf(tab);
             return index < 0 ? Rectangle.Empty : LayoutTabs()[index];
+        }
+
+        internal Rectangle CloseButtonBounds
+        {
+            get { return Appearance == DockPane.AppearanceStyle.Document ? LanvibexDockPaneCaption.CloseButtonRectangle(DockPane, ClientRectangle) : Rectangle.Empty; }
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Left && CloseButtonBounds.Contains(e.Location))
+            {
+                DockPane.CloseActiveContent();
+                return;
+            }
+            base.OnMouseUp(e);
         }
 
         protected override int HitTest(Point point)
@@ -107,6 +124,7 @@ namespace Lanvibex.MideNia.Base.Form
                     FXStyle.ColorForKey(active ? "DockActiveTabTextColor" : "DockInactiveTabTextColor"),
                     TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
             }
+            LanvibexDockPaneCaption.DrawCloseButton(e.Graphics, CloseButtonBounds, FXStyle.ColorForKey("DockActiveTabTextColor"));
         }
 
         protected override void OnRefreshChanges()

@@ -60,7 +60,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             System.Diagnostics.Debug.WriteLine("Chart Data Did Recieved in API_Timeseries");
             // Each interval is stored once. Dictionary.Add throws ArgumentException if a second
             // callback delivers an interval that is already present.
-            historicalDataDict.Add(rawChartData.GetInterval(), rawChartData);
+            historicalDataDict.Add(rawChartData.GetInterval() * 60, rawChartData);
             // LoadHistorical waits on this flag. Only an update carrying chart data releases it,
             // so any other update type leaves the wait loop running.
             bRequestedChartUpdate = (updateType == FEChartRequestWorker.ChartDataUpdateType.QUOTE_AND_CHART_DATA_UPDATE);
@@ -449,9 +449,11 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     // The flag is reset before subscribing. The callback sets it, and the loop
                     // below waits for it.
                     bRequestedChartUpdate = false;
+                    // The backtest counts intervals in seconds, the market server and the
+                    // chart in minutes; the reply is stored under seconds again.
                     FEChartRequestManager.Instance.SubscribeChart(this,
                                                                   cpp.nMarketCode.Value,
-                                                                  interval,
+                                                                  interval / 60,
                                                                   historicalPoints,
                                                                   false);
                     // This blocks the calling thread, polling every 200 ms, until
