@@ -90,6 +90,7 @@ namespace Lanvibex.MideNia.Base.Control {
     protected override void OnEnabledChanged(System.EventArgs e) {
       // The enabled-state colours are applied every time Enabled changes.
       UpdateEnableColor();
+      base.OnEnabledChanged(e);   // Mono enables the button's window for the mouse here
     }
 
     protected override void OnKeyPress(KeyPressEventArgs e) {
