@@ -746,8 +746,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 bool empty = false;
                 for (int k = 0; k < yCount; k++)
                 {
+                    // A missing value makes an empty point whose Y value reads 0.
                     values[k] = y(i, k);
-                    empty |= double.IsNaN(values[k]);
+                    if (double.IsNaN(values[k]))
+                    {
+                        empty = true;
+                        values[k] = 0;
+                    }
                 }
                 base.InsertItem(i, new DataPoint(x(i), values) { IsEmpty = empty });
             }

@@ -36,7 +36,8 @@ namespace Lanvibex.Tests.TA
 
             manager.RemoveAllStudies();
             Assert.Empty(manager.ListStudy);
-            Assert.Null(chart.GetSubChart1().GetSeriesByIdentifier(rsi.SeriesIdentifier));
+            // The emptied oscillator pane leaves the chart with its study.
+            Assert.Null(chart.GetSubChart1());
         }
     }
 }

@@ -225,10 +225,13 @@ namespace zalviVo.ChartDetail {
                 LegendLayer.RemoveLegend(this, dataIdentifier);
                 RemoveLegendSource(item);
 
-                // The info panel is refreshed only when the main chart becomes empty and the
-                // caller asked for empty areas to be removed.
-                if (bRemoveEmptyChartArea && dictSeries.Count == 0 &&
-                    FXChartConst.MAIN_CHART.Equals(chartIdentifier)) {
+                // When the caller asked for empty areas to be removed, an emptied sub pane is
+                // taken off the chart; the main chart stays and only refreshes its info panel.
+                if (bRemoveEmptyChartArea && dictSeries.Count == 0) {
+                    if (!FXChartConst.MAIN_CHART.Equals(chartIdentifier)) {
+                        chart.RemoveChartDetail(chartIdentifier);
+                        return;
+                    }
                     chart.UpdateInfoPanel(chartIdentifier);
                 }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using belriNo.Abstractmodel;
 using Lanvibex.Util;
+using QuoteClient;
 using velveVan.FEModule;
 using RS = Localization.Localizer;
 
@@ -43,7 +45,8 @@ namespace Lanvibex.OblaNor.Position
         public virtual decimal? numSize { get { return order.nSize; } }
         public virtual decimal? numLot { get { return numSize; } }
         public virtual decimal? numOpenPrice { get { return order.numOpenPrice ?? order.numPrice; } }
-        public virtual decimal? numMarketPrice { get { return order.numMarketPrice; } }
+        public virtual decimal? numMarketPrice { get { return marketPrice ?? order.numMarketPrice; } }
+        private decimal? marketPrice;
         public virtual decimal? numLimitPrice { get { return order.numLimitPrice; } }
         public virtual decimal? numStopPrice { get { return order.numStopPrice; } }
         public virtual decimal? numTakeProfit { get { return order.numTakeProfit; } }
@@ -56,7 +59,9 @@ namespace Lanvibex.OblaNor.Position
         public string sAction { get { return order.IsLimitOrder ? RS.T("Cancel") : RS.T("Settle"); } }
 
         /// <summary>
-        /// Takes the engine's current floating profit and loss of the order, when it has one.
+        /// Takes the engine's current floating profit and loss of the order, when it has one, and the
+        /// live price it is valued at: the bid for a bought position, the ask for a sold one (a limit
+        /// order the other way round, the price it would fill at).
         /// </summary>
         public virtual void UpdateFloatingPL()
         {
@@ -66,6 +71,12 @@ namespace Lanvibex.OblaNor.Position
                 if (numPL.HasValue)
                 {
                     numFloatingPL = numPL;
+                }
+                StreamProductTrading quote = FEModule.FEControlManager.QSManager.StreamProductTradingList?.FirstOrDefault(q => q.nMarketCode == order.nMarketCode);
+                QuotePriceUpdate price = quote?.GetCurrPrice();
+                if (price != null)
+                {
+                    marketPrice = (order.nSide == belriNo.ModelConst.ORDER_SIDE_BUY) != order.IsLimitOrder ? price.GetBidValue() : price.GetAskValue();
                 }
             }
         }
