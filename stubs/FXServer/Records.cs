@@ -195,7 +195,7 @@ namespace FXServer
                 "sAgentCode", "", "nOrder", (int)o.ID, "nTicket", (int)o.ID, "nID", type == 2 || type == 4 ? o.OpenID : o.ID,
                 "nSettleID", type == 2 ? (object)(int)o.ID : null, "nLimitOpenID", type == 3 ? (object)o.ID : null,
                 "nLimitStopID", type == 4 ? (object)(int)o.ID : null, "dtCreate", o.Time, "dtCreateTrade", o.Time.Date,
-                "dtProcessed", o.Time, "dtProcessedTrade", o.Time.Date, "nOrderType", limit ? o.LimitType : 1,
+                "dtOpenProcessed", type == 2 ? (object)o.OpenTime : null, "dtProcessed", o.Time, "dtProcessedTrade", o.Time.Date, "nOrderType", limit ? o.LimitType : 1,
                 "nOrderStatusType", type == 1 ? (outstanding == o.Size ? 1 : 2) : type == 3 ? 9 : type == 4 ? 1 : 2,
                 "nMarketCode", o.MarketCode, "nSide", o.Side, "nUnitContractSize", p.ContractSize, "nSize", o.Size,
                 "nOrgOrderSize", o.Size, "nOutstandingSize", outstanding, "numPrice", limit ? (object)null : o.Price,

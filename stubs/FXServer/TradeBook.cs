@@ -26,9 +26,10 @@ namespace FXServer
         public int MarketCode, Side;   // side 0 buy, 1 sell
         public decimal Size, Price, Outstanding;
         public DateTime Time;
-        // A settlement: the position it closed, its price, and the P/L in branch currency.
+        // A settlement: the position it closed, its price and time, and the P/L in branch currency.
         public long OpenID;
         public decimal OpenPrice, PL;
+        public DateTime OpenTime;
         // A limit order: limit and/or stop price, attached stop loss / take profit, the
         // position a settle limit closes (OpenID), and the time it was filled.
         public decimal? Limit, Stop, StopLoss, TakeProfit;
@@ -239,7 +240,7 @@ namespace FXServer
             var s = new Order
             {
                 ID = nextID++, OpenID = open.ID, ClientCode = a.ClientCode, MarketCode = open.MarketCode,
-                Side = 1 - open.Side, Size = size, Price = price, OpenPrice = open.Price, Time = DateTime.Now,
+                Side = 1 - open.Side, Size = size, Price = price, OpenPrice = open.Price, OpenTime = open.Time, Time = DateTime.Now,
                 PL = PL(part, price),
             };
             Settled.Add(s);

@@ -162,6 +162,14 @@ namespace Lanvibex.Tests.Shell
                 positions.Show();
                 await WaitFor(() => positions.Items.Count == 1);
                 Assert.Equal(Localization.Localizer.T("Buy"), positions.Items[0].sBuySell);
+                // The market price follows the live bid (not the one the server sent with the order).
+                var item = positions.Items[0];
+                var product = FEModule.FEControlManager.QSManager.StreamProductTradingList.First(q => q.nMarketCode == item.Order.nMarketCode);
+                await WaitFor(() =>
+                {
+                    item.UpdateFloatingPL();
+                    return product.GetCurrPrice().GetBidValue() != item.Order.numMarketPrice && item.numMarketPrice == product.GetCurrPrice().GetBidValue();
+                });
 
                 var reply = await positions.DoAction(positions.Items[0]);
                 Assert.Contains(Localization.Localizer.T("Success"), reply.Values.Single().Select(v => v as string));

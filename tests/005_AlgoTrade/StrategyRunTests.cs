@@ -141,7 +141,8 @@ namespace Lanvibex.Tests.AlgoTrade
         {
             public volatile FXTAStudyCustom Study, Updated;
             public void SetCustomIndicator(FXTAStudyCustom study) { Study = study; }
-            public void AddCustomIndicator(FXTAStudyCustom study) { study.SetChart(new FXChart()); study.SetParameter(study.RequiredParameter()); }
+            public readonly FXChart Chart = new FXChart();
+            public void AddCustomIndicator(FXTAStudyCustom study) { study.SetChart(Chart); study.SetParameter(study.RequiredParameter()); study.AddToChart(); }
             public void UpdateStudySeries(FXTAStudyCustom study) { Updated = study; }
         }
 
@@ -255,6 +256,8 @@ namespace Lanvibex.Tests.AlgoTrade
                 chart.Updated.ComputeAll();
                 Assert.Equal("", chart.Updated.GetDataDescriptionAt(0)[1].Text);
                 Assert.NotEqual("", chart.Updated.GetDataDescriptionAt(bars - 1)[1].Text);
+                // Drawn on the price chart, it sets no bound of its own on the price axis.
+                Assert.Equal(double.MaxValue, chart.Chart.GetMainChartDetail().GetCustomMinYAxis());
             }
             finally
             {

@@ -27,9 +27,10 @@ namespace pelraTro.Study
         private int Interval3;
         private string sShortName; //store short form of indicator name
 
-        //MinCustomYAxis and numMaxCustomYAxis are used to label custom min and max on the Y axis
-        private double numMinCustomYAxis;
-        private double numMaxCustomYAxis;
+        //MinCustomYAxis and numMaxCustomYAxis are used to label custom min and max on the Y axis;
+        //like the chart detail's, they start at "no bound" so an unset one does not pull the axis to 0.
+        private double numMinCustomYAxis = double.MaxValue;
+        private double numMaxCustomYAxis = double.MinValue;
 
         private List<StripLine> stripLines;
 
