@@ -17,6 +17,8 @@ namespace FXServer
         public DateTime ChangedAt;
         /// <summary>Set when another login took the session over (the client reads nLoginOverrideStatus).</summary>
         public string OverriddenSession;
+        /// <summary>Whether the client gets SMS notifications (set from the SMS settings window).</summary>
+        public bool EnableSMS;
     }
 
     public class Order

@@ -159,6 +159,10 @@ namespace FXServer
                     return Int(1);
                 case "LOGIN_USER_BY_AUTO_SWITCH":   // session, login ID, agent, server, source type: one server, one account
                     return Record(Login(acc.LoginID.Equals((string)p[1], StringComparison.OrdinalIgnoreCase) ? 2 : 10, acc, Settings));
+                case "SET_AGENT_CLIENT_PARAM":   // agent, session, parameter, type, value, "NA": the client sets only bEnableSMS
+                    if ((string)p[2] == "bEnableSMS")
+                        acc.EnableSMS = (string)p[4] == "1";
+                    return Int(1);
                 case "SET_USER_PASSWORD":   // session, agent, old, new
                     return Int(book.ChangePassword(acc, (string)p[2], (string)p[3]));
                 case "GET_USER_CLIENT_CLUSTER_VIEW_GET":
