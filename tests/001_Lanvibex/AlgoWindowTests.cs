@@ -13,6 +13,7 @@ using Lanvibex.Preference;
 using Lanvibex.Tests.Engine;
 using pelraTro;
 using pelraTro.Study;
+using velveVan.FEModule;
 using Xunit;
 
 namespace Lanvibex.Tests.Shell
@@ -146,6 +147,49 @@ namespace Lanvibex.Tests.Shell
             {
                 await session.Logout();
                 File.Delete(source);
+            }
+        }
+
+        private class Idle : global::AlgoTrade.Program
+        {
+            public Idle(global::AlgoTrade.Interface.IAlgoTradeFunction f) : base(f) { }
+        }
+
+        /// <summary>What the backtest dialog of the executor window hands the wrapper.</summary>
+        private class Backtest : LanvibexAlgoTradeBacktestWrapper
+        {
+            public Backtest(Control parent) : base(parent, AlgoTradeProgramType.BACKTEST, typeof(Idle))
+            {
+                cpp = FEModule.FEControlManager.GetProductParam(FEModule.User.sUserCode, "EURUSD");
+                initBalance = 10000m;
+                historicalTimeInterval = 60;
+                historicalPriceType = 3;
+                historicalPoints = 30;
+            }
+        }
+
+        [Fact]
+        public async Task ABacktestRunAsTheExecutorWindowRunsIt_TellsTheWindowItFinished()
+        {
+            await Login();
+            var window = new Form();
+            try
+            {
+                window.Show();
+                var backtest = new Backtest(window);
+                backtest.LogMessage += (s, e) => window.BeginInvoke(new Action(() => { }));
+                bool? finished = null;
+                backtest.AlgoTradeDidFinished += (success, w) => finished = success;
+                new Thread(backtest.Execute) { IsBackground = true }.Start();
+                Assert.True(Pump(() => finished != null), "the backtest did not tell it finished");
+                Assert.True(finished);
+            }
+            finally
+            {
+                foreach (Form report in Application.OpenForms.OfType<AlgoTradeReportBrowserInternForm>().ToList())
+                    report.Close();
+                window.Close();
+                await session.Logout();
             }
         }
     }

@@ -94,13 +94,10 @@ namespace Lanvibex.Tests.Backtest
             {
                 FXUserInfo user = session.Login().Result;
                 var backtest = new CsvBacktest(FEModule.FEControlManager.GetProductParam(user.sUserCode, "EURUSD"), file);
-                // The replay ends by unloading the strategy, which tells the executor window it finished.
-                bool? finished = null;
-                backtest.AlgoTradeDidFinished += (success, wrapper) => finished = success;
+                // The replay ends by unloading the strategy, which ends its thread.
                 var thread = new Thread(backtest.Run) { IsBackground = true };
                 thread.Start();
                 Assert.True(thread.Join(60000), "the backtest did not finish");
-                Assert.True(finished);
 
                 // Ask = close + 0.0002; 100000 units a lot; 5 a lot charged on open and on close.
                 // Bar 1 buys 1 at 1.10020, bar 3 sells it at 1.10300: +280.

@@ -406,13 +406,14 @@ namespace AlgoTrade.AlgoTradeWrapper
                 {
                     try
                     {
-                        // Aborting the current thread from inside its own catch handler raises
-                        // ThreadAbortException here; it is swallowed so the loop and the finish
-                        // notification can go on.
+                        // Aborting the current thread (a run that unloads itself) raises
+                        // ThreadAbortException here; ResetAbort cancels it so the loop and the
+                        // finish notification can go on.
                         t.Abort();
                     }
                     catch (ThreadAbortException)
                     {
+                        Thread.ResetAbort();
                     }
                 }
             }
