@@ -25,6 +25,25 @@ namespace Lanvibex.MideNia.Position
         {
         }
 
+        protected static FXGridColumn Column(string name, string title)
+        {
+            return new FXGridColumn(new GridViewDataColumn(name) { HeaderText = Localization.Localizer.T(title) });
+        }
+
+        /// <summary>
+        /// Lays the grid out as the preferences saved it (columns and sort), then saves its
+        /// changes from now on.
+        /// </summary>
+        protected void ApplyPrefAndListen()
+        {
+            if (Pref != null && Pref.ColumnList != null)
+            {
+                Pref.ApplyColumnListState(Pref.ColumnList, Grid);
+                Pref.ApplySorting(Grid);
+            }
+            AddGridColumnListener();
+        }
+
         /// <summary>
         /// Call once per grid; each extra call adds another subscription, and each matching
         /// RemoveGridColumnListener removes only one.

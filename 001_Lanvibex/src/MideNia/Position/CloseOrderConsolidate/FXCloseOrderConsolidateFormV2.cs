@@ -68,11 +68,6 @@ namespace Lanvibex.MideNia.Position.CloseOrderConsolidate
             Controls.Add(panelRange);
         }
 
-        private static FXGridColumn Column(string name, string title)
-        {
-            return new FXGridColumn(new GridViewDataColumn(name) { HeaderText = RS.T(title) });
-        }
-
         public List<FXHistoryConsolidateItem> Items
         {
             get { return items; }
@@ -81,12 +76,7 @@ namespace Lanvibex.MideNia.Position.CloseOrderConsolidate
         protected override async void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (Pref != null && Pref.ColumnList != null)
-            {
-                Pref.ApplyColumnListState(Pref.ColumnList, grid);
-                Pref.ApplySorting(grid);
-            }
-            AddGridColumnListener();
+            ApplyPrefAndListen();
             FEModule.FEControlManager.AddOrderListener(this);
             await RefreshList();
         }

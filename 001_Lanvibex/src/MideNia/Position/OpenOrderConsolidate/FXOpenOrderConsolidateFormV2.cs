@@ -55,11 +55,6 @@ namespace Lanvibex.MideNia.Position.OpenOrderConsolidate
             Controls.Add(grid);
         }
 
-        private static FXGridColumn Column(string name, string title)
-        {
-            return new FXGridColumn(new GridViewDataColumn(name) { HeaderText = RS.T(title) });
-        }
-
         public List<FXOrderConsolidateItem> Items
         {
             get { return items; }
@@ -68,12 +63,7 @@ namespace Lanvibex.MideNia.Position.OpenOrderConsolidate
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (Pref != null && Pref.ColumnList != null)
-            {
-                Pref.ApplyColumnListState(Pref.ColumnList, grid);
-                Pref.ApplySorting(grid);
-            }
-            AddGridColumnListener();
+            ApplyPrefAndListen();
             FEModule.FEControlManager.AddOrderListener(this);
             RefreshList();
         }
