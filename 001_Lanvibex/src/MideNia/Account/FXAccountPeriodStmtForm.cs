@@ -268,6 +268,7 @@ namespace Lanvibex.MideNia.Account
                 decimal? BOEValue = (decimal?)null;
                 decimal? DividendValue = (decimal?)null;
                 decimal? EFPPledgeValue = (decimal?)null;
+                decimal? EFPKeepValue = (decimal?)null;
                 decimal? PerformanceFees = (decimal?)null;
                 decimal? AdjustmentValue = (decimal?)null;
                 decimal? PremiumValue = (decimal?)null;
@@ -313,7 +314,7 @@ namespace Lanvibex.MideNia.Account
                         {
                             if (nr.GetDecimalValueByTag("numEFPKeep") != null)
                             {
-                                nr.GetDecimalValueByTag("numEFPKeep");
+                                EFPKeepValue = nr.GetDecimalValueByTag("numEFPKeep");
                             }
                         }
                         PerformanceFees = nr.ContainsTag("numPerformanceFees")
@@ -372,10 +373,9 @@ namespace Lanvibex.MideNia.Account
                             InterestValue = InterestValue != null && CustodianFeeValue != null ? InterestValue + CustodianFeeValue : null;
                         }
                         FloatingPLValue = nr.GetDecimalValueByTag("numFloatingPL");
-                        // If numFloatingPL is null, .Value throws InvalidOperationException here.
-                        // The outer catch logs it, and no summary rows have been added yet, so an
-                        // empty summary is shown.
-                        decimal? floatingPl = FloatingPLValue.Value;
+                        // If numFloatingPL is null, floatingPl stays null, so Effective Margin and
+                        // the values derived from it below are null.
+                        decimal? floatingPl = FloatingPLValue;
                         // Effective Margin = Balance + floating P/L + EFP pledge - lock amount -
                         // floating lock, with a null anywhere giving null. Example: 11750 + 250 +
                         // 0 - 0 - 0 = 12000.
@@ -396,16 +396,14 @@ namespace Lanvibex.MideNia.Account
                             decimal? total = NecessaryMarginValue != null && PremiumValue != null
                                 ? (NecessaryMarginValue - PremiumValue) : null;
                             // The total > 0 check guards against dividing by zero or a negative
-                            // base. A null total compares false, so the text stays "N/A".
-                            if (total > 0)
+                            // base. A null total or effective margin leaves the text "N/A".
+                            if (total > 0 && EffectiveMarginValue != null)
                             {
                                 decimal? effectiveMargin = EffectiveMarginValue != null && PremiumValue != null
                                     ? (EffectiveMarginValue - PremiumValue) : null;
                                 // Example: necessary 1000, premium 200 gives 800. Effective 12000
                                 // - 200 = 11800. 11800 / 800 = 14.75, times 100 gives 1475,
-                                // rounded to 0 places and shown as a percentage. If the effective
-                                // margin is null, the .Value below throws and the outer catch ends
-                                // the summary.
+                                // rounded to 0 places and shown as a percentage.
                                 decimal? calcualteValue = effectiveMargin != null && total != null
                                     ? effectiveMargin / total : null;
                                 decimal? MarginPercentageValue = calcualteValue != null
@@ -534,7 +532,7 @@ namespace Lanvibex.MideNia.Account
                             if (ServerProperties.Instance.IsShowEFP)
                                 summaryList.Add(new FXAccountSummaryData(RS.T("EFP Pledge"), DecimalHelper.ToCurrencyFormat(bCurrency.sSymbol, EFPPledgeValue, bCurrency.nCalcDecimal)));
                             if (ServerProperties.Instance.IsShowEFP)
-                                summaryList.Add(new FXAccountSummaryData(RS.T("EFP Pledge"), DecimalHelper.ToCurrencyFormat(bCurrency.sSymbol, EFPPledgeValue, bCurrency.nCalcDecimal)));
+                                summaryList.Add(new FXAccountSummaryData(RS.T("EFP Keep"), DecimalHelper.ToCurrencyFormat(bCurrency.sSymbol, EFPKeepValue, bCurrency.nCalcDecimal)));
                         }
                         summaryList.Add(new FXAccountSummaryData(RS.T("Effective Margin"),
                             DecimalHelper.ToCurrencyFormat(bCurrency.sSymbol, EffectiveMarginValue, bCurrency.nCalcDecimal)));
