@@ -85,7 +85,27 @@ namespace Lanvibex.MideNia.Base.Control
                         DecimalValue = val;
                     }
                 }
+                base.Text = value;
             }
+        }
+
+        /// <see cref="Control.OnTextChanged(EventArgs)"/>
+        protected override void OnTextChanged(EventArgs e)
+        {
+            string text = base.Text;
+            if (string.IsNullOrEmpty(text))
+            {
+                DecimalValue = null;
+            }
+            else
+            {
+                decimal val;
+                if (decimal.TryParse(text, out val))
+                {
+                    DecimalValue = val;
+                }
+            }
+            base.OnTextChanged(e);
         }
 
         /// <summary>
