@@ -111,7 +111,7 @@ namespace Lanvibex.MideNia.Base.Control
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            if (CheckAlign == ContentAlignment.MiddleLeft)
+            if (CheckAlign == ContentAlignment.MiddleLeft && (Checked ? checkedImage : uncheckedImage) != null)
             {
                 InvokePaintBackground(this, e);
 
@@ -141,8 +141,7 @@ namespace Lanvibex.MideNia.Base.Control
                     }
 
                 }
-                // The image is centred vertically in the control and shifted one pixel left. If
-                // the chosen image is null, this throws.
+                // The image is centred vertically in the control and shifted one pixel left.
                 Rectangle displayRectangle = DisplayRectangle;
                 displayRectangle.X -= 1;
                 displayRectangle.Y = (Height - buttonImage.Height) / 2;
