@@ -76,8 +76,10 @@ namespace Lanvibex.MideNia.Base.Control
             // Gets the focus back
             base.OnDropDownClosed(e);
             // Clearing ActiveControl takes focus off the combo after it closes. FindForm returns
-            // null when the control is not on a form, which would make this throw.
-            FindForm().ActiveControl = null;
+            // null when the control is not on a form, so that case is skipped.
+            System.Windows.Forms.Form form = FindForm();
+            if (form != null)
+                form.ActiveControl = null;
         }
     }
     
