@@ -201,9 +201,9 @@ namespace Lanvibex.MideNia.Base.Control
                 currentValue = minimum;
             }
 
-            // Every stepped value is snapped down to a multiple of Increment, so 1.07 minus 0.05
-            // gives 1.02, then 1.00.
-            Value = NearestIncrement(currentValue);
+            // Every stepped value is snapped down to a multiple of Increment, but not below Minimum,
+            // so 1.07 minus 0.05 gives 1.02, then 1.00.
+            Value = Math.Max(NearestIncrement(currentValue), minimum);
         }
 
         public override void UpButton()
