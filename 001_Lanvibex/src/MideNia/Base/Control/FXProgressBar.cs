@@ -19,9 +19,9 @@ namespace Lanvibex.MideNia.Base.Control
             }
             else
             {
-                // At or past Maximum there is no room for value + 1, so Maximum is raised by one
+                // At or past Maximum there is no room for value + 1, so Maximum is raised to value + 1
                 // for the step and then set to value, which leaves the bar full.
-                Maximum++;
+                Maximum = value + 1;
                 Value = value + 1;
                 Maximum = value;
             }
