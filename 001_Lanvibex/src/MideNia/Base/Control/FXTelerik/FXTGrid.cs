@@ -249,10 +249,10 @@ namespace Lanvibex.MideNia.Base.Control.FXTelerik
                             {
                                 if (colREntryCount++ > 0) csv.Append(colSep);
 
-                                // Values are wrapped in quotes but embedded quotes are not
+                                // Values are wrapped in quotes and embedded quotes are
                                 // doubled.
                                 csv.Append("\"");
-                                csv.Append(r[iheader].Text);
+                                csv.Append((r[iheader].Text ?? string.Empty).Replace("\"", "\"\""));
                                 csv.Append("\"");
                             }
                         }
