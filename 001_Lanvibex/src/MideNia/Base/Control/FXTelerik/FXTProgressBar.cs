@@ -72,10 +72,10 @@ namespace Lanvibex.MideNia.Base.Control.FXTelerik
             }
             else
             {
-                // Maximum is raised by one before Value1 is set past it. With Maximum 100 and
+                // Maximum is raised to one above value before Value1 is set there. With Maximum 100 and
                 // value 100, Maximum becomes 101 and Value1 becomes 101. Maximum then becomes 100,
                 // so the bar ends full at the given value.
-                this.Maximum = this.Maximum + 1;
+                this.Maximum = value + 1;
                 this.Value1 = (value + 1);
                 // When value is above the old Maximum, the new Maximum is this value and the bar
                 // stays full. It is set after Value1, so a new Maximum below Value1 is left to the
