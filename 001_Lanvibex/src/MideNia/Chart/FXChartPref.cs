@@ -6,6 +6,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Linq;
 using System.Resources;
 using System.Runtime.CompilerServices;
@@ -71,15 +72,14 @@ namespace Lanvibex.MideNia.Chart
                     String[] strs = strHeight.Split(new String[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                     float[] ret = new float[strs.Length];
                     for (int i = 0; i < strs.Length; i++)
-                        ret[i] = float.Parse(strs[i]);
+                        ret[i] = float.Parse(strs[i], CultureInfo.InvariantCulture);
                     return ret;
                 }
                 return new float[] { 100f, 0f, 0f, 0f };
             }
-            // The string is joined with the current culture's number format while reading splits
-            // on commas, so a culture whose decimal mark is a comma would split one height into
-            // two.
-            set { SetPreference("ChartHeight", string.Join<float>(",", value)); }
+            // The string is joined with the invariant number format, so the decimal mark never
+            // clashes with the comma separator used when reading.
+            set { SetPreference("ChartHeight", string.Join(",", value.Select(h => h.ToString(CultureInfo.InvariantCulture)))); }
         }
 
         /// <summary>
