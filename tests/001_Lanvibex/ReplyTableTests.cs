@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using Lanvibex.MideNia.Tickets.ReplyTickets;
+using Lanvibex.Tests.Engine;
 using velveVan.Trade;
 using Xunit;
 
@@ -22,6 +25,37 @@ namespace Lanvibex.Tests.Shell
             var fixedTicket = new FXLimitOpenReplyTicketV2(OrderSide.SELL, "EUR/USD", 1.09m, null, null, null, 1, 900);
             fixedTicket.AddErrorReplies(new KeyValuePair<string, decimal>("C3", 1m));
             Assert.Equal(900, fixedTicket.Values[0][0]);
+        }
+
+        [Fact]
+        public void MarketOpenReply_ThatSettlesPartOfTheSize_OpensTheRest_AlsoUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            using (var session = new StandInSession())
+            {
+                session.Login().Wait();
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    // 5000 asked for on EUR/USD: 3000 settle an older position, 2000 open.
+                    var table = new FXMarketOpenReplyTicketV2(1, 1.08520m);
+                    table.AddReplies(new[] { "C1" }, new[] { 5000m }, new[] { new MarketOrderReply { Result = 1, Reply = 1, Message = "Done", Ticket = 610, Order = 9002, OrderPrice = 1.08520m,
+                        SettleExecutions = "3020937^3020297^3000.0000^08/10/17^1.15748" } });
+
+                    List<object[]> rows = table.Values;
+                    Assert.Equal(2, rows.Count);
+                    Assert.Equal("Settle", rows[0][1]);
+                    Assert.Equal("3000.0000", rows[0][7]);
+                    Assert.EndsWith(" #3020937 " + 1.15748m, (string)rows[0][8]);
+                    Assert.Equal("Open", rows[1][1]);
+                    Assert.Equal(9002, rows[1][5]);
+                    Assert.Equal(2000m, rows[1][7]);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+            }
         }
 
         [Fact]

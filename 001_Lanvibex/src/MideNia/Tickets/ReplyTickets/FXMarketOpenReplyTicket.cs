@@ -70,8 +70,8 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
                     MarketOrderReply reply = replies[i];
                     decimal dTotalSettled = 0;
 
-                    // A reply that lists settlements produces only Settle rows. No Open row is
-                    // added for any remainder, because the else branch is skipped.
+                    // A reply that lists settlements produces Settle rows, followed by an Open row
+                    // for any remainder of the requested size.
                     if (!string.IsNullOrEmpty(reply.SettleExecutions))
                     {
                         // e.g. Trade#^Order#^Size^OpenDate^MarketPrice
@@ -93,10 +93,9 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
                                 value[5] = aSettlement[1]; // Order No.
                                 value[6] = DecimalHelper.Round(reply.OrderPrice, FXPair.nDecimal); // Order Price
                                 value[7] = aSettlement[2]; // Size
-                                // decimal.Parse uses the current culture, so a size like
-                                // "3000.0000" depends on the machine's decimal separator. A
+                                // Sizes such as "3000.0000" are parsed in the invariant culture. A
                                 // malformed size throws and aborts the whole table.
-                                dTotalSettled += decimal.Parse(aSettlement[2]);
+                                dTotalSettled += decimal.Parse(aSettlement[2], CultureInfo.InvariantCulture);
 
                                 DateTime dtOpen = default(DateTime);
                                 // The date is parsed at midnight and shifted by the server's GMT
@@ -119,17 +118,17 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
                                 string sToSettleText = string.Format("{0} #{1} {2}",
                                     dtOpen == default(DateTime) ? string.Empty : dtOpen.Format("MM/dd/yyyy"),
                                     aSettlement[0],
-                                    DecimalHelper.Round(decimal.Parse(aSettlement[4]), FXPair.nDecimal));
+                                    DecimalHelper.Round(decimal.Parse(aSettlement[4], CultureInfo.InvariantCulture), FXPair.nDecimal));
                                 value[8] = sToSettleText;
 
                                 values.Add(value);
                             }
                         }
                     }
-                    else
+
                     {
-                        // dTotalSettled is always 0 in this branch, so the Open size equals the
-                        // requested size. A zero or negative size adds no row at all.
+                        // The Open size is the requested size less the settled total. A zero or
+                        // negative remainder adds no row at all.
                         decimal numOpenTrade = sizes[i] - dTotalSettled;
                         if (numOpenTrade > 0)
                         {
@@ -257,8 +256,8 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
                     MarketOrderReply reply = replies[i];
                     decimal dTotalSettled = 0;
 
-                    // Any settlement list means Settle rows only; no Open row is shown for this
-                    // reply.
+                    // Any settlement list gives Settle rows; an Open row follows for any remainder
+                    // of the requested size.
                     if (!string.IsNullOrEmpty(reply.SettleExecutions))
                     {
                         // e.g. Trade#^Order#^Size^OpenDate^MarketPrice
@@ -279,9 +278,9 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
                                 value[5] = aSettlement[1]; // Order No.
                                 value[6] = DecimalHelper.Round(reply.OrderPrice, FXPair.nDecimal); // Order Price
                                 value[7] = aSettlement[2]; // Size
-                                // Parsing uses the current culture; one malformed size throws and
+                                // Parsing uses the invariant culture; one malformed size throws and
                                 // stops the whole table from being built.
-                                dTotalSettled += decimal.Parse(aSettlement[2]);
+                                dTotalSettled += decimal.Parse(aSettlement[2], CultureInfo.InvariantCulture);
 
                                 DateTime dtOpen = default(DateTime);
                                 if (DateTime.TryParseExact(aSettlement[3], "MM/dd/yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtOpen))
@@ -301,17 +300,16 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
                                 string sToSettleText = string.Format("{0} #{1} {2}",
                                     dtOpen == default(DateTime) ? string.Empty : dtOpen.Format("MM/dd/yyyy"),
                                     aSettlement[0],
-                                    DecimalHelper.Round(decimal.Parse(aSettlement[4]), FXPair.nDecimal));
+                                    DecimalHelper.Round(decimal.Parse(aSettlement[4], CultureInfo.InvariantCulture), FXPair.nDecimal));
                                 value[8] = sToSettleText;
 
                                 values.Add(value);
                             }
                         }
                     }
-                    else
+
                     {
-                        // Always the full requested size here, since dTotalSettled is only added
-                        // to in the settlement branch.
+                        // The requested size less whatever was settled above.
                         decimal numOpenTrade = sizes[i] - dTotalSettled;
                         if (numOpenTrade > 0)
                         {
