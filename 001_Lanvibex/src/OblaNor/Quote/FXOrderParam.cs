@@ -174,6 +174,8 @@ namespace Lanvibex.OblaNor.Quote
                 decimal? numMinInterestInterval = FEUtilWorker.GetInterval(Decimal, isLimitOpen ? param.nOCOLimit.Value : param.nOCOStop.Value);
                 decimal? limitPrice = isSell ? numLimitPrice - numMinInterestInterval : numLimitPrice + numMinInterestInterval;
                 decimal? stopPrice = isSell ? numBasePrice - numMinInterval : numBasePrice + numMinInterval;
+                if (limitPrice == null)
+                    return null;
                 if (isSell && limitPrice >= stopPrice || !isSell && limitPrice <= stopPrice)
                     return Math.Round(stopPrice.Value, Decimal, MidpointRounding.AwayFromZero);
                 return Math.Round(limitPrice.Value, Decimal, MidpointRounding.AwayFromZero);
