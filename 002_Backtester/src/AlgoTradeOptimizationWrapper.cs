@@ -121,7 +121,7 @@ namespace Backtester
             double[] priceBArray = fetchedData.IsTick() ? null : rawData[2];
             double[] priceCArray = fetchedData.IsTick() ? null : rawData[3];
             // Tick data carries only timestamp and one price, so rawData[1] serves as both priceA
-            // and volume; OHLC data keeps volume in rawData[4].
+            // and the close passed as volume; OHLC data keeps the close in rawData[4].
             double[] volumeArray = fetchedData.IsTick() ? rawData[1] : rawData[4];
 
             #endregion
@@ -174,7 +174,8 @@ namespace Backtester
             Double price, int decimalPlace,
             FEChartRequestWorker.ChartDataUpdateType updateType)
         {
-            // We only care about the first update
+            // We only care about the first update carrying chart data
+            if (updateType != FEChartRequestWorker.ChartDataUpdateType.QUOTE_AND_CHART_DATA_UPDATE) return;
             FEChartRequestManager.Instance.UnsubscribeChart(this);
 
             Debug.WriteLine("Chart Data Did Recieved in API_Timeseries");
