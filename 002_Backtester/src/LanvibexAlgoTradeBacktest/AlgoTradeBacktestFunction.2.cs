@@ -183,12 +183,12 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
         public override MBool FileSeek(MInt handle, MInt offset, MInt origin)
         {
-            // Origin 1 is Begin, 0 is Current and 2 is End. Any other value throws here, outside
+            // Origin 0 is Begin, 1 is Current and 2 is End. Any other value throws here, outside
             // the try, so it surfaces as an exception and does not become error 4100.
             SeekOrigin seek;
-            if (origin == 1)
+            if (origin == 0)
                 seek = SeekOrigin.Begin;
-            else if (origin == 0)
+            else if (origin == 1)
                 seek = SeekOrigin.Current;
             else if (origin == 2)
                 seek = SeekOrigin.End;
