@@ -152,8 +152,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 rawChartData.Add(chartData);
             }
 
-            // The interval argument here is AlgoProductInterval, not the period parameter.
-            FXTAResult result = FXTAStudyMOM.Compute(rawChartData, AlgoProductInterval, 0, FXTAStudy.StudyCalculationPrice.Close);
+            // The interval argument here is the period parameter.
+            FXTAResult result = FXTAStudyMOM.Compute(rawChartData, period.csInt, 0, FXTAStudy.StudyCalculationPrice.Close);
 
             if (result == null)
                 return (MDouble)0;
@@ -230,7 +230,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
         /// <summary>
         /// This uses the same zero-filled bar construction as the momentum array version. The
-        /// interval is AlgoProductInterval, and the price mode is Close.
+        /// interval is the period parameter, and the price mode is Close.
         /// </summary>
         public override MDouble GetStudyMAOnArray(MDouble[] array, MInt total, MInt period, MInt ma_shift, MInt ma_method, MInt shift)
         {
@@ -248,9 +248,9 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             {
                 // The same ma_method mapping as GetStudyMA, so unsupported methods also fall back
                 // to SMA here.
-                case 0: result = FXTAStudySMA.Compute(rawChartData, AlgoProductInterval, FXTAStudy.StudyCalculationPrice.Close, 0); break; // MODE_SMA
-                case 1: result = FXTAStudyEMA.Compute(rawChartData, AlgoProductInterval, 0, -1, FXTAStudy.StudyCalculationPrice.Close); break; // MODE_EMA
-                default: result = FXTAStudySMA.Compute(rawChartData, AlgoProductInterval, FXTAStudy.StudyCalculationPrice.Close, 0); break;
+                case 0: result = FXTAStudySMA.Compute(rawChartData, period.csInt, FXTAStudy.StudyCalculationPrice.Close, 0); break; // MODE_SMA
+                case 1: result = FXTAStudyEMA.Compute(rawChartData, period.csInt, 0, -1, FXTAStudy.StudyCalculationPrice.Close); break; // MODE_EMA
+                default: result = FXTAStudySMA.Compute(rawChartData, period.csInt, FXTAStudy.StudyCalculationPrice.Close, 0); break;
                 // MODE_SMMA - unsupported
                 // MODE_LWMA - unsupported
             }
@@ -466,7 +466,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             if (result == null)
             {
                 // just an array, cache not possible, calculate directly
-                result = FXTAStudyRSI.Compute(rawChartData, AlgoProductInterval, 0, -1, -1, FXTAStudy.StudyCalculationPrice.Close);
+                result = FXTAStudyRSI.Compute(rawChartData, period.csInt, 0, -1, -1, FXTAStudy.StudyCalculationPrice.Close);
 
                 if (result == null)
                     return (MDouble)0;
