@@ -67,8 +67,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 // this point.
                 this.studyResultCache.Add(algoTradeStudyKey, fxTaResult);
             }
-            // Reads output line 0 at the given shift.
-            return GetTAResultByIndex(fxTaResult, 0, (int)shift);
+            // Reads the output line selected by mode at the given shift.
+            return GetTAResultByIndex(fxTaResult, (int)mode, (int)shift);
         }
 
         public override MDouble GetStudyWPR(MString symbol, MInt timeframe, MInt period, MInt shift)
@@ -507,11 +507,11 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
             var currentTimeIndex = GetCurrentTimeIndex(symbol_name, timeframe);
 
-            // Window start as an index: current bar index minus start_pos minus count, clamped at
-            // 0. Example: current index 100, start_pos 0, count 10 gives 90, and the loop then
-            // runs 90..100, which is 11 values, one more than count; the return value reports how
+            // Window start as an index: current bar index minus start_pos minus count plus one,
+            // clamped at 0. Example: current index 100, start_pos 0, count 10 gives 91, and the
+            // loop then runs 91..100, which is 10 values; the return value reports how
             // many were copied.
-            var startIndex = (int)((MInt)currentTimeIndex - start_pos - count);
+            var startIndex = (int)((MInt)currentTimeIndex - start_pos - count + 1);
             if (startIndex < 0)
                 startIndex = 0;
 
