@@ -125,10 +125,10 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             // row in the file.
             int mostRecentIndex = GetCurrentTimeIndex(symbol_name, timeframe);
 
-            // Example: with mostRecentIndex 100, start_pos 0 and count 10, startIndex is 90 and
-            // the loop runs to 100 inclusive, which gives 11 entries. When the range reaches
+            // Example: with mostRecentIndex 100, start_pos 0 and count 10, startIndex is 91 and
+            // the loop runs to 100 inclusive, which gives 10 entries. When the range reaches
             // before the first bar, it is clamped to 0 and fewer bars are returned.
-            int startIndex = (int)((MInt)mostRecentIndex - start_pos - count);
+            int startIndex = (int)((MInt)mostRecentIndex - start_pos - count) + 1;
             if (startIndex < 0)
                 startIndex = 0;
 
@@ -284,7 +284,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
             int mostRecentIndex = GetCurrentTimeIndex(symbol_name, timeframe);
 
-            int startIndex = (int)((MInt)mostRecentIndex - start_pos - count);
+            int startIndex = (int)((MInt)mostRecentIndex - start_pos - count) + 1;
             if (startIndex < 0)
                 startIndex = 0;
 
@@ -502,8 +502,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             {
                 try
                 {
-                    // The value is taken as GetTimeIndex minus 1.
-                    startBarCount = GetTimeIndex(symbol, timeframe, end) - 1;
+                    // The value is taken as GetTimeIndex, so the bar at end is counted.
+                    startBarCount = GetTimeIndex(symbol, timeframe, end);
                 }
                 catch (Exception)
                 {
@@ -520,7 +520,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             {
                 try
                 {
-                    endBarCount = GetTimeIndex(symbol, timeframe, start) - 1;
+                    // The last bar before start, so a bar that opened before start is left out.
+                    endBarCount = GetTimeIndex(symbol, timeframe, start.csDatetime.AddMilliseconds(-1));
                 }
                 catch (Exception)
                 {
@@ -569,7 +570,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
             if (shift < 0)
                 return -1;
-            else if ((bool)exact.Value && !epochStart.AddMilliseconds(timeArray[timeIndex]).Equals(time.csDatetime))
+            else if (exact.HasValue && (bool)exact.Value && !epochStart.AddMilliseconds(timeArray[timeIndex]).Equals(time.csDatetime))
                 return -1;
             else
                 return shift;
