@@ -63,6 +63,16 @@ namespace Lanvibex.Tests.Backtest
             public AlgoTradeBacktestFunction Function => (AlgoTradeBacktestFunction)iGalvoFenFunction;
             public ChartData History => historicalData;
 
+            /// <summary>Loads the history as Run does, without replaying it.</summary>
+            public bool Load()
+            {
+                Function.SetFXClientProductParam(cpp);
+                Function.SetProductSymbol(cpp.sQSDescription);
+                Function.SetCommissionPerLot(5m);
+                Function.SetCurrentTime(DateTime.Now);
+                return LoadHistorical();
+            }
+
             public void Run()
             {
                 Function.SetFXClientProductParam(cpp);
@@ -116,6 +126,42 @@ namespace Lanvibex.Tests.Backtest
                 string html = File.ReadAllText(report);
                 Assert.Contains("<td><b>Total PL:</b></td>\r\n<td><b>520.00</b></td>", html);
                 Assert.Contains("<td><b>Relative Drawdown:</b></td>\r\n<td>120.00</td>", html);
+            }
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void InsideABar_TheStrategyReadsThatBarNotTheNext_AndFindsItsPendingOrderByItsTicket()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllLines(file, new[]
+            {
+                "2014.03.05 10:00:00,1.10000,1.10000,1.10000,1.10000,10",
+                "2014.03.05 10:01:00,1.10100,1.10100,1.10100,1.10100,10",
+                "2014.03.05 10:02:00,1.10300,1.10300,1.10300,1.10300,10",
+                "2014.03.05 10:03:00,1.10200,1.10200,1.10200,1.10200,10",
+            });
+            using (var session = new StandInSession())
+            {
+                FXUserInfo user = session.Login().Result;
+                var backtest = new CsvBacktest(FEModule.FEControlManager.GetProductParam(user.sUserCode, "EURUSD"), file);
+                Assert.True(backtest.Load());
+                AlgoTradeBacktestFunction function = backtest.Function;
+
+                // Half a minute into the 10:02 bar: the 10:03 bar has not begun yet.
+                double[] times = backtest.History.GetRawData()[0];
+                function.SetCurrentTime(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(times[2] + 30000));
+                Assert.Equal(1.10300, function.GetChartDataClose("EURUSD", 0, 0).csDouble, 6);
+                Assert.Equal(2, (int)function.CopyClose("EURUSD", 0, (Program.MInt)0, 2, out Program.MDouble[] closes));
+                Assert.Equal(new[] { 1.10100, 1.10300 }, closes.Select(c => c.csDouble));
+
+                // A buy limit is selected, and then cancelled, by the ticket it was given.
+                int ticket = function.SubmitOpenOrder("EURUSD", 2, 1, 1.09, 0, 0, 0, null, null, null, null);
+                Assert.True(ticket > 0);
+                Assert.True(function.SelectOrder(ticket, SelectionSelectType.SELECT_BY_TICKET, null));
+                Assert.Equal(ticket, (int)function.GetOrderTicket());
+                Assert.True(function.SubmitCancelOrder(function.GetOrderTicket(), null));
+                Assert.Equal(0, (int)function.GetOutstandingOrderCount());
             }
             File.Delete(file);
         }

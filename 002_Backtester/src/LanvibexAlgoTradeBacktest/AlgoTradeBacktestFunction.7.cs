@@ -289,8 +289,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
       int tooLowIndex = 0, tooHighIndex = timeArray.Length - 1, middleIndex = (tooHighIndex + tooLowIndex) / 2;
       while (true)
       {
-        // Base case 1 : we get the number on the right
-        if (middleIndex == 0 || timeArray[middleIndex] >= milliSec && timeArray[middleIndex - 1] < milliSec)
+        // Base case 1 : we get an exact match
+        if (middleIndex == 0 || timeArray[middleIndex] == milliSec)
           return middleIndex;
         // Base case 2 : we get the number on the left
         if (middleIndex != 0 && timeArray[middleIndex] > milliSec && timeArray[middleIndex - 1] <= milliSec)
@@ -388,10 +388,9 @@ namespace Backtester.LanvibexAlgoTradeBacktest
       if (select == SelectionSelectType.SELECT_BY_TICKET)
       {
         int order = (int)index;
-        // Filled orders match on nOrder equal to the argument. Pending orders match on nTicket
-        // equal to its negation, so an argument of 15 matches a pending order whose nTicket is
-        // -15.
-        int ticket = -1 * (int)index;
+        // Filled orders match on nOrder and pending orders on nTicket equal to the argument, the
+        // number SubmitOpenOrder returns for them.
+        int ticket = (int)index;
         foreach (GalvoFen openOrderFX in openOrderFXList)
         {
           if (openOrderFX.nOrder == order)
