@@ -63,6 +63,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
         private Dictionary<long, EquityPosition> equityCurveMap = new Dictionary<long, EquityPosition>();
         
         private MDouble[][] buffer;
+        private MDateTime[] timeSeries;
+        private MDouble[] lowSeries, highSeries, openSeries, closeSeries;
         private int bufferSize = MIN_BUFFER_SIZE;
         private DateTime? dtCurrentTime;
 
@@ -505,7 +507,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 CopyTime(_symbol,nHistoricalTimeInterval , (MInt)0, int.MaxValue, out array);
                 return array;
             }
-            protected set { Time = value; }
+            protected set { timeSeries = value; }
         }
 
         public override MDouble[] Low
@@ -516,7 +518,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 CopyLow(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
-            protected set { Low = value; }
+            protected set { lowSeries = value; }
         }
 
         public override MDouble[] High
@@ -527,7 +529,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 CopyHigh(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
-            protected set { High = value; }
+            protected set { highSeries = value; }
         }
 
         public override MDouble[] Open
@@ -538,7 +540,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 CopyOpen(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
-            protected set { Open = value; }
+            protected set { openSeries = value; }
         }
 
         public override MDouble[] Close
@@ -549,7 +551,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 CopyClose(_symbol, nHistoricalTimeInterval, (MInt)0, int.MaxValue, out array);
                 return array;
             }
-            protected set { Close = value; }
+            protected set { closeSeries = value; }
         }
         /// <summary>
         /// Same bar feed as the timestamp overload, except that the Time/Open/High/Low/Close series
@@ -752,7 +754,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             string password = "";
             
             string workingDirectory = (@ftp_path ?? "");
-            string path = Uri.EscapeDataString(workingDirectory);
+            string path = string.Join("/", workingDirectory.TrimEnd('/').Split('/').Select(s => Uri.EscapeDataString(s))) + "/" + Uri.EscapeDataString(filename);
 
             bool passive = false;
 
