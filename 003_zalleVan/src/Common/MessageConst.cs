@@ -169,6 +169,7 @@ namespace zalleVan.Common
                     NEWS_IMPORTANT,
                     NEWS_PROVIDER,
                     NEWS_TIMEZONE, 
+                    NEWS_WITH_STORY,
                     "TAG_COUNT"};
 
 
@@ -184,6 +185,7 @@ namespace zalleVan.Common
                     string.Empty,
                     string.Empty,
                     string.Empty, 
+                    string.Empty,
                     TAG_COUNT.ToString()
                 };
             }
@@ -217,7 +219,6 @@ namespace zalleVan.Common
                     // generic part
                     "DALSATRA",
                     MSG_TYPE_VALUE,
-                    string.Empty,
                     string.Empty,
                     string.Empty,
                     TAG_COUNT.ToString()
@@ -847,6 +848,7 @@ namespace zalleVan.Common
                     // subscribe chart message part
                     string.Empty,
                     "-1",
+                    string.Empty,
                     string.Empty,
                     string.Empty,
                     "1",
