@@ -96,10 +96,14 @@ namespace zalleVan.Common
                         throw new InvalidMessageFormatException(null, null, "Missing Tag-Value pair");
                     }
 
+                    if (this.Commands.ContainsKey(parts[0]))
+                    {
+                        throw new InvalidMessageFormatException(null, null, "Duplicate tag: " + parts[0]);
+                    }
+
                     if (parts.Length == 1)
                     {
-                        // Add throws ArgumentException on a repeated tag, and the catch below does
-                        // not handle it, so the pairs already added stay in Commands.
+                        // A repeated tag is rejected above, so Add does not throw here.
                         this.Commands.Add(parts[0], null);
                     }
                     else
