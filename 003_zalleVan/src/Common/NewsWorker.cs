@@ -62,7 +62,7 @@ namespace zalleVan.Common
         public static bool ValidateNewsReply(Dictionary<string, string> cmd)
         {
             Utilities.ValidateMessageTagValue(cmd, MessageConst.Reply_News.TAGS_KEY);
-            Utilities.ValidateCharset(cmd[ "NEWS_LANG" ]);         
+            Utilities.ValidateLanguageCode(cmd[ "NEWS_LANG" ]);         
             Utilities.ValidateCompressionCode(cmd[ "NEWS_COMPRESSION" ]);
             if(!Utilities.IsNumeric(cmd[ "NEWS_COUNT" ]))
                 throw new InvalidMessageFormatException(null, null, "NEWS_COUNT is not an integer");
