@@ -47,7 +47,7 @@ namespace zalleVan.News {
         }
 
         public override int GetHashCode() {
-            return nID + sLang.GetHashCode() + nHourBefore + isFIFO.GetHashCode();
+            return nID + sLang.GetHashCode() + nHourBefore;
         }
     }
 }
