@@ -176,13 +176,12 @@ namespace AlgoTrade
                 FXTAResult result = FXTAStudySD.Compute(arrayChartData, ma_period, 0,
                     ma_methodValue, default(FXTAStudy.StudyCalculationPrice));
 
-                // Shift runs before the null check, so a null result from Compute throws here
-                // rather than returning 0; on the chart path the check comes first.
-                result.Shift(default(FXTAStudyResult.FXTAResultType), -1, ma_shift, null);
+                // A null result from Compute returns 0 before the shift, as on the chart path.
                 if (result == null)
                 {
                     return 0;
                 }
+                result.Shift(default(FXTAStudyResult.FXTAResultType), -1, ma_shift, null);
 
                 return this.GetSpecificTimeTAResult(result, 0, shift);
             }
@@ -225,7 +224,7 @@ namespace AlgoTrade
                     dictStudyResultCache.Add(key, result);
                 }
 
-                return this.GetSpecificTimeTAResult(result, 0, shift);
+                return this.GetSpecificTimeTAResult(result, (int)mode, shift);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
