@@ -50,9 +50,8 @@ namespace AlgoTrade.BaseFunction
             // Array.BinarySearch defines.
             result = Array.BinarySearch(array, (int)start, (int)length, value, new SortJaggedArrayComparer((direction == 0) ? -1 : 1));
 
-            // For direction 1 the found index is mirrored from the end. With length 10 and a
-            // result of 2, this returns 7.
-            return (MInt)((direction == 0) ? result : array.Length - 1 - result);
+            // The index from BinarySearch is returned as is for either direction.
+            return (MInt)result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,14 +92,14 @@ namespace AlgoTrade.BaseFunction
 
             // A missing, non-positive or too-large count becomes 0, which means copying everything
             // from src_start onward.
-            if (count == null || count <= 0 || count > (src_array.Length - src_start.Value))
+            if (count == null || count <= 0 || count > (src_array.GetLength(0) - src_start.Value))
                 copy_count = 0;
             else
                 copy_count = (int)count;
 
             // With source length 10 and src_start 2, 8 elements are copied. Placed at dst_start 3,
             // that gives a size of 8 + 3 + 1 = 12.
-            int src_copy_count = copy_count == 0 ? src_array.Length - (src_start.Value) : count.Value;
+            int src_copy_count = copy_count == 0 ? src_array.GetLength(0) - (src_start.Value) : count.Value;
             int new_array_size = (int)(src_copy_count + dst_start.Value + 1);
 
             // 목표 배열의 크기를 설정합니다.
@@ -136,11 +135,12 @@ namespace AlgoTrade.BaseFunction
             int dst_index;
 
             // For multi-dimensional arrays, Array.Copy works on the flattened element order. Start
-            // positions and length are therefore scaled by the first dimension's length.
+            // positions and length are therefore scaled by the element count of one first-dimension entry.
             if (src_array.Rank > 1)
             {
-                var src_element_count = src_array.GetLength(0);
-                var dst_element_count = dst_array.GetLength(0);
+                var src_element_count = Enumerable.Range(1, src_array.Rank - 1).Aggregate(1, (p, d) => p * src_array.GetLength(d));
+                Array dst = dst_array;
+                var dst_element_count = Enumerable.Range(1, dst.Rank - 1).Aggregate(1, (p, d) => p * dst.GetLength(d));
 
                 copy_length = src_copy_count * src_element_count;
                 src_index = (int)src_start.Value * src_element_count;
