@@ -39,7 +39,16 @@ namespace AlgoTrade.BaseFunction
             if (array.Rank > 1)
             {
                 for (int i = start; i < total; i++)
-                    array.SetValue(value, i);
+                {
+                    int[] idx = new int[array.Rank];
+                    int rest = i;
+                    for (int d = array.Rank - 1; d >= 0; d--)
+                    {
+                        idx[d] = rest % array.GetLength(d);
+                        rest /= array.GetLength(d);
+                    }
+                    array.SetValue(value, idx);
+                }
             }
             else
             {
@@ -85,7 +94,7 @@ namespace AlgoTrade.BaseFunction
             else if (count < 0)
                 return false;
             else
-                total = (count == 0 || count == null) ? array.Length : count.Value;
+                total = (count == 0 || count == null) ? array.Length - (start == null ? 0 : (int)start.Value) : count.Value;
             if (start == null)
                 start = 0;
             int idx = (int)start.Value;
@@ -116,7 +125,7 @@ namespace AlgoTrade.BaseFunction
             else if (count < 0)
                 return false;
             else
-                total = (count == 0 || count == null) ? array.Length : count.Value;
+                total = (count == 0 || count == null) ? array.Length - (start == null ? 0 : (int)start.Value) : count.Value;
             if (start == null)
                 start = 0;
             int idx = (int)start.Value;
@@ -167,14 +176,14 @@ namespace AlgoTrade.BaseFunction
                     // old key is dropped, so reversedArray never keeps an entry for an array the
                     // caller no longer holds.
                     array = AlgoTradeHelper.CreateArray(array, new_size);
-                    Array.Copy(la, array, la.Length);
+                    Array.Copy(la, array, Math.Min(la.Length, array.Length));
                     this.reversedArray.Add(array, this.reversedArray[la]);
                     this.reversedArray.Remove(la);
                 }
                 else
                 {
                     array = AlgoTradeHelper.CreateArray(array, new_size);
-                    Array.Copy(la, array, la.Length);
+                    Array.Copy(la, array, Math.Min(la.Length, array.Length));
                 }
             }
             // Returns the first-dimension length, which equals new_size after a resize.
@@ -232,6 +241,14 @@ namespace AlgoTrade.BaseFunction
             }
         }
 
+        private static void ReverseRows(Array array, int start, int count)
+        {
+            int rowSize = array.Length / array.GetLength(0);
+            Array copy = (Array)array.Clone();
+            for (int i = 0; i < count; i++)
+                Array.Copy(copy, (start + i) * rowSize, array, (start + count - 1 - i) * rowSize, rowSize);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual MBool ArraySort(Array array, MInt? count, MInt? start, MInt? direction)
         {
@@ -258,9 +275,9 @@ namespace AlgoTrade.BaseFunction
             if (null == direction)
                 direction = 0;
             // A count of 0 sorts from start to the end of the first dimension, e.g. length 10 and
-            // start 3 gives 10 elements, so end is 12 and the call returns false; a non-zero count
+            // start 3 gives 7 elements, so end is 9; a non-zero count
             // must fit, e.g. start 3 and count 4 sorts indices 3 to 6.
-            int sortedArrayCount = (count == 0 || count == null) ? array.GetLength(0) : count.Value;
+            int sortedArrayCount = (count == 0 || count == null) ? array.GetLength(0) - (int)start.Value : count.Value;
             int end = (int)(start.Value + sortedArrayCount - 1);
             if (end >= array.Length)
                 return false;
@@ -281,7 +298,7 @@ namespace AlgoTrade.BaseFunction
                         AlgoTradeHelper.QuickSortFirstElement(array, (int)start.Value, end);
                         // Multi-dimension rows are quicksorted ascending by their first element
                         // and then reversed in place to get descending order.
-                        Array.Reverse(array, (int)start.Value, sortedArrayCount);
+                        ReverseRows(array, (int)start.Value, sortedArrayCount);
                     }
                     else
                         Array.Sort(array, (int)start.Value, sortedArrayCount,
