@@ -165,11 +165,11 @@ namespace AlgoTrade.BaseFunction
             string pass = "";
             bool usePassiveAuth = false;
 
-            var uriBuilder = new UriBuilder(Uri.UriSchemeFtp, ip, -1, path);
-            var uri = uriBuilder.Uri;
-
             try
             {
+                var uriBuilder = new UriBuilder(Uri.UriSchemeFtp, ip, -1, path);
+                var uri = uriBuilder.Uri;
+
                 // Only files inside "live trade/files" under the app base folder can be uploaded;
                 // any other name sets error 2.
                 var upload_path = ResolvePathInsideFolder(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "live trade", "files"), (string)filename);
@@ -192,9 +192,9 @@ namespace AlgoTrade.BaseFunction
                 using (var response = (System.Net.FtpWebResponse)requestFTPUploader.GetResponse())
                 {
                     var sc = response.StatusCode;
-                    // Success means only a FileActionOK status; any other status returns false
+                    // Success means a FileActionOK or ClosingData status; any other status returns false
                     // without setting an error.
-                    return sc == System.Net.FtpStatusCode.FileActionOK;
+                    return sc == System.Net.FtpStatusCode.FileActionOK || sc == System.Net.FtpStatusCode.ClosingData;
                 }
             }
             catch (Exception ex)
@@ -312,7 +312,7 @@ namespace AlgoTrade.BaseFunction
 
             // Only the three dotted formats are accepted, and the time is read as UTC. Any other
             // text gives DateTime's default value.
-            if (DateTime.TryParseExact((string)value, datetime_fmt, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var result))
+            if (DateTime.TryParseExact((string)value, datetime_fmt, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var result))
                 return result;
 
             return new DateTime();
