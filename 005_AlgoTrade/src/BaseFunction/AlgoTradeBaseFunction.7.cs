@@ -10,18 +10,18 @@ namespace AlgoTrade.BaseFunction
     public abstract partial class AlgoTradeBaseFunction : IAlgoTradeFunction
     {
         /// <summary>
-        /// Maps the script's origin code to SeekOrigin: 1 is Begin, 0 is Current and 2 is End. Any
+        /// Maps the script's origin code to SeekOrigin: 0 is Begin, 1 is Current and 2 is End. Any
         /// other value throws before the try block, so it propagates to the caller and _LastError
         /// is left as the previous call set it.
         /// </summary>
         public virtual MBool FileSeek(MInt handle, MInt offset, MInt origin)
         {
             SeekOrigin seekOrigin;
-            if (origin == 1)
+            if (origin == 0)
             {
                 seekOrigin = SeekOrigin.Begin;
             }
-            else if (origin == 0)
+            else if (origin == 1)
             {
                 seekOrigin = SeekOrigin.Current;
             }
