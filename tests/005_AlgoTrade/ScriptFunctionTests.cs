@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using AlgoTrade;
 using AlgoTrade.Interface;
 using Xunit;
@@ -54,6 +55,25 @@ namespace Lanvibex.Tests.AlgoTrade
             Assert.Equal(1, (int)script.ArrayIndexOfMax(values));
             Assert.Equal(4, (int)script.ArrayInitWithValue(values, (MDouble)0.5));
             Assert.All(values, v => Assert.Equal(0.5, (double)v));
+        }
+
+        [Fact]
+        public void TableRowsAreSortedAndCopiedWhole()
+        {
+            var script = new Script(new LiveHost());
+            var table = new double[,] { { 2, 20 }, { 1, 10 }, { 2, 21 }, { 3, 30 }, { 1, 11 } };
+            // Rows sharing the first key used to spin the partition for ever.
+            Assert.True(System.Threading.Tasks.Task.Run(() => (bool)script.ArraySort(table)).Wait(5000));
+            Assert.Equal(new double[] { 1, 1, 2, 2, 3 }, Enumerable.Range(0, 5).Select(i => table[i, 0]));
+            Assert.All(Enumerable.Range(0, 5), i => Assert.Equal(table[i, 0], Math.Floor(table[i, 1] / 10)));
+
+            Assert.True((bool)script.ArraySort(table, null, null, 1));
+            Assert.Equal(new double[] { 3, 2, 2, 1, 1 }, Enumerable.Range(0, 5).Select(i => table[i, 0]));
+
+            // Rows 1 and 2 of a 3x2 table land whole in rows 0 and 1.
+            Array copy = null;
+            Assert.Equal(2, (int)script.ArrayCopy(ref copy, new double[,] { { 1, 2 }, { 3, 4 }, { 5, 6 } }, 0, 1, 2));
+            Assert.Equal(new double[] { 3, 4, 5, 6 }, new[] { (double)copy.GetValue(0, 0), (double)copy.GetValue(0, 1), (double)copy.GetValue(1, 0), (double)copy.GetValue(1, 1) });
         }
 
         [Fact]

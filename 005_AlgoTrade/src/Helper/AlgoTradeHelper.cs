@@ -382,16 +382,15 @@ namespace AlgoTrade.Helper
             {
                 IEnumerable<FXOrderConsolidate> consolidateOrderLton = ((FEControlManager)FEModule.FEControlManager).OpenOrderConsolidateList;
                 FXOrderConsolidate ret = null;
-                if (isLimit)
+                if (consolidateOrderLton != null && isLimit)
                 {
                     ret = consolidateOrderLton.FirstOrDefault(o => o.IsOption == false && (o.IsLimitOrder == true || o.IsLimitSettle == true) && o.nTicket.Value == ticket);
                 }
-                else
+                else if (consolidateOrderLton != null)
                 {
                     ret = consolidateOrderLton.FirstOrDefault(o => o.IsOption == false && o.IsOutstandingOrder == true && o.nOrder.Value == ticket);
                 }
-                // A null cached list would already have thrown in FirstOrDefault above, so the
-                // catch returns null before this refill runs.
+                // A null cached list is refilled from the trade manager below.
                 if (consolidateOrderLton == null)
                 {
                     var task = ((TradeManager)FEModule.TradeManager).GetConsolidateOrderList();
@@ -965,12 +964,14 @@ namespace AlgoTrade.Helper
 
             while (true)
             {
+                indicate[0] = low;
                 while (Convert.ToDouble(input.GetValue(indicate)) < pivot)
                 {
                     // indicate[0] and low are advanced together so the next GetValue reads the row
                     // low now points at.
                     indicate[0] = low = low + 1;
                 }
+                indicate[0] = high;
                 while (Convert.ToDouble(input.GetValue(indicate)) > pivot)
                 {
                     indicate[0] = high = high - 1;
@@ -981,7 +982,15 @@ namespace AlgoTrade.Helper
                 {
                     return high;
                 }
+                // When both rows carry the pivot key, low moves on past one of them.
+                double highKey = Convert.ToDouble(input.GetValue(indicate));
+                indicate[0] = low;
+                bool bothPivot = highKey == pivot && Convert.ToDouble(input.GetValue(indicate)) == pivot;
                 Swap(input, low, high);
+                if (bothPivot)
+                {
+                    low = low + 1;
+                }
             }
         }
 
