@@ -162,10 +162,9 @@ namespace AlgoTrade.LiveTrade
             decimal amount = (decimal)volume;
             // Vanilla amounts are in units: for example, volume 2 with a contract size of 1000
             // gives 2000. Binary orders send the volume unchanged.
-            if (OTypeCode == 2)
+            if (OTypeCode == 2 && tradeProductParam != null)
             {
-                // tradeProductParam is dereferenced here before the null check below, so the
-                // vanilla path requires it to be present.
+                // A missing tradeProductParam skips this and is reported by the pricing checks below.
                 amount = (decimal)(volume * new Program.MInt(tradeProductParam.nContractSize.Value));
             }
 
