@@ -60,11 +60,11 @@ namespace AlgoTrade.LiveTrade
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override MInt GetChartDataBars(MString product, MInt period, MDateTime start, MDateTime end)
         {
-            // The start time is searched with exactMethod 1, so an inexact start keeps the first
-            // bar found at or before it. The end time is searched with -1, which moves one index
-            // toward newer bars.
-            MInt mInt = this.GetChartDataBarsShift(product, period, start, false);
-            MInt mInt2 = this.GetChartDataBarsShift(product, period, end, false, new int?(-1));
+            // The start time is searched with -1, so an inexact start moves one index toward newer
+            // bars. The end time is searched with exactMethod 1, which keeps the first bar found
+            // at or before it.
+            MInt mInt = this.GetChartDataBarsShift(product, period, start, false, new int?(-1));
+            MInt mInt2 = this.GetChartDataBarsShift(product, period, end, false);
             // Shift indices grow toward older bars, so which of the two is larger depends on the
             // times passed. Max and Min make the count the same in either order. For example,
             // shifts 10 and 3 give 10 - 3 + 1 = 8 bars.
@@ -339,10 +339,10 @@ namespace AlgoTrade.LiveTrade
                     }
                     else
                     {
-                        // A null count skips the loop entirely and returns -1. Using start.Value
-                        // throws if start is null. The loop stops at the end of the array even
+                        // A null count skips the loop entirely and returns -1. A null start
+                        // begins at 0. The loop stops at the end of the array even
                         // when count goes past it.
-                        for (int i = (int)start.Value; count != null && i < (int)start.Value + (int)count.Value && i < array.Length; i++)
+                        for (int i0 = start == null ? 0 : (int)start.Value, i = i0; count != null && i < i0 + (int)count.Value && i < array.Length; i++)
                         {
                             bool flag7 = array[i].csDatetime > t.csDatetime;
                             if (flag7)
@@ -466,7 +466,7 @@ namespace AlgoTrade.LiveTrade
                     }
                     else
                     {
-                        for (int j = (int)start.Value; count != null && j < (int)start.Value + (int)count.Value && j < array2.Length; j++)
+                        for (int j0 = start == null ? 0 : (int)start.Value, j = j0; (count == null || j < j0 + (int)count.Value) && j < array2.Length; j++)
                         {
                             bool flag21 = array2[j] > value2;
                             if (flag21)
