@@ -390,7 +390,7 @@ namespace AlgoTrade.LiveTrade
                     // dataIndex counts back from the end of the list. With 50 values, dataIndex 0
                     // reads rawlist[49] and dataIndex 49 reads rawlist[0].
                     value = rawlist[count - dataIndex - 1];
-                    return (Double)value.Value;
+                    return value.HasValue ? (Double)value.Value : 0;
                 }
             }
             return 0;
