@@ -77,6 +77,19 @@ namespace Lanvibex.Tests.AlgoTrade
         }
 
         [Fact]
+        public void BandsOnArrayGiveTheRequestedBandAtTheShift()
+        {
+            var host = new LiveHost();
+            var closes = Enumerable.Range(1, 20).Select(v => (MDouble)v).ToArray();
+            // The last window 16..20 has mean 18 and population deviation sqrt(2).
+            Assert.Equal(18, (double)host.GetStudyBandsOnArray(closes, 0, 5, 2, 0, 0, 0), 6);
+            Assert.Equal(18 + 2 * Math.Sqrt(2), (double)host.GetStudyBandsOnArray(closes, 0, 5, 2, 0, 1, 0), 6);
+            Assert.Equal(18 - 2 * Math.Sqrt(2), (double)host.GetStudyBandsOnArray(closes, 0, 5, 2, 0, 2, 0), 6);
+            // bands_shift 1 moves every band one bar on, so shift 0 reads the window 15..19.
+            Assert.Equal(17 + 2 * Math.Sqrt(2), (double)host.GetStudyBandsOnArray(closes, 0, 5, 2, 1, 1, 0), 6);
+        }
+
+        [Fact]
         public void FilesAreWrittenAndReadInTheSandbox()
         {
             var script = new Script(new LiveHost());

@@ -49,11 +49,15 @@ namespace AlgoTrade.LiveTrade
             if (study == null)
             {
                 FXTAStudy.StudyCalculationPrice calPrice = AlgoTradeHelper.MQLPirceModeToIFXChartPriceMode(applied_price);
-                study = FXTAStudyBOL.Compute(chartDataRaw, period, (float)deviation, 0, calPrice);
+                study = FXTAStudyBOL.Compute(chartDataRaw, interval, (float)deviation, 0, calPrice);
 
                 // Only a non-null result is cached; a null result returns 0 and is recomputed on
                 // the next call.
-                if (study != null) dictStudyResultCache.Add(studyKey, study);
+                if (study != null)
+                {
+                    study.Shift(FXTAStudyResult.FXTAResultType.BOL_MIDDLE_BAND, -1, bands_shift, null);
+                    dictStudyResultCache.Add(studyKey, study);
+                }
                 else return 0;
             }
 
@@ -69,7 +73,7 @@ namespace AlgoTrade.LiveTrade
                 dataIdx = 2;
             }
 
-            return GetSpecificTimeTAResult(study, dataIdx, bands_shift);
+            return GetSpecificTimeTAResult(study, dataIdx, shift);
 
         }
 
@@ -92,11 +96,11 @@ namespace AlgoTrade.LiveTrade
 
             // Close price is used because close is the only field filled from the array.
             study = FXTAStudyBOL.Compute(chartDataRaw, period, (float)deviation, 0, FXTAStudy.StudyCalculationPrice.CS_PRICE_CLOSE);
-            // The middle band is shifted by bands_shift before the value at shift is read.
-            if (study != null) study.Shift(FXTAStudyResult.FXTAResultType.BOL_MIDDLE_BAND, 0, bands_shift, null);
+            // All three bands are shifted by bands_shift before the value at shift is read.
+            if (study != null) study.Shift(FXTAStudyResult.FXTAResultType.BOL_MIDDLE_BAND, -1, bands_shift, null);
             else return 0;
 
-            return GetSpecificTimeTAResult(study, 0, shift);
+            return GetSpecificTimeTAResult(study, (mode == 1 || mode == 2) ? (int)mode : 0, shift);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
