@@ -148,9 +148,10 @@ namespace AlgoTrade.LiveTrade
             }
 
             method = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(ma_method);
-            // Unlike GetStudyEnvelopes, there is no null check on the compute result before Shift
-            // is called on it.
+            // As in GetStudyEnvelopes, a null compute result returns 0 before Shift is called on
+            // it.
             ret = FXTAStudyEnvelopes.Compute(data, interval, deviation, 0, default(FXTAStudy.StudyCalculationPrice), method);
+            if (ret == null) return 0;
             ret.Shift(FXTAStudyResult.FXTAResultType.Foundation, -1, ma_shift, null);
 
             int m;
