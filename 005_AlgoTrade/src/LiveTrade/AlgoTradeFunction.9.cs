@@ -59,6 +59,10 @@ namespace AlgoTrade.LiveTrade
                 if (listData != null)
                 {
                     resultStudy = FXTAStudyIKH.Compute(listData, tenkan_sen, kijun_sen, senkou_span_b);
+                    if (resultStudy == null)
+                    {
+                        return 0;
+                    }
                     // The result is cached only after a successful compute at shift 0. Later calls
                     // with any shift then read this same result instead of recomputing.
                     this.dictStudyResultCache.Add(studyKey, resultStudy);
@@ -181,6 +185,10 @@ namespace AlgoTrade.LiveTrade
                     // applied_price is part of the cache key. Two calls that differ only in price
                     // source therefore keep separate cached results.
                     resultStudy = FXTAStudyMOM.Compute(listData, interval, 0, applied_price_study);
+                    if (resultStudy == null)
+                    {
+                        return 0;
+                    }
                     this.dictStudyResultCache.Add(studyKey, resultStudy);
                 }
                 else
