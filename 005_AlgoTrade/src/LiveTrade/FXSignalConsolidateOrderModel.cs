@@ -333,6 +333,7 @@ namespace AlgoTrade.LiveTrade
             {
                 nSize = lots;
                 numPrice = price;
+                nMaxDevLevel = maxDevLevel;
 
                 SignalTradeOrderType = SignalTradeType.MARKET_CLOSE;
                 nSide = order.nSide == velveVan.Trade.OrderSide.BUY.Type ?
