@@ -199,8 +199,8 @@ public abstract partial class Program
 
   [MethodImpl(MethodImplOptions.NoInlining)]
   public MInt FileReadInt(MInt handle, MInt? size = null) {
-    // When size is omitted, 8 is passed to the function layer.
-    return function.FileReadInt(handle, size ?? 8);
+    // When size is omitted, 4 is passed to the function layer.
+    return function.FileReadInt(handle, size ?? 4);
   }
 
   [MethodImpl(MethodImplOptions.NoInlining)]

@@ -20,7 +20,7 @@ namespace Lanvibex.Tests.AlgoTrade
             public Script(IAlgoTradeFunction function) : base(function) { }
         }
 
-        const int FILE_READ = 1, FILE_WRITE = 2, FILE_CSV = 8;
+        const int FILE_READ = 1, FILE_WRITE = 2, FILE_BIN = 4, FILE_CSV = 8;
 
         [Fact]
         public void ValueTypesConvertTheMqlWay()
@@ -104,6 +104,32 @@ namespace Lanvibex.Tests.AlgoTrade
 
                 handle = script.FileOpen("algo-test.txt", FILE_READ);
                 Assert.Equal("hello", (string)script.FileReadString(handle, 5));
+                script.FileClose(handle);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void BinaryIntegersReadBackWithTheDefaultSizeAndSeekFromTheStart()
+        {
+            var script = new Script(new LiveHost());
+            string path = Path.Combine(AlgoTradeFile.directory.FullName, "algo-test.bin");
+            try
+            {
+                int handle = script.FileOpen("algo-test.bin", FILE_WRITE | FILE_BIN);
+                script.FileWriteInt(handle, 123456);
+                script.FileWriteInt(handle, -7);
+                script.FileClose(handle);
+
+                handle = script.FileOpen("algo-test.bin", FILE_READ | FILE_BIN);
+                Assert.Equal(123456, (int)script.FileReadInt(handle));
+                Assert.Equal(-7, (int)script.FileReadInt(handle));
+                // Origin 0 is the start of the file.
+                Assert.True((bool)script.FileSeek(handle, 0, 0));
+                Assert.Equal(123456, (int)script.FileReadInt(handle));
                 script.FileClose(handle);
             }
             finally
