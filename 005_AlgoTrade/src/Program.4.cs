@@ -170,8 +170,8 @@ namespace AlgoTrade {
         /// Rounds a floating-point value to the nearest integer value.
         /// </summary>
         public static MDouble MathRound(MDouble value) {
-            // Math.Round with no mode uses banker's rounding: 2.5 becomes 2 and 3.5 becomes 4.
-            return Math.Round(value.csDouble);
+            // Midpoints round away from zero: 2.5 becomes 3 and -2.5 becomes -3.
+            return Math.Round(value.csDouble, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>
