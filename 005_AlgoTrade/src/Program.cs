@@ -225,8 +225,8 @@ namespace AlgoTrade
             DateTime dtValue;
             // Only these three exact layouts are accepted, read with the invariant culture so
             // separators do not shift with the machine's locale. AssumeUniversal treats the text
-            // as UTC, and without AdjustToUniversal the parsed value is turned into local time.
-            if (DateTime.TryParseExact(value.csString, strTimeFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal, out dtValue))
+            // as UTC, and AdjustToUniversal keeps the parsed value in UTC rather than local time.
+            if (DateTime.TryParseExact(value.csString, strTimeFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out dtValue))
             {
                 return (MDateTime)dtValue;
             }
