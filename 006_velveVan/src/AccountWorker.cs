@@ -406,13 +406,13 @@ namespace velveVan
                 if (ordersSettled.Count > 0)
                     orders.AddRange(ordersSettled);
 
-                // This range runs from the last trade time held by the lock object up to the local
-                // clock (DateTime.Now), not the server clock used elsewhere. Both ends use the
+                // This range runs from the last trade time held by the lock object up to the
+                // current server time, the same clock used elsewhere. Both ends use the
                 // server date text format.
                 List<FXOrderConsolidateHistorical> orderForex = await GetListAccountStatementConsolidateSettleOrder(controlMgr, "CUST_CLIENT_NO_SETTLE_CLOSE_CO",
                     sClientCode, nBranchCode,
                     fxSettLock.LastTradeDateTimeFormat,
-                    DateTime.Now.ToString(AccountWorker.SERVER_DATE_FORMAT));
+                    TimeZoneUtil.ServerDateTime().ToString(AccountWorker.SERVER_DATE_FORMAT));
 
                 if (orderForex.Count > 0)
                     orders.AddRange(orderForex);
@@ -450,7 +450,7 @@ namespace velveVan
                 List<FXOrderConsolidateHistorical> orderForex = await GetListAccountStatementConsolidateSettleOrder(controlMgr, "CUST_CLIENT_NO_SETTLE_CLOSE_CO",
                     sClientCode, nBranchCode,
                     fxSettLock.LastTradeDateTimeFormat,
-                    DateTime.Now.ToString(AccountWorker.SERVER_DATE_FORMAT));
+                    TimeZoneUtil.ServerDateTime().ToString(AccountWorker.SERVER_DATE_FORMAT));
 
                 if (orderForex.Count > 0)
                     orders.AddRange(orderForex);
