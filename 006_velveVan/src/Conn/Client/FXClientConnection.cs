@@ -193,10 +193,11 @@ namespace velveVan.Conn.Client
                 Task task = Task.Factory.StartNew(() => WriteAsync(msg)).Unwrap();
 
                 // The timeout applies to the write and to the read separately, so one request can
-                // take up to twice nRequestTimeout. On timeout the write or read keeps running in
-                // the background.
+                // take up to twice nRequestTimeout. On timeout the connection is closed, so the
+                // pending write or read ends instead of sharing the socket with a later request.
                 if (await Task.WhenAny(new Task[] { task, Task.Delay(soTimeout) }) != task)
                 {
+                    Close();
                     throw new System.Exception();
                 }
 
@@ -208,6 +209,7 @@ namespace velveVan.Conn.Client
 
                 if (await Task.WhenAny(new Task[] { readTask, Task.Delay(soTimeout) }) != readTask)
                 {
+                    Close();
                     throw new System.Exception();
                 }
 
