@@ -74,10 +74,10 @@ namespace velveVan {
                 //close ex rates
                 if (closeExRateMap != null && !closeExRateMap.ContainsKey("dtMaxUpdate")) {
                     DateTime? val = null;
-                    if (closeExRateMap.ContainsKey("dtMaxUpdate")) {
-                        val = (DateTime)closeExRateMap["dtMaxUpdate"];
-                        //we need to get rid of the dtMaxUpdate key
-                        closeExRateMap.Remove("dtMaxUpdate");
+                    if (closeExRateMap.ContainsKey("dtLastUpdate")) {
+                        val = (DateTime)closeExRateMap["dtLastUpdate"];
+                        //we need to get rid of the dtLastUpdate key
+                        closeExRateMap.Remove("dtLastUpdate");
                     }
                     //reset the timestamp
                     m_dtLastCloseExRateUpdate = val;
