@@ -24,30 +24,33 @@ namespace velveVan
                 // async void with StartNew means the check runs on a pool thread and the caller
                 // does not wait for it. Cancelling the token before the task starts stops it from
                 // running at all.
-                bool isRunning = await Task.Factory.StartNew(() =>
+                try
                 {
-                    try
+                    bool isRunning = await Task.Factory.StartNew(() =>
                     {
-                        DoClientUpdateCheck();
-                    }
-                    catch
-                    {
-                        // Any exception ends this pass quietly. isRunning is not read, so neither
-                        // result is acted on.
-                        return false;
-                    }
-                    finally
-                    {
-                        // The finally block resets all three polling timestamps even when the
-                        // check fails. So the next refresh of each kind waits a full interval
-                        // after this pass.
-                        m_ctrlMgr.m_lastOptionNMPolling = DateTimeHelper.CurrentMillisecond();
-                        m_ctrlMgr.m_lastOrderPolling = DateTimeHelper.CurrentMillisecond();
-                        m_ctrlMgr.m_lastOpenClosingPolling = DateTimeHelper.CurrentMillisecond();
-                    }
+                        try
+                        {
+                            DoClientUpdateCheck();
+                        }
+                        catch
+                        {
+                            // Any exception ends this pass quietly. isRunning is not read, so neither
+                            // result is acted on.
+                            // The catch block resets all three polling timestamps when the
+                            // check fails. So the next refresh of each kind waits a full interval
+                            // after this pass.
+                            m_ctrlMgr.m_lastOptionNMPolling = DateTimeHelper.CurrentMillisecond();
+                            m_ctrlMgr.m_lastOrderPolling = DateTimeHelper.CurrentMillisecond();
+                            m_ctrlMgr.m_lastOpenClosingPolling = DateTimeHelper.CurrentMillisecond();
+                            return false;
+                        }
 
-                    return true;
-                }, m_ctsCancel.Token);
+                        return true;
+                    }, m_ctsCancel.Token);
+                }
+                catch (OperationCanceledException)
+                {
+                }
             }
 
             /// <summary>
@@ -85,7 +88,7 @@ namespace velveVan
 
                     try
                     {
-                        clientUpdateMap = task.Result;
+                        clientUpdateMap = task.GetAwaiter().GetResult();
 
                         foreach (var item in clientUpdateMap)
                         { }
@@ -111,7 +114,7 @@ namespace velveVan
                         var task2 = MiscellaneousWorker.GetClientUpdateMap(m_ctrlMgr, m_ctrlMgr.SessionID, m_ctrlMgr.UserInfo.bAgent, m_ctrlMgr.ClientList, m_ctrlMgr.BranchSetting == null ? -1 : m_ctrlMgr.BranchSetting.GetChgOverall().Value, false);
                         try
                         {
-                            clientUpdateMap = task2.Result;
+                            clientUpdateMap = task2.GetAwaiter().GetResult();
                         }
                         finally
                         {
