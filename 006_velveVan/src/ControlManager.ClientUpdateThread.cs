@@ -36,9 +36,10 @@ namespace velveVan
                         {
                             m_ctrlMgr.Log(jaldaNia.EventLogLevel.Info, string.Format("ClientUpdateThread is sleeping for {0} msec ...", nClientUpdateInterval));
 
-                            // A fresh wake-up source is made on every pass, so a wake-up requested
-                            // before this point only affects a source that is then replaced.
-                            m_ctsWakeUp = new CancellationTokenSource();
+                            // The wake-up source is kept across passes, so a wake-up requested
+                            // during the update check ends the next wait straight away.
+                            if (m_ctsWakeUp == null)
+                                m_ctsWakeUp = new CancellationTokenSource();
                             // The linked token ends the wait on either a stop request or a
                             // wake-up, whichever comes first.
                             using (var linkedCTS = CancellationTokenSource.CreateLinkedTokenSource(
