@@ -283,19 +283,18 @@ namespace velveVan.FEModule.ChartModule
         }
 
         /// <summary>
-        /// The hash uses the raw prices and the interval, which Equals does not compare, so equal
-        /// points can give different hashes, e.g. open 0 and open -1.
+        /// The hash uses the same timestamp and filtered prices that Equals compares, so equal
+        /// points give equal hashes.
         /// </summary>
         public override int GetHashCode()
         {
             int hash = 1;
             // The multiply-and-add may overflow; in the default unchecked context it just wraps.
-            hash = 31 * hash + rawTimestamp.GetHashCode();
-            hash = 31 * hash + rawOpen.GetHashCode();
-            hash = 31 * hash + rawHigh.GetHashCode();
-            hash = 31 * hash + rawLow.GetHashCode();
-            hash = 31 * hash + rawClose.GetHashCode();
-            hash = 31 * hash + interval;
+            hash = 31 * hash + Timestamp.GetHashCode();
+            hash = 31 * hash + Open.GetHashCode();
+            hash = 31 * hash + High.GetHashCode();
+            hash = 31 * hash + Low.GetHashCode();
+            hash = 31 * hash + Close.GetHashCode();
             return hash;
         }
 
