@@ -551,7 +551,7 @@ namespace velveVan.FEModule.ChartModule
             requestWorker.StopSubscription();
             ChartDataWorkerDict.Remove(requestKey);
 
-            lock (ChartDataWorkerDict)
+            lock (FXChartDataCacheDict)
             {
                 // Only passive requests drop their cached history. Active history stays in memory
                 // so a later subscription or the saved file can reuse it.
