@@ -90,9 +90,9 @@ namespace velveVan.FEModule.ChartModule
                     {
                         this.RawChartData = chartData;
                         this.FXChartDataList = fxChartDataList;
-                        // Last() throws on an empty list, so a seed list is expected to have at
-                        // least one point.
-                        nLastChartDataTimestamp = fxChartDataList.Last().Timestamp;
+                        // An empty seed list leaves the last timestamp unset.
+                        if (fxChartDataList.Count > 0)
+                            nLastChartDataTimestamp = fxChartDataList.Last().Timestamp;
                     }
                 }
             }
