@@ -110,11 +110,15 @@ namespace velveVan.FEModule
             // for the selected product.
             foreach (FXClientProductParam cpp in cppList)
             {
-                // A client-bound product on this market becomes the default for any user, and the
-                // selected product when its client code matches.
+                // A client-bound product on this market becomes the default only while no unbound
+                // product on this market has been found, and the selected product when its client
+                // code matches.
                 if (cpp.nMarketCode == nMarketCode && cpp.sClientCode != "")
                 {
-                    defaultProduct = cpp;
+                    if (defaultProduct == null || defaultProduct.sClientCode != "")
+                    {
+                        defaultProduct = cpp;
+                    }
                     if (cpp.sClientCode == sClientCode)
                     {
                         selectedProduct = cpp;
