@@ -214,7 +214,7 @@ namespace velveVan.FEModule
 					if (m_controlManager.ServerTradeDate != null)
 						return m_controlManager.ServerTradeDate;
 					else
-						return CurrentServerTime.AddHours (CurrentServerTime.Hour);
+						return CurrentServerTime.Date;
 				}
 				else
 					return null;
@@ -611,8 +611,9 @@ namespace velveVan.FEModule
 			if (orderOpen.nOrderStatusType > 2)
 				return ret;
 
-			// The Cast throws if the settle list is null, before the null check below is reached.
-			List<FXLimitOrderSettle> listSettle = GetLimitSettleList ().Cast<FXLimitOrderSettle> ().ToList ();
+			// The settle list is copied, or left null when it hasn't been loaded yet.
+			List<FXLimitOrderSettle> sourceSettle = GetLimitSettleList ();
+			List<FXLimitOrderSettle> listSettle = sourceSettle == null ? null : sourceSettle.Cast<FXLimitOrderSettle> ().ToList ();
 			if (listSettle == null)
 				return ret;
 
