@@ -398,7 +398,8 @@ namespace velveVan.FEModule
 
             lock (newsHeadlinesList)
             {
-                newsHeadlinesList.TryGetValue(langCode, out el);
+                if (newsHeadlinesList.TryGetValue(langCode, out el))
+                    el = new List<NewsItem>(el);
             }
 
             if (el != null && el.Count > 0)
