@@ -17,7 +17,7 @@ namespace velveVan.FEModule
                 // they trigger already sees the link as Connected.
                 ASConnStatus = FEConnectionStatus.Connected;
 
-                FEMarketControlManager.MarketServerResumed(endingSession);
+                FEMarketControlManager?.MarketServerResumed(endingSession);
 
                 await StateListenerManager.NotifyAsync((IFEModuleStateListener c) => c.OnAppResumed(endingSession));                
             }
