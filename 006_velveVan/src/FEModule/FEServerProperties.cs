@@ -538,7 +538,7 @@ namespace velveVan.FEModule
                     SwitchMSToPorts[i] = DictionaryHelper.GetValue<String, String>(PropertiesDict, ("SwitchMSToPorts" + sSuffix), "").Split(new String[] { "," }, StringSplitOptions.None).Select(s => int.Parse(s)).ToArray();
 
                     // Switch QS
-                    SwitchQSHosts[i] = DictionaryHelper.GetValue<String, String>(PropertiesDict, ("SwitchQSHosts_" + sSuffix), "").Split(new String[] { "," }, StringSplitOptions.None);
+                    SwitchQSHosts[i] = DictionaryHelper.GetValue<String, String>(PropertiesDict, ("SwitchQSHosts" + sSuffix), "").Split(new String[] { "," }, StringSplitOptions.None);
 
                     String[] _SwitchQSPorts = DictionaryHelper.GetValue<String, String>(PropertiesDict, ("SwitchQSPorts" + sSuffix), "").Split(new String[] { "," }, StringSplitOptions.None); ;
                     SwitchQSFromPorts[i] = new int[_SwitchQSPorts.Length];
