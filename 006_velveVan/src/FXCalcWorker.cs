@@ -618,22 +618,21 @@ namespace velveVan
                     FXClientProductParam cpp = null;
                     FXClientProductParam defaultCPP = null;
                     // The scan runs backwards and reassigns on every match, so the match that
-                    // appears earliest in the list wins. Parameters with an empty client code are
-                    // never considered. The fallback is any other non-empty client's parameter for
-                    // the same market.
+                    // appears earliest in the list wins. The fallback is the parameter with an
+                    // empty client code for the same market.
                     int idx = productParamList.Count;
                     while (idx-- > 0)
                     {
                         FXClientProductParam param = productParamList[idx];
                         if (param.nMarketCode == nMarketCode)
                         {
-                            if (!param.sClientCode.Equals(""))
+                            if (param.sClientCode.Equals(""))
                             {
                                 defaultCPP = param;
-                                if (param.sClientCode.Equals(sClientCode))
-                                {
-                                    cpp = param;
-                                }
+                            }
+                            else if (param.sClientCode.Equals(sClientCode))
+                            {
+                                cpp = param;
                             }
                         }
                     }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using belriNo;
+using FXServer;
 using velveVan;
 using velveVan.FEModule;
 using Xunit;
@@ -58,6 +60,37 @@ namespace Lanvibex.Tests.Engine
                 Assert.Equal(0.00100m * eurusd.nContractSize.Value, buy);
                 Assert.Equal(0.00080m * eurusd.nContractSize.Value, sell);
                 pl.Stop();
+            }
+            finally
+            {
+                await session.Logout();
+            }
+        }
+
+        [Fact]
+        public async Task ContractValue_WithoutOwnProduct_UsesTheDefaultProduct()
+        {
+            await session.Login();
+            try
+            {
+                FEControlManager fe = FEModule.FEControlManager;
+                string client = FEModule.User.sUserCode;
+                ProductSetting eurusd = session.Server.Settings.Product(EURUSD);
+                // The client has no product of its own: one default (empty client code) and one
+                // of another client, with ten times the contract size.
+                var byDefault = new FXClientProductParam(Records.ProductParam(session.Server.Book.ByClientCode(client), eurusd, session.Server.Settings)) { sClientCode = "" };
+                var ofOther = new FXClientProductParam(Records.ProductParam(session.Server.Book.ByClientCode("C00002"), eurusd, session.Server.Settings));
+                ofOther.nContractSize *= 10;
+                var orders = new List<FXOrderOpen> { new FXOrderOpen(Records.Rec("sClientCode", client, "nMarketCode", EURUSD, "nSide", 0, "numOutstandingSize", 1m)) };
+                Func<List<FXClientProductParam>, decimal> value = list => FXCalcWorker.GetContractValue(client, list, orders,
+                    fe.BranchCurrency, fe.BranchSetting, fe.QSManager.StreamProductTradingList, FEModule.TradeManager.ControlManager);
+
+                // Retried only so that a quote moving between the two sums cannot fail the case.
+                Assert.True(await StandInSession.WaitFor(() =>
+                {
+                    decimal expected = value(new List<FXClientProductParam> { byDefault });
+                    return expected > 0 && value(new List<FXClientProductParam> { byDefault, ofOther }) == expected;
+                }, 10000));
             }
             finally
             {
