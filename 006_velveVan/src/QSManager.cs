@@ -619,6 +619,7 @@ namespace velveVan
             m_controlMgr.Log(EventLogLevel.Info, "Start binary quote message");
             streamConnector.SetBinary(true);
             streamConnector.Start();
+            m_streamConnector = streamConnector;
 
             return streamConnector;
         }
