@@ -71,9 +71,9 @@ namespace velveVan
             // The message may carry a %1 placeholder; it is filled with the limit variation when
             // the server sent one, and removed otherwise.
             if (nLimitVariation!=null)
-                sMessage = sMessage.Replace("%1", nLimitVariation.ToString());
+                sMessage = sMessage?.Replace("%1", nLimitVariation.ToString());
             else
-                sMessage = sMessage.Replace("%1", "");
+                sMessage = sMessage?.Replace("%1", "");
 
             oMarketOrderReply.Reply = nReply;
             // Each optional tag becomes null when absent, so callers must not read these fields as
