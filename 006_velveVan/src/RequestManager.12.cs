@@ -90,12 +90,12 @@ namespace velveVan
                 else if (nLimitVariation.HasValue)
                 {
                     // For example, a variation of 5 turns "%1" into "5".
-                    sMessage = sMessage.Replace("%1", nLimitVariation.ToString());  //Replace the variation into the message
+                    sMessage = sMessage?.Replace("%1", nLimitVariation.ToString());  //Replace the variation into the message
                 }
                 else
                 {
                     // With no variation, the placeholder is removed rather than left in the text.
-                    sMessage = sMessage.Replace("%1", "");
+                    sMessage = sMessage?.Replace("%1", "");
                 }
 
                 MarketOrderReply marketOrderReply = new MarketOrderReply();
