@@ -87,11 +87,11 @@ namespace velveVan
             // the price variation: it gets the variation number (for example 5 turns "moved by %1"
             // into "moved by 5"), or an empty string when the record has no nLimitVariation. If
             // the record had no sMessage and nReply is not positive, sMessage is still null here
-            // and Replace throws.
+            // and stays null.
             if (nLimitVariation.HasValue)
-                sMessage = sMessage.Replace("%1", nLimitVariation.ToString());
+                sMessage = sMessage?.Replace("%1", nLimitVariation.ToString());
             else
-                sMessage = sMessage.Replace("%1", "");
+                sMessage = sMessage?.Replace("%1", "");
 
             reply.Message = sMessage;
             reply.Reply = nReply;
