@@ -52,11 +52,11 @@ namespace velveVan
             // this point.
             if (nLimitVariation != null)
             {
-                sMSG = sMSG.Replace("%1", nLimitVariation.ToString());
+                sMSG = sMSG?.Replace("%1", nLimitVariation.ToString());
             }
             else
             {
-                sMSG = sMSG.Replace("%1", "");
+                sMSG = sMSG?.Replace("%1", "");
             }
 
             LimitOrderReply objLimitOrderReply = new LimitOrderReply();
