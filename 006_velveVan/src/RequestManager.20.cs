@@ -103,9 +103,9 @@ namespace velveVan
             // example "5", or removed when none is given.
             int? nLimitVariation = nr.ContainsTag("nLimitVariation") ? nr.GetIntValueByTag("nLimitVariation") : null;
             if (nLimitVariation.HasValue)
-                sMsg = sMsg.Replace("%1", nLimitVariation.ToString());
+                sMsg = sMsg?.Replace("%1", nLimitVariation.ToString());
             else
-                sMsg = sMsg.Replace("%1", ""); /// no limit variation info
+                sMsg = sMsg?.Replace("%1", ""); /// no limit variation info
 
             // Result, Ticket and LimitVariation stay null when their tags are missing, so callers
             // can tell "not reported" apart from zero.
