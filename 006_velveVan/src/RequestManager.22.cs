@@ -113,11 +113,11 @@ namespace velveVan
 
             if (nVar != null)
             {
-                sMessage = sMessage.Replace("%1", nVar.ToString());
+                sMessage = sMessage?.Replace("%1", nVar.ToString());
             }
             else
             {
-                sMessage = sMessage.Replace("%1", "");
+                sMessage = sMessage?.Replace("%1", "");
             }
 
             oReply.Ticket = oRec.ContainsTag("nTicket") ? oRec.GetIntValueByTag("nTicket") : null;
