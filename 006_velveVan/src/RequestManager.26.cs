@@ -119,7 +119,7 @@ namespace velveVan
                 m_logger.Log(EventLogLevel.ERROR, "Error when switching account", ex);
                 throw ex;
             }
-            completed = true;
+            completed = false;
             return completed;
         }
     }
