@@ -74,7 +74,7 @@ namespace velveVan
                             && r.GetIntValueByTag("nTicket").HasValue)
                             sMsg = RS.T("Processing", new string[0]);
                         else
-                            sMsg = sMsg.Replace("%1", nOrder != null ? nOrder.ToString() : "");
+                            sMsg = sMsg?.Replace("%1", nOrder != null ? nOrder.ToString() : "");
 
                         MarketOrderReply mor = new MarketOrderReply();
                         mor.Result =
