@@ -62,15 +62,14 @@ namespace velveVan
 
                 int? nLimitVariance = rec.ContainsTag("nLimitVariation") ? (int?)rec.GetIntValueByTag("nLimitVariation") : null;
                 // The message may hold a "%1" placeholder for the limit variation; it is filled in
-                // when the server sends one and removed otherwise. This assumes sMessage is not
-                // null here.
+                // when the server sends one and removed otherwise. A null sMessage stays null.
                 if (null != nLimitVariance)
                 {
-                    sMessage = sMessage.Replace("%1", nLimitVariance.ToString());
+                    sMessage = sMessage?.Replace("%1", nLimitVariance.ToString());
                 }
                 else
                 {
-                    sMessage = sMessage.Replace("%1", "");
+                    sMessage = sMessage?.Replace("%1", "");
                 }
 
                 MarketOrderReply orderReply = new MarketOrderReply();
