@@ -117,8 +117,7 @@ namespace velveVan.Trade
 							break;
 
 						// Under -2, every nErrorLoginType without a case gives the day-count
-						// message. The count shown is nSecurityStatus, so it always reads -2, not
-						// nErrorLoginType.
+						// message. The count shown is nErrorLoginType.
 						case -2:
 							switch (nErrorLoginType)
 							{
@@ -138,7 +137,7 @@ namespace velveVan.Trade
 									return "Change Agent Password";
 
 								default:
-									return string.Format("Password Will Expired in {0} days", nSecurityStatus);
+									return string.Format("Password Will Expired in {0} days", nErrorLoginType);
 							}
 
 						// Any other security status with login status 1, positive or negative,
