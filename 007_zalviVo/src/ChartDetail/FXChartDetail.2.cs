@@ -65,6 +65,9 @@ namespace zalviVo.ChartDetail {
          */
         public bool CanZoom(int times, double scaleUnit, FXChartConst.FXChartZoomType zoomType) {
             bool bCan = false;
+            if (mainSeries == null) {
+                return bCan;
+            }
             double[] nArea = TargetZoomArea(times, scaleUnit, zoomType);
             double nStart = nArea[0];
             double nEnd = nArea[1];
