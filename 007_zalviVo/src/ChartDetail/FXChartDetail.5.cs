@@ -240,9 +240,8 @@ namespace zalviVo.ChartDetail
             for (int labelNumber = 1; labelNumber <= numberOfLabels; labelNumber++)
             {
                 int labelIndex = labelNumber * scanStep;
-                // Indices past the data count have no X label, so the label loop stops there. An
-                // index equal to the count is still labelled.
-                if (labelIndex > totalNumberOfData) return;
+                // Indices at or past the data count have no X label, so the label loop stops there.
+                if (labelIndex >= totalNumberOfData) return;
 
                 CustomLabel customLabel = new CustomLabel(labelIndex - labelWidth, labelIndex + labelWidth, mainSeries.XAxisShortValueAt(labelIndex), 0, LabelMarkStyle.LineSideMark);
                 customLabel.GridTicks = GridTickTypes.All;
@@ -255,6 +254,7 @@ namespace zalviVo.ChartDetail
         public void SetCustomYAxisGrid(List<double> labelValues)
         {
             RemoveCustomLabels(0);
+            foreach (CustomLabel oldLabel in ChartArea.AxisY2.CustomLabels.Where(l => l.RowIndex == 0).ToList()) ChartArea.AxisY2.CustomLabels.Remove(oldLabel);
             CustomLabel customLabel;
             // Each grid label spans a tenth of the AxisY2 range on either side of its value.
             double halfPixel = (ChartArea.AxisY2.Maximum - ChartArea.AxisY2.Minimum) / 10;
@@ -266,7 +266,7 @@ namespace zalviVo.ChartDetail
                 foreach (var f1 in labelValues)
                 {
                     var f = (double)f1;
-                    // The labels go in row 0, which is the row RemoveCustomLabels(0) clears.
+                    // The labels go in row 0, which is the row cleared above.
                     customLabel = new CustomLabel(f - halfPixel, f + halfPixel, f.ToString(mainDataFormat), 0, LabelMarkStyle.LineSideMark);
                     ChartArea.AxisY2.CustomLabels.Add(customLabel);
                     customLabel.GridTicks = GridTickTypes.All;
