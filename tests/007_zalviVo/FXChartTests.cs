@@ -220,6 +220,28 @@ namespace Lanvibex.Tests.Chart
         }
 
         [Fact]
+        public void T4b_CircleLineDrawnByMouseIsKept()
+        {
+            // The circle tool has no toolbar button; it is chosen through SetDrawingMode.
+            chart.SetDrawingMode(FXChart.DrawingTool.CircleLine);
+            // A real press is preceded by a move to the press point. Without it the cursor keeps
+            // whatever the real pointer of the display last set: Mono cascades each new form, and
+            // when the pointer happens to lie on the border between the two panes the cursor is
+            // the resize hand, so the press starts a pane drag instead of the circle.
+            Mouse("MouseMove", PointOf(30, 1.104));
+            Mouse("MouseDown", PointOf(30, 1.104));
+            Mouse("MouseMove", PointOf(60, 1.106));
+            Mouse("MouseUp", PointOf(80, 1.108));
+            Pump();
+            FXChartDrawing drawn = chart.AllDrawingDetails().Single();
+            Assert.Equal(FXChart.DrawingTool.CircleLine, drawn.DrawingTool);
+            Assert.Equal(2, drawn.SelectedPoint.Count);
+            // The circle itself is on the draw layer, under the drawing's second identifier.
+            var ids = (List<string>)drawn.GetType().GetProperty("DrawingIdentifierList").GetValue(drawn);
+            Assert.True(Field<zalviVo.Drawing.FXDrawLayerControl>("drawLayer").GetVisible(ids[1]));
+        }
+
+        [Fact]
         public void T5_ObjectApiCreatesSetsGetsMovesCountsAndDeletes()
         {
             DateTime t1 = Start.AddHours(20), t2 = Start.AddHours(70);

@@ -130,7 +130,7 @@ namespace zalviVo.ChartDrawing
 
             drawingRadius = (int)Math.Round(dist);
 
-            double ratio = drawingRadius / linewidth;
+            double ratio = linewidth != 0 ? drawingRadius / linewidth : 0;
 
             // Points closer than about 1.5 pixels round to a zero radius; the arc is skipped but
             // the line is still drawn.
