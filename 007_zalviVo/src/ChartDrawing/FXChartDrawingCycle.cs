@@ -112,7 +112,7 @@ namespace zalviVo.ChartDrawing
         {
             IsPointValid = valid;
 
-            for (int i = 0; i <= lines; i++)
+            for (int i = 0; i < lines; i++)
             {
                 drawLayer.SetValid(DrawingIdentifierList[i], valid);
                 if (i < SelectedPointName.Count)
