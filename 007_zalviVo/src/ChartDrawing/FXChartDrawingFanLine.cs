@@ -176,7 +176,7 @@ namespace zalviVo.ChartDrawing
             SetDrawingHidden(visible);
             SetTextHidden(visible);
             SetSelectable(visible);
-            for (int i = 0; i <= gap.Count - 2; i++)
+            for (int i = 0; i <= gap.Count; i++)
             {
                 drawLayer.SetVisible(DrawingIdentifierList[i], visible);
                 if (i < SelectedPointName.Count)
@@ -189,7 +189,7 @@ namespace zalviVo.ChartDrawing
         public override void SetDrawingValid(FXDrawLayerControl drawLayer, bool valid)
         {
             IsPointValid = valid;
-            for (int index = 0; index <= lines; index++)
+            for (int index = 0; index <= gap.Count; index++)
             {
                 drawLayer.SetValid(DrawingIdentifierList[index], valid);
                 if (index < SelectedPointName.Count)
