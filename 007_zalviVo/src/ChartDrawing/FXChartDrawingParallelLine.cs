@@ -652,13 +652,13 @@ namespace zalviVo.ChartDrawing
             }
 
             xValue = newMousePoint.XValue;
-            // Recovers the pixel gap as an absolute value from points 0 and 2 when it is unknown.
-            // For example, Y values 120 and 80 give 40.
+            // Recovers the signed pixel gap from points 0 and 2 when it is unknown.
+            // For example, Y values 120 for point 0 and 80 for point 2 give -40.
             if (this.distance.Equals(0))
             {
                 point1 = getPointFromChartDetail(SelectedPoint[0], cd);
                 point2 = getPointFromChartDetail(SelectedPoint[2], cd);
-                this.distance = (point1.Y > point2.Y) ? point1.Y - point2.Y : point2.Y - point1.Y;
+                this.distance = point2.Y - point1.Y;
             }
 
             for (i = 0; i < 4; i++)
