@@ -613,7 +613,7 @@ namespace zalviVo.ChartDrawing
                 temp[i] = new FXChartDrawingPoint(new Point(-1, -1), -1, 0, -1, "");
             }
             tempChartBound = cd.GetChartBound();
-            // When no offset is known it is rebuilt from the stored points as a positive pixel
+            // When no offset is known it is rebuilt from the stored points as a signed pixel
             // gap.
             if (distance.Equals(0))
             {
@@ -621,7 +621,7 @@ namespace zalviVo.ChartDrawing
                 Point thirdPoint = getPointFromChartDetail(SelectedPoint[2], cd);
                 if (firstPoint.Y > thirdPoint.Y)
                 {
-                    distance = firstPoint.Y - thirdPoint.Y;
+                    distance = thirdPoint.Y - firstPoint.Y;
                 }
                 else
                 {
