@@ -165,7 +165,7 @@ namespace zalviVo.ChartDrawing
 			int i = default(int);
 			int chartIndex = default(int);
 
-			for (i = 0; i < 2; i++)
+			for (i = 0; i < 2 && i < this.SelectedPoint.Count; i++)
 			{
 				// The X index comes from the main chart detail's timestamps. The pixel position
 				// comes from the chart detail that was passed in.
