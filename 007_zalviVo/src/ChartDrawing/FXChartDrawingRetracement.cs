@@ -436,7 +436,7 @@ namespace zalviVo.ChartDrawing
                         // branch. Levels are measured from b toward a by gap times the pixel
                         // height. For example, with aY=100, bY=200 and gap 0.25, slope>0 gives y =
                         // 200 - 25 = 175.
-                        if (slope <= 0)
+                        if (slope <= 0 || (bX == aX && bY < aY))
                             OXname_point_two_y = bY + (int)(Math.Abs(bY - aY) * (gap[i - 1]));
                         else
                             OXname_point_two_y = bY - (int)(Math.Abs(bY - aY) * (gap[i - 1]));
@@ -458,8 +458,8 @@ namespace zalviVo.ChartDrawing
                         float textbox_y = OXname_point_two_y - textbox_height;
 
                         // Only y will change for each retracement line
-                        FXChartDrawingPoint aPoint = (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(aX, OXname_point_two_y));
-                        FXChartDrawingPoint bPoint = (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(bX, OXname_point_two_y));
+                        FXChartDrawingPoint aPoint = Chart != null ? (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(aX, OXname_point_two_y)) : null;
+                        FXChartDrawingPoint bPoint = Chart != null ? (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(bX, OXname_point_two_y)) : null;
 
                         // A level's stored points are set on the first draw and replaced on later
                         // draws. If either point cannot be resolved (null), the previous values
