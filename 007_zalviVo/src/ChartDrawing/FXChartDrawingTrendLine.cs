@@ -114,9 +114,9 @@ namespace zalviVo.ChartDrawing
 
             p = new Point[2]; //only has 2 points
 
-            // Both anchors are read before the count check below. With fewer than two selected
-            // points, SelectedPoint[1] throws before the single-point branch is reached.
-            for (int i = 0; i < 2; i++)
+            // Up to two anchors are read before the count check below. With a single selected
+            // point only that anchor is read and the single-point branch handles the rest.
+            for (int i = 0; i < Math.Min(2, this.SelectedPoint.Count); i++)
             {
 
                 int temp = this.Chart.GetMainChartDetail().FindXIndexForTimestamp(this.SelectedPoint[i].Timestamp);
@@ -226,7 +226,7 @@ namespace zalviVo.ChartDrawing
             {
 
                 // A point from another chart pane is ignored, so a line never spans two panes.
-                if (newMousePoint.ChartIdentifier != this.SelectedPoint[0].ChartIdentifier)
+                if (newMousePoint != null && newMousePoint.ChartIdentifier != this.SelectedPoint[0].ChartIdentifier)
                 {
                     return;
                 }
@@ -234,8 +234,7 @@ namespace zalviVo.ChartDrawing
 
                 IsDrawing = true;
 
-                // newMousePoint is already dereferenced above, so reaching this null branch
-                // requires ChartIdentifier to have passed the check first.
+                // A null mouse point redraws the line between the two stored anchors.
                 if (newMousePoint == null)
                 {
                     this.DrawTrendLine(drawLayer, this.SelectedPoint[0].Point, this.SelectedPoint[1].Point, cd, false, false);
