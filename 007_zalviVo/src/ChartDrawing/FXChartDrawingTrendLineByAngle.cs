@@ -228,7 +228,7 @@ namespace zalviVo.ChartDrawing
         {
             if (SelectedPoint.Count <= 0) return;
 
-            if ((String)newMousePoint.ChartIdentifier != (String)SelectedPoint[0].ChartIdentifier) return;
+            if (newMousePoint != null && (String)newMousePoint.ChartIdentifier != (String)SelectedPoint[0].ChartIdentifier) return;
 
             IsDrawing = true;
 
@@ -412,19 +412,20 @@ namespace zalviVo.ChartDrawing
         /// </summary>
         public void SetAngle(double angle, FXDrawLayerControl drawLayer, FXChartDetail cd)
         {
-            double rangle, x, y;
+            double rangle, x, y, r;
             Int64 timestamp;
             Int32 x1;
             double y1;
             FXChartDrawingPoint mousePoint;
 
-            // The second point is placed at a distance equal to the current horizontal spread |x1
-            // - x0|, not the full line length. Going from 0 degrees to 90 degrees with a spread of
-            // 20 puts the new end 20 pixels straight above the start.
+            // The second point is placed at a distance equal to the current line length. Going
+            // from 0 degrees to 90 degrees with a length of 20 puts the new end 20 pixels straight
+            // above the start.
             rangle = angle * Math.PI / 180;
-            x = (Math.Cos(rangle) * Math.Abs(SelectedPoint[1].Point.X - SelectedPoint[0].Point.X)) + SelectedPoint[0].Point.X;
+            r = Math.Sqrt(Math.Pow(SelectedPoint[1].Point.X - SelectedPoint[0].Point.X, 2) + Math.Pow(SelectedPoint[1].Point.Y - SelectedPoint[0].Point.Y, 2));
+            x = (Math.Cos(rangle) * r) + SelectedPoint[0].Point.X;
             // Screen Y is inverted, so the sine term is subtracted.
-            y = SelectedPoint[0].Point.Y - (Math.Sin(rangle) * Math.Abs(SelectedPoint[1].Point.X - SelectedPoint[0].Point.X));
+            y = SelectedPoint[0].Point.Y - (Math.Sin(rangle) * r);
 
             timestamp = cd.XValueAt((int)x);
             x1 = cd.XIndexAtPixelValue((int)x);
