@@ -77,7 +77,7 @@ namespace zalviVo.ChartDrawing
         {
             bool isWithin = false;
             // Only X is compared, so any mouse Y on the marker's column counts as inside.
-            if (mousePoint.XValue <= dmaxX && mousePoint.XValue >= dminX)
+            if (mousePoint.Timestamp <= dmaxX && mousePoint.Timestamp >= dminX)
             {
                 isWithin = true;
             }
@@ -148,15 +148,15 @@ namespace zalviVo.ChartDrawing
 
         public override bool IsOnTheLine(Point mousePoint, FXChartDetail chartDetail)
         {
-            // Compares the pixel Y of the mouse's snapped chart position with the stored point's
-            // pixel Y, within 5 px, after the drawing-rect test.
+            // Compares the pixel X of the mouse's snapped chart position with the stored point's
+            // pixel X, within 5 px, after the drawing-rect test.
             Point xPoint = SelectedPoint[0].Point;
             double yValue = chartDetail.YValueAt(mousePoint.Y);
             int xIndex = chartDetail.XIndexAtPixelValue(mousePoint.X);
             Point drawingPoint = chartDetail.PixelPointAt(xIndex, yValue);
             if (IsWithinDrawingRect(drawingPoint))
             {
-                return (Math.Abs(drawingPoint.Y - xPoint.Y) < 5);
+                return (Math.Abs(drawingPoint.X - xPoint.X) < 5);
             }
             return false;
         }
