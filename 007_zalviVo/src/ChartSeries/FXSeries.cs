@@ -89,10 +89,10 @@ namespace zalviVo.ChartSeries
                 {
                     SetSeries(dataIdentifier, chartContainer, chartArea, chartType, color, theme, nBorderWidth, lineStyle);
                 }
-                string[] yField = yFields.Split(',');
+                string[] yField = yFields != null ? yFields.Split(',') : null;
                 // The number of comma-separated field names overrides the yValuePerPoint argument.
                 // "High,Low,Open,Close" gives 4.
-                yValuePerPoint = yField.Count();
+                yValuePerPoint = yField != null ? yField.Count() : yValuePerPoint;
                 Series.YValuesPerPoint = yValuePerPoint;
                 // A Range series gets High and Low from FXRangeChartData, and a null entry becomes
                 // a null Y value. yValue must be a List<FXRangeChartData> here or the cast throws.
@@ -356,7 +356,27 @@ namespace zalviVo.ChartSeries
         public void UpdateDataBindXY(IEnumerable xValue, string xField, IEnumerable yValue, string yFields)
         { 
             if(Series != null)
+            {
+                if (xValue != null)
+                {
+                    this.xValue = xValue;
+                    this.xField = xField;
+                    rawData = xValue as List<FXChartData>;
+                    if (xIndexValue == null || ((IList)xIndexValue).Count != ((IList)xValue).Count)
+                    {
+                        List<int> _x = new List<int>();
+                        for (int i = 0 ; i < ((IList)xValue).Count ; i++)
+                        {
+                            _x.Add(i);
+                        }
+                        this.xIndexValue = _x;
+                        this.xIndexField = "Value";
+                    }
+                }
+                this.yValue = yValue;
+                this.yFields = yFields;
                 Series.Points.DataBindXY(xIndexValue, xIndexField, yValue, yFields);
+            }
         }
 
         /// <summary>
