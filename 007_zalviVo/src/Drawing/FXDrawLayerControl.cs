@@ -936,9 +936,14 @@ namespace zalviVo.Drawing
             Color fg = FXChartStyle.ColorForKey(Theme, "FgColor");
             tooltipBgColor = FXChartStyle.ColorForKey(Theme, "BgColor");
 
-            // Each call makes and adds a new label; UpdateColorTheme calls this too, so every
-            // theme change adds another tooltip label to Controls while the field tracks only the
-            // newest.
+            // Each call makes and adds a new label; UpdateColorTheme calls this too, so any
+            // earlier tooltip label is taken out of Controls and disposed first.
+            if (lblToolTip != null)
+            {
+                this.Controls.Remove(lblToolTip);
+                lblToolTip.Dispose();
+            }
+
             lblToolTip = new Label();
             lblToolTip.AutoSize = true;
             lblToolTip.Text = "";
