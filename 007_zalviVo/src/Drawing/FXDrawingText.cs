@@ -71,6 +71,7 @@ namespace zalviVo.Drawing
                 // The anchor is picked from the turned size, so the turned text stays inside
                 // TextRectangle at the side its alignment names.
                 PointF pointF = GetRotatePoint(newSizeF, TextRectangle, TextFormat);
+                GraphicsState state = g.Save();
                 Matrix matrix = (Matrix)g.Transform;
                 // The Graphics.Transform getter returns a copy, so the rotated matrix must be
                 // assigned back on the next line to take effect.
@@ -80,9 +81,15 @@ namespace zalviVo.Drawing
                 // this point, not from the original one.
                 X = pointF.X;
                 Y = pointF.Y;
-                // The text is drawn at the anchor with TextFormat, so its alignment places the
-                // string around that point before the rotation applies.
-                g.DrawString(Text, TextFont, TextBrush, X, Y, TextFormat);
+                // The text is drawn centred on the anchor, since the anchor already accounts for
+                // TextFormat's alignment inside TextRectangle.
+                using (StringFormat centred = (StringFormat)TextFormat.Clone())
+                {
+                    centred.Alignment = StringAlignment.Center;
+                    centred.LineAlignment = StringAlignment.Center;
+                    g.DrawString(Text, TextFont, TextBrush, X, Y, centred);
+                }
+                g.Restore(state);
                 return;
             }
             g.DrawString(Text, TextFont, TextBrush, X, Y, TextFormat);
