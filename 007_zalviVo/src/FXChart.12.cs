@@ -74,9 +74,14 @@ namespace zalviVo
                 double areaRatio = fxChartDetail.ChartArea.Position.Height / 100f;
                 double height = chartContainer.Size.Height * areaRatio;
 
+                if (height <= plotBoundHeight)
+                {
+                    continue;
+                }
+
                 // Fraction of this area left after reserving the x-axis band, as a percent.
-                // Example: plotBoundHeight 40 in a 400 px area gives (1 - 40/400) * 100 = 90. If
-                // the area is not taller than plotBoundHeight the result is zero or negative.
+                // Example: plotBoundHeight 40 in a 400 px area gives (1 - 40/400) * 100 = 90. An
+                // area that is not taller than plotBoundHeight keeps its current inner plot position.
                 int plotHeight = (int)Math.Round((1.0 - plotBoundHeight / height) * 100.0);
 
                 fxChartDetail.ChartArea.InnerPlotPosition = new ElementPosition(0f, 2f, plotWidth, (float)plotHeight);
