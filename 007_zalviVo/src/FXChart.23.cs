@@ -490,15 +490,15 @@ namespace zalviVo
                                         // Level values are given as percentages and stored as
                                         // fractions. For example, 61.8 is stored as 0.618, and
                                         // strgap then holds the label "61.8".
-                                        value = value / 100;
+                                        double levelValue = value / 100;
 
                                         // The 0% and 100% levels cannot be changed
                                         if (retracement.gap[l] == 1 || retracement.gap[l] == 0)
                                             break;
 
-                                        retracement.gap[l] = value;
+                                        retracement.gap[l] = levelValue;
 
-                                        retracement.strgap[l] = string.Format("{0}", value * 100);
+                                        retracement.strgap[l] = string.Format("{0}", levelValue * 100);
 
                                         // This overload takes no drawing argument, unlike the
                                         // other cases.
@@ -517,11 +517,11 @@ namespace zalviVo
                                         if (l < 0 || l >= ep)
                                             break;
 
-                                        value = value / 100;
+                                        double levelValue = value / 100;
 
-                                        fanLine.gap[l] = value;
+                                        fanLine.gap[l] = levelValue;
 
-                                        fanLine.strgap[l] = string.Format("{0}", value * 100);
+                                        fanLine.strgap[l] = string.Format("{0}", levelValue * 100);
 
                                         UpdateLineDrawing();
 
