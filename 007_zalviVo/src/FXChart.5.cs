@@ -141,9 +141,10 @@ namespace zalviVo
                     {
                         // The second search starts one past the first "%%" and the marker length
                         // is added, so the removed span runs through the closing "%%". If there is
-                        // no closing "%%", IndexOf gives -1 and the span shrinks to the two
-                        // characters of the opening marker.
-                        iBracket2nd = chartName.IndexOf("%%", iBracket1st + 1) + "%%".Length;
+                        // no closing "%%", the span shrinks to the two characters of the opening
+                        // marker.
+                        iBracket2nd = chartName.IndexOf("%%", iBracket1st + 1);
+                        iBracket2nd = (iBracket2nd < 0 ? iBracket1st : iBracket2nd) + "%%".Length;
 
                         lenOfChartTypeNameString = iBracket2nd - iBracket1st;
                         chartName = chartName.Remove(iBracket1st, lenOfChartTypeNameString);
@@ -199,13 +200,14 @@ namespace zalviVo
                         pnt = chrt.Points.FindMaxByValue();
                         pn2 = chrt.Points.FindMinByValue();
                     }
+                    if (pnt == null || pn2 == null) continue;
                     // All Y values of the extreme points are scanned, not only the first, so
                     // multi-value points such as candles widen the range as needed.
                     int e = 0;
                     while (true)
                     {
                         // FindMaxByValue and FindMinByValue return null on a series with no
-                        // points, so an empty series in a panel stops the rescale here.
+                        // points, so an empty series is skipped before this scan.
                         if (e >= pnt.YValues.Length) break;
                         valueOfMax = Math.Max(valueOfMax, pnt.YValues[e]);
                         e++;
