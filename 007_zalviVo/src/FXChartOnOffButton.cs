@@ -139,11 +139,13 @@ namespace zalviVo
 			// when Selected is false.
 			if (!IsMouseDown)
 			{
-				gr.DrawImageUnscaledAndClipped(this.Image, DisplayRectangle);
+				if (null != this.Image)
+					gr.DrawImageUnscaledAndClipped(this.Image, DisplayRectangle);
 			}
 			else
 			{
-				gr.DrawImageUnscaledAndClipped(this.SelectedImage, DisplayRectangle);
+				if (null != this.SelectedImage)
+					gr.DrawImageUnscaledAndClipped(this.SelectedImage, DisplayRectangle);
 			}
 		}
 
