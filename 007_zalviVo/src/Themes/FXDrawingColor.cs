@@ -33,7 +33,7 @@ namespace zalviVo.Themes
         public const Int32 Chocolate = -2987746;
         public const Int32 Coral = -32944;
         public const Int32 CornflowerBlue = -10185235;
-        public const Int32 Cornsilk = 16777180;
+        public const Int32 Cornsilk = -1828;
         public const Int32 Crimson = -2354116;
         public const Int32 Cyan = -16711681;
         public const Int32 DarkBlue = -16777077;
