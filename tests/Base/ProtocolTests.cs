@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Text;
+using System.Threading;
 using teldaRex;
 using teldaRex.Rec;
 using Xunit;
@@ -74,6 +76,49 @@ namespace Lanvibex.Tests.Base
             Assert.Equal("GBP/USD", back.Records[1].GetStringValueByTag(2001));
             Assert.Equal(1.5, back.Records[0].GetDoubleValueByTag(2023));
             Assert.Equal(100L, back.Records[1].GetLongValueByTag(2024));
+        }
+
+        // A culture that writes 1,2345 for 1.2345, as many European desktops do.
+        private static CultureInfo CommaCulture()
+        {
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.NumberDecimalSeparator = ",";
+            culture.NumberFormat.NumberGroupSeparator = ".";
+            return culture;
+        }
+
+        private static T InCulture<T>(CultureInfo culture, Func<T> job)
+        {
+            CultureInfo old = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = culture;
+            try { return job(); }
+            finally { Thread.CurrentThread.CurrentCulture = old; }
+        }
+
+        private static byte[] PackN(NRecord rec)
+        {
+            var msg = new GMessage(true, false, true, true, 1024, 1024, 1024);
+            rec.WriteTo(msg, new NEncoding());
+            msg.Pack();
+            return msg.ToByteArray(false);
+        }
+
+        private static decimal? ReadN(byte[] bytes)
+        {
+            var parsed = new GMessage(1024, 1024, 1024);
+            Assert.True(parsed.Parse(bytes, bytes.Length));
+            return NRecord.ReadFrom(parsed, new NEncoding()).GetDecimalValueByTag("numPrice");
+        }
+
+        [Fact]
+        public void NDecimalField_UnderACommaCulture_TravelsWithADot()
+        {
+            // A price written on a comma-culture machine is read right by the other side, and a
+            // price from the other side is read right on a comma-culture machine.
+            byte[] written = InCulture(CommaCulture(), () => PackN(new NRecord().Add("numPrice", (decimal?)1.2345m)));
+            Assert.Equal(1.2345m, InCulture(CultureInfo.InvariantCulture, () => ReadN(written)));
+            byte[] sent = InCulture(CultureInfo.InvariantCulture, () => PackN(new NRecord().Add("numPrice", (decimal?)1.2345m)));
+            Assert.Equal(1.2345m, InCulture(CommaCulture(), () => ReadN(sent)));
         }
 
         [Fact]

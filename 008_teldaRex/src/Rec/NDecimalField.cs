@@ -69,10 +69,10 @@ namespace teldaRex.Rec
                 byte[] b;
                 try
                 {
-                        // The decimal is sent as text from ToString with no culture given, so the
-                        // decimal separator follows the current culture. For example, 12.5 becomes
+                        // The decimal is sent as text from ToString with the invariant culture, so the
+                        // decimal separator is always a dot. For example, 12.5 becomes
                         // the bytes of "12.5" in the chosen charset.
-                        b = System.Text.Encoding.GetEncoding(encoding.GetCharsetName(numeric, this.Tag)).GetBytes(((decimal)Value).ToString());
+                        b = System.Text.Encoding.GetEncoding(encoding.GetCharsetName(numeric, this.Tag)).GetBytes(((decimal)Value).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         // Text length picks the marker as for binary data: up to 127 bytes use
                         // 0x28 with one length byte, up to 32767 use 0x29 with two, longer uses
                         // 0x2A with four.
