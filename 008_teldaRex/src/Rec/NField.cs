@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Resources;
 using System.Text;
 
@@ -135,7 +136,7 @@ namespace teldaRex.Rec
 				// An Int16 prefix above 32767 is read back as negative, and this check rejects it
 				// along with lengths that run past the payload.
 				CheckLength(idx, length, endIdx);
-				tag = QuickByteBuffer.ByteArrayToAsciiString((byte[])bytes, idx, length);
+				tag = QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, length, Encoding.UTF8, false);
 				idx += length;
 			}
 
@@ -370,7 +371,7 @@ namespace teldaRex.Rec
 							((Cursor)cur).Idx = idx + dLen;
 							// Decimals travel as text, so the bytes are decoded with the decimal
 							// charset and then parsed.
-							result = new NDecimalField((String)tag, Decimal.Parse(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, dLen, Encoding.GetEncoding(((NEncoding)encoding).GetCharsetName(true, (String)tag)), false)));
+							result = new NDecimalField((String)tag, Decimal.Parse(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, dLen, Encoding.GetEncoding(((NEncoding)encoding).GetCharsetName(true, (String)tag)), false), CultureInfo.InvariantCulture));
 						}
 						break;
 					case FieldType.SHORT_DECIMAL:
@@ -384,7 +385,7 @@ namespace teldaRex.Rec
 						}
 						CheckLength(idx, sHortDLen, endIdx);
 						((Cursor)cur).Idx = idx + sHortDLen;
-						result = new NDecimalField((String)tag, Decimal.Parse(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, sHortDLen, Encoding.GetEncoding(((NEncoding)encoding).GetCharsetName(true, (String)tag)), false)));
+						result = new NDecimalField((String)tag, Decimal.Parse(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, sHortDLen, Encoding.GetEncoding(((NEncoding)encoding).GetCharsetName(true, (String)tag)), false), CultureInfo.InvariantCulture));
 						break;
 					case FieldType.DECIMAL:
 						if (idx >= endIdx) {
@@ -397,7 +398,7 @@ namespace teldaRex.Rec
 						}
 						CheckLength(idx, dLen2, endIdx);
 						((Cursor)cur).Idx = idx + dLen2;
-						result = new NDecimalField((String)tag, Decimal.Parse(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, dLen2, Encoding.GetEncoding(((NEncoding)encoding).GetCharsetName(true, (String)tag)), false)));
+						result = new NDecimalField((String)tag, Decimal.Parse(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, dLen2, Encoding.GetEncoding(((NEncoding)encoding).GetCharsetName(true, (String)tag)), false), CultureInfo.InvariantCulture));
 						break;
 					// tinyByteArray and shortByteArray
 					case FieldType.TINY_BYTE_ARRAY:
