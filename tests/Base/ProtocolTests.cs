@@ -121,6 +121,32 @@ namespace Lanvibex.Tests.Base
             Assert.Equal(1.2345m, InCulture(CommaCulture(), () => ReadN(sent)));
         }
 
+        private static byte[] PackT(TRecord rec)
+        {
+            var rs = new TResultSet();
+            rs.Add(rec);
+            var msg = new GMessage(false, false, true, true, 512, 512, 512);
+            rs.WriteTo(msg, new TEncoding());
+            msg.Pack();
+            return msg.ToByteArray(false);
+        }
+
+        private static decimal? ReadT(byte[] bytes)
+        {
+            var parsed = new GMessage(512, 512, 512);
+            Assert.True(parsed.Parse(bytes, bytes.Length));
+            return TResultSet.ReadFrom(parsed).Records[0].GetDecimalValueByTag(2023);
+        }
+
+        [Fact]
+        public void TDecimalField_UnderACommaCulture_TravelsWithADot()
+        {
+            byte[] written = InCulture(CommaCulture(), () => PackT(new TRecord().Add(2023, (decimal?)1.2345m)));
+            Assert.Equal(1.2345m, InCulture(CultureInfo.InvariantCulture, () => ReadT(written)));
+            byte[] sent = InCulture(CultureInfo.InvariantCulture, () => PackT(new TRecord().Add(2023, (decimal?)1.2345m)));
+            Assert.Equal(1.2345m, InCulture(CommaCulture(), () => ReadT(sent)));
+        }
+
         [Fact]
         public void QuickByteBuffer_CompressedAndDecompressed_GivesTheSameBytes()
         {

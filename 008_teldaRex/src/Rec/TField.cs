@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 
 namespace teldaRex.Rec
 {
@@ -413,7 +414,7 @@ namespace teldaRex.Rec
                         cur.Idx = idx + len;
                         // The decimal is sent as text in the tag's charset. Text that
                         // Convert.ToDecimal cannot parse is rethrown as a MessageException.
-                        return new TDecimalField(tag, Convert.ToDecimal(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, len, Encoding.GetEncoding(((TEncoding)encoding).GetCharsetName(false, tag)), false)));
+                        return new TDecimalField(tag, Convert.ToDecimal(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, len, Encoding.GetEncoding(((TEncoding)encoding).GetCharsetName(false, tag)), false), CultureInfo.InvariantCulture));
 
                     }
 
