@@ -56,9 +56,8 @@ namespace belriNo.Abstractmodel
                 return true;
             }
             // Equality rests only on the agent code; name, branch, login and parameters are
-            // ignored. The other object's code is dereferenced, so a null code on that side throws
-            // NullReferenceException.
-            return obj is FXAgentModel && ((FXAgentModel)obj).sAgentCode.Equals(sAgentCode);
+            // ignored. A null code on either side compares without throwing.
+            return obj is FXAgentModel && string.Equals(((FXAgentModel)obj).sAgentCode, sAgentCode);
         }
 
         public override string ToString()
