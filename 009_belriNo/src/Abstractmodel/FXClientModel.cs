@@ -285,8 +285,8 @@ namespace belriNo.Abstractmodel
 
         #region Methods
         /// <summary>
-        /// Equality is decided by login ID, while the hash below uses client code. Two clients that
-        /// are equal here must also share a client code to hash alike.
+        /// Equality is decided by login ID, and the hash below uses login ID as well, so clients
+        /// that are equal here hash alike.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -297,10 +297,8 @@ namespace belriNo.Abstractmodel
             {
                 return false;
             }
-            // The argument's login ID must be non-null, or this call throws
-            // NullReferenceException. There is no reference shortcut, so this applies even when
-            // comparing an instance with itself.
-            return (oModel.sLoginID).Equals(this.sLoginID);
+            // Login IDs are compared by value; two unset login IDs count as equal.
+            return string.Equals(oModel.sLoginID, this.sLoginID);
         }
 
         public override string ToString()
@@ -311,9 +309,8 @@ namespace belriNo.Abstractmodel
 
         public override int GetHashCode()
         {
-            // A null client code throws here, so a client must have its code set before it is used
-            // as a hash key.
-            return this.sClientCode.GetHashCode();
+            // Hashes the login ID, matching Equals; an unset login ID hashes to zero.
+            return this.sLoginID == null ? 0 : this.sLoginID.GetHashCode();
         }
         /// <summary>
         /// Returns the assigned sObjName, which is null until set. OBJECT_NAME is not used as a
