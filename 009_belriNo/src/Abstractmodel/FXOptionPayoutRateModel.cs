@@ -41,10 +41,10 @@ namespace belriNo.Abstractmodel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int GetHashCode()
         {
-            // Throws when numStrikeLevel is null. The cast drops the fraction, so 1.25 and 1.75
+            // A null numStrikeLevel hashes like a zero strike. The cast drops the fraction, so 1.25 and 1.75
             // with expiry type 2 both hash to 10000002, which still agrees with Equals. Large
             // strikes overflow and wrap without an error.
-            return (int)numStrikeLevel.Value * 10000000 + this.nOptionExpiryType;
+            return (int)numStrikeLevel.GetValueOrDefault() * 10000000 + this.nOptionExpiryType;
         }
 
         #endregion
