@@ -460,14 +460,18 @@ namespace belriNo.Abstractmodel
         
         /// <summary>
         /// Only this instance's nType picks the rule. An open order (0) compares nID alone, and a
-        /// settlement (1) needs both nID and nSettleID to match. The other object's nType is never
-        /// checked, so a.Equals(b) and b.Equals(a) can differ when their types differ.
+        /// settlement (1) needs both nID and nSettleID to match. The other object's nType must
+        /// match, so orders of different types never compare equal.
         /// </summary>
         public override bool Equals(Object obj)
         {
             //Check for null and compare run-time types.
             if (obj is FXOrderModel)
             {
+                if (((FXOrderModel)obj).nType != nType)
+                {
+                    return false;
+                }
                 // Lifted comparison: a null nType matches neither branch, so the method falls
                 // through to false.
                 if (nType == 0)
@@ -526,10 +530,10 @@ namespace belriNo.Abstractmodel
         {
             if (nType == 0)
             {
-                // Throws InvalidOperationException when nID is null. A long above int.MaxValue is
+                // A null nID hashes as 0. A long above int.MaxValue is
                 // truncated to its low 32 bits in an unchecked context, so distinct identifiers
                 // can share a hash.
-                return (int)nID.Value;
+                return (int)nID.GetValueOrDefault();
             }
             else if (nType == 1)
             {
