@@ -83,6 +83,8 @@ namespace belriNo
                 return OPTION;
             else if (nType == LIMIT_DAILY.nType)
                 return LIMIT_DAILY;
+            else if (nType == LIMIT_MOC.nType)
+                return LIMIT_MOC;
             else
                 return null;
         }
