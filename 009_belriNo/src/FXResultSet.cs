@@ -243,9 +243,9 @@ namespace belriNo
 					{
 						rObj.Append(',');
 					}
-					// Each value is rendered with ToString(), so a null field value here throws
-					// NullReferenceException.
-					rObj.Append(rec.GetFieldByIndex(j).Value.ToString());
+					// Each value is rendered with Convert.ToString(), so a null field value is
+					// written as an empty value.
+					rObj.Append(Convert.ToString(rec.GetFieldByIndex(j).Value));
 				}
 			}
 			return rObj.ToString();
@@ -642,9 +642,8 @@ namespace belriNo
 			{
 				return (long)obj == 1L;
 			}
-			// A null value throws NullReferenceException when unboxed to bool, so this method
-			// never returns null despite its nullable return type.
-			return (bool)obj;
+			// A null value passes through as null. Any other type throws InvalidCastException.
+			return (bool?)obj;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
