@@ -196,12 +196,12 @@ namespace belriNo
         }
 
         /// <summary>
-        /// Hashing uses object identity while Equals compares nMatrixID, so two equal entries can
-        /// hash differently and a hash set or dictionary will treat them as distinct.
+        /// Hashing uses nMatrixID, the same field Equals compares, so two equal entries
+        /// hash alike and a hash set or dictionary will treat them as one.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return nMatrixID.GetHashCode();
         }
         
     }
