@@ -67,13 +67,12 @@ namespace belriNo
 
 
         /// <summary>
-        /// Throws InvalidOperationException if any of the three fields is null. The weights
-        /// overlap, so different keys can collide: branch 1, product 0 and branch 0, product 10
-        /// both give 1000.
+        /// Uses branch currency only, the one field every match compares, so keys that differ
+        /// only in product or market currency collide.
         /// </summary>
         public override int GetHashCode()
         {
-            int id = this.nBranchCurrency.Value * 1000 + this.nProductCurrency.Value * 100 + this.nMarketCode.Value;
+            int id = this.nBranchCurrency.GetHashCode();
             return id;
         }
 
