@@ -52,9 +52,9 @@ namespace belriNo
 
 		public override int GetHashCode()
 		{
-			// Nulls count as zero; for example branch 2, product 3, market 4 gives 2000 + 300 + 4
-			// = 2304.
-			return this.nBranchCurrency.GetValueOrDefault() * 1000 + this.nProductCurrency.GetValueOrDefault() * 100 + this.nMarketCode.GetValueOrDefault();
+			// Nulls count as zero; only the branch currency is hashed, since every match compares it,
+			// so branch 2, product 3, market 4 gives 2.
+			return this.nBranchCurrency.GetValueOrDefault();
 		}
 
 		/// <summary>
