@@ -302,8 +302,7 @@ namespace belriNo
             public static readonly FXCurrencyPair XAUTWD = new FXCurrencyPair(54, "XAUTWD", 2, 1, 0, 0, "XAUTWD");
 
             /// <summary>
-            /// Any market code without a case returns null, including codes that have a field in
-            /// this class. Callers must check the result before use.
+            /// Any market code without a case returns null. Callers must check the result before use.
             /// </summary>
             public static FXCurrencyPair Get(int nMarketCode)
             {
@@ -325,6 +324,11 @@ namespace belriNo
                     case 20: return EURGBP;
                     case 21: return EURCHF;
                     case 22: return GBPCHF;
+                    case 23: return EURCAD;
+                    case 24: return EURAUD;
+                    case 25: return AUDCAD;
+                    case 26: return AUDNZD;
+                    case 27: return NZDJPY;
 
                     case 30: return USDCNY;
                     case 31: return USDTWD;
@@ -341,6 +345,9 @@ namespace belriNo
                     case 46: return HKDJPY;
 
                     case 50: return LLG;
+                    case 51: return LLS;
+                    case 52: return LCGG;
+                    case 53: return LCGO;
 
                     case 54: return XAUTWD;
                     default: return null;
