@@ -626,9 +626,8 @@ namespace belriNo
         public static List<FXClient> NRecordToClientArrayList<Object>(NRecord rec, bool? bLite) 
         {
             List<FXClient> ClientArrayList = new List<FXClient>();
-            // One FXClient is added for each field, all built from the same record, so the list
-            // length equals FieldCount and not a client count.
-            for (int i = 0; i < rec.FieldCount; i++) 
+            // One FXClient is built from the record when it has any field.
+            if (rec.FieldCount > 0) 
             {
                 ClientArrayList.Add(new FXClient(rec));
             }
@@ -644,10 +643,9 @@ namespace belriNo
         public static List<object> NRecordToList<Object>(NRecord rec) 
         {
             List<object> ClientList = new List<object>();
-            for (int i = 0; i < rec.FieldCount; i++) 
+            if (rec.FieldCount > 0) 
             {
-                // The name is read from the same record on every pass, so the one matching object
-                // is added FieldCount times.
+                // The name is read from the record, and the one matching object is added once.
                 String temp = ((NStringField) rec.GetFieldByTag(ModelConst.BinaryCmd.RETURN_FIELD_OBJECT_NAME_TAG)).GetString();
                 if (temp.Equals("FXClientProductParam")) 
                 {
