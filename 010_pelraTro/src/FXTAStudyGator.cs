@@ -113,6 +113,8 @@ namespace pelraTro
     public override void UpdateParameter(FXTAParameter[] param)
     {
       base.UpdateParameter(param);
+      lock (m_lock)
+      {
       JawInterval = param[0].GetInterval();
       JawShift = param[1].GetInterval();
       TeethInterval = param[2].GetInterval();
@@ -124,12 +126,20 @@ namespace pelraTro
 
       // Once the parameters change, the existing result sets and the chart series take the new
       // colours straight away, with no need to recompute.
-      m_resultSet.Color = TopColor;
-      // This dereferences m_resultSet, m_resultSet2 and chartDetail, so it should only be called
-      // after Compute has created both result sets.
-      chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
-      m_resultSet2.Color = DownColor;
-      chartDetail.UpdateChartColor(m_resultSet2.Identifier, m_resultSet2.Color);
+      // A result set that Compute has not created yet is skipped; it takes the colour when built.
+      if (m_resultSet != null)
+      {
+        m_resultSet.Color = TopColor;
+        if (chartDetail != null)
+          chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
+      }
+      if (m_resultSet2 != null)
+      {
+        m_resultSet2.Color = DownColor;
+        if (chartDetail != null)
+          chartDetail.UpdateChartColor(m_resultSet2.Identifier, m_resultSet2.Color);
+      }
+      }
     }
 
     /// <summary>
