@@ -107,8 +107,9 @@ public FXTAStudy(zalviVo.ChartDetail.FXChartDetail chartDetail) //Extra Panel
             decimalFormat = "";
             Identifier = GetShortName();
             ListResult = new List<FXTAStudyResult>();
-            // This constructor never creates ListLegend. UpdateWithChartDetail reads
+            // This constructor creates ListLegend here. UpdateWithChartDetail reads
             // ListLegend.Count, so ListLegend must be set before this call is reached.
+            ListLegend = new List<FXLegendText>();
             UpdateWithChartDetail(chartDetail);
         }
 
