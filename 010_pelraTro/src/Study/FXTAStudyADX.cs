@@ -68,16 +68,24 @@ namespace pelraTro.Study
             PostDMColor = param[2].GetColor();
             NegDMColor = param[3].GetColor();
 
-            // This assumes Compute has already created all three result sets; before that,
-            // m_resultSet2 and m_resultSet3 are null.
-            m_resultSet.Color = ADXColor;
-            chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
+            // Result sets that Compute has not created yet are null and are skipped.
+            if (m_resultSet != null)
+            {
+                m_resultSet.Color = ADXColor;
+                chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
+            }
 
-            m_resultSet2.Color = PostDMColor;
-            chartDetail.UpdateChartColor(m_resultSet2.Identifier, m_resultSet2.Color);
+            if (m_resultSet2 != null)
+            {
+                m_resultSet2.Color = PostDMColor;
+                chartDetail.UpdateChartColor(m_resultSet2.Identifier, m_resultSet2.Color);
+            }
 
-            m_resultSet3.Color = NegDMColor;
-            chartDetail.UpdateChartColor(m_resultSet3.Identifier, m_resultSet3.Color);
+            if (m_resultSet3 != null)
+            {
+                m_resultSet3.Color = NegDMColor;
+                chartDetail.UpdateChartColor(m_resultSet3.Identifier, m_resultSet3.Color);
+            }
         }
 
         public override string GetName()
@@ -186,10 +194,9 @@ namespace pelraTro.Study
 
                 if (m_resultSet != null)
                 {
-                    // Every point is pushed again, not just those from startIdx. This relies on
-                    // m_resultSet being no longer than RawDataCopy, which it is when both come
-                    // from the same data.
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    // Every point is pushed again, not just those from startIdx, up to the
+                    // shorter of m_resultSet and RawDataCopy.
+                    for (int i = 0; i < m_resultSet.Count() && i < RawDataCopy.Count; i++)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), RawDataCopy[i].Timestamp);
                     }
