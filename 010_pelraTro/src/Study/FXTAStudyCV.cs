@@ -86,6 +86,10 @@ namespace pelraTro.Study
             {
                 cData = RawData;
                 interval = Interval;
+                if (m_resultSet == null || m_resultSet.Count() < startIdx)
+                {
+                    startIdx = 0;
+                }
             }
 
             FXTAResult res = Compute(cData, interval, startIdx);
@@ -113,9 +117,9 @@ namespace pelraTro.Study
                 }
                 if (m_resultSet != null)
                 {
-                    // Every stored value is pushed back with its bar timestamp, so cData must hold
-                    // at least as many bars as the result set.
-                    for (int i = 0; i < m_resultSet.Count(); ++i)
+                    // Every stored value that has a matching bar in cData is pushed back with its
+                    // bar timestamp.
+                    for (int i = 0; i < m_resultSet.Count() && i < cData.Count; ++i)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), cData[i].Timestamp);
                     }
