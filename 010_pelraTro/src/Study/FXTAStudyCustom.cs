@@ -158,7 +158,9 @@ namespace pelraTro.Study
             // and SignalColor to result 3. Each null set is skipped.
             if (m_resultSet != null)
             {
-                m_resultSet.Color = HistogramColor;
+                if (!HistogramColor.IsEmpty) {
+                    m_resultSet.Color = HistogramColor;
+                }
                 chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
 
             }
