@@ -156,6 +156,10 @@ namespace pelraTro.Study
 					{
 						// All values are pushed again, not just the new ones, and each one is
 						// paired with the timestamp of its bar.
+						if (dataset[i] == null)
+						{
+							continue;
+						}
 						UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
 					}
 				}
