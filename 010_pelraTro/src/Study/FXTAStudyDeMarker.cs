@@ -122,6 +122,8 @@ namespace pelraTro.Study
                     // taken by the same index from the snapshot.
                     for (int tempIdx = 0; tempIdx < m_resultSet.Count(); tempIdx++)
                     {
+                        if (dataset[tempIdx] == null)
+                            continue;
                         UpdateValue(tempIdx, m_resultSet.ValueAt(tempIdx), dataset[tempIdx].Timestamp);
                     }
                 }
