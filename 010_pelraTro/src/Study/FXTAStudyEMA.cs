@@ -154,6 +154,11 @@ namespace pelraTro.Study
                     // least as long as the result set.
                     for (int i = 0; i < m_resultSet.Count(); i++)
                     {
+                        if (RawData[i] == null)
+                        {
+                            continue;
+                        }
+
                         UpdateValue(i, m_resultSet.ValueAt(i), RawData[i].Timestamp);
                     }
                 }
