@@ -111,9 +111,9 @@ namespace pelraTro.Study
 
             lock (m_lock)
             {
-                // Both %K and %D results are needed; a null or empty-list result leaves the
-                // existing lines untouched.
-                if ((res != null) && (res.resultSets.Length > 1))
+                // Both %K and %D results are needed; a null result leaves the existing lines
+                // untouched, and so does an empty-list result on an incremental run.
+                if ((res != null) && (res.resultSets.Length > 1) && (startIdx <= 0 || ((res.resultSets[0].Count > 0) && (res.resultSets[1].Count > 0))))
                 {
                     List<Double?> kks = res.resultSets[0];
 
