@@ -150,7 +150,7 @@ namespace pelraTro.Study
                 if (m_resultSet != null)
                 {
                     int i = 0;
-                    while (i < m_resultSet.Count())
+                    while (i < m_resultSet.Count() && i < rawData.Count)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), rawData[i].Timestamp);
                         i++;
