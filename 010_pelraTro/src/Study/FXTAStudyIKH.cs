@@ -390,6 +390,8 @@ namespace pelraTro.Study
                 FXTAStudy.ClearResultSet(ref m_resultSet4);
                 this.ListResult.Remove(m_resultSet5);
                 FXTAStudy.ClearResultSet(ref m_resultSet5);
+                this.ListResult.Remove(m_resultSet6);
+                FXTAStudy.ClearResultSet(ref m_resultSet6);
             }
         }
     }
