@@ -113,9 +113,9 @@ namespace pelraTro.Study
                 }
                 if (m_resultSet != null)
                 {
-                    // Every value is pushed again, not only the new tail, and dataset[i] assumes
-                    // the series is no longer than the raw data copied above.
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    // Every value is pushed again, not only the new tail, up to the shorter of
+                    // the series and the raw data copied above.
+                    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                     }
