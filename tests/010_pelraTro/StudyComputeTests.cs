@@ -88,5 +88,12 @@ namespace Lanvibex.Tests.TA
             var ao = FXTAStudyAO.Compute(Medians(1, 2, 4, 8), 2, 3).resultSets[0];
             Equal(new double?[] { null, null, 3 - 7 / 3.0, 6 - 14 / 3.0 }, ao);
         }
+
+        [Fact]
+        public void RateOfChangeDividesByTheEarlierClose()
+        {
+            // (110-100)/100 and (99-110)/110, in percent
+            Equal(new double?[] { null, 10, -10 }, FXTAStudyROC.Compute(Closes(100, 110, 99), 1, 0).resultSets[0]);
+        }
     }
 }

@@ -167,9 +167,9 @@ namespace pelraTro.Study
 
                 if ((data != null) && (nextData != null))
                 {
-                    // Divides by the later close, not the earlier one: closes 100 then 110 give
-                    // (110-100)/110*100 ≈ 9.09, not 10. A later close of zero has no guard here.
-                    double rocSingle = (double)((nextData.Close - data.Close) / nextData.Close);
+                    // Divides by the earlier close: closes 100 then 110 give
+                    // (110-100)/100*100 = 10. An earlier close of zero has no guard here.
+                    double rocSingle = (double)((nextData.Close - data.Close) / data.Close);
                     roc[i + interval] = rocSingle * 100;
                 }
             }
