@@ -137,7 +137,7 @@ namespace pelraTro.Study
                 {
                     // dataset[idx] is indexed by result position, so the result must not be longer
                     // than the dataset snapshot.
-                    for (var idx = 0; idx < m_resultSet.Count(); idx++)
+                    for (var idx = 0; idx < m_resultSet.Count() && idx < dataset.Count; idx++)
                     {
                         UpdateValue(
                             idx,
