@@ -172,7 +172,7 @@ namespace pelraTro.Study
 
             List<double?> closeSD = new List<double?>(Enumerable.Repeat((double?)null, len));
 
-            List<double?> calculatedMA = new List<double?>(len);
+            List<double?> calculatedMA = new List<double?>(Enumerable.Repeat((double?)null, len));
 
             switch (movingAverageMethod)
             {
