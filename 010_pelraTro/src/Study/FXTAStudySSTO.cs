@@ -178,6 +178,10 @@ namespace pelraTro.Study
                     {
                         // Only the K line is pushed through UpdateValue, paired with the timestamp
                         // of the bar at the same index.
+                        if (dataset[i] == null)
+                        {
+                            continue;
+                        }
                         UpdateValue(i, m_resultSet.ValueAt(i),
                             (dataset[i]).Timestamp
                               );
