@@ -95,5 +95,21 @@ namespace Lanvibex.Tests.TA
             // (110-100)/100 and (99-110)/110, in percent
             Equal(new double?[] { null, 10, -10 }, FXTAStudyROC.Compute(Closes(100, 110, 99), 1, 0).resultSets[0]);
         }
+
+        [Fact]
+        public void WadUpdateAfterAMissingBarKeepsTheRunningTotal()
+        {
+            // Closes 10, 11, -, 12, 13: bar 1 adds 1, bars 2 and 3 have no value, bar 4 adds 1 more.
+            var bars = Closes(10, 11, 0, 12, 13);
+            bars[2] = null;
+            var wad = new FXTAStudyWAD(null);
+            wad.SetParameter(wad.RequiredParameter());
+            wad.SetDecimalPlace(2);
+            wad.SetRawData(bars, bars, 0);
+            Assert.Equal(2.0.ToString("0.00"), wad.GetDataDescriptionAt(4)[1].Text);
+            // A new tick on the last bar recomputes from it; the stored value before it is empty.
+            wad.SetRawData(bars, bars, 4);
+            Assert.Equal(2.0.ToString("0.00"), wad.GetDataDescriptionAt(4)[1].Text);
+        }
     }
 }

@@ -121,7 +121,7 @@ namespace pelraTro.Study
                     if (m_resultSet.Count() >= startIdx)
                     {
                         double? d = m_resultSet.ValueAt(startIdx - 1);
-                        if (d != null)
+                        if (d == null)
                         {
                             startIdx = 0;
                         }
@@ -176,10 +176,14 @@ namespace pelraTro.Study
 
                 if (m_resultSet != null)
                 {
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                     {
-                        // Indexes dataset by result position, so this assumes the result is never
-                        // longer than RawData.
+                        // Indexes dataset by result position, up to the shorter of the two; a
+                        // missing bar has no timestamp and is skipped.
+                        if (dataset[i] == null)
+                        {
+                            continue;
+                        }
                         UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                     }
                 }
