@@ -111,5 +111,18 @@ namespace Lanvibex.Tests.TA
             wad.SetRawData(bars, bars, 4);
             Assert.Equal(2.0.ToString("0.00"), wad.GetDataDescriptionAt(4)[1].Text);
         }
+
+        [Fact]
+        public void WilliamsRKeepsBarsBeforeStartIndexAndCarriesAFlatWindow()
+        {
+            // interval 2: (13-12)/(13-10), (14-14)/(14-11), (14-10)/(14-10), each times -100
+            var bars = new[] { new[] { 12.0, 10, 11 }, new[] { 13.0, 11, 12 }, new[] { 14.0, 12, 14 }, new[] { 14.0, 10, 10 } }
+                .Select((b, i) => (FXChartData)new FXTATempData(i, b[2], b[0], b[1], b[2])).ToList();
+            Equal(new double?[] { null, -100 / 3.0, 0, -100 }, FXTAStudyWR.Compute(bars, 2, 3).resultSets[0]);
+            // interval 1 with a flat first bar: nothing to carry at bar 0; the flat bar 2 carries bar 1.
+            var flat = Closes(10, 11, 11);
+            flat[1] = new FXTATempData(1, 11, 12, 10, 11);
+            Equal(new double?[] { null, -50, -50 }, FXTAStudyWR.Compute(flat, 1, 0).resultSets[0]);
+        }
     }
 }

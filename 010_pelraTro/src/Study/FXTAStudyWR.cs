@@ -124,7 +124,10 @@ namespace pelraTro.Study
                     // Indices are matched against the same data snapshot used for the computation.
                     for (int i = 0; i < m_resultSet.Count(); i++)
                     {
-                        UpdateValue(i, m_resultSet.ValueAt(i), data[i].Timestamp);
+                        if (data[i] != null)
+                        {
+                            UpdateValue(i, m_resultSet.ValueAt(i), data[i].Timestamp);
+                        }
                     }
                 }
             }
@@ -151,10 +154,9 @@ namespace pelraTro.Study
             // With fewer bars than the interval, every result stays null.
             if (length > 0)
             {
-                // The first bar with a full window of interval bars is interval - 1. Bars below
-                // startIdx are left null here, because only the tail from startIdx is copied into
-                // the stored result.
-                for (int currentBar = Math.Max(interval - 1, startIdx); currentBar < dataCnt; currentBar++)
+                // The first bar with a full window of interval bars is interval - 1. Every bar from
+                // there is computed, because a flat window carries the previous bar's value forward.
+                for (int currentBar = Math.Max(interval - 1, 0); currentBar < dataCnt; currentBar++)
                 {
                     d = dataset[currentBar];
                     if (d != null)
@@ -191,7 +193,7 @@ namespace pelraTro.Study
                                 // A flat window (high equals low) would divide by zero, so the
                                 // previous bar's value is carried forward instead, which may
                                 // itself be null.
-                                results[currentBar] = results[currentBar - 1];
+                                results[currentBar] = currentBar > 0 ? results[currentBar - 1] : null;
                             }
                         }
                     }
