@@ -130,11 +130,11 @@ namespace jaldaNia
 #endregion
 
 #region Determine start & end!
-            // Sunday moves forward to the next Monday. Every other day moves back to the Monday of
-            // its own week.
+            // Sunday moves forward to the next Monday, clipped to now when that Monday is still
+            // ahead. Every other day moves back to the Monday of its own week.
             if (startDayOfWeek == DayOfWeek.Sunday)
             {
-                start = startDay.AddDays(1);
+                start = startDay.AddDays(1) > now ? now : startDay.AddDays(1);
             }
             else if (startDayOfWeek == DayOfWeek.Monday)
             {
