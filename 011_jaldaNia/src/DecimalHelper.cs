@@ -63,7 +63,7 @@ namespace jaldaNia
                 format.NumberDecimalSeparator =".";
                 format.NumberGroupSeparator = "";
                 format.NumberNegativePattern= 1;
-                return value.ToString(numForm);
+                return value.ToString(numForm, format);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -161,10 +161,10 @@ namespace jaldaNia
             // Brings the first dropped digit into the units place. For 1.235 with 2 places the
             // value is 1235, and % 10 gives 5.
             decimal value = bd * ((decimal)(Math.Pow((double)10, (double)(nDecimal + 1))));
-            // The int cast drops the rest of the fraction, so 1.2351 also yields 5. A negative
-            // input yields -5 and falls through to Round.
+            // The int cast drops the rest of the fraction, so 1.2351 also yields 5, but only an
+            // exact tie takes the half branch. A negative input yields -5 and falls through to Round.
             int remaining = (int)(value % ((decimal)10));
-            if (remaining == 5)
+            if (remaining == 5 && value == Decimal.Truncate(value))
             {
                 if(roundHalfUp)
                     return RoundHalfUp(bd, nDecimal);
