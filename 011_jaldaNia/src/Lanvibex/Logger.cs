@@ -198,11 +198,14 @@ namespace Lanvibex
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void UpdateEventLog(string path)
             {
-                this.path = path;
-                // Closes the old writer before opening the new one; the new file is also opened in
-                // append mode.
-                writer.Close();
-                writer = new StreamWriter(path, true, new UTF8Encoding(false));
+                lock (syncRoot)
+                {
+                    this.path = path;
+                    // Closes the old writer before opening the new one; the new file is also opened in
+                    // append mode.
+                    writer.Close();
+                    writer = new StreamWriter(path, true, new UTF8Encoding(false));
+                }
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
