@@ -86,11 +86,13 @@ namespace QuoteClient
         catch (IOException ex)
         {
           // An IOException drops the socket, and the loop keeps waiting for a reconnect. Any other
-          // exception retries at once without adding to the retry count.
+          // exception is logged and ends the attempt.
           this.KillSocket();
         }
         catch (Exception ex)
         {
+          this.LogInfo((object) ("ChangeSetting failed: " + ex.Message));
+          break;
         }
       }
     }
@@ -141,10 +143,10 @@ namespace QuoteClient
         bool status = true;
         try
         {
-          StreamReader streamReader = new StreamReader((Stream) new NetworkStream(this.socketConnection));
+          NetworkStream streamReader = new NetworkStream(this.socketConnection);
           try
           {
-            line = streamReader.ReadLine();
+            line = StreamConnector.ReadReplyLineUnbuffered(streamReader);
             // A missing line or any reply starting with "Invalid" means the start request was
             // rejected.
             if (line == null || line.Equals("Invalid_Request") || (line.Equals("Invalid_Session") || line.StartsWith("Invalid")))
@@ -193,6 +195,7 @@ namespace QuoteClient
       this.streamStarted = false;
       StringBuilder strBuilder = new StringBuilder(100);
       strBuilder.Append("REQUEST_QUOTE_STREAM_STOP").Append("|").Append(this.clientType);
+      strBuilder.Append("~");
       StreamWriter streamWriter = new StreamWriter((Stream) new NetworkStream(this.socketConnection));
       try
       {
@@ -205,6 +208,19 @@ namespace QuoteClient
       streamWriter = (StreamWriter) null;
       this.LogInfo((object) ("requestStreamStop: " + this.clientType));
       strBuilder = (StringBuilder) null;
+    }
+
+    private static string ReadReplyLineUnbuffered(Stream stream)
+    {
+      MemoryStream bytes = new MemoryStream();
+      int b;
+      while ((b = stream.ReadByte()) != -1 && b != '\n')
+        bytes.WriteByte((byte) b);
+      if (b == -1 && bytes.Length == 0)
+        return null;
+      byte[] data = bytes.ToArray();
+      int length = data.Length > 0 && data[data.Length - 1] == '\r' ? data.Length - 1 : data.Length;
+      return Encoding.UTF8.GetString(data, 0, length);
     }
   }
 }

@@ -156,6 +156,42 @@ namespace Lanvibex.Tests.Quotes
             }
         }
 
+        [Fact]
+        public void TextStream_ReplyAndQuoteLinesInOneRead_AllReachTheListener()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var listener = new Listener();
+            int port = ((IPEndPoint)server.LocalEndpoint).Port;
+            var connector = new StreamConnector(listener, new[] { "127.0.0.1" }, new[] { port }, new[] { port }, true, "C", "S1", 7, 500);
+            connector.SetBinary(false);
+            connector.Start();
+            try
+            {
+                using (TcpClient client = server.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    Assert.StartsWith("REQUEST_QUOTE_STREAM_START|C|S1|7|500|", ReadRequest(stream));
+                    // The start reply and the first quote lines arrive in one write, then two
+                    // more lines in another.
+                    Send(stream, Encoding.ASCII.GetBytes("noData\nEUR/USD|1.1234|1.1236|1.13|1.12||A|100|1\nUSD/JPY|150.12|150.14|151|149||A|100|2\n"));
+                    Send(stream, Encoding.ASCII.GetBytes("GBP/USD|1.2701|1.2703|1.28|1.26||A|101|3\nEUR/USD|1.1235|1.1237|1.13|1.12||A|102|1\n"));
+
+                    var seen = new List<string>();
+                    List<object> quotes;
+                    while (seen.Count < 4 && listener.Quotes.TryTake(out quotes, 10000))
+                        foreach (QuotePriceUpdate q in quotes)
+                            seen.Add(q.sQSDescription + " " + q.sBid);
+                    Assert.Equal(new[] { "EUR/USD 1.1234", "USD/JPY 150.12", "GBP/USD 1.2701", "EUR/USD 1.1235" }, seen);
+                }
+            }
+            finally
+            {
+                connector.Close();
+                server.Stop();
+            }
+        }
+
         private static byte[] Combine(byte[] a, byte[] b)
         {
             var all = new byte[a.Length + b.Length];
