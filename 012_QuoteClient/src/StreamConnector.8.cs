@@ -74,17 +74,20 @@ namespace QuoteClient
 				}
 
 				// do the stream read here
+				StreamReader tr = null;
 				while (!wantStop)
 				{
 					string strRead = null;
-					StreamReader tr = null;
 
 					try
 					{
 						if (usingBinary == false)
 						{
 							// use stream reader - on string:
-							tr = new StreamReader(new NetworkStream(socketConnection));
+							if (tr == null)
+							{
+								tr = new StreamReader(new NetworkStream(socketConnection));
+							}
 							// A null line means the server closed the stream, so control falls
 							// through to the loss handling below.
 							strRead = tr.ReadLine();
@@ -140,19 +143,16 @@ namespace QuoteClient
 					{
                         LogInfo("Error reading streaming update, closing the connection ...", e);
 					}
-					finally
-					{
-						if (tr != null)
-						{
-							tr.Dispose();
-						}
-					}
 					// Reached on any error, closed stream or unusable data; every path out of the
 					// read loop ends the connection.
 					KillSocket();
 					NotifyQSLost();
 					notifyResume = true;
 					break;
+				}
+				if (tr != null)
+				{
+					tr.Dispose();
 				}
 				if (!bAutoReconnect)
 				{
