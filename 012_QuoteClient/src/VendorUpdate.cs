@@ -1,6 +1,7 @@
 namespace QuoteClient
 {
     using System;
+    using System.Globalization;
     using jaldaNia;
 
     public class VendorUpdate : QSDataItem
@@ -82,10 +83,9 @@ namespace QuoteClient
 
         public virtual String GetChangeTime()
         {
-            // Takes characters 11 to 18 of the culture-formatted string. With a "MM/dd/yyyy
-            // HH:mm:ss" layout this is "HH:mm:ss". Any other layout gives other characters, and a
-            // string shorter than 19 characters throws.
-            return DateTimeHelper.DateTimeFromMillisecond(this.changeTimestamp).ToString().Substring(11, 8);
+            // Formats the time of day as "HH:mm:ss" using the invariant culture, whatever the
+            // current culture's default layout is.
+            return DateTimeHelper.DateTimeFromMillisecond(this.changeTimestamp).ToString("HH:mm:ss", CultureInfo.InvariantCulture);
         }
     }
 }
