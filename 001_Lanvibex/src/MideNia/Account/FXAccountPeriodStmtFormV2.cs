@@ -285,6 +285,7 @@ namespace Lanvibex.MideNia.Account
                 decimal? dBOE = default(decimal?);
                 decimal? dDividend = default(decimal?);
                 decimal? dEFPPledge = default(decimal?);
+                decimal? dEFPKeep = default(decimal?);
                 decimal? dPerformanceFees = default(decimal?);
                 decimal? dPremium = default(decimal?);
                 decimal? dLockAmount = default(decimal?);
@@ -324,7 +325,7 @@ namespace Lanvibex.MideNia.Account
                     dEFPPledge = (rec.ContainsTag("numEFPPledge") && rec.GetDecimalValueByTag("numEFPPledge") != null) ? rec.GetDecimalValueByTag("numEFPPledge") : 0.00m;
                     if (rec.ContainsTag("numEFPKeep") && rec.GetDecimalValueByTag("numEFPKeep") != null)
                     {
-                        rec.GetDecimalValueByTag("numEFPKeep");
+                        dEFPKeep = rec.GetDecimalValueByTag("numEFPKeep");
                     }
                     dPerformanceFees = (rec.ContainsTag("numPerformanceFees") && rec.GetDecimalValueByTag("numPerformanceFees") != null) ? rec.GetDecimalValueByTag("numPerformanceFees") : 0.00m;
                     dPremium = (rec.ContainsTag("numPremium") && rec.GetDecimalValueByTag("numPremium") != null) ? rec.GetDecimalValueByTag("numPremium") : 0.00m;
@@ -354,9 +355,8 @@ namespace Lanvibex.MideNia.Account
                         dGroupPR = dGroupPR + dCustodianFee;
                     }
 
-                    // .Value throws if the tag is null. The outer catch then logs the error and an
-                    // empty summary is shown, because no row has been added yet.
-                    dFloatingPL = rec.GetDecimalValueByTag("numFloatingPL").Value;
+                    // A null tag leaves the floating P/L null, and so the effective margin too.
+                    dFloatingPL = rec.GetDecimalValueByTag("numFloatingPL");
                     // Example: 1173 + 300 + 0 - 0 - 0 = 1473.
                     effectiveMargin = equityCashMargin + dFloatingPL + dEFPPledge - dLockAmount - dFloatingLockAmount;
                     // Shown as "Variation Margin". It is the effective margin less the necessary
@@ -364,8 +364,9 @@ namespace Lanvibex.MideNia.Account
                     lossableMargin = effectiveMargin - dNecessary;
                     string sMarginPercentage = Localization.Localizer.T("N/A");
                     // A percentage is computed only when the necessary margin less the premium is
-                    // positive, which prevents division by zero. Otherwise the text stays "N/A".
-                    if ((dNecessary != null) && ((dNecessary - dPremium) > 0M))
+                    // positive, which prevents division by zero. Otherwise, or with no effective
+                    // margin, the text stays "N/A".
+                    if ((dNecessary != null) && ((dNecessary - dPremium) > 0M) && effectiveMargin != null)
                     {
                         // Example: effective 1500, premium 100, necessary 600 gives (1400 / 500) *
                         // 100 = 280, shown as "280%".
@@ -503,7 +504,7 @@ namespace Lanvibex.MideNia.Account
                         }
                         if (ServerProperties.Instance.IsShowEFP)
                         {
-                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("EFP Pledge"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dEFPPledge, baseCurrency.nCalcDecimal, true)));
+                            summaryList.Add(new AccounsSummary.FXAccountSummaryData(Localization.Localizer.T("EFP Keep"), DecimalHelper.ToCurrencyFormat(baseCurrency.sSymbol, dEFPKeep, baseCurrency.nCalcDecimal, true)));
                         }
                     }
 
