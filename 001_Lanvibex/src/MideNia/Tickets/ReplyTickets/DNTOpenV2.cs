@@ -31,6 +31,8 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
             velveVan.Trade.DNTOptionOrderReply errorReply = new velveVan.Trade.DNTOptionOrderReply();
             errorReply.Reply = -1;
             errorReply.Message = "N/A";
+            errorReply.ClientCode = clientCodeAndSize.Key;
+            this.replies.Add(errorReply);
         }
 
         public string[] Titles

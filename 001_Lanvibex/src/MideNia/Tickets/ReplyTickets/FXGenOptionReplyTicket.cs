@@ -28,14 +28,15 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
         }
 
         /// <summary>
-        /// The passed account and size are ignored. The row gets Reply -1, so it shows as Error,
-        /// with "N/A" in the Status column.
+        /// The row shows the passed account; the size is ignored. The row gets Reply -1, so it
+        /// shows as Error, with "N/A" in the Status column.
         /// </summary>
         public void AddErrorReplies(KeyValuePair<string, decimal> clientCodeAndSize)
         {
             GenOptionOrderReply reply = new GenOptionOrderReply();
             reply.Reply = -1;
             reply.Message = "N/A";
+            reply.ClientCode = clientCodeAndSize.Key;
             replies.Add(reply);
         }
 

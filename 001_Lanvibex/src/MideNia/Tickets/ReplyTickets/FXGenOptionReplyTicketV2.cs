@@ -29,14 +29,15 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
         }
 
         /// <summary>
-        /// clientCodeAndSize is not used here, so error rows show an empty account cell, Error, and
-        /// "N/A" as their status text.
+        /// Error rows show the account of clientCodeAndSize, Error, and "N/A" as their status
+        /// text; the size is not used.
         /// </summary>
         public void AddErrorReplies(KeyValuePair<string, decimal> clientCodeAndSize)
         {
             GenOptionOrderReply reply = new GenOptionOrderReply();
             reply.Reply = -1;
             reply.Message = "N/A";
+            reply.ClientCode = clientCodeAndSize.Key;
             replies.Add(reply);
         }
 
