@@ -235,7 +235,7 @@ namespace Lanvibex.MideNia.Base.Control.FXTelerik
 
                                 if (iheader == col)
                                 {
-                                    csv.Append(r[groupCols[col].Id].Text);
+                                    csv.Append((r[groupCols[col].Id].Text ?? string.Empty).Replace("\"", "\"\""));
                                     break;
                                 }
                             }

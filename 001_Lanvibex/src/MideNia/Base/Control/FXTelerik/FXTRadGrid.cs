@@ -663,9 +663,8 @@ namespace Lanvibex.MideNia.Base.Control.FXTelerik
                     sb.Append("\"");
                     if (row.Cells[i].Value != null)
                     {
-                        // Values are wrapped in quotes but embedded quotes are not doubled, so a
-                        // value containing a quote breaks the field.
-                        sb.Append(row.Cells[i].Value.ToString());
+                        // Values are wrapped in quotes and embedded quotes are doubled.
+                        sb.Append(row.Cells[i].Value.ToString().Replace("\"", "\"\""));
                     }
                     sb.Append("\"");
 
