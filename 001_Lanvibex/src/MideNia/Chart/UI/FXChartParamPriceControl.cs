@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using Lanvibex.MideNia.Base.Control;
 
@@ -15,7 +16,7 @@ namespace Lanvibex.MideNia.Chart.UI
         {
             // Digits and the period only; minus is not allowed, so negative prices cannot be
             // typed.
-            TextBox tb = new FXRestrictedTextBox(obj => (obj >= Keys.D0 && obj <= Keys.D9) || (obj >= Keys.NumPad0 && obj <= Keys.NumPad9) || obj == Keys.Decimal  || obj == Keys.OemPeriod) { Text = price.ToString() };
+            TextBox tb = new FXRestrictedTextBox(obj => (obj >= Keys.D0 && obj <= Keys.D9) || (obj >= Keys.NumPad0 && obj <= Keys.NumPad9) || obj == Keys.Decimal  || obj == Keys.OemPeriod) { Text = price.ToString(CultureInfo.InvariantCulture) };
             tb.TextChanged += (b, c) =>
             {
                 // An empty box means a price of 0 and is left empty, unlike the parameter
@@ -26,7 +27,7 @@ namespace Lanvibex.MideNia.Chart.UI
                     return;
                 }
                 double fNumeric;
-                if (double.TryParse(tb.Text, out fNumeric))
+                if (double.TryParse(tb.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out fNumeric))
                 {
                     Price = fNumeric;
                 }
@@ -34,7 +35,7 @@ namespace Lanvibex.MideNia.Chart.UI
                 {
                     // Setting Text here fires TextChanged again; Price.ToString() parses back, so
                     // this recursion stops after one more call.
-                    tb.Text = Price.ToString();
+                    tb.Text = Price.ToString(CultureInfo.InvariantCulture);
                 }
             };
             return tb;
