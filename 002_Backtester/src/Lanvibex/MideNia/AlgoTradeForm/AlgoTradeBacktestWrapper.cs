@@ -54,8 +54,9 @@ namespace Lanvibex.MideNia.AlgoTradeForm
             FEChartRequestWorker.ChartDataUpdateType updateType)
         {
 
-            // Unsubscribe before storing, so this subscription delivers only one update per
-            // requested interval.
+            // Only an update carrying chart data is taken. Unsubscribe before storing, so this
+            // subscription delivers only one update per requested interval.
+            if (updateType != FEChartRequestWorker.ChartDataUpdateType.QUOTE_AND_CHART_DATA_UPDATE) return;
             FEChartRequestManager.Instance.UnsubscribeChart(this);
             System.Diagnostics.Debug.WriteLine("Chart Data Did Recieved in API_Timeseries");
             // Each interval is stored once. Dictionary.Add throws ArgumentException if a second
