@@ -153,9 +153,9 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? bid;
                     try
                     {
-                        // double.Parse here also uses the current culture. A machine whose decimal
-                        // separator is a comma would reject values like "1.2345".
-                        bid = double.Parse(tmpBid);
+                        // Numbers are read in the invariant culture, since the comma separates the
+                        // fields: "1.2345" stays 1.2345 on any machine.
+                        bid = double.Parse(tmpBid, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -167,7 +167,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? ask;
                     try
                     {
-                        ask = double.Parse(tmpAsk);
+                        ask = double.Parse(tmpAsk, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -207,7 +207,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
                     try
                     {
-                        bid = double.Parse(tmpBid);
+                        bid = double.Parse(tmpBid, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -218,7 +218,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
                     try
                     {
-                        ask = double.Parse(tmpAsk);
+                        ask = double.Parse(tmpAsk, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -230,7 +230,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? bidVol;
                     try
                     {
-                        bidVol = double.Parse(tmpBidVol);
+                        bidVol = double.Parse(tmpBidVol, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -242,7 +242,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? askVol;
                     try
                     {
-                        askVol = double.Parse(tmpAskVol);
+                        askVol = double.Parse(tmpAskVol, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -298,7 +298,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? open;
                     try
                     {
-                        open = double.Parse(tmpO);
+                        open = double.Parse(tmpO, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -309,7 +309,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? high;
                     try
                     {
-                        high = double.Parse(tmpH);
+                        high = double.Parse(tmpH, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -320,7 +320,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? low;
                     try
                     {
-                        low = double.Parse(tmpL);
+                        low = double.Parse(tmpL, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -331,7 +331,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? close;
                     try
                     {
-                        close = double.Parse(tmpC);
+                        close = double.Parse(tmpC, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -370,7 +370,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
                     try
                     {
-                        open = double.Parse(tmpO);
+                        open = double.Parse(tmpO, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -381,7 +381,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
                     try
                     {
-                        high = double.Parse(tmpH);
+                        high = double.Parse(tmpH, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -392,7 +392,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
                     try
                     {
-                        low = double.Parse(tmpL);
+                        low = double.Parse(tmpL, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -403,7 +403,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
 
                     try
                     {
-                        close = double.Parse(tmpC);
+                        close = double.Parse(tmpC, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
@@ -415,7 +415,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     double? vol;
                     try
                     {
-                        vol = double.Parse(tmpVol);
+                        vol = double.Parse(tmpVol, CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
