@@ -339,10 +339,10 @@ namespace AlgoTrade.LiveTrade
                     }
                     else
                     {
-                        // A null count skips the loop entirely and returns -1. A null start
+                        // A null count scans to the end of the array. A null start
                         // begins at 0. The loop stops at the end of the array even
                         // when count goes past it.
-                        for (int i0 = start == null ? 0 : (int)start.Value, i = i0; count != null && i < i0 + (int)count.Value && i < array.Length; i++)
+                        for (int i0 = start == null ? 0 : (int)start.Value, i = i0; (count == null || i < i0 + (int)count.Value) && i < array.Length; i++)
                         {
                             bool flag7 = array[i].csDatetime > t.csDatetime;
                             if (flag7)
