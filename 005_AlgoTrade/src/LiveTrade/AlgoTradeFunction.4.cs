@@ -111,8 +111,8 @@ namespace AlgoTrade.LiveTrade
                 else timeArray = this.Time;
 
                 var min_time = (MDateTime)DateTime.MaxValue;
-                // A null start makes both lifted comparisons false, so the check passes.
-                // start.Value on the next line then throws.
+                // A null start makes both lifted comparisons false, so the check passes and the
+                // scan begins at 0.
                 if ((int?)start < 0 || (int?)start >= timeArray.Length)
                 {
                     _LastError = 0;
@@ -120,10 +120,9 @@ namespace AlgoTrade.LiveTrade
                 }
 
                 // The scan stops at whichever comes first, the end of the array or start + count.
-                // If count is null, start + count is null, the comparison is false and the loop
-                // never runs, so -1 is returned. For example, start 2 and count 3 on 10 bars scans
-                // indexes 2, 3 and 4.
-                for (int i = (int)start.Value; i < timeArray.Length && i < start + count; i++)
+                // A null count scans to the end of the array. For example, start 2 and count 3 on
+                // 10 bars scans indexes 2, 3 and 4.
+                for (int i0 = start == null ? 0 : (int)start.Value, i = i0; i < timeArray.Length && (count == null || i < i0 + (int)count.Value); i++)
                 {
                     // Strict less-than keeps the first index found when times are equal, so the
                     // lowest index among ties wins.
@@ -197,7 +196,7 @@ namespace AlgoTrade.LiveTrade
                     return result;
                 }
 
-                for (int i = (int)start.Value; i < priceArray.Length && i < start + count; i++)
+                for (int i0 = start == null ? 0 : (int)start.Value, i = i0; i < priceArray.Length && (count == null || i < i0 + (int)count.Value); i++)
                 {
                     // Strict less-than keeps the first (newest) index among equal prices. A range
                     // holding only double.MaxValue leaves result at -1.
