@@ -57,10 +57,9 @@ namespace velveVan
             sMessage = (nReply > 0) ? OrderReplyMessage.GetOrderReplyMessage(nReply, sMessage) : sMessage;
 	        int? nLimitVariation = rec.ContainsTag("nLimitVariation") ? (int?)rec.GetIntValueByTag("nLimitVariation") : null;
 	        // The "%1" placeholder takes the limit variation, for example 5 turns "%1 pips" into
-	        // "5 pips", and is removed when the record has none. A null message here throws
-	        // NullReferenceException.
-	        if (nLimitVariation != null) sMessage = sMessage.Replace("%1", nLimitVariation.ToString());
-            else sMessage = sMessage.Replace("%1", "");
+	        // "5 pips", and is removed when the record has none. A null message stays null.
+	        if (nLimitVariation != null) sMessage = sMessage?.Replace("%1", nLimitVariation.ToString());
+            else sMessage = sMessage?.Replace("%1", "");
 
 	        objResponse.Message = sMessage;
 	        objResponse.Result = rec.ContainsTag("nResult") ? (int?)rec.GetIntValueByTag("nResult") : null;
