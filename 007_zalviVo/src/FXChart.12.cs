@@ -56,9 +56,10 @@ namespace zalviVo
                     plotWidth = remainingWidth / chartContainer.Size.Width * 100f;
                 }
 
-                // Falls back to 92 percent when the area has no laid-out inner plot yet or no
-                // label width was measured.
-                if (fxChartDetail.ChartArea.InnerPlotPosition.Width == 0f || plotWidth == 0f)
+                // Falls back to 92 percent when the area has no laid-out inner plot yet, no
+                // label width was measured, or the container is no wider than the label (e.g.
+                // minimized), which would give an infinite or negative width.
+                if (fxChartDetail.ChartArea.InnerPlotPosition.Width == 0f || plotWidth <= 0f)
                 {
                     plotWidth = 92f;
                 }
