@@ -632,7 +632,7 @@ namespace zalviVo.ChartDrawing
         {
             if (SelectedPoint.Count > 0)
             {
-                if (newMousePoint.ChartIdentifier == SelectedPoint[0].ChartIdentifier)
+                if (newMousePoint == null || newMousePoint.ChartIdentifier == SelectedPoint[0].ChartIdentifier)
                 {
                     IsDrawing = true;
 
@@ -640,8 +640,7 @@ namespace zalviVo.ChartDrawing
                     startingPoint = SelectedPoint[0].Point;
                     Point endingPoint;
 
-                    // The ChartIdentifier access above already dereferences newMousePoint, so this
-                    // branch is never reached with null.
+                    // A null mouse point redraws the line between the two stored points.
                     if (newMousePoint == null)
                     {
                         endingPoint = SelectedPoint[1].Point;
