@@ -214,9 +214,9 @@ namespace zalviVo.ChartDrawing {
 			int xMax = int.MinValue;
 			int yMax = int.MinValue;
 		
-			// This reads SelectedPoint[0] and [1] unconditionally, so two points must already
-			// exist when it is called.
-			for (int i = 0; i < 2; i++) {
+			// Up to two points are read; with a single point the branch below treats the line as
+			// flat.
+			for (int i = 0; i < 2 && i < SelectedPoint.Count; i++) {
 				int x = this.Chart.GetMainChartDetail().FindXIndexForTimestamp(SelectedPoint[i].Timestamp);
 				double y = SelectedPoint[i].YValue;
 				points[i] = chartDetail.PixelPointAt(x, y);
