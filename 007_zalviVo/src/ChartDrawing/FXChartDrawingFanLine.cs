@@ -482,8 +482,7 @@ namespace zalviVo.ChartDrawing
             return complete;
         }
         /// <summary>
-        /// Assumes SelectedPoint holds at least two points, because the loop indexes 0 and 1 before
-        /// any count check.
+        /// Reads up to two selected points; with a single point the line is treated as flat.
         /// </summary>
         public override void UpdateMousePoint(FXChartDetail chartDetail)
         {
@@ -492,7 +491,7 @@ namespace zalviVo.ChartDrawing
             int xMax = int.MinValue;
             int yMax = int.MinValue;
             Point[] pt = new Point[2];
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 2 && i < SelectedPoint.Count; i++)
             {
                 int xIndex = Chart.GetMainChartDetail().FindXIndexForTimestamp(SelectedPoint[i].Timestamp);
                 pt[i] = chartDetail.PixelPointAt(xIndex, SelectedPoint[i].YValue);
