@@ -430,7 +430,7 @@ namespace teldaRex.Rec
 
                         CheckLength(idx, len, endIdx);
                         cur.Idx = idx + len;
-                        return new TDecimalField(tag, Convert.ToDecimal(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, len, Encoding.GetEncoding(((TEncoding)encoding).GetCharsetName(false, tag)), false)));
+                        return new TDecimalField(tag, Convert.ToDecimal(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, len, Encoding.GetEncoding(((TEncoding)encoding).GetCharsetName(false, tag)), false), CultureInfo.InvariantCulture));
 
                     }
 
@@ -446,7 +446,7 @@ namespace teldaRex.Rec
 
                         CheckLength(idx, len, endIdx);
                         cur.Idx = idx + len;
-                        return new TDecimalField(tag, Convert.ToDecimal(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, len, Encoding.GetEncoding(((TEncoding)encoding).GetCharsetName(false, tag)), false)));
+                        return new TDecimalField(tag, Convert.ToDecimal(QuickByteBuffer.ByteArrayToString((byte[])bytes, idx, len, Encoding.GetEncoding(((TEncoding)encoding).GetCharsetName(false, tag)), false), CultureInfo.InvariantCulture));
 
                     }
 
