@@ -50,9 +50,8 @@ namespace teldaRex.Rec
                 // The charset comes from the numeric selection, so a per-tag override for this tag
                 // wins over the numeric default.
                 Encoding charset = Encoding.GetEncoding(encoding.GetCharsetName(true, Tag));
-                // ToString uses the current culture, so the decimal separator in the text depends
-                // on the thread's culture.
-                byte[] buffer = charset.GetBytes(((decimal) base.Value).ToString());
+                // ToString uses the invariant culture, so the decimal separator is always a dot.
+                byte[] buffer = charset.GetBytes(((decimal) base.Value).ToString(System.Globalization.CultureInfo.InvariantCulture));
                 // Sizes go by encoded bytes, not characters: 127 or fewer take marker 40, up to
                 // 32767 take 41, and more take 42 (0x2a).
                 if (buffer.Length <= 0x7f)
