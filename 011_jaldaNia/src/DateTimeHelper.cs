@@ -203,9 +203,9 @@ namespace jaldaNia
                 throw new InvalidOperationException();
             }
 
-            // The start is taken from the unclipped Friday, so it is always the Monday four days
-            // earlier, even when the end is later clipped to now.
-            start = end.AddDays(-4);
+            // The start is taken from the unclipped Friday, so it is the Monday four days
+            // earlier, clipped to now when that Monday is still ahead.
+            start = end.AddDays(-4) > now ? now : end.AddDays(-4);
 
             if (end > now)
             {
