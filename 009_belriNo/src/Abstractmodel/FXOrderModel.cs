@@ -538,9 +538,9 @@ namespace belriNo.Abstractmodel
             else if (nType == 1)
             {
                 // Because << binds tighter than &, this evaluates as nID & (nSettleID << 16). For
-                // example, nID 5 and nSettleID 1 give 5 & 65536, which is 0. Both Value reads
-                // throw InvalidOperationException when the property is null.
-                return (int)nID.Value & nSettleID.Value << 16;
+                // example, nID 5 and nSettleID 1 give 5 & 65536, which is 0. A null nID or
+                // nSettleID counts as 0.
+                return (int)nID.GetValueOrDefault() & nSettleID.GetValueOrDefault() << 16;
             }
             // Any other nType, including null, gives every such order the same hash of -1.
             return -1;
