@@ -145,7 +145,7 @@ namespace pelraTro.Study
 			    }
 			    if (m_resultSet != null)
 			    {
-				    for (int i = 0; i < m_resultSet.Count(); i++ )
+				    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++ )
 				    {
 					    // The same index i reads dataset, so the result set must not be longer
 					    // than the dataset.

@@ -130,7 +130,7 @@ namespace pelraTro.Study
 
                 if (m_resultSet != null)
                 {
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < data.Count(); i++)
                     {
                         // Timestamps come from the bar at the same index, so a null bar leaves
                         // that point without an update.

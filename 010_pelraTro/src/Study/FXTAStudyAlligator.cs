@@ -206,11 +206,11 @@ namespace pelraTro.Study
                 }
 
                 // Only the Jaw line feeds UpdateValue, so per-bar values reported through the base
-                // class come from Jaw alone. The loop indexes dataset by the result position,
-                // which assumes the series is never longer than the snapshot taken above.
+                // class come from Jaw alone. The loop indexes dataset by the result position and
+                // stops at the end of the snapshot taken above.
                 if (m_resultSet != null)
                 {
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                     }

@@ -233,10 +233,10 @@ namespace pelraTro.Study
 
                     if (m_resultSet != null)
                     {
-                        for (int j = 0; j < m_resultSet.Count(); j++)
+                        for (int j = 0; j < m_resultSet.Count() && j < dt1.Count; j++)
                         {
-                            // Timestamps are read from the snapshot by the same index. This
-                            // assumes the middle series is never longer than dt1.
+                            // Timestamps are read from the snapshot by the same index, up to
+                            // the end of dt1.
                             UpdateValue(j, m_resultSet.ValueAt(j), dt1[j].Timestamp);
                         }
                     }

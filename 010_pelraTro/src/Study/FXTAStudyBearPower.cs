@@ -96,7 +96,7 @@ namespace pelraTro.Study {
 				if (m_resultSet != null) {
 					// Update for Latest Tick
 					// ---------------------------------------------------------------------------
-					for (int currentIdx = 0; currentIdx < m_resultSet.Count(); currentIdx++) {
+					for (int currentIdx = 0; currentIdx < m_resultSet.Count() && currentIdx < dataset.Count; currentIdx++) {
 						UpdateValue(currentIdx, m_resultSet.ValueAt(currentIdx), dataset[currentIdx].Timestamp);
 					}
 				}

@@ -102,7 +102,7 @@ namespace pelraTro.Study {
                 }
 
                 if (m_resultSet != null) {
-                    for (i = 0; i < m_resultSet.Count(); i++) {
+                    for (i = 0; i < m_resultSet.Count() && i < dataset.Count; i++) {
                         // Every stored value is pushed again, pairing result index i with the
                         // timestamp of dataset bar i.
                         UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);

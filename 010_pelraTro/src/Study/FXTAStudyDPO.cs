@@ -152,7 +152,7 @@ namespace pelraTro.Study
 
 				if (m_resultSet != null)
 				{
-					for (int i = 0; i < m_resultSet.Count(); i++)
+					for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
 					{
 						// All values are pushed again, not just the new ones, and each one is
 						// paired with the timestamp of its bar.

@@ -120,7 +120,7 @@ namespace pelraTro.Study
                 {
                     // Every point is pushed again, not just from startIdx, and timestamps are
                     // taken by the same index from the snapshot.
-                    for (int tempIdx = 0; tempIdx < m_resultSet.Count(); tempIdx++)
+                    for (int tempIdx = 0; tempIdx < m_resultSet.Count() && tempIdx < dataset.Count; tempIdx++)
                     {
                         if (dataset[tempIdx] == null)
                             continue;

@@ -152,7 +152,7 @@ namespace pelraTro.Study
                 {
                     // Every value is pushed again, not just the new tail, and RawData must be at
                     // least as long as the result set.
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < RawData.Count; i++)
                     {
                         if (RawData[i] == null)
                         {

@@ -184,7 +184,7 @@ namespace pelraTro.Study
 					{
 						// Result index i is matched to dataset[i], so the result set must not be
 						// longer than the dataset snapshot.
-						for (int i = 0; i < m_resultSet.Count(); i++)
+						for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
 						{
 							UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
 						}

@@ -151,7 +151,7 @@ namespace pelraTro.Study
                 {
                     // Values are index-aligned with RawData, so bar i supplies the timestamp for
                     // point i.
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                     }

@@ -251,7 +251,7 @@ namespace pelraTro.Study
                     // This relies on the series being no longer than the dataset.
                     if (m_resultSet != null)
                     {
-                        for (int i = 0; i < m_resultSet.Count(); i++)
+                        for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                         {
                             UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                         }

@@ -181,7 +181,7 @@ namespace pelraTro.Study
                 {
                     // Timestamps are read from the same data list by position, so the MACD series
                     // must never be longer than that list.
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < data.Count; i++)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), data[i].Timestamp);
                     }

@@ -147,7 +147,7 @@ namespace pelraTro.Study {
                 {
                     return;
                 }
-                for (i = 0; i < m_resultSet.Count(); i++)
+                for (i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                 {
                     UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                 }

@@ -164,7 +164,7 @@ namespace pelraTro.Study
 
                 // Update whole line graph
                 //---------------------------------
-                for (int dataIdx = 0; dataIdx < m_resultSet.Count(); dataIdx++)
+                for (int dataIdx = 0; dataIdx < m_resultSet.Count() && dataIdx < dataset.Count; dataIdx++)
                 {
                     // Pushes every stored value to the chart, not only the replaced tail, pairing
                     // each with the timestamp at the same index of the dataset snapshot.

@@ -138,7 +138,7 @@ namespace pelraTro.Study
 
         if (m_resultSet != null)
         {
-          for (int i = 0; i < m_resultSet.Count(); i++)
+          for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
           {
             // Every stored value is pushed again, not just the new ones. This relies on the series
             // being no longer than dataset.

@@ -130,10 +130,10 @@ namespace pelraTro.Study
 
                 if (m_resultSet != null)
                 {
-                    for (int idx = 0; idx < m_resultSet.Count(); idx++)
+                    for (int idx = 0; idx < m_resultSet.Count() && idx < dataset.Count; idx++)
                     {
-                        // Pushes every stored value, not just the changed tail, and assumes
-                        // dataset has at least as many entries as m_resultSet.
+                        // Pushes every stored value that has a bar in dataset, not just the
+                        // changed tail.
                         UpdateValue(idx, m_resultSet.ValueAt(idx), dataset[idx].Timestamp);
                     }
                 }

@@ -174,7 +174,7 @@ namespace pelraTro.Study
 
                     if (m_resultSet != null)
                     {
-                        for (Int32 i = 0; i < m_resultSet.Count(); i++)
+                        for (Int32 i = 0; i < m_resultSet.Count() && i < dataSet.Count; i++)
                         {
                             // This indexes dataSet by result position. It relies on the result
                             // list being no longer than the data snapshot taken above.

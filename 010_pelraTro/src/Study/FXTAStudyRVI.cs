@@ -147,7 +147,7 @@ namespace pelraTro.Study
                     {
                         // Pushes each RVI value with its bar's timestamp; this relies on the
                         // result series being no longer than the data read above.
-                        for (int i = 0; i < m_resultSet.Count(); i++)
+                        for (int i = 0; i < m_resultSet.Count() && i < d.Count; i++)
                             UpdateValue(i, m_resultSet.ValueAt(i), d[i].Timestamp);
                     }
                 }

@@ -151,7 +151,7 @@ namespace pelraTro.Study
                 {
                     // Pushes every bar, not just those from startIdx, so each value is re-sent
                     // with its bar's timestamp.
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                     {
                         UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                     }

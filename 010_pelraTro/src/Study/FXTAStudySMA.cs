@@ -127,7 +127,7 @@ namespace pelraTro.Study
 
 				if (m_resultSet != null)
 				{
-					for (int i = 0; i < m_resultSet.Count(); i++)
+					for (int i = 0; i < m_resultSet.Count() && i < rawdata.Count; i++)
 					{
 						// Pushes every point again, not just the new ones, using the timestamp of
 						// the matching raw bar.

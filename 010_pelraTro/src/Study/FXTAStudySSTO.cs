@@ -174,7 +174,7 @@ namespace pelraTro.Study
 
                 if (m_resultSet != null)
                 {
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                     {
                         // Only the K line is pushed through UpdateValue, paired with the timestamp
                         // of the bar at the same index.

@@ -128,10 +128,9 @@ namespace pelraTro.Study
 
                 if (m_resultSet != null)
                 {
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < listData.Count; i++)
                     {
-                        // Every bar is pushed again, not just the recomputed tail; this assumes
-                        // listData has at least as many entries as the result set.
+                        // Every bar of listData is pushed again, not just the recomputed tail.
                         UpdateValue(i, m_resultSet.ValueAt(i), listData[i].Timestamp);
                     }
                 }

@@ -139,10 +139,9 @@ namespace pelraTro.Study
 
                 if (m_resultSet != null)
                 {
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < dataset.Count; i++)
                     {
-                        // Pairs each value with the timestamp of the bar at the same index, so
-                        // dataset must be at least as long as the result set.
+                        // Pairs each value with the timestamp of the bar at the same index.
                         this.UpdateValue(i, m_resultSet.ValueAt(i), dataset[i].Timestamp);
                     }
                 }

@@ -122,7 +122,7 @@ namespace pelraTro.Study
                 {
                     // Every stored value is pushed again, not only the values from startIdx.
                     // Indices are matched against the same data snapshot used for the computation.
-                    for (int i = 0; i < m_resultSet.Count(); i++)
+                    for (int i = 0; i < m_resultSet.Count() && i < data.Count; i++)
                     {
                         if (data[i] != null)
                         {
