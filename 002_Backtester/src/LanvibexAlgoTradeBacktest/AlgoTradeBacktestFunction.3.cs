@@ -191,7 +191,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
             // The lookup differs from the chart-based methods: it uses GetSpecificTimeTAResult,
             // not GetTAResultByIndex.
-            return GetSpecificTimeTAResult(result, 0, shift);
+            return GetSpecificTimeTAResult(result, (mode == 1 || mode == 2) ? (int)mode : 0, shift);
         }
 
         public override MDouble GetStudyBullsPower(MString symbol, MInt timeframe, MInt period, MInt applied_price, MInt shift)
