@@ -159,8 +159,9 @@ namespace AlgoTrade.BaseFunction
         public virtual MBool SendFTP(MString filename, MString? ftp_path)
         {
             string ip = "";
-            // The path is escaped as one data segment, so any slashes in it are encoded too.
-            string path = Uri.EscapeDataString(ftp_path.HasValue ? (string)ftp_path.Value : "");
+            // Each folder of the path is escaped on its own, and the file name ends the path.
+            string workingDirectory = ftp_path.HasValue ? (string)ftp_path.Value : "";
+            string path = string.Join("/", workingDirectory.TrimEnd('/').Split('/').Select(s => Uri.EscapeDataString(s))) + "/" + Uri.EscapeDataString((string)filename);
             string user = "";
             string pass = "";
             bool usePassiveAuth = false;
