@@ -14,7 +14,7 @@ namespace zalviVo
         public delegate void ChartDidPaintHandler(FXChart chart, FXChartPaintEventArgs e);
         public delegate void ChartOnPaintHandler(FXChart chart, FXChartPaintEventArgs e);
 
-        // Backing fields of the events (FXChart.cs, FXChart.2.cs) and of IsTick.
+        // Backing fields of the events (FXChart.cs, FXChart.EventsAndTheme.cs) and of IsTick.
         private ChartDidPaintHandler eq;
         private ChartOnPaintHandler er;
         private SeriesDidDeleteHandler es;
