@@ -275,11 +275,11 @@ namespace zalviVo
 
             lastChart.RemoveAllSeries(false);
 
-            // The es callback is told the identifier of the closed panel, but only when it is
+            // The seriesDidDelete callback is told the identifier of the closed panel, but only when it is
             // non-empty.
-            if (this.es != null && ci != null && ci != "")
+            if (this.seriesDidDelete != null && ci != null && ci != "")
             {
-                this.es(ci);
+                this.seriesDidDelete(ci);
             }
 
             return lastChart;

@@ -95,13 +95,13 @@ namespace zalviVo
 
         private void chartContainer_PrePaint(object sender, ChartPaintEventArgs e)
         {
-            if (er != null)
+            if (chartOnPaint != null)
             {
                 // The paint notification fires once per repaint, when the chart itself is the
                 // element being painted.
                 if (e.ChartElement == chartContainer)
                 {
-                    er(this, new FXChartPaintEventArgs(ProductCode));
+                    chartOnPaint(this, new FXChartPaintEventArgs(ProductCode));
                 }
             }
         }

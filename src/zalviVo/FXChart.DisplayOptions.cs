@@ -397,11 +397,11 @@ namespace zalviVo
             // Listeners get the finished list only when the chart data is not being cleared.
             // Copying the delegate to a local first keeps the call from hitting a null delegate if
             // a handler is removed between the check and the call.
-            if (this.ew != null)
+            if (this.chartDrawingDidUpdated != null)
             {
                 if (bClearingChartData == false)
                 { 
-                    ChartDrawingDidUpdatedHandler copyObjectInstance = ew;
+                    ChartDrawingDidUpdatedHandler copyObjectInstance = chartDrawingDidUpdated;
                     copyObjectInstance(this, this.listChartDrawing);
                 }
             }

@@ -15,14 +15,14 @@ namespace zalviVo
         public delegate void ChartOnPaintHandler(FXChart chart, FXChartPaintEventArgs e);
 
         // Backing fields of the events (FXChart.cs, FXChart.EventsAndTheme.cs) and of IsTick.
-        private ChartDidPaintHandler eq;
-        private ChartOnPaintHandler er;
-        private SeriesDidDeleteHandler es;
-        private ChartClickedHandler et;
-        private ChartTypeChangedHandler eu;
-        private ChartHeightDidChangedHandler ev;
-        private ChartDrawingDidUpdatedHandler ew;
-        private ChartDrawHorizontalLineClickedHandler ex;
-        private bool fd;
+        private ChartDidPaintHandler chartDidPaint;
+        private ChartOnPaintHandler chartOnPaint;
+        private SeriesDidDeleteHandler seriesDidDelete;
+        private ChartClickedHandler chartDidClick;
+        private ChartTypeChangedHandler chartTypeDidChanged;
+        private ChartHeightDidChangedHandler chartHeightDidChanged;
+        private ChartDrawingDidUpdatedHandler chartDrawingDidUpdated;
+        private ChartDrawHorizontalLineClickedHandler _chartDrawHorizontalLineDidClick;
+        private bool isTick;
     }
 }

@@ -17,54 +17,54 @@ namespace zalviVo
         /// </summary>
         public event SeriesDidDeleteHandler SeriesDidDelete
         {
-            add { es += value; }
-            remove { es -= value; }
+            add { seriesDidDelete += value; }
+            remove { seriesDidDelete -= value; }
         }
 
         [Category("Action")]
         [Description("Fires when MouseRightDown")]
         public event ChartClickedHandler ChartDidClick
         {
-            add { et += value; }
-            remove { et -= value; }
+            add { chartDidClick += value; }
+            remove { chartDidClick -= value; }
         }
 
         [Category("Action")]
         [Description("Fires when ChartTypeDidChanged")]
         public event ChartTypeChangedHandler ChartTypeDidChanged
         {
-            add { eu += value; }
-            remove { eu -= value; }
+            add { chartTypeDidChanged += value; }
+            remove { chartTypeDidChanged -= value; }
         }
 
         [Category("Action")]
         [Description("Fires when ChartHeightDidChanged")]
         public event ChartHeightDidChangedHandler ChartHeightDidChanged
         {
-            add { ev += value; }
-            remove { ev -= value; }
+            add { chartHeightDidChanged += value; }
+            remove { chartHeightDidChanged -= value; }
         }
 
         [Category("Action")]
         [Description("Fires when ChartDrawingDidUpdated")]
         public event ChartDrawingDidUpdatedHandler ChartDrawingDidUpdated
         {
-            add { ew += value; }
-            remove { ew -= value; }
+            add { chartDrawingDidUpdated += value; }
+            remove { chartDrawingDidUpdated -= value; }
         }
 
         [Category("Action")]
         [Description("Fires when ChartDrawHorizontalLineDidClick")]
         public event ChartDrawHorizontalLineClickedHandler chartDrawHorizontalLineDidClick
         {
-            add { ex += value; }
-            remove { ex -= value; }
+            add { _chartDrawHorizontalLineDidClick += value; }
+            remove { _chartDrawHorizontalLineDidClick -= value; }
         }
 
         public bool IsTick
         {
-            get { return fd; }
-            private set { fd = value; }
+            get { return isTick; }
+            private set { isTick = value; }
         }
         public void SetToolTip(System.Windows.Forms.Button btn, string tooltips)
         {

@@ -236,8 +236,8 @@ namespace zalviVo
                 ChartAdjustHeight();
                 UpdateChartSize();
 
-                if (ev != null)
-                    ev(this);
+                if (chartHeightDidChanged != null)
+                    chartHeightDidChanged(this);
             }
             catch (Exception ex)
             {

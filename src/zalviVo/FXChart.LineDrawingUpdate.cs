@@ -41,10 +41,10 @@ namespace zalviVo {
                 UpdateLineDrawing();
                 UpdateSelectedDrawing();
                 // Wnen the chart data update, call the event "DidPaint".
-                if (eq != null) {
+                if (chartDidPaint != null) {
                     // This is raised only when every step above returns without throwing. A
                     // failure is logged and listeners get no paint notice for that repaint.
-                    eq(this, new FXChartPaintEventArgs(ProductCode));
+                    chartDidPaint(this, new FXChartPaintEventArgs(ProductCode));
                 }
             }
             catch (Exception exception) {

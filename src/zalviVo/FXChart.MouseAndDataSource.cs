@@ -250,7 +250,7 @@ namespace zalviVo
                     }
                     else if (selectedChartDrawing.DrawingTool ==
                     DrawingTool.HorizontalLine
-                    && ex != null)
+                    && _chartDrawHorizontalLineDidClick != null)
                     {
                         // Event to calculate the Horizontal Line between 2 charts.
                         // Get selected detail by clicking.
@@ -271,7 +271,7 @@ namespace zalviVo
                         }
 
                         var horizontalDropDetail =
-                            ex(value, detail.mainDataIdentifier);
+                            _chartDrawHorizontalLineDidClick(value, detail.mainDataIdentifier);
 
 
                         // When the result is normal.
@@ -538,9 +538,9 @@ namespace zalviVo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void chartContainer_MouseClick(object sender, MouseEventArgs e)
         {
-            if (this.et != null)
+            if (this.chartDidClick != null)
             {
-                et(this, e, this.GetChartDetailAtMousePoint(((Control)sender).PointToClient(e.Location)));
+                chartDidClick(this, e, this.GetChartDetailAtMousePoint(((Control)sender).PointToClient(e.Location)));
             }
         }
 

@@ -189,8 +189,8 @@ namespace zalviVo
 		private void btnLine_Click(object sender, EventArgs e)
 		{
 			// Listeners hear of the new chart type before the main chart is switched to it.
-			if (eu != null)
-				eu(this, FXChartConst.FXChartType.LINE);
+			if (chartTypeDidChanged != null)
+				chartTypeDidChanged(this, FXChartConst.FXChartType.LINE);
 
 			UpdateMainChartTypeTo(FXChartConst.FXChartType.LINE);
 		}
@@ -198,8 +198,8 @@ namespace zalviVo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnCandle_Click(object sender, EventArgs e)
 		{
-			if (eu != null)
-				 eu(this, FXChartConst.FXChartType.CANDLE);
+			if (chartTypeDidChanged != null)
+				 chartTypeDidChanged(this, FXChartConst.FXChartType.CANDLE);
 
 			UpdateMainChartTypeTo(FXChartConst.FXChartType.CANDLE);
 		}
@@ -207,8 +207,8 @@ namespace zalviVo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnOHLC_Click(object sender, EventArgs e)
 		{
-			if (eu != null)
-				eu(this, FXChartConst.FXChartType.OHLC);
+			if (chartTypeDidChanged != null)
+				chartTypeDidChanged(this, FXChartConst.FXChartType.OHLC);
 
 			UpdateMainChartTypeTo(FXChartConst.FXChartType.OHLC);
 		}

@@ -207,7 +207,7 @@ namespace zalviVo
 		/// ChartDidPaint and ChartOnPaint are public events that let outside code hook into chart
 		/// painting.
 		/// </summary>
-		public event ChartDidPaintHandler ChartDidPaint { add { eq += value; } remove { eq -= value; } }
-		public event ChartOnPaintHandler ChartOnPaint { add { er += value; } remove { er -= value; } }
+		public event ChartDidPaintHandler ChartDidPaint { add { chartDidPaint += value; } remove { chartDidPaint -= value; } }
+		public event ChartOnPaintHandler ChartOnPaint { add { chartOnPaint += value; } remove { chartOnPaint -= value; } }
 	}
 }
