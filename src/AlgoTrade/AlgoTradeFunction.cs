@@ -77,12 +77,12 @@ namespace AlgoTrade
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return cz;
+                    return _tradeMode;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
-                    cz = value;
+                    _tradeMode = value;
                 }
             }
 

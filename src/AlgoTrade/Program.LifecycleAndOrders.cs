@@ -74,12 +74,12 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return aj;
+                return _bSetWindowType;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                aj = value;
+                _bSetWindowType = value;
             }
         }
 
@@ -91,12 +91,12 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return ak;
+                return _link;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             protected set
             {
-                ak = value;
+                _link = value;
             }
         }
 
@@ -108,12 +108,12 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return al;
+                return _copyright;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             protected set
             {
-                al = value;
+                _copyright = value;
             }
         }
 
@@ -125,12 +125,12 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return am;
+                return _description;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             protected set
             {
-                am = value;
+                _description = value;
             }
         }
 
@@ -405,12 +405,12 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return ai;
+                return _function;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                ai = value;
+                _function = value;
             }
         }
 

@@ -290,11 +290,11 @@ namespace AlgoTrade
         private MInt _indicator_levelwidth;
         private MInt _indicator_levelstyle;
         // Backing fields of function, bSetWindowType, Link, Copyright and Description.
-        private IAlgoTradeFunction ai;
-        private bool aj;
-        private MString ak;
-        private MString al;
-        private MString am;
+        private IAlgoTradeFunction _function;
+        private bool _bSetWindowType;
+        private MString _link;
+        private MString _copyright;
+        private MString _description;
 
         #region MarketInfo related functions
         /// <summary>

@@ -49,7 +49,7 @@ namespace AlgoTrade.LiveTrade
         private List<FXConsolidateOrderModel> _signalOrderList;
         private AlgoTradeSignalOrderDidChagnedHandler _doSignalOrderDidChangedHandler;
         // Backing field of TradeMode.
-        private int cz;
+        private int _tradeMode;
         private EventLogger m_logger = new EventLogger("AlgoTradeFunction");
         private int oldVal;
         #endregion
