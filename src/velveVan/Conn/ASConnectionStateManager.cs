@@ -22,15 +22,15 @@ namespace velveVan.Conn {
 
         // -------------------------------------------------------
         // 状態
-        ASConnectionState sw;
+        ASConnectionState state;
         public ASConnectionState State {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get {
-                return sw;
+                return state;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set {
-                sw = value;
+                state = value;
             }
         }
 
