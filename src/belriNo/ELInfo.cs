@@ -11,30 +11,30 @@ namespace belriNo
 	public class ELInfo
 	{
 		private readonly string sObjName;
-		private string rl;
-		private string rm;
-		private int? rn;
-		private long?  ro;
-		private string rp;
+		private string _sPlatform;
+		private string _sStackTrace;
+		private int? _nCount;
+		private long?  _tsLastOccur;
+		private string _sLastClient;
 		public string sPlatform {
-			get { return rl; }
-			set { rl = value; }
+			get { return _sPlatform; }
+			set { _sPlatform = value; }
 		}
 		public string sStackTrace {
-			get { return rm; }
-			set { rm = value; }
+			get { return _sStackTrace; }
+			set { _sStackTrace = value; }
 		}
 		public int? nCount {
-			get { return rn; }
-			set { rn = value; }
+			get { return _nCount; }
+			set { _nCount = value; }
 		}
 		public long?  tsLastOccur {
-			get { return ro; }
-			set { ro = value; }
+			get { return _tsLastOccur; }
+			set { _tsLastOccur = value; }
 		}
 		public string sLastClient {
-			get { return rp; }
-			set { rp = value; }
+			get { return _sLastClient; }
+			set { _sLastClient = value; }
 		}
 		public ELInfo (string sPlatform, string sStackTrace, long tsLastOccur, string sLastClient)
 		{

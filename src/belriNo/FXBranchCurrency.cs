@@ -6,34 +6,34 @@ namespace belriNo
     public class FXBranchCurrency
     {
 		private static readonly string OBJECT_NAME = "FXBranchCurrency";
-		private string rq;
-		private int rr;
-		private string rt;
-		private string ru;
-		private int rv;
+		private string _sObjName;
+		private int _nBranchCurrencyType;
+		private string _sDescription;
+		private string _sSymbol;
+		private int _nCalcDecimal;
 		public string sObjName {
-			get { return rq; }
-			set { rq = value; }
+			get { return _sObjName; }
+			set { _sObjName = value; }
 		}
         public int nBranchCurrencyType
         {
-			get { return rr; }
-			set { rr = value; }
+			get { return _nBranchCurrencyType; }
+			set { _nBranchCurrencyType = value; }
         }
         public string sDescription
         {
-			get { return rt; }
-			set { rt = value; }
+			get { return _sDescription; }
+			set { _sDescription = value; }
         }
         public string sSymbol
         {
-			get { return ru; }
-			set { ru = value; }
+			get { return _sSymbol; }
+			set { _sSymbol = value; }
         }
         public int nCalcDecimal
         {
-			get { return rv; }
-			set { rv = value; }
+			get { return _nCalcDecimal; }
+			set { _nCalcDecimal = value; }
 		}
         public FXBranchCurrency(int nBranchCurrencyType, String sDescription, String sSymbol, int nCalcDecimal)
 		{

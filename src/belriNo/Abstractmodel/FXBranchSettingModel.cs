@@ -814,14 +814,13 @@ namespace belriNo.Abstractmodel
         }
 
         /// <summary>
-        /// The backing field name does not match the property name. GetChgOverall reads it through
-        /// this property.
+        /// GetChgOverall reads this field through the nChgOverall property.
         /// </summary>
-        private long? _lmt;
+        private long? _nChgOverall;
         public long? nChgOverall 
         {
-            get { return this._lmt; }
-            set { this._lmt = value; }
+            get { return this._nChgOverall; }
+            set { this._nChgOverall = value; }
         }
 
         private DateTime? _server_trade_date;
