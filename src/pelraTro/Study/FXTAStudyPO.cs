@@ -15,13 +15,13 @@ namespace pelraTro.Study
 
     int IntervalLong;
     int IntervalShort;
-    Color co;
+    Color m_color;
 
     Color Color
     {
-      set => co = value;
+      set => m_color = value;
 
-      get => co;
+      get => m_color;
     }
 
     public override FXTAParameter[] RequiredParameter()

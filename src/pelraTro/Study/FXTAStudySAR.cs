@@ -20,18 +20,18 @@ namespace pelraTro.Study
         private float Step;
         private float Step2;
 
-        private Color cr;
+        private Color m_color;
 
         private Color Color
         {
             get
             {
-                return cr;
+                return m_color;
             }
 
             set
             {
-                cr = value;
+                m_color = value;
             }
         }
 
