@@ -10,33 +10,33 @@ namespace QuoteClient
         public const int FIELD_QS_DESCRIPTION = 0x1;
         public const int FIELD_STATUS = 0x2;
 
-        private int nV;
-        private string sVd;
-        private string sS;
-        private long cTs;
+        private int _nVendorID;
+        private string _sVendorDescription;
+        private string _sStatus;
+        private long _changeTimestamp;
 
         public int nVendorID
         {
-            get { return nV; }
-            set { nV = value; }
+            get { return _nVendorID; }
+            set { _nVendorID = value; }
         }
 
         public string sVendorDescription
         {
-            get { return sVd; }
-            set { sVd = value; }
+            get { return _sVendorDescription; }
+            set { _sVendorDescription = value; }
         }
 
         public string sStatus
         {
-            get { return sS; }
-            set { sS = value; }
+            get { return _sStatus; }
+            set { _sStatus = value; }
         }
 
         public long changeTimestamp
         {
-            get { return cTs; }
-            set { cTs = value; }
+            get { return _changeTimestamp; }
+            set { _changeTimestamp = value; }
         }
 
         /// <summary>
