@@ -16,14 +16,6 @@ using belriNo;
 using teldaRex;
 using zalleVan.Common;
 using velveVan.FEModule.ChartModule;
-using iFXString = System.String;
-using iFXInt = System.Int32;
-using iFXLong = System.Int64;
-using iFXDouble = System.Double;
-using iFXFloat = System.Double;
-using iFXDateTime = System.DateTime;
-using iFXBool = System.Boolean;
-using iFXColor = System.Drawing.Color;
 using pelraTro.Study;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Reflection;
@@ -336,7 +328,7 @@ namespace AlgoTrade.LiveTrade
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<FXChartData> GetRawChartDataList(iFXString product, iFXInt ifxInterval, MInt shift)
+        private List<FXChartData> GetRawChartDataList(string product, int ifxInterval, MInt shift)
         {
             List<FXChartData> result = null;
             // When the product or interval differs from the running chart, the data is fetched
