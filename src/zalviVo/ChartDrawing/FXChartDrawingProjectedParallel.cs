@@ -619,14 +619,7 @@ namespace zalviVo.ChartDrawing
             {
                 Point firstPoint = getPointFromChartDetail(SelectedPoint[0], cd);
                 Point thirdPoint = getPointFromChartDetail(SelectedPoint[2], cd);
-                if (firstPoint.Y > thirdPoint.Y)
-                {
-                    distance = thirdPoint.Y - firstPoint.Y;
-                }
-                else
-                {
-                    distance = thirdPoint.Y - firstPoint.Y;
-                }
+                distance = thirdPoint.Y - firstPoint.Y;
             }
             if (EditingPoint < 0)
             {
