@@ -30,11 +30,11 @@ namespace QuoteClient
       if (extraProducts != null && extraProducts.Length > 0)
         this.extraProducts = extraProducts.Trim();
       else
-        this.extraProducts = (string) null;
+        this.extraProducts = null;
       if (productType != null && productType.Length > 0)
         this.productType = productType.Trim();
       else
-        this.productType = (string) null;
+        this.productType = null;
       this.quoteType = quoteType;
       this.streamInterval = streamInterval;
       bool status = false;
@@ -68,7 +68,7 @@ namespace QuoteClient
             {
               streamWriter?.Dispose();
             }
-            streamWriter = (StreamWriter) null;
+            streamWriter = null;
             this.LogInfo((object) ("changeSetting: " + strBuilder?.ToString()));
             status = true;
           }
@@ -135,9 +135,9 @@ namespace QuoteClient
       {
         streamWriter?.Dispose();
       }
-      streamWriter = (StreamWriter) null;
+      streamWriter = null;
       this.LogInfo((object) ("requestStreamStart: " + (this.usingBinary ? "Binary " : "String ") + this.clientType));
-      strBuilder = (StringBuilder) null;
+      strBuilder = null;
       if (!this.usingBinary)
       {
         bool status = true;
@@ -205,9 +205,9 @@ namespace QuoteClient
       {
         streamWriter?.Dispose();
       }
-      streamWriter = (StreamWriter) null;
+      streamWriter = null;
       this.LogInfo((object) ("requestStreamStop: " + this.clientType));
-      strBuilder = (StringBuilder) null;
+      strBuilder = null;
     }
 
     private static string ReadReplyLineUnbuffered(Stream stream)
