@@ -227,66 +227,66 @@ namespace AlgoTrade
         /// NullReferenceException when the method is invoked.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MString CallGetAcctClientCode(object a)
+        internal static MString CallGetAcctClientCode(object host)
         {
-            return (MString)((IAlgoTradeFunction)a).GetAcctClientCode();
+            return (MString)((IAlgoTradeFunction)host).GetAcctClientCode();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MString CallGetAcctUsername(object a)
+        internal static MString CallGetAcctUsername(object host)
         {
-            return (MString)((IAlgoTradeFunction)a).GetAcctUsername();
+            return (MString)((IAlgoTradeFunction)host).GetAcctUsername();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MString CallGetLoginChannel(object a)
+        internal static MString CallGetLoginChannel(object host)
         {
-            return (MString)((IAlgoTradeFunction)a).GetLoginChannel();
+            return (MString)((IAlgoTradeFunction)host).GetLoginChannel();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MString CallGetAcctCompany(object a)
+        internal static MString CallGetAcctCompany(object host)
         {
-            return (MString)((IAlgoTradeFunction)a).GetAcctCompany();
+            return (MString)((IAlgoTradeFunction)host).GetAcctCompany();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MString CallGetAcctCurrencyDesc(object a)
+        internal static MString CallGetAcctCurrencyDesc(object host)
         {
-            return (MString)((IAlgoTradeFunction)a).GetAcctCurrencyDesc();
+            return (MString)((IAlgoTradeFunction)host).GetAcctCurrencyDesc();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetAcctBalance(object a)
+        internal static MDouble CallGetAcctBalance(object host)
         {
-            return (MDouble)((IAlgoTradeFunction)a).GetAcctBalance();
+            return (MDouble)((IAlgoTradeFunction)host).GetAcctBalance();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetAcctValue(object a)
+        internal static MDouble CallGetAcctValue(object host)
         {
-            return (MDouble)((IAlgoTradeFunction)a).GetAcctValue();
+            return (MDouble)((IAlgoTradeFunction)host).GetAcctValue();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetAcctCredit(object a)
+        internal static MDouble CallGetAcctCredit(object host)
         {
-            return (MDouble)((IAlgoTradeFunction)a).GetAcctCredit();
+            return (MDouble)((IAlgoTradeFunction)host).GetAcctCredit();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetAcctMargin(object a)
+        internal static MDouble CallGetAcctMargin(object host)
         {
-            return (MDouble)((IAlgoTradeFunction)a).GetAcctMargin();
+            return (MDouble)((IAlgoTradeFunction)host).GetAcctMargin();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetAcctPL(object a)
+        internal static MDouble CallGetAcctPL(object host)
         {
-            return (MDouble)((IAlgoTradeFunction)a).GetAcctPL();
+            return (MDouble)((IAlgoTradeFunction)host).GetAcctPL();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetAcctTradingPower(object a)
+        internal static MDouble CallGetAcctTradingPower(object host)
         {
-            return (MDouble)((IAlgoTradeFunction)a).GetAcctTradingPower();
+            return (MDouble)((IAlgoTradeFunction)host).GetAcctTradingPower();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetAcctMarginType(object a)
+        internal static MDouble CallGetAcctMarginType(object host)
         {
             // The margin type is returned as MDouble, not MInt, matching the host method's return
             // conversion.
-            return (MDouble)((IAlgoTradeFunction)a).GetAcctMarginType();
+            return (MDouble)((IAlgoTradeFunction)host).GetAcctMarginType();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool MStringEquals(MString v1, MString v2)
@@ -296,179 +296,179 @@ namespace AlgoTrade
             return v1 == v2;
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallCheckAcctTradingPower(object a, MString product, MInt cmd, MDouble volume)
+        internal static MDouble CallCheckAcctTradingPower(object host, MString product, MInt cmd, MDouble volume)
         {
             // cmd and volume are passed unchanged. Any check on them belongs to the host.
-            return (MDouble)((IAlgoTradeFunction)a).CheckAcctTradingPower(product, cmd, volume);
+            return (MDouble)((IAlgoTradeFunction)host).CheckAcctTradingPower(product, cmd, volume);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallAccountStopoutMode(object a)
+        internal static MInt CallAccountStopoutMode(object host)
         {
-            return (MInt)((IAlgoTradeFunction)a).AccountStopoutMode_NotSupport();
+            return (MInt)((IAlgoTradeFunction)host).AccountStopoutMode_NotSupport();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallGetHistoricalData(object a, object b)
+        internal static MBool CallGetHistoricalData(object host, object array)
         {
-            // b must be an Array, or the cast throws InvalidCastException. The same rule applies
+            // array must be an Array, or the cast throws InvalidCastException. The same rule applies
             // to every array helper below.
-            return (MBool)((IAlgoTradeFunction)a).GetHistoricalData((Array)b);
+            return (MBool)((IAlgoTradeFunction)host).GetHistoricalData((Array)array);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallArrayInitWithDouble(object a, object b, MDouble value)
+        internal static MInt CallArrayInitWithDouble(object host, object array, MDouble value)
         {
             // The three ArrayInitWith overloads differ only in the element value type. Overload
             // resolution on the host interface picks the matching one from the static type of
             // value.
-            return (MInt)((IAlgoTradeFunction)a).ArrayInitWithValue((Array)b, (MDouble)value);
+            return (MInt)((IAlgoTradeFunction)host).ArrayInitWithValue((Array)array, (MDouble)value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallArrayInitWithInt(object a, object b, MInt value)
+        internal static MInt CallArrayInitWithInt(object host, object array, MInt value)
         {
-            return (MInt)((IAlgoTradeFunction)a).ArrayInitWithValue((Array)b, (MInt)value);
+            return (MInt)((IAlgoTradeFunction)host).ArrayInitWithValue((Array)array, (MInt)value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallArrayInitWithBool(object a, object b, MBool value)
+        internal static MInt CallArrayInitWithBool(object host, object array, MBool value)
         {
-            return (MInt)((IAlgoTradeFunction)a).ArrayInitWithValue((Array)b, (MBool)value);
+            return (MInt)((IAlgoTradeFunction)host).ArrayInitWithValue((Array)array, (MBool)value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallArrayFill(object a, object b, MInt start, MInt count, object c)
+        internal static void CallArrayFill(object host, object array, MInt start, MInt count, object c)
         {
-            ((IAlgoTradeFunction)a).ArrayFill((Array)b, (MInt)start, (MInt)count, c);
+            ((IAlgoTradeFunction)host).ArrayFill((Array)array, (MInt)start, (MInt)count, c);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsDynamicSizeArray(object a, object b)
+        internal static MBool CallIsDynamicSizeArray(object host, object array)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsDynamicSizeArray((Array)b);
+            return (MBool)((IAlgoTradeFunction)host).IsDynamicSizeArray((Array)array);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsHistoricalDataOrder(object a, object b)
+        internal static MBool CallIsHistoricalDataOrder(object host, object array)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsHistoricalDataOrder((Array)b);
+            return (MBool)((IAlgoTradeFunction)host).IsHistoricalDataOrder((Array)array);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallArrayLengthAtDimension(object a, object b, MInt range_index)
+        internal static MInt CallArrayLengthAtDimension(object host, object array, MInt range_index)
         {
             // range_index selects the dimension. Valid values depend on the array's rank.
-            return (MInt)((IAlgoTradeFunction)a).ArrayLengthAtDimension((Array)b, (MInt)range_index);
+            return (MInt)((IAlgoTradeFunction)host).ArrayLengthAtDimension((Array)array, (MInt)range_index);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallArrangeHistoricalDataOrder(object a, object b, MBool flag)
+        internal static MBool CallArrangeHistoricalDataOrder(object host, object array, MBool flag)
         {
-            return (MBool)((IAlgoTradeFunction)a).ArrangeHistoricalDataOrder((Array)b, (MBool)flag);
+            return (MBool)((IAlgoTradeFunction)host).ArrangeHistoricalDataOrder((Array)array, (MBool)flag);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallArrayLength(object a, object b)
+        internal static MInt CallArrayLength(object host, object array)
         {
-            return (MInt)((IAlgoTradeFunction)a).ArrayLength((Array)b);
+            return (MInt)((IAlgoTradeFunction)host).ArrayLength((Array)array);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallArrayDimension(object a, object b)
+        internal static MInt CallArrayDimension(object host, object array)
         {
-            return (MInt)((IAlgoTradeFunction)a).ArrayDimension((Array)b);
+            return (MInt)((IAlgoTradeFunction)host).ArrayDimension((Array)array);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallGetLastTradeError(object a)
+        internal static MInt CallGetLastTradeError(object host)
         {
-            return (MInt)((IAlgoTradeFunction)a).GetLastTradeError();
+            return (MInt)((IAlgoTradeFunction)host).GetLastTradeError();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MString CallGetLastTradeErrorMessage(object a)
+        internal static MString CallGetLastTradeErrorMessage(object host)
         {
-            return (MString)((IAlgoTradeFunction)a).GetLastTradeErrorMessage();
+            return (MString)((IAlgoTradeFunction)host).GetLastTradeErrorMessage();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallGetLastExecuteError(object a)
+        internal static MInt CallGetLastExecuteError(object host)
         {
-            return (MInt)((IAlgoTradeFunction)a).GetLastExecuteError();
+            return (MInt)((IAlgoTradeFunction)host).GetLastExecuteError();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsConnected(object a)
+        internal static MBool CallIsConnected(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsConnected();
+            return (MBool)((IAlgoTradeFunction)host).IsConnected();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsDemo(object a)
+        internal static MBool CallIsDemo(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsDemo();
+            return (MBool)((IAlgoTradeFunction)host).IsDemo();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsAllowingDLL(object a)
+        internal static MBool CallIsAllowingDLL(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsAllowingDLL();
+            return (MBool)((IAlgoTradeFunction)host).IsAllowingDLL();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsAlgoTradeEnabled(object a)
+        internal static MBool CallIsAlgoTradeEnabled(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsAlgoTradeEnabled();
+            return (MBool)((IAlgoTradeFunction)host).IsAlgoTradeEnabled();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsAllowingLibraries(object a)
+        internal static MBool CallIsAllowingLibraries(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsAllowingLibraries();
+            return (MBool)((IAlgoTradeFunction)host).IsAllowingLibraries();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsOptimizingMode(object a)
+        internal static MBool CallIsOptimizingMode(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsOptimizingMode();
+            return (MBool)((IAlgoTradeFunction)host).IsOptimizingMode();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsStopped(object a)
+        internal static MBool CallIsStopped(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsStopped();
+            return (MBool)((IAlgoTradeFunction)host).IsStopped();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsTestingMode(object a)
+        internal static MBool CallIsTestingMode(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsTestingMode();
+            return (MBool)((IAlgoTradeFunction)host).IsTestingMode();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsAllowingTrade(object a)
+        internal static MBool CallIsAllowingTrade(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsAllowingTrade();
+            return (MBool)((IAlgoTradeFunction)host).IsAllowingTrade();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsTradeContextBusy(object a)
+        internal static MBool CallIsTradeContextBusy(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsTradeContextBusy();
+            return (MBool)((IAlgoTradeFunction)host).IsTradeContextBusy();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallIsVisualMode(object a)
+        internal static MBool CallIsVisualMode(object host)
         {
-            return (MBool)((IAlgoTradeFunction)a).IsVisualMode_NotSupported();
+            return (MBool)((IAlgoTradeFunction)host).IsVisualMode_NotSupported();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallGetUninitReason(object a)
+        internal static MInt CallGetUninitReason(object host)
         {
-            return (MInt)((IAlgoTradeFunction)a).GetUninitReason();
+            return (MInt)((IAlgoTradeFunction)host).GetUninitReason();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallGetEnvironmentTickCount(object a)
+        internal static MInt CallGetEnvironmentTickCount(object host)
         {
             // The tick count comes from the host, not from Environment.TickCount.
-            return (MInt)((IAlgoTradeFunction)a).GetEnvironmentTickCount();
+            return (MInt)((IAlgoTradeFunction)host).GetEnvironmentTickCount();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MDouble CallGetCurrentQuote(object a, MString product, MInt type)
+        internal static MDouble CallGetCurrentQuote(object host, MString product, MInt type)
         {
             // type selects which quote the host returns for product.
-            return (MDouble)((IAlgoTradeFunction)a).GetCurrentQuote(product, (MInt)type);
+            return (MDouble)((IAlgoTradeFunction)host).GetCurrentQuote(product, (MInt)type);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallPlaySound(object a, MString filename)
+        internal static void CallPlaySound(object host, MString filename)
         {
-            ((IAlgoTradeFunction)a).PlaySound(filename);
+            ((IAlgoTradeFunction)host).PlaySound(filename);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSendMail(object a, MString subject, MString some_text)
+        internal static void CallSendMail(object host, MString subject, MString some_text)
         {
-            ((IAlgoTradeFunction)a).SendMail(subject, some_text);
+            ((IAlgoTradeFunction)host).SendMail(subject, some_text);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallSendNotification(object a, MString message)
+        internal static MBool CallSendNotification(object host, MString message)
         {
-            return (MBool)((IAlgoTradeFunction)a).SendNotification_NotSupport(message);
+            return (MBool)((IAlgoTradeFunction)host).SendNotification_NotSupport(message);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SleepFor(int a)
@@ -479,60 +479,60 @@ namespace AlgoTrade
             System.Threading.Thread.Sleep(a);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallHideTestIndicators(object a, MBool hide)
+        internal static void CallHideTestIndicators(object host, MBool hide)
         {
-            ((IAlgoTradeFunction)a).HideTestIndicators(hide);
+            ((IAlgoTradeFunction)host).HideTestIndicators(hide);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MBool CallAddAdditionalBuffer(object a, MInt count)
+        internal static MBool CallAddAdditionalBuffer(object host, MInt count)
         {
             // The host's result says whether the additional buffers were added.
-            return (MBool)((IAlgoTradeFunction)a).AddAdditionalBuffer(count);
+            return (MBool)((IAlgoTradeFunction)host).AddAdditionalBuffer(count);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MInt CallGetStudyRecalcIndex(object a)
+        internal static MInt CallGetStudyRecalcIndex(object host)
         {
-            return (MInt)((IAlgoTradeFunction)a).GetStudyRecalcIndex();
+            return (MInt)((IAlgoTradeFunction)host).GetStudyRecalcIndex();
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetStudyDecimal(object a, MInt digits)
+        internal static void CallSetStudyDecimal(object host, MInt digits)
         {
-            ((IAlgoTradeFunction)a).SetStudyDecimal(digits);
+            ((IAlgoTradeFunction)host).SetStudyDecimal(digits);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetStudyShortName(object a, MString name)
+        internal static void CallSetStudyShortName(object host, MString name)
         {
-            ((IAlgoTradeFunction)a).SetStudyShortName(name);
+            ((IAlgoTradeFunction)host).SetStudyShortName(name);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetIndexArrow(object a, MInt index, MInt code)
+        internal static void CallSetIndexArrow(object host, MInt index, MInt code)
         {
-            ((IAlgoTradeFunction)a).SetIndexArrow(index, (MInt)code);
+            ((IAlgoTradeFunction)host).SetIndexArrow(index, (MInt)code);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetIndexDrawBegin(object a, MInt index, MInt begin)
+        internal static void CallSetIndexDrawBegin(object host, MInt index, MInt begin)
         {
-            ((IAlgoTradeFunction)a).SetIndexDrawBegin(index, (MInt)begin);
+            ((IAlgoTradeFunction)host).SetIndexDrawBegin(index, (MInt)begin);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetIndexEmptyValue(object a, MInt index, MDouble value)
+        internal static void CallSetIndexEmptyValue(object host, MInt index, MDouble value)
         {
-            ((IAlgoTradeFunction)a).SetIndexEmptyValue(index, (MDouble)value);
+            ((IAlgoTradeFunction)host).SetIndexEmptyValue(index, (MDouble)value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetIndexLabel(object a, MInt index, MString text)
+        internal static void CallSetIndexLabel(object host, MInt index, MString text)
         {
-            ((IAlgoTradeFunction)a).SetIndexLabel(index, text);
+            ((IAlgoTradeFunction)host).SetIndexLabel(index, text);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetIndexShift(object a, MInt index, MInt shift)
+        internal static void CallSetIndexShift(object host, MInt index, MInt shift)
         {
-            ((IAlgoTradeFunction)a).SetIndexShift(index, (MInt)shift);
+            ((IAlgoTradeFunction)host).SetIndexShift(index, (MInt)shift);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallSetIndexStyle(object a, MInt index, MInt type, MInt style, MInt width, MColor clr)
+        internal static void CallSetIndexStyle(object host, MInt index, MInt type, MInt style, MInt width, MColor clr)
         {
-            ((IAlgoTradeFunction)a).SetIndexStyle(index, type, style, width, clr);
+            ((IAlgoTradeFunction)host).SetIndexStyle(index, type, style, width, clr);
         }
     }
 }
