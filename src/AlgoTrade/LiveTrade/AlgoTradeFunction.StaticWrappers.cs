@@ -71,68 +71,68 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDirectoryName(object a) {
+        internal static object GetDirectoryName(object path) {
             // A null argument passes through the cast and Path.GetDirectoryName returns null; a
             // root path also yields null.
-            return Path.GetDirectoryName((string) a);
+            return Path.GetDirectoryName((string) path);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object CombinePath(object a, object b) {
-            // Path.Combine throws ArgumentNullException on a null part. If b is rooted, a is
-            // discarded, so "C:\app" + "D:\x.dll" gives "D:\x.dll".
-            return Path.Combine((string) a, (string) b);
+        internal static object CombinePath(object path1, object path2) {
+            // Path.Combine throws ArgumentNullException on a null part. If path2 is rooted, path1
+            // is discarded, so "C:\app" + "D:\x.dll" gives "D:\x.dll".
+            return Path.Combine((string) path1, (string) path2);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool FileExists(object a) {
+        internal static bool FileExists(object path) {
             // File.Exists returns false rather than throwing for null, empty or malformed paths,
             // so false does not prove the path was well formed.
-            return File.Exists((string) a);
+            return File.Exists((string) path);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object LoadAssembly(object a, object b) {
+        internal static object LoadAssembly(object rawAssembly, object rawSymbolStore) {
             // The second array is the symbol store and may be null. Loading from bytes leaves the
             // assembly with no file location.
-            return Assembly.Load((byte[]) a, (byte[]) b);
+            return Assembly.Load((byte[]) rawAssembly, (byte[]) rawSymbolStore);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetAssemblyTypes(object a) {
+        internal static object GetAssemblyTypes(object assembly) {
             // GetTypes throws ReflectionTypeLoadException if any type in the assembly cannot be
             // loaded, even when the wanted type is fine.
-            return ((Assembly) a).GetTypes();
+            return ((Assembly) assembly).GetTypes();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Type GetTypeFromHandle(RuntimeTypeHandle a) {
-            return Type.GetTypeFromHandle(a);
+        internal static Type GetTypeFromHandle(RuntimeTypeHandle handle) {
+            return Type.GetTypeFromHandle(handle);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object InvokeConstructor(object a, object b) {
+        internal static object InvokeConstructor(object constructor, object parameters) {
             // Exceptions thrown by the constructor body arrive wrapped in
-            // TargetInvocationException. Pass null as b for a parameterless constructor.
-            return ((ConstructorInfo) a).Invoke((object[]) b);
+            // TargetInvocationException. Pass null as parameters for a parameterless constructor.
+            return ((ConstructorInfo) constructor).Invoke((object[]) parameters);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int InitProgram(object a) {
+        internal static int InitProgram(object program) {
             // Runs the strategy's Init hook. The integer it returns is handed back unchanged for
             // the caller to interpret.
-            return ((Program) a).Init();
+            return ((Program) program).Init();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int StartProgram(object a) {
+        internal static int StartProgram(object program) {
             // Runs the strategy's Start hook. Callers are expected to have run InitProgram first.
-            return ((Program) a).Start();
+            return ((Program) program).Start();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetStudyBufferOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetStudyBuffer();
+        internal static object GetStudyBufferOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetStudyBuffer();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -146,27 +146,27 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object Concat4(object a, object b, object c, object d) {
+        internal static object Concat4(object str0, object str1, object str2, object str3) {
             // string.Concat treats null parts as empty, so a missing piece shortens the text
             // instead of throwing. Example: "a", null, "b", "c" gives "abc".
-            return string.Concat((string) a, (string) b, (string) c, (string) d);
+            return string.Concat((string) str0, (string) str1, (string) str2, (string) str3);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void LogMessage(object a, object b) {
-            ((AlgoTradeFunction) a).OnLogMessage((string) b);
+        internal static void LogMessage(object function, object message) {
+            ((AlgoTradeFunction) function).OnLogMessage((string) message);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ReadFileBytes(object a) {
+        internal static object ReadFileBytes(object path) {
             // Reads the whole file into memory at once and throws if the file is missing or
             // locked.
-            return File.ReadAllBytes((string) a);
+            return File.ReadAllBytes((string) path);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object Concat2(object a, object b) {
-            return string.Concat((string) a, (string) b);
+        internal static object Concat2(object str0, object str1) {
+            return string.Concat((string) str0, (string) str1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -177,70 +177,70 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object RemoveDelegate(object a, object b) {
+        internal static object RemoveDelegate(object source, object value) {
             // Removes the last matching occurrence. Returns null once the list becomes empty, so
             // callers must null-check before invoking the result.
-            return Delegate.Remove((Delegate) a, (Delegate) b);
+            return Delegate.Remove((Delegate) source, (Delegate) value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetOpenOrderCount(object a) {
-            return ((List<FXOrderConsolidate>) a).Count;
+        internal static int GetOpenOrderCount(object orders) {
+            return ((List<FXOrderConsolidate>) orders).Count;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetHistoricalOrderCount(object a) {
-            return ((List<FXOrderConsolidateHistorical>) a).Count;
+        internal static int GetHistoricalOrderCount(object orders) {
+            return ((List<FXOrderConsolidateHistorical>) orders).Count;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsOutstandingOrder(object a) {
-            return ((FXConsolidateOrderModel) a).IsOutstandingOrder;
+        internal static bool IsOutstandingOrder(object order) {
+            return ((FXConsolidateOrderModel) order).IsOutstandingOrder;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsCloseOrder(object a) {
-            return ((FXConsolidateOrderModel) a).IsClose;
+        internal static bool IsCloseOrder(object order) {
+            return ((FXConsolidateOrderModel) order).IsClose;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsLimitOrder(object a) {
-            return ((FXConsolidateOrderModel) a).IsLimitOrder;
+        internal static bool IsLimitOrder(object order) {
+            return ((FXConsolidateOrderModel) order).IsLimitOrder;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsLimitSettle(object a) {
-            return ((FXConsolidateOrderModel) a).IsLimitSettle;
+        internal static bool IsLimitSettle(object order) {
+            return ((FXConsolidateOrderModel) order).IsLimitSettle;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsSLTPOrder(object a) {
-            return ((FXConsolidateOrderModel) a).isSLTPOrder;
+        internal static bool IsSLTPOrder(object order) {
+            return ((FXConsolidateOrderModel) order).isSLTPOrder;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetReference(object a) {
-            return ((FXConsolidateOrderModel) a).sReference;
+        internal static object GetReference(object order) {
+            return ((FXConsolidateOrderModel) order).sReference;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetProductName(object a) {
-            return ((FXConsolidateOrderModel) a).sProductName;
+        internal static object GetProductName(object order) {
+            return ((FXConsolidateOrderModel) order).sProductName;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static double ToDouble(object a) {
-            return Convert.ToDouble(a);
+        internal static double ToDouble(object value) {
+            return Convert.ToDouble(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetOrderTypeName(int a) {
-            return FXOrderType.GetOrderType(a);
+        internal static object GetOrderTypeName(int nType) {
+            return FXOrderType.GetOrderType(nType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRemark(object a) {
-            return ((FXConsolidateOrderModel) a).sRemark;
+        internal static object GetRemark(object order) {
+            return ((FXConsolidateOrderModel) order).sRemark;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -250,56 +250,56 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MInt GetOrderTypeOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderType();
+        internal static Program.MInt GetOrderTypeOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderType();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MString GetOrderProductDescOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderProductDesc();
+        internal static Program.MString GetOrderProductDescOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderProductDesc();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Program.MDouble GetCurrentQuoteOf(
-            object a,
+            object function,
             Program.MString product,
             Program.MInt type) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetCurrentQuote(product, type);
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetCurrentQuote(product, type);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MInt GetOrderTicketOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderTicket();
+        internal static Program.MInt GetOrderTicketOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderTicket();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDateTime GetOpenOrderTimeOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOpenOrderTime();
+        internal static Program.MDateTime GetOpenOrderTimeOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOpenOrderTime();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOrderLotSizeOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderLotSize();
+        internal static Program.MDouble GetOrderLotSizeOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderLotSize();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOpenOrderPriceOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOpenOrderPrice();
+        internal static Program.MDouble GetOpenOrderPriceOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOpenOrderPrice();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOrderStopLossOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderStopLoss();
+        internal static Program.MDouble GetOrderStopLossOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderStopLoss();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOrderTakeProfitOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderTakeProfit();
+        internal static Program.MDouble GetOrderTakeProfitOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderTakeProfit();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDateTime GetOrderCloseTimeOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderCloseTime();
+        internal static Program.MDateTime GetOrderCloseTimeOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderCloseTime();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -310,47 +310,47 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOrderClosePriceOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderClosePrice();
+        internal static Program.MDouble GetOrderClosePriceOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderClosePrice();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOrderCommissionOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderCommission();
+        internal static Program.MDouble GetOrderCommissionOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderCommission();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOrderSwapOf(object a) {
+        internal static Program.MDouble GetOrderSwapOf(object function) {
             // Routes the swap query to OrderSwap_NotSupport, so the returned value comes from that
             // member and not from order data.
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).OrderSwap_NotSupport();
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).OrderSwap_NotSupport();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDouble GetOrderPLOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderPL();
+        internal static Program.MDouble GetOrderPLOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderPL();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MString GetOrderRemarkOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderRemark();
+        internal static Program.MString GetOrderRemarkOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderRemark();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MInt GetOrderIDOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderID();
+        internal static Program.MInt GetOrderIDOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderID();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Program.MDateTime GetOrderExpiryOf(object a) {
-            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) a).GetOrderExpiry();
+        internal static Program.MDateTime GetOrderExpiryOf(object function) {
+            return ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction) function).GetOrderExpiry();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FormatString(object a, object b) {
+        internal static object FormatString(object format, object args) {
             // string.Format throws FormatException when the format references an index beyond the
             // argument array, for example "{2}" with two arguments.
-            return string.Format((string) a, (object[]) b);
+            return string.Format((string) format, (object[]) args);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -359,25 +359,25 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object Translate(object a, object b) {
+        internal static object Translate(object key, object args) {
             // Looks up localized text through RS.T with the given substitution strings.
-            return RS.T((string) a, (string[]) b);
+            return RS.T((string) key, (string[]) args);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object AppendFormatArgs(object a, object b, object c) {
+        internal static object AppendFormatArgs(object builder, object format, object args) {
             // Returns the same StringBuilder, so calls can be chained by the caller.
-            return ((StringBuilder) a).AppendFormat((string) b, (object[]) c);
+            return ((StringBuilder) builder).AppendFormat((string) format, (object[]) args);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object AppendFormat2(object a, object b, object c, object d) {
-            return ((StringBuilder) a).AppendFormat((string) b, c, d);
+        internal static object AppendFormat2(object builder, object format, object arg0, object arg1) {
+            return ((StringBuilder) builder).AppendFormat((string) format, arg0, arg1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object AppendText(object a, object b) {
-            return ((StringBuilder) a).Append((string) b);
+        internal static object AppendText(object builder, object value) {
+            return ((StringBuilder) builder).Append((string) value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -393,20 +393,20 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static double DecimalToDouble(decimal a) {
+        internal static double DecimalToDouble(decimal value) {
             // Converting decimal to double can lose precision beyond about 15 to 17 significant
             // digits.
-            return Convert.ToDouble(a);
+            return Convert.ToDouble(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsPendingClose(object a) {
-            return ((FXConsolidateOrderModel) a).IsPendingClose;
+        internal static bool IsPendingClose(object order) {
+            return ((FXConsolidateOrderModel) order).IsPendingClose;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object AppendFormat1(object a, object b, object c) {
-            return ((StringBuilder) a).AppendFormat((string) b, c);
+        internal static object AppendFormat1(object builder, object format, object arg0) {
+            return ((StringBuilder) builder).AppendFormat((string) format, arg0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -416,42 +416,42 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsDrawArrowEnabled(object a) {
-            return ((FEServerProperties) a).IsAATDrawArrow;
+        internal static bool IsDrawArrowEnabled(object properties) {
+            return ((FEServerProperties) properties).IsAATDrawArrow;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsProductActive(object a) {
-            return AlgoTradeHelper.IsProductActive((string) a);
+        internal static bool IsProductActive(object symbol) {
+            return AlgoTradeHelper.IsProductActive((string) symbol);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetCurrentRecord(object a) {
+        internal static object GetCurrentRecord(object resultSet) {
             // Reads the record at the result set's current position; callers advance the cursor
             // with MoveNextRecord.
-            return ((NResultSet) a).Rec();
+            return ((NResultSet) resultSet).Rec();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool RecordContainsTag(object a, object b) {
+        internal static bool RecordContainsTag(object rec, object tag) {
             // Check the tag with this before calling GetRecordString, so an absent tag is not
             // confused with an empty value.
-            return ((NRecord) a).ContainsTag((string) b);
+            return ((NRecord) rec).ContainsTag((string) tag);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetRecordString(object a, object b) {
-            return ((NRecord) a).GetStringValueByTag((string) b);
+        internal static object GetRecordString(object rec, object tag) {
+            return ((NRecord) rec).GetStringValueByTag((string) tag);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetPeriodDuration(object a) {
-            return ((FXGenOptionPlan) a).PeriodDuration;
+        internal static int GetPeriodDuration(object plan) {
+            return ((FXGenOptionPlan) plan).PeriodDuration;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetDurationType(object a) {
-            return ((FXGenOptionPlan) a).DurationType;
+        internal static object GetDurationType(object plan) {
+            return ((FXGenOptionPlan) plan).DurationType;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -462,20 +462,20 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool MoveNextRecord(object a) {
+        internal static bool MoveNextRecord(object resultSet) {
             // Advances the cursor and returns false once no record remains, which is the loop's
             // stop condition.
-            return ((NResultSet) a).Next();
+            return ((NResultSet) resultSet).Next();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetQuoteManager(object a) {
-            return ((FEControlManager) a).QSManager;
+        internal static object GetQuoteManager(object manager) {
+            return ((FEControlManager) manager).QSManager;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetProductParam(object a, object b, int c) {
-            return ((FEControlManager) a).GetProductParam((string) b, c);
+        internal static object GetProductParam(object manager, object sClientCode, int nMarketCode) {
+            return ((FEControlManager) manager).GetProductParam((string) sClientCode, nMarketCode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -486,45 +486,45 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static decimal ParseDecimal(object a) {
+        internal static decimal ParseDecimal(object text) {
             // decimal.Parse uses the current thread culture, so a decimal separator from another
             // locale may fail with FormatException; null throws ArgumentNullException.
-            return decimal.Parse((string) a);
+            return decimal.Parse((string) text);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static DateTime GetOptionExpiryTrade(object a) {
-            return ((FXGenOptionPlan) a).OptionExpiryTrade;
+        internal static DateTime GetOptionExpiryTrade(object plan) {
+            return ((FXGenOptionPlan) plan).OptionExpiryTrade;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetCutTime(object a) {
-            return ((FXGenOptionPlan) a).CutTime;
+        internal static int GetCutTime(object plan) {
+            return ((FXGenOptionPlan) plan).CutTime;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetPlanID(object a) {
-            return ((FXGenOptionPlan) a).PlanID;
+        internal static int GetPlanID(object plan) {
+            return ((FXGenOptionPlan) plan).PlanID;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetUserInfo(object a) {
-            return ((FEControlManager) a).UserInfo;
+        internal static object GetUserInfo(object manager) {
+            return ((FEControlManager) manager).UserInfo;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsAgent(object a) {
-            return ((FXUserInfo) a).bAgent;
+        internal static bool IsAgent(object userInfo) {
+            return ((FXUserInfo) userInfo).bAgent;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetReply(object a) {
-            return ((FXResponse) a).Reply;
+        internal static int GetReply(object response) {
+            return ((FXResponse) response).Reply;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetResponseObject(object a) {
-            return ((FXResponse) a).ObjResponse;
+        internal static object GetResponseObject(object response) {
+            return ((FXResponse) response).ObjResponse;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -534,8 +534,8 @@ namespace AlgoTrade.LiveTrade {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetClientCode(object a) {
-            return ((FXConsolidateOrderModel) a).sClientCode;
+        internal static object GetClientCode(object order) {
+            return ((FXConsolidateOrderModel) order).sClientCode;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -549,61 +549,61 @@ namespace AlgoTrade.LiveTrade {
         /// the array rather than copying it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetTime(object a, object b) {
-            ((AlgoTradeFunction) a).Time = (Program.MDateTime[]) b;
+        internal static void SetTime(object function, object series) {
+            ((AlgoTradeFunction) function).Time = (Program.MDateTime[]) series;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetClose(object a, object b) {
-            ((AlgoTradeFunction) a).Close = (Program.MDouble[]) b;
+        internal static void SetClose(object function, object series) {
+            ((AlgoTradeFunction) function).Close = (Program.MDouble[]) series;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetOpen(object a, object b) {
-            ((AlgoTradeFunction) a).Open = (Program.MDouble[]) b;
+        internal static void SetOpen(object function, object series) {
+            ((AlgoTradeFunction) function).Open = (Program.MDouble[]) series;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetHigh(object a, object b) {
-            ((AlgoTradeFunction) a).High = (Program.MDouble[]) b;
+        internal static void SetHigh(object function, object series) {
+            ((AlgoTradeFunction) function).High = (Program.MDouble[]) series;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetLow(object a, object b) {
-            ((AlgoTradeFunction) a).Low = (Program.MDouble[]) b;
+        internal static void SetLow(object function, object series) {
+            ((AlgoTradeFunction) function).Low = (Program.MDouble[]) series;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetVolume(object a, object b) {
-            ((AlgoTradeFunction) a).Volume = (Program.MDouble[]) b;
+        internal static void SetVolume(object function, object series) {
+            ((AlgoTradeFunction) function).Volume = (Program.MDouble[]) series;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetProductDescription(object a) {
-            return ((FXClientProductParamModel) a).sDescription;
+        internal static object GetProductDescription(object productParam) {
+            return ((FXClientProductParamModel) productParam).sDescription;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static long GetChartTimestamp(object a) {
+        internal static long GetChartTimestamp(object chartData) {
             // Raw timestamp of the chart bar as a long, with no conversion to a date applied here.
-            return ((FXChartData) a).Timestamp;
+            return ((FXChartData) chartData).Timestamp;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static long GetChartVolume(object a) {
-            return ((FXChartData) a).Volume;
+        internal static long GetChartVolume(object chartData) {
+            return ((FXChartData) chartData).Volume;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsAttributeDefined(object a, Type b, bool c) {
-            // With c set to true, inherited attributes also count.
-            return ((MemberInfo) a).IsDefined(b, c);
+        internal static bool IsAttributeDefined(object member, Type attributeType, bool inherit) {
+            // With inherit set to true, inherited attributes also count.
+            return ((MemberInfo) member).IsDefined(attributeType, inherit);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetFieldValue(object a, object b) {
-            // For a static field, b should be null.
-            return ((FieldInfo) a).GetValue(b);
+        internal static object GetFieldValue(object field, object target) {
+            // For a static field, target should be null.
+            return ((FieldInfo) field).GetValue(target);
         }
 
         private partial class AlgoTradeStudyKey {
