@@ -139,11 +139,11 @@ namespace AlgoTrade
             return (int)value;
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MString ToMString(object a)
+        internal static MString ToMString(object value)
         {
             // The cast to string throws InvalidCastException for any non-string object. A null
             // reference passes through as a null string into the MString conversion.
-            return (MString)(string)a;
+            return (MString)(string)value;
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ReturnTrue()
@@ -156,40 +156,40 @@ namespace AlgoTrade
             return false;
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ConcatObjects(object a, object b)
+        internal static object ConcatObjects(object arg0, object arg1)
         {
             // string.Concat(object, object) treats a null argument as an empty string. For
             // example, ConcatObjects(null, 5) yields "5" and never throws.
-            return (object)string.Concat(a, b);
+            return (object)string.Concat(arg0, arg1);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object AppendInt(object a, int b)
+        internal static object AppendInt(object builder, int value)
         {
-            // a must be a StringBuilder, or the cast throws. The same builder is returned after
-            // appending, so calls can be chained on one instance.
-            return (object)((System.Text.StringBuilder)a).Append((int)b);
+            // builder must be a StringBuilder, or the cast throws. The same builder is returned
+            // after appending, so calls can be chained on one instance.
+            return (object)((System.Text.StringBuilder)builder).Append((int)value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object InsertChar(object a, int b, char c)
+        internal static object InsertChar(object builder, int index, char value)
         {
-            // Insert throws ArgumentOutOfRangeException when b is negative or greater than the
-            // builder's current Length. b equal to Length appends at the end.
-            return (object)((System.Text.StringBuilder)a).Insert((int)b, (char)c);
+            // Insert throws ArgumentOutOfRangeException when index is negative or greater than the
+            // builder's current Length. index equal to Length appends at the end.
+            return (object)((System.Text.StringBuilder)builder).Insert((int)index, (char)value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetBuilderLength(object a)
+        internal static int GetBuilderLength(object builder)
         {
             // Length counts chars, not bytes.
-            return (int)((System.Text.StringBuilder)a).Length;
+            return (int)((System.Text.StringBuilder)builder).Length;
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Double RoundDouble(double a, int b)
+        internal static Double RoundDouble(double value, int digits)
         {
             // Math.Round(double, int) uses banker's rounding (MidpointRounding.ToEven). For
             // example, RoundDouble(2.5, 0) is 2, RoundDouble(3.5, 0) is 4, and RoundDouble(1.005,
-            // 2) can give 1.0 because of binary representation. b outside 0..15 throws
+            // 2) can give 1.0 because of binary representation. digits outside 0..15 throws
             // ArgumentOutOfRangeException.
-            return (Double) Math.Round((Double)a, (Int32)b);
+            return (Double) Math.Round((Double)value, (Int32)digits);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static MDouble ToMDouble(Double value)
@@ -333,9 +333,9 @@ namespace AlgoTrade
             return (MInt)((IAlgoTradeFunction)host).ArrayInitWithValue((Array)array, (MBool)value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CallArrayFill(object host, object array, MInt start, MInt count, object c)
+        internal static void CallArrayFill(object host, object array, MInt start, MInt count, object value)
         {
-            ((IAlgoTradeFunction)host).ArrayFill((Array)array, (MInt)start, (MInt)count, c);
+            ((IAlgoTradeFunction)host).ArrayFill((Array)array, (MInt)start, (MInt)count, value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static MBool CallIsDynamicSizeArray(object host, object array)
@@ -471,12 +471,12 @@ namespace AlgoTrade
             return (MBool)((IAlgoTradeFunction)host).SendNotification_NotSupport(message);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SleepFor(int a)
+        internal static void SleepFor(int millisecondsTimeout)
         {
             // Thread.Sleep blocks the calling thread. -1 waits forever, and any other negative
             // value throws ArgumentOutOfRangeException. Calling this on the UI thread freezes the
             // Windows Forms window for the duration.
-            System.Threading.Thread.Sleep(a);
+            System.Threading.Thread.Sleep(millisecondsTimeout);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static void CallHideTestIndicators(object host, MBool hide)
