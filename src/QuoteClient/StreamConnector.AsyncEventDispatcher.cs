@@ -167,93 +167,93 @@ namespace QuoteClient
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void StartTask(object b)
+            internal static void StartTask(object task)
             {
-                ((System.Threading.Tasks.Task)b).Start();
+                ((System.Threading.Tasks.Task)task).Start();
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void CancelSource(object b)
+            internal static void CancelSource(object tokenSource)
             {
-                ((System.Threading.CancellationTokenSource)b).Cancel();
+                ((System.Threading.CancellationTokenSource)tokenSource).Cancel();
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void NotifyStreamStartReply(object b, bool in_status)
+            internal static void NotifyStreamStartReply(object listener, bool in_status)
             {
-                ((StreamListener)b).OnStreamStartReply(in_status);
+                ((StreamListener)listener).OnStreamStartReply(in_status);
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static int GetListenerCount(object b)
+            internal static int GetListenerCount(object listeners)
             {
-                return ((List<StreamListener>)b).Count;
+                return ((List<StreamListener>)listeners).Count;
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void ReleaseLock(object b)
+            internal static void ReleaseLock(object lockObject)
             {
-                System.Threading.Monitor.Exit(b);
+                System.Threading.Monitor.Exit(lockObject);
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void NotifyHeartBeat3(object b)
+            internal static void NotifyHeartBeat3(object listener)
             {
-                ((StreamListener)b).OnHeartBeat();
+                ((StreamListener)listener).OnHeartBeat();
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void NotifyQuoteServerLost(object b)
+            internal static void NotifyQuoteServerLost(object listener)
             {
-                ((StreamListener)b).OnQuoteServerLost();
+                ((StreamListener)listener).OnQuoteServerLost();
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void NotifyQuoteServerResumed(object b)
+            internal static void NotifyQuoteServerResumed(object listener)
             {
-                ((StreamListener)b).OnQuoteServerResumeSuccess();
+                ((StreamListener)listener).OnQuoteServerResumeSuccess();
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void NotifyInvalidChange(object b, object in_e)
+            internal static void NotifyInvalidChange(object listener, object in_e)
             {
-                ((StreamListener)b).OnInvalidChange((string)in_e);
+                ((StreamListener)listener).OnInvalidChange((string)in_e);
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static int GetFeedListenerCount(object b)
+            internal static int GetFeedListenerCount(object feedListeners)
             {
-                return ((List<StreamFeedListener>)b).Count;
+                return ((List<StreamFeedListener>)feedListeners).Count;
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static long ParseLong(object b)
+            internal static long ParseLong(object text)
             {
-                return long.Parse((string)b);
+                return long.Parse((string)text);
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void LogInfoMessage(object b, object in_e)
+            internal static void LogInfoMessage(object connector, object in_e)
             {
-                ((StreamConnector)b).LogInfo(in_e);
+                ((StreamConnector)connector).LogInfo(in_e);
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void LogInfoWithException(object b, object in_e, object in_o)
+            internal static void LogInfoWithException(object connector, object in_e, object in_o)
             {
-                ((StreamConnector)b).LogInfo(in_e, (Exception)in_o);
+                ((StreamConnector)connector).LogInfo(in_e, (Exception)in_o);
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static System.Threading.CancellationToken GetCancellationToken(object b)
+            internal static System.Threading.CancellationToken GetCancellationToken(object tokenSource)
             {
-                return ((System.Threading.CancellationTokenSource)b).Token;
+                return ((System.Threading.CancellationTokenSource)tokenSource).Token;
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void DisposeCancelSource(object b)
+            internal static void DisposeCancelSource(object tokenSource)
             {
-                ((System.Threading.CancellationTokenSource)b).Dispose();
+                ((System.Threading.CancellationTokenSource)tokenSource).Dispose();
             }
         }
 
@@ -327,21 +327,21 @@ namespace QuoteClient
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static object InvokeRun(object b)
+            internal static object InvokeRun(object connector)
             {
-                return ((StreamConnector)b).Run();
+                return ((StreamConnector)connector).Run();
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static System.Runtime.CompilerServices.TaskAwaiter GetTaskAwaiter(object b)
+            internal static System.Runtime.CompilerServices.TaskAwaiter GetTaskAwaiter(object task)
             {
-                return ((System.Threading.Tasks.Task)b).GetAwaiter();
+                return ((System.Threading.Tasks.Task)task).GetAwaiter();
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
-            internal static void DisposeTokenSource(object b)
+            internal static void DisposeTokenSource(object tokenSource)
             {
-                ((System.Threading.CancellationTokenSource)b).Dispose();
+                ((System.Threading.CancellationTokenSource)tokenSource).Dispose();
             }
         }
     }
