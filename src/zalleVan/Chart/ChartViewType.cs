@@ -89,30 +89,30 @@ namespace zalleVan.Chart {
 		// <summary>
 		// nMarketCode
 		// </summary>
-		internal static int GetMarketCode(object c) {
+		internal static int GetMarketCode(object chartViewType) {
 			// Throws InvalidCastException for anything that is not a ChartViewType.
-			return ((ChartViewType)c).nMarketCode;
+			return ((ChartViewType)chartViewType).nMarketCode;
 		}
 
 		// <summary>
 		// nInterval
 		// </summary>
-		internal static int GetInterval(object c) {
-			return ((ChartViewType)c).nInterval;
+		internal static int GetInterval(object chartViewType) {
+			return ((ChartViewType)chartViewType).nInterval;
 		}
 
 		// <summary>
 		// ViewId
 		// </summary>
-		internal static int GetViewId(object c) {
-			return ((ChartViewType)c).ViewId;
+		internal static int GetViewId(object chartViewType) {
+			return ((ChartViewType)chartViewType).ViewId;
 		}
 
 		// <summary>
 		// nPoint
 		// </summary>
-		internal static int GetPoint(object c) {
-			return ((ChartViewType)c).nPoint;
+		internal static int GetPoint(object chartViewType) {
+			return ((ChartViewType)chartViewType).nPoint;
 		}
 	}
 }
