@@ -289,15 +289,15 @@ namespace jaldaNia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static TimeSpan Subtract(DateTime d, DateTime l)
+        internal static TimeSpan Subtract(DateTime date1, DateTime date2)
         {
-            return d - l;
+            return date1 - date2;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Int64 ConvertToLong(double d)
+        internal static Int64 ConvertToLong(double value)
         {
-            return Convert.ToInt64(d);
+            return Convert.ToInt64(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -313,9 +313,9 @@ namespace jaldaNia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object FormatWith(DateTime datetime, object d)
+        internal static object FormatWith(DateTime datetime, object formatter)
         {
-            return Format(datetime, (string)d);
+            return Format(datetime, (string)formatter);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -325,15 +325,15 @@ namespace jaldaNia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static TimeSpan SecondsToTimeSpan(double d)
+        internal static TimeSpan SecondsToTimeSpan(double seconds)
         {
-            return TimeSpan.FromSeconds(d);
+            return TimeSpan.FromSeconds(seconds);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool DatesEqual(DateTime d, DateTime l)
+        internal static bool DatesEqual(DateTime date1, DateTime date2)
         {
-            return d == l;
+            return date1 == date2;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -355,27 +355,27 @@ namespace jaldaNia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetCalendar(object d)
+        internal static object GetCalendar(object formatInfo)
         {
-            return ((DateTimeFormatInfo)d).Calendar;
+            return ((DateTimeFormatInfo)formatInfo).Calendar;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static CalendarWeekRule GetCalendarWeekRule(object d)
+        internal static CalendarWeekRule GetCalendarWeekRule(object formatInfo)
         {
-            return ((DateTimeFormatInfo)d).CalendarWeekRule;
+            return ((DateTimeFormatInfo)formatInfo).CalendarWeekRule;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static DayOfWeek GetFirstDayOfWeek(object d)
+        internal static DayOfWeek GetFirstDayOfWeek(object formatInfo)
         {
-            return ((DateTimeFormatInfo)d).FirstDayOfWeek;
+            return ((DateTimeFormatInfo)formatInfo).FirstDayOfWeek;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetCalendarWeekOfYear(object d, DateTime l, CalendarWeekRule o, DayOfWeek s)
+        internal static int GetCalendarWeekOfYear(object calendar, DateTime time, CalendarWeekRule rule, DayOfWeek firstDayOfWeek)
         {
-            return ((Calendar)d).GetWeekOfYear(l, o, s);
+            return ((Calendar)calendar).GetWeekOfYear(time, rule, firstDayOfWeek);
         }
     }
 }
