@@ -353,7 +353,7 @@ namespace AlgoTrade
                     } else if (size == 2) {
                         writer.Write((short)value);
                     } else if (size == 4) {
-                        writer.Write((int)value);
+                        writer.Write(value);
                     } else {
                         throw new ArgumentOutOfRangeException();
                     }

@@ -114,7 +114,7 @@ namespace AlgoTrade
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         public Int64 GetTimerDuration() =>
-            (Int64)function.GetTimerDuration();
+            function.GetTimerDuration();
         /// <summary>
         /// isSubscribe and duration go to the host unchanged. Nothing here checks the range of
         /// duration.
@@ -167,20 +167,20 @@ namespace AlgoTrade
         {
             // builder must be a StringBuilder, or the cast throws. The same builder is returned
             // after appending, so calls can be chained on one instance.
-            return (object)((System.Text.StringBuilder)builder).Append((int)value);
+            return (object)((System.Text.StringBuilder)builder).Append(value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static object InsertChar(object builder, int index, char value)
         {
             // Insert throws ArgumentOutOfRangeException when index is negative or greater than the
             // builder's current Length. index equal to Length appends at the end.
-            return (object)((System.Text.StringBuilder)builder).Insert((int)index, (char)value);
+            return (object)((System.Text.StringBuilder)builder).Insert(index, value);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetBuilderLength(object builder)
         {
             // Length counts chars, not bytes.
-            return (int)((System.Text.StringBuilder)builder).Length;
+            return ((System.Text.StringBuilder)builder).Length;
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static Double RoundDouble(double value, int digits)
@@ -189,7 +189,7 @@ namespace AlgoTrade
             // example, RoundDouble(2.5, 0) is 2, RoundDouble(3.5, 0) is 4, and RoundDouble(1.005,
             // 2) can give 1.0 because of binary representation. digits outside 0..15 throws
             // ArgumentOutOfRangeException.
-            return (Double) Math.Round((Double)value, (Int32)digits);
+            return (Double) Math.Round((Double)value, digits);
         }
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         internal static MDouble ToMDouble(Double value)

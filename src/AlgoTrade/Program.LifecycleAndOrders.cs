@@ -329,7 +329,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDateTime[])function.Time;
+                return function.Time;
             }
         }
 
@@ -341,7 +341,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Open;
+                return function.Open;
             }
         }
 
@@ -353,7 +353,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Close;
+                return function.Close;
 
             }
         }
@@ -366,7 +366,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.High;
+                return function.High;
             }
         }
 
@@ -378,7 +378,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Low;
+                return function.Low;
             }
         }
 
@@ -390,7 +390,7 @@ namespace AlgoTrade
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return (MDouble[])function.Volume;
+                return function.Volume;
             }
         }
 

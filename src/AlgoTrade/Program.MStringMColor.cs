@@ -301,7 +301,7 @@ namespace AlgoTrade
 
             public static int operator % (MColor v1, MInt v2)
             {
-                return (int)((MInt)v1 % v2);
+                return (MInt)v1 % v2;
             }
 
             /// <summary>

@@ -152,7 +152,7 @@ namespace AlgoTrade.AlgoTradeWrapper
             // A custom indicator is used only when the loaded type itself overrides OnCalculate;
             // inherited or new-slot methods with that name do not count.
             var algoTradeMethods = methods.Where(m => m.DeclaringType == this.AlgoTradeType && m.Name.Equals("OnCalculate") && !m.Equals(m.GetBaseDefinition()));
-            AlgoTradeBaseFunction fun = (AlgoTradeBaseFunction)this.GetAlgoTradeFunction(programType);
+            AlgoTradeBaseFunction fun = this.GetAlgoTradeFunction(programType);
             fun.IsApplyCustomIndicator(algoTradeMethods.Count() > 0);
             // The indicator is attached only when the parent control can host studies; otherwise
             // bApplyCustomIndicator stays set with no CustomIndicator.
@@ -185,7 +185,7 @@ namespace AlgoTrade.AlgoTradeWrapper
             AlgoTradeType = classType;
             var methods = AlgoTradeType.GetMethods();
             var algoTradeMethods = methods.Where(m => m.DeclaringType == this.AlgoTradeType && m.Name.Equals("OnCalculate") && !m.Equals(m.GetBaseDefinition()));
-            AlgoTradeBaseFunction fun = (AlgoTradeBaseFunction)this.GetAlgoTradeFunction(programType);
+            AlgoTradeBaseFunction fun = this.GetAlgoTradeFunction(programType);
             fun.IsApplyCustomIndicator(algoTradeMethods.Count() > 0);
 
             if (fun.bApplyCustomIndicator && parent is IFXTAStudyExecutor)
@@ -333,7 +333,7 @@ namespace AlgoTrade.AlgoTradeWrapper
         {
             // 1. Prompt For Input Parameters
             IDictionary<FieldInfo, Program.MValue> dictionary =
-                inputParameters.ToDictionary(f => (FieldInfo) f, f => (Program.MValue) f.GetValue(this.AlgoTradeProgram));
+                inputParameters.ToDictionary(f => f, f => (Program.MValue) f.GetValue(this.AlgoTradeProgram));
 
             IDictionary<string, Program.MValue> returnValues;
 
@@ -559,7 +559,7 @@ namespace AlgoTrade.AlgoTradeWrapper
                 // is done only in the other modes.
                 if (AlgoTradeRunMode != AlgoTradeProgramType.RUN_WITH_CHART)
                 {
-                    ((AlgoTrade.BaseFunction.AlgoTradeBaseFunction)this.iGalvoFenFunction).ReloadCachedQuote();
+                    this.iGalvoFenFunction.ReloadCachedQuote();
                 }
                 this.iGalvoFenFunction.AlgoStartTime = FEModule.FEControlManager.CurrentServerTime;
                 this.AlgoTradeProgram.Start();

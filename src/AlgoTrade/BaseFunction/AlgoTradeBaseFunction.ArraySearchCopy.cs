@@ -48,7 +48,7 @@ namespace AlgoTrade.BaseFunction
             // The comparer's sign follows the direction, so the same BinarySearch call handles
             // both sort orders. A miss yields the bitwise complement of the insertion point, as
             // Array.BinarySearch defines.
-            result = Array.BinarySearch(array, (int)start, (int)length, value, new SortJaggedArrayComparer((direction == 0) ? -1 : 1));
+            result = Array.BinarySearch(array, (int)start, length, value, new SortJaggedArrayComparer((direction == 0) ? -1 : 1));
 
             // The index from BinarySearch is returned as is for either direction.
             return (MInt)result;

@@ -55,7 +55,7 @@ namespace AlgoTrade.BaseFunction
         {
             // Both null and an empty description count as failure, so a graphic whose description
             // is empty records error 3 while still returning the empty string.
-            string ret = (string)Chart.GetChartGraphicDesc(name);
+            string ret = Chart.GetChartGraphicDesc(name);
 
             if (ret != null && ret.Length > 0)
                 _LastError = (int)COMMON.ERROR_CODE.S_OK;
@@ -111,7 +111,7 @@ namespace AlgoTrade.BaseFunction
         public virtual MString GetChartGraphicFiboDesc(MString name, MInt index)
         {
             // As with the description, an empty level text records error 3.
-            string ret = (string)Chart.GetChartGraphicFiboDesc(name, index);
+            string ret = Chart.GetChartGraphicFiboDesc(name, index);
 
             if (ret != null && ret.Length > 0)
                 _LastError = (int)COMMON.ERROR_CODE.S_OK;
@@ -185,7 +185,7 @@ namespace AlgoTrade.BaseFunction
         public virtual MString GetChartGraphicName(MInt index)
         {
             // An empty name counts as failure, the same as null.
-            string ret = (string)Chart.GetChartGraphicName(index);
+            string ret = Chart.GetChartGraphicName(index);
 
             if (ret != null && ret.Length > 0)
                 _LastError = (int)COMMON.ERROR_CODE.S_OK;
@@ -200,7 +200,7 @@ namespace AlgoTrade.BaseFunction
         {
             // chartID is not used. The count of removed graphics is returned; zero removed still
             // records success.
-            int ret = (int)Chart.RemoveAllChartGraphic(window, type);
+            int ret = Chart.RemoveAllChartGraphic(window, type);
 
             if (ret >= 0)
                 _LastError = (int)COMMON.ERROR_CODE.S_OK;
@@ -213,7 +213,7 @@ namespace AlgoTrade.BaseFunction
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual MInt RemoveAllChartGraphic(MInt window, MInt type)
         {
-            int ret = (int)Chart.RemoveAllChartGraphic(window, type);
+            int ret = Chart.RemoveAllChartGraphic(window, type);
 
             if (ret >= 0)
                 _LastError = (int)COMMON.ERROR_CODE.S_OK;
@@ -227,7 +227,7 @@ namespace AlgoTrade.BaseFunction
         public virtual MInt RemoveAllChartGraphic(MInt chartID, MString prefix, MInt window, MInt type)
         {
             // Only graphics whose names match the prefix are removed; chartID is not used.
-            int ret = (int)Chart.RemoveAllChartGraphic(prefix, window, type);
+            int ret = Chart.RemoveAllChartGraphic(prefix, window, type);
             if (ret >= 0)
                 _LastError = (int)COMMON.ERROR_CODE.S_OK;
             else

@@ -130,7 +130,7 @@ namespace AlgoTrade.BaseFunction
         {
             try
             {
-                string str = (string)mql4File.FileReadString(handle, length);
+                string str = mql4File.FileReadString(handle, length);
                 _LastError = 0;
                 return str;
             }

@@ -159,7 +159,7 @@ namespace AlgoTrade.Helper
         {
             // Reads the last value of column 1 for tick data and of column 4 otherwise. The raw
             // data is an array of columns, so an empty column makes the index -1 and throws.
-            return (MDouble)((double[][])chartData.GetRawData())[chartData.IsTick() ? 1 : 4][((double[][])chartData.GetRawData())[chartData.IsTick() ? 1 : 4].Length - 1];
+            return (MDouble)chartData.GetRawData()[chartData.IsTick() ? 1 : 4][chartData.GetRawData()[chartData.IsTick() ? 1 : 4].Length - 1];
         }
 
         public static MInt GetBars(ChartData chartData)
@@ -184,7 +184,7 @@ namespace AlgoTrade.Helper
         {
             // Column 0 holds times. Each value is divided by 1000 before conversion, so a stored
             // 1500000 becomes 1500.
-            double[] timeArray = (double[])((double[][])chartData.GetRawData())[0];
+            double[] timeArray = chartData.GetRawData()[0];
             MDateTime[] ret = new MDateTime[timeArray.Length];
             for (int i = 0; i < timeArray.Length; i++)
             {
@@ -197,7 +197,7 @@ namespace AlgoTrade.Helper
         {
             // Raw columns are laid out as 0 time, 1 open, 2 high, 3 low, 4 close. The getters
             // below index these positions directly.
-            double[] openArray = (double[])((double[][])chartData.GetRawData())[1];
+            double[] openArray = chartData.GetRawData()[1];
             MDouble[] ret = new MDouble[openArray.Length];
             for (int i = 0; i < openArray.Length; i++)
             {
@@ -208,7 +208,7 @@ namespace AlgoTrade.Helper
 
         public static MDouble[] GetClose(ChartData chartData)
         {
-            double[] closeArray = (double[])((double[][])chartData.GetRawData())[4];
+            double[] closeArray = chartData.GetRawData()[4];
             MDouble[] ret = new MDouble[closeArray.Length];
             for (int i = 0; i < closeArray.Length; i++)
             {
@@ -219,7 +219,7 @@ namespace AlgoTrade.Helper
 
         public static MDouble[] GetHigh(ChartData chartData)
         {
-            double[] highArray = (double[])((double[][])chartData.GetRawData())[2];
+            double[] highArray = chartData.GetRawData()[2];
             MDouble[] ret = new MDouble[highArray.Length];
             for (int i = 0; i < highArray.Length; i++)
             {
@@ -230,7 +230,7 @@ namespace AlgoTrade.Helper
 
         public static MDouble[] GetLow(ChartData chartData)
         {
-            double[] lowArray = (double[])((double[][])chartData.GetRawData())[3];
+            double[] lowArray = chartData.GetRawData()[3];
             MDouble[] ret = new MDouble[lowArray.Length];
             for (int i = 0; i < lowArray.Length; i++)
             {
@@ -380,7 +380,7 @@ namespace AlgoTrade.Helper
         {
             try
             {
-                IEnumerable<FXOrderConsolidate> consolidateOrderLton = ((FEControlManager)FEModule.FEControlManager).OpenOrderConsolidateList;
+                IEnumerable<FXOrderConsolidate> consolidateOrderLton = FEModule.FEControlManager.OpenOrderConsolidateList;
                 FXOrderConsolidate ret = null;
                 if (consolidateOrderLton != null && isLimit)
                 {
@@ -393,7 +393,7 @@ namespace AlgoTrade.Helper
                 // A null cached list is refilled from the trade manager below.
                 if (consolidateOrderLton == null)
                 {
-                    var task = ((TradeManager)FEModule.TradeManager).GetConsolidateOrderList();
+                    var task = FEModule.TradeManager.GetConsolidateOrderList();
                     try
                     {
                         task.ConfigureAwait(false);
@@ -546,7 +546,7 @@ namespace AlgoTrade.Helper
         public static int GetMarketCodeBySymbol(string symbol)
         {
             // Agent users query with an empty user code. An unknown product returns -1.
-            var param = ((FEControlManager)FEModule.FEControlManager).GetProductParam(FEModule.User.bAgent ? "" : FEModule.User.sUserCode, symbol);
+            var param = FEModule.FEControlManager.GetProductParam(FEModule.User.bAgent ? "" : FEModule.User.sUserCode, symbol);
             if (param == null)
             {
                 return -1;
@@ -559,7 +559,7 @@ namespace AlgoTrade.Helper
         /// </summary>
         public static bool IsProductActive(string symbol)
         {
-            var rateUpdate = ((QSManager)FEModule.FEControlManager.QSManager).GetFullQuotePriceUpdateMap();
+            var rateUpdate = FEModule.FEControlManager.QSManager.GetFullQuotePriceUpdateMap();
             QuotePriceUpdate tmp;
             if (rateUpdate.TryGetValue(symbol, out tmp))
             {
@@ -1138,7 +1138,7 @@ namespace AlgoTrade.Helper
                     var disposable = enumerator as IDisposable;
                     if (disposable != null)
                     {
-                        ((IDisposable)disposable).Dispose();
+                        disposable.Dispose();
                     }
                 }
             }

@@ -36,7 +36,7 @@ namespace AlgoTrade.LiveTrade
                 int marketCodeBySymbol = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 // Bars come from the chart data service for another symbol or period. A null list
                 // means that series is not loaded, and that is reported as error 4066 with -1.
-                List<FXChartData> fXChartData = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCodeBySymbol, (int)period);
+                List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
                 bool flag2 = fXChartData == null;
                 if (flag2)
                 {
@@ -98,7 +98,7 @@ namespace AlgoTrade.LiveTrade
             else
             {
                 int marketCodeBySymbol = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
-                List<FXChartData> fXChartData = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCodeBySymbol, (int)period);
+                List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
                 bool flag2 = fXChartData == null;
                 if (flag2)
                 {
@@ -192,14 +192,14 @@ namespace AlgoTrade.LiveTrade
             else
             {
                 int marketCode = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
-                List<FXChartData> fXChartData = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCode, (int)period);
+                List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCode, (int)period);
                 bool flag = fXChartData == null;
                 // Unlike GetChartDataBars, this path subscribes to the series using
                 // AlgoProductMaxBars. A later call can then find the data, but this call still
                 // returns -1 with error 4066.
                 if (flag)
                 {
-                    ((FEChartRequestManager)FEChartRequestManager.Instance).SubscribeChart(this, marketCode, (int)period, (int)AlgoProductMaxBars, true);
+                    FEChartRequestManager.Instance.SubscribeChart(this, marketCode, (int)period, AlgoProductMaxBars, true);
                     this._LastError = 4066;
                     this.OnLogMessage(AlgoTradeHelper.GetCurrentMethod(1),  "Data is different from pre-set data (" + this.GetProductDesc() + " " + this.ChartInterval + ")");
                     return -1;
@@ -237,13 +237,13 @@ namespace AlgoTrade.LiveTrade
             else
             {
                 int marketCodeBySymbol = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
-                List<FXChartData> fXChartData = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCodeBySymbol, (int)period);
+                List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
                 bool flag2 = fXChartData == null;
                 // If the series is missing, this subscribes to it so a later call can find the
                 // data, as GetChartDataClose does.
                 if (flag2)
                 {
-                    ((FEChartRequestManager)FEChartRequestManager.Instance).SubscribeChart(this, marketCodeBySymbol, (int)period, (int)AlgoProductMaxBars, true);
+                    FEChartRequestManager.Instance.SubscribeChart(this, marketCodeBySymbol, (int)period, AlgoProductMaxBars, true);
                     this._LastError = 4066;
                     this.OnLogMessage(AlgoTradeHelper.GetCurrentMethod(1), "Data is different from pre-set data (" + this.GetProductDesc() + " " + this.ChartInterval + ")");
                     return -1;
@@ -283,11 +283,11 @@ namespace AlgoTrade.LiveTrade
             if (!flag)
             {
                 int marketCodeBySymbol = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
-                List<FXChartData> fXChartData = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCodeBySymbol, (int)period);
+                List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
                 bool flag2 = fXChartData == null;
                 if (flag2)
                 {
-                    ((FEChartRequestManager)FEChartRequestManager.Instance).SubscribeChart(this, marketCodeBySymbol, (int)period, (int)AlgoProductMaxBars, true);
+                    FEChartRequestManager.Instance.SubscribeChart(this, marketCodeBySymbol, (int)period, AlgoProductMaxBars, true);
 
                     this._LastError = 4066;
                     this.OnLogMessage(AlgoTradeHelper.GetCurrentMethod(1),
@@ -306,7 +306,7 @@ namespace AlgoTrade.LiveTrade
                 if (!flag4)
                 {
                     int marketCodeBySymbol2 = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
-                    List<FXChartData> fXChartData2 = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCodeBySymbol2, (int)period);
+                    List<FXChartData> fXChartData2 = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol2, (int)period);
                     array =  fXChartData2.Select(v => new MDateTime(v.Timestamp / 1000.0)).Reverse().ToArray();
                 }
                 else
@@ -366,7 +366,7 @@ namespace AlgoTrade.LiveTrade
                 if (!flag10)
                 {
                     int marketCodeBySymbol3 = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
-                    List<FXChartData> fXChartData3 = ((FEChartRequestManager)FEChartRequestManager.Instance).GetFXChartData(marketCodeBySymbol3, (int)period);
+                    List<FXChartData> fXChartData3 = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol3, (int)period);
                     bool flag11 = type == 0;
                     if (flag11)
                     {

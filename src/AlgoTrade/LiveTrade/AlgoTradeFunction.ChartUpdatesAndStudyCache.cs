@@ -46,7 +46,7 @@ namespace AlgoTrade.LiveTrade
                 // The flag is cleared before subscribing, so only a finished-candle callback that
                 // arrives after this subscription can end the wait below.
                 bRequestedChartUpdate = false;
-                FEChartRequestManager.Instance.SubscribeChart(this, AlgoProductMarketCode, (int)(AlgoProductInterval), AlgoProductMaxBars, false);
+                FEChartRequestManager.Instance.SubscribeChart(this, AlgoProductMarketCode, AlgoProductInterval, AlgoProductMaxBars, false);
                 bChartDataDidRequested = true;
                 // This blocks the calling thread, checking every 500 ms, until ChartDataDidUpdated
                 // reports a finished candle. If that callback never comes, the call never returns.
@@ -375,7 +375,7 @@ namespace AlgoTrade.LiveTrade
             // The result set index must exist. Otherwise the method falls through and returns 0.
             if (taresult != null && taresult.resultSets.Count() > resultSetIndex)
             {
-                rawlist = (List<Double?>)(taresult.resultSets)[resultSetIndex];
+                rawlist = (taresult.resultSets)[resultSetIndex];
                 count = rawlist.Count();
                 if (dataIndex < count && count > 0)
                 {

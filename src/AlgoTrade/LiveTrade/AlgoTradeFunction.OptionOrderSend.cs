@@ -35,7 +35,7 @@ namespace AlgoTrade.LiveTrade
 
             // A null parameter means the product is unknown for this client; this returns 4051
             // without sending a message to the user.
-            FXClientProductParam clientProductParam = (FXClientProductParam)FEModule.FEControlManager.GetProductParam(FEModule.User.sUserCode, productCode);
+            FXClientProductParam clientProductParam = FEModule.FEControlManager.GetProductParam(FEModule.User.sUserCode, productCode);
             if (clientProductParam == null)
             {
                 _LastError = 4051;

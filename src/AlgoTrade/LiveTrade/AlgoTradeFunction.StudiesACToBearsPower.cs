@@ -161,7 +161,7 @@ namespace AlgoTrade.LiveTrade
             }
 
             return GetSpecificTimeTAResult(fta_res,
-                (int)line_num, (int)shift);
+                line_num, (int)shift);
         }
 
         // ADX()

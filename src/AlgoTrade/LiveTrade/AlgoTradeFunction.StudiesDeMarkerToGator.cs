@@ -140,7 +140,7 @@ namespace AlgoTrade.LiveTrade
             // The array is rebuilt into bars in its given order, index 0 first. The total argument
             // is not used; the whole array length is taken.
             data = new List<FXChartData>();
-            for (int i = 0; i < (int)array.Length; i++)
+            for (int i = 0; i < array.Length; i++)
             {
                 value = array[i];
                 fxData = new FXTATempData(0, 0, 0, 0, (double)value);

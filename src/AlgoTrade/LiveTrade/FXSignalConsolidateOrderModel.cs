@@ -108,7 +108,7 @@ namespace AlgoTrade.LiveTrade
                     // A null level converts to 0 here, so one missing side of the pair is sent as
                     // 0.
                     numStopLoss = Convert.ToDecimal(stoploss);
-                    nOrderType = (int)AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
+                    nOrderType = AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
                 }
 
                 SignalTradeOrderType = SignalTradeType.MARKET_OPEN;
@@ -127,7 +127,7 @@ namespace AlgoTrade.LiveTrade
                     nSide = velveVan.Trade.OrderSide.BUY.Type;
                 else if (cmd == 3 || cmd == 5)
                     nSide = velveVan.Trade.OrderSide.SELL.Type;
-                nOrderType = (int)AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
+                nOrderType = AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
 
                 numLimitPrice = (cmd == 2 || cmd == 3) ? (decimal?)price : null;
                 numStopPrice = (cmd == 4 || cmd == 5) ? (decimal?)price : null;
@@ -150,7 +150,7 @@ namespace AlgoTrade.LiveTrade
                     nSide = velveVan.Trade.OrderSide.SELL.Type;
                 // cmd 6 and 7 put take-profit into the limit price and stop-loss into the stop
                 // price, and are still tagged as a limit open.
-                nOrderType = (int)AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
+                nOrderType = AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
 
                 //Meta所有单都是TP下LIMIT_OPEN (不知道LIMIT_CLOSE)
                 numLimitPrice = Convert.ToDecimal(takeprofit);
@@ -207,7 +207,7 @@ namespace AlgoTrade.LiveTrade
 
             // The expiry type is set before branching, so every amend kind uses the new
             // expiration.
-            nOrderType = (int)AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
+            nOrderType = AlgoTradeHelper.GetLimitOrderExpiryType(expiration);
             nSourceType = velveVan.Trade.SourceType.ALGO_TRADE;
 
             if (order.IsLimitOrder)
