@@ -77,7 +77,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 else
                     startIndex = GetTimeIndex(symbol_name, timeframe, start_time);
 
-                for (int i = (int)startIndex; i < timeArray.Length; i++)
+                for (int i = startIndex; i < timeArray.Length; i++)
                 {
                     // The loop relies on timeArray being sorted in ascending order. Without that,
                     // the break on the first bar past the end would drop later rows that fall
@@ -241,7 +241,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 else
                     startIndex = GetTimeIndex(symbol_name, timeframe, start_time);
 
-                for (int i = (int)startIndex; i < timeArray.Length; i++)
+                for (int i = startIndex; i < timeArray.Length; i++)
                 {
                     if (timeArray[i] < startTimeInMilliseconds)
                         continue;
@@ -404,7 +404,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 else
                     startIndex = GetTimeIndex(symbol_name, timeframe, start_time);
 
-                for (int i = (int)startIndex; i < timeArray.Length; i++)
+                for (int i = startIndex; i < timeArray.Length; i++)
                 {
                     if (timeArray[i] < startTimeInMilliseconds)
                         continue;

@@ -370,7 +370,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 			decimal numClosePrice = (openTrade.nSide == (int)FXSide.Buy) ? (decimal)numBid : (decimal)numAsk;
 
 			// The profit is computed for the closed lots only, not for the whole original size.
-			decimal numPL = FXCalcWorker.GetBacktestPL(numPrice, numClosePrice, (int)productParam.nMarketCode.Value, (int)productParam.nContractSize.Value, (decimal)lots, openTrade.nSide, GetServerTimeNow().csDatetime.Ticks, branchCurrency, (int)nBacktestPLCalculationType);
+			decimal numPL = FXCalcWorker.GetBacktestPL(numPrice, numClosePrice, productParam.nMarketCode.Value, productParam.nContractSize.Value, (decimal)lots, openTrade.nSide, GetServerTimeNow().csDatetime.Ticks, branchCurrency, (int)nBacktestPLCalculationType);
 			GalvoFen closeTrade = new GalvoFen();
 			closeTrade.nOrder = nOrder;
 			closeTrade.nOpenOrder = openTrade.nOrder;
@@ -394,7 +394,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
 			closeOrderFXList.Add(closeTrade);
 
-			decimal numCommission = FXCalcWorker.GetBacktestCommission(numCommissionPerLot.Value, (decimal)lots, (int)productParam.nMarketCode.Value);
+			decimal numCommission = FXCalcWorker.GetBacktestCommission(numCommissionPerLot.Value, (decimal)lots, productParam.nMarketCode.Value);
 			// The balance takes the profit net of commission, while numAcctPL accumulates the
 			// gross profit only.
 			numAcctBalance += numPL - numCommission;
@@ -402,7 +402,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 			RefreshFPL();
 
 			// The commission passed here is doubled, while the balance above is charged only once.
-			PortfolioEvaluator.Trade evalTrade = new PortfolioEvaluator.Trade(openTrade.sProductName, openTrade.nOpenOrder.Value, nOrder, openTrade.nTicket, nNewTicket, "", sClientCode, nBranchCode, openTrade.dtCreate, GetServerTimeNow().csDatetime, (decimal)openTrade.numOpenPrice, (decimal)price, (int)openTrade.nSide, (decimal)lots, numCommission * 2, numPL, numAcctBalance.Value + numAcctFPL.Value);
+			PortfolioEvaluator.Trade evalTrade = new PortfolioEvaluator.Trade(openTrade.sProductName, openTrade.nOpenOrder.Value, nOrder, openTrade.nTicket, nNewTicket, "", sClientCode, nBranchCode, openTrade.dtCreate, GetServerTimeNow().csDatetime, (decimal)openTrade.numOpenPrice, (decimal)price, openTrade.nSide, (decimal)lots, numCommission * 2, numPL, numAcctBalance.Value + numAcctFPL.Value);
 			int count = 0;
 			// Partial closes share one ticket, so a counter suffix keeps the keys distinct, for
 			// example "15(0)", "15(1)".

@@ -650,23 +650,23 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             {
                 switch ((int)type)
                 {
-                    case (int)MODE_LOW:
+                    case MODE_LOW:
                         if (numLowBid == 0)
                             throw new BacktestException("numLowbid is 0, please initialize quote history before calling GetCurrentQuote");
                         return numLowBid;
-                    case (int)MODE_HIGH:
+                    case MODE_HIGH:
                         if (numHighBid == 0)
                             throw new BacktestException("numHighBid is 0, please initialize quote history before calling GetCurrentQuote");
                         return numHighBid;
-                    case (int)MODE_TIME:
+                    case MODE_TIME:
                         if (numTimeStamp == 0)
                             throw new BacktestException("numTimeStamp is 0, please initialize quote history before calling GetCurrentQuote");
                         return numTimeStamp;
-                    case (int)MODE_BID:
+                    case MODE_BID:
                         if (numBid == 0)
                             throw new BacktestException("numBid is 0, please initialize quote history before calling GetCurrentQuote");
                         return numBid;
-                    case (int)MODE_ASK:
+                    case MODE_ASK:
                         if (numAsk == 0)
                             throw new BacktestException("numAsk is 0, please initialize quote history before calling GetCurrentQuote");
                         return numAsk;
