@@ -292,9 +292,9 @@ namespace Lanvibex.MideNia.Account
                         AdjustmentValue = nr.GetDecimalValueByTag("numAdjustment");
                         // Commissions arrive as positive costs and are negated so they show and
                         // add into Balance as deductions. For example, 50 becomes -50.
-                        CommissionValue = (decimal?)(negativeOne * nr.GetDecimalValueByTag(("numCommission")));
-                        ClientCommValue = (decimal?)(nr.GetDecimalValueByTag("numClientCommission")) * negativeOne;
-                        AgentCommValue = (decimal?)(nr.GetDecimalValueByTag("numAgentCommission")) * negativeOne;
+                        CommissionValue = negativeOne * nr.GetDecimalValueByTag(("numCommission"));
+                        ClientCommValue = nr.GetDecimalValueByTag("numClientCommission") * negativeOne;
+                        AgentCommValue = nr.GetDecimalValueByTag("numAgentCommission") * negativeOne;
                         InterestValue = nr.GetDecimalValueByTag("numInterest");
                         CustodianFeeValue = nr.GetDecimalValueByTag("numCustodianFee");
                         PreviousBalanceValue = nr.GetDecimalValueByTag("numPreviousBalance");

@@ -131,10 +131,10 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                                                              FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
                         return tick;
                     }
-                    string tmpTicker = (string)ss[0];
-                    string tmpDate = (string)ss[1];
-                    string tmpBid = (string)ss[2];
-                    string tmpAsk = (string)ss[3];
+                    string tmpTicker = ss[0];
+                    string tmpDate = ss[1];
+                    string tmpBid = ss[2];
+                    string tmpAsk = ss[3];
 
                     DateTime? date;
                     try
@@ -185,11 +185,11 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                                                              FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
                         return tick;
                     }
-                    tmpDate = (string)ss[0];
-                    tmpBid = (string)ss[1];
-                    tmpAsk = (string)ss[2];
-                    string tmpBidVol = (string)ss[3];
-                    string tmpAskVol = (string)ss[4];
+                    tmpDate = ss[0];
+                    tmpBid = ss[1];
+                    tmpAsk = ss[2];
+                    string tmpBidVol = ss[3];
+                    string tmpAskVol = ss[4];
 
                     try
                     {
@@ -276,12 +276,12 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                                                              FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
                         return candle;
                     }
-                    string tmpTicker = (string)ss[0];
-                    string tmpDate = (string)ss[1];
-                    string tmpO = (string)ss[2];
-                    string tmpH = (string)ss[3];
-                    string tmpL = (string)ss[4];
-                    string tmpC = (string)ss[5];
+                    string tmpTicker = ss[0];
+                    string tmpDate = ss[1];
+                    string tmpO = ss[2];
+                    string tmpH = ss[3];
+                    string tmpL = ss[4];
+                    string tmpC = ss[5];
 
                     DateTime? date;
                     try
@@ -348,12 +348,12 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                                                              FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
                         return candle;
                     }
-                    tmpDate = (string)ss[0];
-                    tmpO = (string)ss[1];
-                    tmpH = (string)ss[2];
-                    tmpL = (string)ss[3];
-                    tmpC = (string)ss[4];
-                    string tmpVol = (string)ss[5];
+                    tmpDate = ss[0];
+                    tmpO = ss[1];
+                    tmpH = ss[2];
+                    tmpL = ss[3];
+                    tmpC = ss[4];
+                    string tmpVol = ss[5];
 
                     try
                     {

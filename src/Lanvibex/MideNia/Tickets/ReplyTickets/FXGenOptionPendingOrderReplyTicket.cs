@@ -95,7 +95,7 @@ namespace Lanvibex.MideNia.Tickets.ReplyTickets
                     // The strike uses the currency pair's decimals; the premium uses the branch
                     // currency's calculation decimals with its symbol.
                     row[5] = DecimalHelper.Round(order.numStrikePrice, currencyPair.nDecimal);
-                    row[6] = DecimalHelper.ToCurrencyFormat(branchCurrency.sSymbol, order.numOptPremiumOpen, (int)branchCurrency.nCalcDecimal, true);
+                    row[6] = DecimalHelper.ToCurrencyFormat(branchCurrency.sSymbol, order.numOptPremiumOpen, branchCurrency.nCalcDecimal, true);
                     string[] typeParts = new string[5];
                     typeParts[0] = (order.IsClose ? RS.T("Settle") : RS.T("Open"));
                     typeParts[1] = " ";
