@@ -93,7 +93,7 @@ namespace QuoteClient
                     // Dispatch start reply
                     for (int i = 0; i < _enclosing.listenerList.Count; i++)
                     {
-                        StreamListener listener = (StreamListener)_enclosing.listenerList[i];
+                        StreamListener listener = _enclosing.listenerList[i];
                         // param1 is unboxed as bool, so a start-reply event must carry a boxed
                         // bool there.
                         listener.OnStreamStartReply((bool)e.param1);
@@ -107,7 +107,7 @@ namespace QuoteClient
                 {
                     for (int i = 0; i < _enclosing.listenerList.Count; i++)
                     {
-                        StreamListener listener = (StreamListener)_enclosing.listenerList[i];
+                        StreamListener listener = _enclosing.listenerList[i];
                         listener.OnHeartBeat();
                     }
                 }
@@ -121,7 +121,7 @@ namespace QuoteClient
                     // Dispatch quote data in batch
                     for (int i = 0; i < _enclosing.listenerList.Count; i++)
                     {
-                        StreamListener listener = (StreamListener)_enclosing.listenerList[i];
+                        StreamListener listener = _enclosing.listenerList[i];
                         // All three collections are passed as is to every listener in turn, so a
                         // listener that changes them affects the listeners after it.
                         listener.OnQuoteDataChange((Dictionary<String, QuotePriceUpdate>)e.param1, (List<Object>)e.param2, (List<QuotePriceUpdate>)e.param3);
@@ -135,7 +135,7 @@ namespace QuoteClient
                 {
                     for (int i = 0; i < _enclosing.listenerList.Count; i++)
                     {
-                        StreamListener listener = (StreamListener)_enclosing.listenerList[i];
+                        StreamListener listener = _enclosing.listenerList[i];
                         listener.OnQuoteServerLost();
                     }
                 }

@@ -16,25 +16,25 @@ namespace QuoteClient
                 _enclosing = enclosing;
                 cancelSource = new System.Threading.CancellationTokenSource();
                 // dynamically initialise the task
-                task = new System.Threading.Tasks.Task(RunDispatcherTask, ((System.Threading.CancellationTokenSource)cancelSource).Token);
+                task = new System.Threading.Tasks.Task(RunDispatcherTask, cancelSource.Token);
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             private void RunDispatcherTask()
             {
                 Run();
-                ((System.Threading.CancellationTokenSource)cancelSource).Dispose();
+                cancelSource.Dispose();
                 cancelSource = null;
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             private void DispatchQuoteServerResume(AsyncEvent e)
             {
-                lock (((StreamConnector)_enclosing).listenerList)
+                lock (_enclosing.listenerList)
                 {
-                    for (int i = 0; i < ((StreamConnector)_enclosing).listenerList.Count; i++)
+                    for (int i = 0; i < _enclosing.listenerList.Count; i++)
                     {
-                        ((StreamConnector)_enclosing).listenerList[i].OnQuoteServerResumeSuccess();
+                        _enclosing.listenerList[i].OnQuoteServerResumeSuccess();
                     }
                 }
             }
@@ -42,11 +42,11 @@ namespace QuoteClient
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             private void DispatchInvalidChange(AsyncEvent e)
             {
-                lock (((StreamConnector)_enclosing).listenerList)
+                lock (_enclosing.listenerList)
                 {
-                    for (int i = 0; i < ((StreamConnector)_enclosing).listenerList.Count; i++)
+                    for (int i = 0; i < _enclosing.listenerList.Count; i++)
                     {
-                        ((StreamConnector)_enclosing).listenerList[i].OnInvalidChange((string)e.param1);
+                        _enclosing.listenerList[i].OnInvalidChange((string)e.param1);
                     }
                 }
             }
@@ -54,11 +54,11 @@ namespace QuoteClient
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             private void DispatchProductChange(AsyncEvent e)
             {
-                lock (((StreamConnector)_enclosing).feedListenerList)
+                lock (_enclosing.feedListenerList)
                 {
-                    for (int i = 0; i < ((StreamConnector)_enclosing).feedListenerList.Count; i++)
+                    for (int i = 0; i < _enclosing.feedListenerList.Count; i++)
                     {
-                        ((StreamConnector)_enclosing).feedListenerList[i].OnFeedProductChange((List<ProductUpdate>)e.param1, (List<VendorUpdate>)e.param2);
+                        _enclosing.feedListenerList[i].OnFeedProductChange((List<ProductUpdate>)e.param1, (List<VendorUpdate>)e.param2);
                     }
                 }
             }
@@ -66,11 +66,11 @@ namespace QuoteClient
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             private void DispatchVendorChange(AsyncEvent e)
             {
-                lock (((StreamConnector)_enclosing).feedListenerList)
+                lock (_enclosing.feedListenerList)
                 {
-                    for (int i = 0; i < ((StreamConnector)_enclosing).feedListenerList.Count; i++)
+                    for (int i = 0; i < _enclosing.feedListenerList.Count; i++)
                     {
-                        ((StreamConnector)_enclosing).feedListenerList[i].OnFeedStatusChange((List<VendorUpdate>)e.param1);
+                        _enclosing.feedListenerList[i].OnFeedStatusChange((List<VendorUpdate>)e.param1);
                     }
                 }
             }
@@ -78,11 +78,11 @@ namespace QuoteClient
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             private void DispatchFeedQuoteChange(AsyncEvent e)
             {
-                lock (((StreamConnector)_enclosing).feedListenerList)
+                lock (_enclosing.feedListenerList)
                 {
-                    for (int i = 0; i < ((StreamConnector)_enclosing).feedListenerList.Count; i++)
+                    for (int i = 0; i < _enclosing.feedListenerList.Count; i++)
                     {
-                        ((StreamConnector)_enclosing).feedListenerList[i].OnFeedQuoteChange(long.Parse((string)e.param1), (List<FeedPriceUpdate>)e.param2, (List<EnginePriceUpdate>)e.param3);
+                        _enclosing.feedListenerList[i].OnFeedQuoteChange(long.Parse((string)e.param1), (List<FeedPriceUpdate>)e.param2, (List<EnginePriceUpdate>)e.param3);
                     }
                 }
             }
@@ -90,13 +90,13 @@ namespace QuoteClient
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             public void Run()
             {
-                ((StreamConnector)_enclosing).LogInfo("Event Dispatcher was started");
+                _enclosing.LogInfo("Event Dispatcher was started");
 
-                while (!((StreamConnector)_enclosing).wantStop)
+                while (!_enclosing.wantStop)
                 {
                     try
                     {
-                        AsyncEvent e = ((StreamConnector)_enclosing).eventQueue.RemoveFirst();
+                        AsyncEvent e = _enclosing.eventQueue.RemoveFirst();
                         switch (e.eventType)
                         {
                             case 50:
@@ -159,11 +159,11 @@ namespace QuoteClient
                     }
                     catch (Exception e)
                     {
-                        ((StreamConnector)_enclosing).LogInfo("Error dispatching event ", e);
+                        _enclosing.LogInfo("Error dispatching event ", e);
                     }
                 }
 
-                ((StreamConnector)_enclosing).LogInfo("Event Dispatcher was stopped");
+                _enclosing.LogInfo("Event Dispatcher was stopped");
             }
 
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
@@ -305,7 +305,7 @@ namespace QuoteClient
 
                     localTA.GetResult();
                     localTA = default(System.Runtime.CompilerServices.TaskAwaiter);
-                    ((System.Threading.CancellationTokenSource)Connector.cancelSource).Dispose();
+                    Connector.cancelSource.Dispose();
                     Connector.cancelSource = null;
                 }
                 catch (Exception e)

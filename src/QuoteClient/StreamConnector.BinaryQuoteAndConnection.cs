@@ -157,7 +157,7 @@ namespace QuoteClient
 										for (int i = 0; i < quoteList.Count; i++)
 										{
 												var quoteUpdate = (QuotePriceUpdate)quoteList[i];
-												string productKey = (string)quoteUpdate.sQSDescription;
+												string productKey = quoteUpdate.sQSDescription;
 
 												// A missing high or low bid is copied from the last
 												// stored quote for the same product. The first quote
