@@ -53,11 +53,11 @@ namespace belriNo
 		public ELInfo(NRecord rec)
 		{
 			sObjName = "ELInfo";
-			sPlatform = (string)rec.GetStringValueByTag ("sPlatform");
-			sStackTrace = (string)rec.GetStringValueByTag ("sStackTrace");
+			sPlatform = rec.GetStringValueByTag ("sPlatform");
+			sStackTrace = rec.GetStringValueByTag ("sStackTrace");
 			tsLastOccur = rec.GetLongValueByTag ("tsLastOccur");
 			nCount = rec.GetIntValueByTag ("nCount");
-			sLastClient = (string)rec.GetStringValueByTag ("sLastClient");
+			sLastClient = rec.GetStringValueByTag ("sLastClient");
 		}
 		public virtual string GetELKey() {
 			// Reports with the same platform and (truncated) trace share a key, e.g. "Win+at X"

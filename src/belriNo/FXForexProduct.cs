@@ -70,9 +70,9 @@ namespace belriNo
             nCommissionType = rec.GetIntValueByTag("nCommissionType");
             // The cast to string is kept so the assignment compiles against whatever type
             // GetStringValueByTag declares.
-            sBranchName = (string) rec.GetStringValueByTag("sBranchName");
-            sForexProductDescription = (string) rec.GetStringValueByTag("sForexProductDescription");
-            sAgentGroupName = (string) rec.GetStringValueByTag("sAgentGroupName");
+            sBranchName = rec.GetStringValueByTag("sBranchName");
+            sForexProductDescription = rec.GetStringValueByTag("sForexProductDescription");
+            sAgentGroupName = rec.GetStringValueByTag("sAgentGroupName");
             isCurrent = rec.GetBooleanValueByTag("bCurrent");
             nMarketCode = rec.GetIntValueByTag("nMarketCode");
             dtDateAdded = rec.GetDateValueByTag("dtDateAdded");

@@ -46,7 +46,7 @@ namespace belriNo
         {
             // The cast throws if nOrderSettleType is null, so this assumes the settle type is
             // always set.
-            return (FXOrderType)FXOrderType.GetOrderType((int)nOrderSettleType);
+            return FXOrderType.GetOrderType((int)nOrderSettleType);
         }
 
     }

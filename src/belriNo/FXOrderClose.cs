@@ -46,7 +46,7 @@ namespace belriNo
         {
             // The cast throws if nOrderSettleType is null, so the settle type must be present
             // before calling.
-            return (FXOrderType)FXOrderType.GetOrderType((int)(nOrderSettleType));
+            return FXOrderType.GetOrderType((int)(nOrderSettleType));
         }
 
         /**
@@ -58,7 +58,7 @@ namespace belriNo
         {
             // Throws when nOrderSettleStatusType is null, unlike the limit settle lookup, which
             // returns null.
-            return (FXOrderCloseStatusType)FXOrderCloseStatusType.GetCloseStatusType((int)(nOrderSettleStatusType));
+            return FXOrderCloseStatusType.GetCloseStatusType((int)(nOrderSettleStatusType));
         }
 
 
@@ -72,7 +72,7 @@ namespace belriNo
         {
             // Throws when nOptionStatusType is null, so check it before calling on orders that may
             // carry no option status.
-            return (FXGeneralOptionStatusType)FXGeneralOptionStatusType.GetOptionStatusType((int)(nOptionStatusType));
+            return FXGeneralOptionStatusType.GetOptionStatusType((int)(nOptionStatusType));
         }
 
         /**

@@ -137,7 +137,7 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual NRecord Rec()
 		{
-			return (NRecord)rs.Rec();
+			return rs.Rec();
 		}
 
 		/// <summary>
@@ -172,7 +172,7 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual string GetColumnName(int idx)
 		{
-			return (string)rs.TagSet.GetTagByIndex(idx);
+			return rs.TagSet.GetTagByIndex(idx);
 		}
 
 		/// <summary>
@@ -230,7 +230,7 @@ namespace belriNo
 			StringBuilder rObj = new StringBuilder(rs.RecordCount * 50);
 			for (int i = 0 ; i < rs.RecordCount; i ++)
 			{
-				NRecord rec = (NRecord)rs.GetRecord(i);
+				NRecord rec = rs.GetRecord(i);
 				// A pipe goes before every row except the first, and a comma before every field
 				// except the first. Two rows (a,b) and (c) give "a,b|c".
 				if (i > 0)
@@ -253,13 +253,13 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual object Get(int idx)
 		{
-			return (object)rs.Rec().GetValueByIndex(idx);
+			return rs.Rec().GetValueByIndex(idx);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual object Get(string colName)
 		{
-			return (object)rs.Rec().GetValueByTag(colName);
+			return rs.Rec().GetValueByTag(colName);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -277,13 +277,13 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual DateTime? GetTimestamp(int idx)
 		{
-			return GetTimestamp((object)rs.Rec().GetValueByIndex(idx));
+			return GetTimestamp(rs.Rec().GetValueByIndex(idx));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual DateTime? GetTimestamp(string colName)
 		{
-			return GetTimestamp((object)rs.Rec().GetValueByTag(colName));
+			return GetTimestamp(rs.Rec().GetValueByTag(colName));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -298,14 +298,14 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual DateTime? GetDate(int idx)
 		{
-			return GetDate((object)rs.Rec().GetValueByIndex(idx));
+			return GetDate(rs.Rec().GetValueByIndex(idx));
 		}
 
 		/// <returns> Date or Datetime </returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual DateTime? GetDate(string colName)
 		{
-			return GetDate((object)rs.Rec().GetValueByTag(colName));
+			return GetDate(rs.Rec().GetValueByTag(colName));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -320,14 +320,14 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual DateTime? GetTime(int idx)
 		{
-			return GetTime((object)rs.Rec().GetValueByIndex(idx));
+			return GetTime(rs.Rec().GetValueByIndex(idx));
 		}
 
 		/// <returns> Time object or null </returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual DateTime? GetTime(string colName)
 		{
-			return GetTime((object)rs.Rec().GetValueByTag(colName));
+			return GetTime(rs.Rec().GetValueByTag(colName));
 		}
 
 		/// <returns> Time object or null </returns>
@@ -519,13 +519,13 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual decimal? GetBigDecimal(int idx)
 		{
-			return GetBigDecimal((object)rs.Rec().GetValueByIndex(idx));
+			return GetBigDecimal(rs.Rec().GetValueByIndex(idx));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual decimal? GetBigDecimal(string colName)
 		{
-			return GetBigDecimal((object)rs.Rec().GetValueByTag(colName));
+			return GetBigDecimal(rs.Rec().GetValueByTag(colName));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -596,25 +596,25 @@ namespace belriNo
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual bool? GetBooleanObject(int idx)
 		{
-			return GetBoolean((object)rs.Rec().GetValueByIndex(idx));
+			return GetBoolean(rs.Rec().GetValueByIndex(idx));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual bool? GetBooleanObject(string colName)
 		{
-			return GetBoolean((object)rs.Rec().GetValueByTag(colName));
+			return GetBoolean(rs.Rec().GetValueByTag(colName));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual bool? GetBoolean(int idx)
 		{
-			return GetBoolean((object)rs.Rec().GetValueByIndex(idx));
+			return GetBoolean(rs.Rec().GetValueByIndex(idx));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public virtual bool? GetBoolean(string colName)
 		{
-			return GetBoolean((object)rs.Rec().GetValueByTag(colName));
+			return GetBoolean(rs.Rec().GetValueByTag(colName));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -47,7 +47,7 @@ namespace belriNo
                 // form.
                 GMessage m = (GMessage) valueIter.Current; // C# doesn't have <? extends T>, so cast to (GMessage)
                 QuickByteBuffer qbb = new QuickByteBuffer(m.ToByteArray(true), m.MessageSize, true);
-                byte[] result = (byte[])(qbb.Compress().ToByteArray());
+                byte[] result = qbb.Compress().ToByteArray();
                 rec.Add(tag, result);
             }
 
@@ -67,7 +67,7 @@ namespace belriNo
                 NField nf = rec.GetFieldByIndex(i);
                 byte[] tt = (byte[]) nf.Value;
                 QuickByteBuffer qbb = new QuickByteBuffer(tt, tt.Length, true);
-                byte[] arr = (byte[]) qbb.Decompress().ToByteArrayShare();
+                byte[] arr = qbb.Decompress().ToByteArrayShare();
                 // The parse flags here differ from the other helpers (second and fourth are
                 // false), so the bytes must have been written by a message built with matching
                 // options, as in LinkedHashMapReplyToNRecord.
@@ -227,8 +227,8 @@ namespace belriNo
             // Pack runs before ToByteArray so that MessageSize counts the written content; the
             // buffer is built from exactly that many bytes.
             gm.Pack();
-            QuickByteBuffer qbyteOut = new QuickByteBuffer((byte[]) gm.ToByteArray(true), gm.MessageSize, true);
-            return (byte[]) qbyteOut.Compress().ToByteArray();
+            QuickByteBuffer qbyteOut = new QuickByteBuffer(gm.ToByteArray(true), gm.MessageSize, true);
+            return qbyteOut.Compress().ToByteArray();
         }
         
         /// <summary>
@@ -241,13 +241,13 @@ namespace belriNo
             if (byteArr == null) { return null; }
             
             QuickByteBuffer qbyteIn = new QuickByteBuffer(byteArr, byteArr.Length, true);
-            byte[] arr = (byte[]) qbyteIn.Decompress().ToByteArrayShare();
+            byte[] arr = qbyteIn.Decompress().ToByteArrayShare();
             
             GMessage gm = new GMessage(true, true, true, true,
                     1024,
                     1024,
                     1024);
-            if(!gm.Parse((byte[]) arr, arr.Length)) 
+            if(!gm.Parse(arr, arr.Length)) 
             {
                 throw new MessageException("Fail to parse GMessage when converting byte[] to NResultSet.");
             }
@@ -258,7 +258,7 @@ namespace belriNo
                 if (gm.Header == 0) { return null; }
             }
             
-            return (NResultSet) NResultSet.ReadFrom(gm, new NEncoding());;
+            return NResultSet.ReadFrom(gm, new NEncoding());;
         }
         
         /// <summary>
@@ -285,8 +285,8 @@ namespace belriNo
             }
             
             gm.Pack();
-            QuickByteBuffer qbyteOut = new QuickByteBuffer((byte[])gm.ToByteArray(true), gm.MessageSize, true);
-            return (byte[]) qbyteOut.Compress().ToByteArray();
+            QuickByteBuffer qbyteOut = new QuickByteBuffer(gm.ToByteArray(true), gm.MessageSize, true);
+            return qbyteOut.Compress().ToByteArray();
         }
         
         /// <summary>
@@ -299,7 +299,7 @@ namespace belriNo
         	if (byteArr == null) { return null; }
 
             QuickByteBuffer qbyteIn = new QuickByteBuffer(byteArr, byteArr.Length, true);
-            byte[] arr = (byte[]) qbyteIn.Decompress().ToByteArrayShare();
+            byte[] arr = qbyteIn.Decompress().ToByteArrayShare();
             
             GMessage gm = new GMessage(true, true, true, true,
                     1024,
@@ -315,7 +315,7 @@ namespace belriNo
                 if (gm.Header == 0) { return null; }
             }
             
-            return (NRecord) NRecord.ReadFrom(gm, new NEncoding());
+            return NRecord.ReadFrom(gm, new NEncoding());
         }
         
         /// <summary>
@@ -364,7 +364,7 @@ namespace belriNo
             	nrst.Add(key.GetNRecord());
             	nrst.Add(value.GetNRecord());
             	
-                byte[] result = (byte[])ModelHelper.NResultSetToCompressByte(nrst);
+                byte[] result = ModelHelper.NResultSetToCompressByte(nrst);
                 // Every entry is stored under the empty tag, so the pairs are told apart only by
                 // position. Each entry is a two-record result set: record 0 is the key and record
                 // 1 is the value.
@@ -444,7 +444,7 @@ namespace belriNo
             	nrst.Add(key.GetNRecord());
             	nrst.Add(value.GetNRecord());
             	
-                byte[] result = (byte[])ModelHelper.NResultSetToCompressByte(nrst);
+                byte[] result = ModelHelper.NResultSetToCompressByte(nrst);
                 rec.Add(String.Empty, result);
             }
         	
@@ -708,7 +708,7 @@ namespace belriNo
             // Header 6 marks an NRecord reply, the same value NRecordToCompressByte writes.
             if (reply.Header == 6) 
             {
-                NRecord returnValue = (NRecord) NRecord.ReadFrom(reply, new NEncoding());
+                NRecord returnValue = NRecord.ReadFrom(reply, new NEncoding());
                 return returnValue;
             }
 
@@ -724,7 +724,7 @@ namespace belriNo
         {
             if (reply.Header == 2) 
             {
-                NResultSet returnValue = (NResultSet) NResultSet.ReadFrom(reply, new NEncoding());
+                NResultSet returnValue = NResultSet.ReadFrom(reply, new NEncoding());
                 return returnValue;
             }
 
@@ -740,7 +740,7 @@ namespace belriNo
         {
             if (reply.Header == 2) 
             {
-                NResultSet returnValue = (NResultSet) NResultSet.ReadFrom(reply, new NEncoding());
+                NResultSet returnValue = NResultSet.ReadFrom(reply, new NEncoding());
                 return new FXResultSet(returnValue);
             }
 

@@ -12,14 +12,14 @@ namespace belriNo
         }
 
         public virtual void Add(string tag, CommandBuilder cmd) {
-            Add(tag,(GMessage) cmd.GetCommand());
+            Add(tag,cmd.GetCommand());
         }
         public virtual void Add(string tag, GMessage msg) {
 
             QuickByteBuffer d;
             msg.IsCompressed = true;
             // The cast throws if GetCommand returns anything other than a GMessage.
-            d = new QuickByteBuffer((byte[]) msg.ToByteArray(true), msg.MessageSize, true);
+            d = new QuickByteBuffer(msg.ToByteArray(true), msg.MessageSize, true);
             // Each message is stored compressed under its tag and only combined into one message
             // in GetCommand.
             multiCmd.Add(tag, d.Compress().ToByteArray());
