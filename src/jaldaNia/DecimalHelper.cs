@@ -181,14 +181,14 @@ namespace jaldaNia
         {
             // Ceiling of the scaled value: 1.235 with 2 places gives Ceiling(123.5) = 124, then
             // 1.24. Any nonzero remainder on a positive number rounds up.
-            return (Math.Ceiling((decimal)(bd * ((decimal)(Math.Pow((double)10, (double)nDecimal)))))) / ((decimal)(Math.Pow((double)10, (double)nDecimal)));
+            return (Math.Ceiling(bd * ((decimal)(Math.Pow((double)10, (double)nDecimal))))) / ((decimal)(Math.Pow((double)10, (double)nDecimal)));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static decimal RoundHalfDown(decimal bd, int nDecimal)
         {
             // Truncate goes toward zero: 1.239 with 2 places gives 1.23, and -1.239 gives -1.23.
-            return (Decimal.Truncate((decimal)(bd * ((decimal)(Math.Pow((double)10, (double)nDecimal)))))) / ((decimal)(Math.Pow((double)10, (double)nDecimal)));
+            return (Decimal.Truncate(bd * ((decimal)(Math.Pow((double)10, (double)nDecimal))))) / ((decimal)(Math.Pow((double)10, (double)nDecimal)));
         }
 
         [Obsolete]
