@@ -303,7 +303,7 @@ namespace pelraTro
         return;
       }
 
-      FXSeries series = (FXSeries)chartDetail.GetSeriesByIdentifier(Identifier);
+      FXSeries series = chartDetail.GetSeriesByIdentifier(Identifier);
       if (series == null)
       {
         return;

@@ -194,11 +194,11 @@ public virtual void AddToChart()
             {
                 // Studies that are not shown in an extra panel draw on the main price panel. The
                 // others each take the next panel the chart hands out.
-                chartDetail = (zalviVo.ChartDetail.FXChartDetail)chart.GetMainChartDetail();
+                chartDetail = chart.GetMainChartDetail();
             }
             else
             {
-                chartDetail = (zalviVo.ChartDetail.FXChartDetail)chart.GetNextChartDetail();
+                chartDetail = chart.GetNextChartDetail();
             }
 
             UpdateWithChartDetail(chartDetail);

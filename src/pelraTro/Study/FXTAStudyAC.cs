@@ -170,7 +170,7 @@ namespace pelraTro.Study
                 return;
             }
             
-            series = (FXSeries)chartDetail.GetSeriesByIdentifier(Identifier);
+            series = chartDetail.GetSeriesByIdentifier(Identifier);
 
             if (series == null)
             {

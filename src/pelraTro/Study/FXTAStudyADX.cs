@@ -220,7 +220,7 @@ namespace pelraTro.Study
             {
                 return;
             }
-            FXSeries series = (FXSeries)(chartDetail.GetSeriesByIdentifier(Identifier));
+            FXSeries series = chartDetail.GetSeriesByIdentifier(Identifier);
             if (series == null)
             {
                 return;

@@ -156,7 +156,7 @@ namespace pelraTro.Study
                 // Fewer than three buffers leaves the existing series untouched.
                 if (result != null && result.resultSets.Length > 2)
                 {
-                    List<double?> buf = (List<double?>)result.resultSets[0];
+                    List<double?> buf = result.resultSets[0];
                     // Partial update keeps the stored points before startIdx and replaces only the
                     // tail from the fresh full-length buffer. It needs the stored series to reach
                     // startIdx; otherwise, or when startIdx is 0 or the series was never built,
@@ -178,7 +178,7 @@ namespace pelraTro.Study
                         ListResult.Add(m_resultSet);
                     }
 
-                    List<double?> buf2 = (List<double?>)result.resultSets[1];
+                    List<double?> buf2 = result.resultSets[1];
                     if (m_resultSet2 != null && startIdx > 0 && m_resultSet2.Count() >= startIdx)
                     {
                         m_resultSet2.RemoveRange(startIdx, m_resultSet2.Count() - startIdx);
@@ -191,7 +191,7 @@ namespace pelraTro.Study
                         ListResult.Add(m_resultSet2);
                     }
 
-                    List<double?> buf3 = (List<double?>)result.resultSets[2];
+                    List<double?> buf3 = result.resultSets[2];
                     if (m_resultSet3 != null && startIdx > 0 && m_resultSet3.Count() >= startIdx)
                     {
                         m_resultSet3.RemoveRange(startIdx, m_resultSet3.Count() - startIdx);

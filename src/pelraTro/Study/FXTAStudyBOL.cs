@@ -172,7 +172,7 @@ namespace pelraTro.Study
                     // Otherwise the stored series are left untouched.
                     if (tmpTA != null && tmpTA.resultSets.Length > 2)
                     {
-                        SMA = (List<double?>)tmpTA.resultSets[0];
+                        SMA = tmpTA.resultSets[0];
 
                         // Incremental path: the first startIdx stored values are kept and only the
                         // tail is replaced from the new output. The new list must hold at least
@@ -194,7 +194,7 @@ namespace pelraTro.Study
                             ListResult.Add(m_resultSet);
                         }
 
-                        UB = (List<double?>)tmpTA.resultSets[1];
+                        UB = tmpTA.resultSets[1];
 
                         if (m_resultSet2 != null && startIdx > 0 && m_resultSet2.Count() >= startIdx)
                         {
@@ -212,7 +212,7 @@ namespace pelraTro.Study
                             ListResult.Add(m_resultSet2);
                         }
 
-                        LB = (List<double?>)tmpTA.resultSets[2];
+                        LB = tmpTA.resultSets[2];
 
                         if (m_resultSet3 != null && startIdx > 0 && m_resultSet3.Count() >= startIdx)
                         {

@@ -80,7 +80,7 @@ namespace pelraTro.Study {
 			//--------------------------------------------------------------------------
 			lock (m_lock) {
 				if (outArg != null && outArg.resultSets.Length > 0) {
-					List<double?> resultSet = (List<double?>)outArg.resultSets[0];
+					List<double?> resultSet = outArg.resultSets[0];
 					// If startIdx <= 0 then clear buff
 					if (m_resultSet == null || startIdx <= 0 || m_resultSet.Count() < startIdx) {
 						ListResult.Remove(m_resultSet);
@@ -106,7 +106,7 @@ namespace pelraTro.Study {
 
 		protected override void UpdateAxisCustomLabel() {
 			if (chartDetail != null) {
-				FXSeries series = (FXSeries)chartDetail.GetSeriesByIdentifier(Identifier);
+				FXSeries series = chartDetail.GetSeriesByIdentifier(Identifier);
 				if (series == null) {
 					return;
 				}

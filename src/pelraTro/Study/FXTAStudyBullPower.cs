@@ -86,7 +86,7 @@ namespace pelraTro.Study {
             lock (m_lock) {
                 int i;
                 if (resultSets != null && resultSets.resultSets.Length > 0) {
-                    List<double?> col1 = (List<double?>)resultSets.resultSets[0];
+                    List<double?> col1 = resultSets.resultSets[0];
 
                     // Rebuild from scratch when there is no prior result, a full recompute is
                     // asked for, or the stored result is shorter than startIdx; otherwise only the

@@ -163,7 +163,7 @@ namespace pelraTro.Study
 		{
 			if (chartDetail != null)
 			{
-				FXSeries dataSeries = (FXSeries) chartDetail.GetSeriesByIdentifier(Identifier);
+				FXSeries dataSeries = chartDetail.GetSeriesByIdentifier(Identifier);
 
 				if (dataSeries != null)
 				{

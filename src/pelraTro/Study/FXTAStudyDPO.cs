@@ -58,7 +58,7 @@ namespace pelraTro.Study
 			// The colour stored by SetParameter is applied to the existing series and to the
 			// chart.
 			m_resultSet.Color = Color;
-			chartDetail.UpdateChartColor((string)m_resultSet.Identifier, m_resultSet.Color);
+			chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
 		}
 
 		#endregion
@@ -131,7 +131,7 @@ namespace pelraTro.Study
 			{
 				if (result != null && result.resultSets.Length > 0)
 				{
-					DoubleArray array = (DoubleArray)result.resultSets[0];
+					DoubleArray array = result.resultSets[0];
 					// Incremental path: keep the stored values below startIdx and replace the tail
 					// with the newly computed values. It needs an existing result at least
 					// startIdx long; otherwise the whole series is rebuilt.

@@ -140,7 +140,7 @@ namespace pelraTro.Study
             if (chartDetail == null)
                 return;
 
-            FXSeries series = (FXSeries)chartDetail.GetSeriesByIdentifier(Identifier);
+            FXSeries series = chartDetail.GetSeriesByIdentifier(Identifier);
 
             if (series == null)
                 return;

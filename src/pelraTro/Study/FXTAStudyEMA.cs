@@ -49,7 +49,7 @@ namespace pelraTro.Study
 
             m_resultSet.Color = Color;
 
-            chartDetail.UpdateChartColor((string)m_resultSet.Identifier, m_resultSet.Color);
+            chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
         }
 
         public override string GetName()
@@ -126,7 +126,7 @@ namespace pelraTro.Study
             {
                 if (resultSet != null && resultSet.resultSets.Length > 0)
                 {
-                    var line = (List<double?>)resultSet.resultSets[0];
+                    var line = resultSet.resultSets[0];
                     // This condition must match the one used to read lastValue above. The stored
                     // series is trimmed at startIdx and refilled from the new line, which keeps
                     // the earlier bars untouched. For example, with 100 stored values and startIdx

@@ -111,7 +111,7 @@ namespace pelraTro.Study
 
                 if (result != null && result.resultSets.Length > 1)
                 {
-                    List<double?> up = (List<double?>)result.resultSets[0];
+                    List<double?> up = result.resultSets[0];
                     // For an incremental update, only entries from startIdx onward are replaced.
                     // The kept prefix must be at least startIdx long, otherwise the whole series
                     // is rebuilt. A startIdx of 0 always rebuilds.
@@ -128,7 +128,7 @@ namespace pelraTro.Study
                         ListResult.Add(m_resultSet);
                     }
 
-                    List<double?> down = (List<double?>)result.resultSets[1];
+                    List<double?> down = result.resultSets[1];
                     if (m_resultSet2 != null && startIdx > 0 && m_resultSet2.Count() >= startIdx)
                     {
                         m_resultSet2.RemoveRange(startIdx, m_resultSet2.Count() - startIdx);

@@ -159,7 +159,7 @@ namespace pelraTro.Study
                 {
                     if ((null != result) && (result.resultSets.Length > 2))
                     {
-                        List<double?> tenKanResultSet = (List<double?>)result.resultSets[0];
+                        List<double?> tenKanResultSet = result.resultSets[0];
                         // A series is spliced only if it already exists, startIdx is above zero
                         // and the series reaches startIdx. Otherwise it is replaced with a new
                         // series that has the same identifier suffix. For example, with 100 held
@@ -177,7 +177,7 @@ namespace pelraTro.Study
                             this.ListResult.Add(m_resultSet);
                         }
 
-                        List<double?> kiJunResultSet = (List<double?>)result.resultSets[1];
+                        List<double?> kiJunResultSet = result.resultSets[1];
                         if ((m_resultSet2 != null) && (startIdx > 0) && (m_resultSet2.Count() >= startIdx))
                         {
                             m_resultSet2.RemoveRange(startIdx, m_resultSet2.Count() - startIdx);
@@ -190,7 +190,7 @@ namespace pelraTro.Study
                             this.ListResult.Add(m_resultSet2);
                         }
 
-                        List<double?> chikouResultSet = (List<double?>)result.resultSets[2];
+                        List<double?> chikouResultSet = result.resultSets[2];
                         if ((m_resultSet3 != null) && (startIdx > 0) && (m_resultSet3.Count() >= startIdx))
                         {
                             m_resultSet3.RemoveRange(startIdx, m_resultSet3.Count() - startIdx);
@@ -203,7 +203,7 @@ namespace pelraTro.Study
                             this.ListResult.Add(m_resultSet3);
                         }
 
-                        List<double?> spanAResultSet = (List<double?>)result.resultSets[3];
+                        List<double?> spanAResultSet = result.resultSets[3];
                         if ((m_resultSet4 != null) && (startIdx > 0) && (m_resultSet4.Count() >= startIdx))
                         {
                             m_resultSet4.RemoveRange(startIdx, m_resultSet4.Count() - startIdx);
@@ -216,7 +216,7 @@ namespace pelraTro.Study
                             this.ListResult.Add(m_resultSet4);
                         }
 
-                        List<double?> spanBResultSet = (List<double?>)result.resultSets[4];
+                        List<double?> spanBResultSet = result.resultSets[4];
                         if ((m_resultSet5 != null) && (startIdx > 0) && (m_resultSet5.Count() >= startIdx))
                         {
                             m_resultSet5.RemoveRange(startIdx, m_resultSet5.Count() - startIdx);
@@ -231,7 +231,7 @@ namespace pelraTro.Study
 
                         // The cloud is a range series. It is built empty and then given its range
                         // list and result type, rather than being built from a value list.
-                        List<FXRangeChartData> rangeChartSet = (List<FXRangeChartData>)result.resultSetsRange[0];
+                        List<FXRangeChartData> rangeChartSet = result.resultSetsRange[0];
                         if ((m_resultSet6 != null) && (startIdx > 0) && (m_resultSet6.Count() >= startIdx))
                         {
                             m_resultSet6.RemoveRange(startIdx, m_resultSet6.Count() - startIdx);

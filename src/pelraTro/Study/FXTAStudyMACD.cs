@@ -123,7 +123,7 @@ namespace pelraTro.Study
                 // series as they are.
                 if (resultSet != null && resultSet.resultSets.Length > 2)
                 {
-                    List<double?> dataSeries1 = (List<double?>)resultSet.resultSets[0];
+                    List<double?> dataSeries1 = resultSet.resultSets[0];
 
                     // A fresh series replaces the old one when there is none yet, when a full
                     // recompute is asked for, or when startIdx lies beyond the stored count, since
@@ -144,7 +144,7 @@ namespace pelraTro.Study
                         m_resultSet.AddRange(dataSeries1.GetRange(startIdx, dataSeries1.Count - startIdx));
                     }
 
-                    List<double?> dataSeries2 = (List<double?>)resultSet.resultSets[1];
+                    List<double?> dataSeries2 = resultSet.resultSets[1];
 
                     if (m_resultSet2 == null || startIdx <= 0 || m_resultSet2.Count() < startIdx) //first time or need to recompute because new edition
                     {
@@ -159,7 +159,7 @@ namespace pelraTro.Study
                         m_resultSet2.AddRange(dataSeries2.GetRange(startIdx, dataSeries2.Count - startIdx));
                     }
 
-                    List<double?> dataSeries3 = (List<double?>)resultSet.resultSets[2];
+                    List<double?> dataSeries3 = resultSet.resultSets[2];
 
                     if (m_resultSet3 == null || startIdx <= 0 || m_resultSet3.Count() < startIdx) //first time or need to recompute because new edition
                     {

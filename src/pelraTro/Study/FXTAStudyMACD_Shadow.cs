@@ -85,7 +85,7 @@ namespace pelraTro.Study
                     // The band needs both the MACD line and the signal line.
                     if (res.resultSets.Length > 2)
                     {
-                        resultSetRange = ((List<FXRangeChartData>[])res.resultSetsRange)[0];
+                        resultSetRange = res.resultSetsRange[0];
                         // The band is rebuilt when it does not exist yet, on a full recompute, or
                         // when it holds fewer points than startIdx; otherwise RemoveRange would
                         // fail.

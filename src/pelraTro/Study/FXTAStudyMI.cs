@@ -124,9 +124,9 @@ namespace pelraTro.Study {
 
             lock (m_lock)
             {
-                if (result != null && ((List<double?>[])result.resultSets).Length > 0)
+                if (result != null && result.resultSets.Length > 0)
                 {
-                    maRes = ((List<double?>[])result.resultSets)[0];
+                    maRes = result.resultSets[0];
                     // Incremental update: values from startIdx on are replaced, earlier ones kept;
                     // otherwise the whole series is rebuilt and re-registered in ListResult.
                     if (m_resultSet != null && startIdx > 0 && m_resultSet.Count() >= startIdx)

@@ -92,7 +92,7 @@ namespace pelraTro.Study
             {
                 if (input != null && input.resultSets.Length > 0)
                 {
-                    List<Double?> output = (List<Double?>)input.resultSets[0];
+                    List<Double?> output = input.resultSets[0];
                     // Partial update: keep the first startIdx values and splice in the recomputed
                     // tail. This needs the old series to be at least startIdx long, or the slice
                     // would start past its end.

@@ -57,7 +57,7 @@ namespace pelraTro.Study
             base.UpdateParameter(param);
             m_resultSet.Color = Color;
 
-            chartDetail.UpdateChartColor(((FXTAStudyResult)m_resultSet).Identifier, ((FXTAStudyResult)m_resultSet).Color);
+            chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
         }
 
         public override string GetName()

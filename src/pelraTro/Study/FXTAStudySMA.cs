@@ -46,7 +46,7 @@ namespace pelraTro.Study
 			base.UpdateParameter(param);
 
 			m_resultSet.Color = Color;
-			chartDetail.UpdateChartColor((string)m_resultSet.Identifier, m_resultSet.Color);
+			chartDetail.UpdateChartColor(m_resultSet.Identifier, m_resultSet.Color);
 		}
 
 		public override bool IsShowInExtraPanel()
@@ -105,7 +105,7 @@ namespace pelraTro.Study
 				// is.
 				if (result != null && result.resultSets.Length > 0)
 				{
-					List<double?> resultValues = (List<double?>)result.resultSets[0];
+					List<double?> resultValues = result.resultSets[0];
 
 					// For live update, remove the previous last records and append the recomputed ones
 					if (m_resultSet != null && startIdx > 0 && m_resultSet.Count() >= startIdx)

@@ -138,7 +138,7 @@ namespace pelraTro.Study
             {
                 if (tempResult != null && tempResult.resultSets.Length > 0)
                 {
-                    resultV1 = (List<double?>)tempResult.resultSets[0];
+                    resultV1 = tempResult.resultSets[0];
 
                     // Incremental update: values before startIdx are kept and only the tail from
                     // startIdx is replaced. If there is no earlier result or the stored list is
@@ -157,7 +157,7 @@ namespace pelraTro.Study
                         ListResult.Add(m_resultSet);
                     }
 
-                    resultV2 = (List<double?>)tempResult.resultSets[1];
+                    resultV2 = tempResult.resultSets[1];
 
                     if (m_resultSet2 != null && startIdx > 0 && m_resultSet2.Count() >= startIdx)
                     {

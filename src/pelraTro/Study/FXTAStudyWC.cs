@@ -107,7 +107,7 @@ namespace pelraTro.Study
             {
                 if (result != null && result.resultSets.Length > 0)
                 {
-                    List<Nullable<Double>> wcData = (List<Nullable<Double>>)result.resultSets[0];
+                    List<Nullable<Double>> wcData = result.resultSets[0];
 
                     // Partial update splices recomputed values from startIdx onward onto the kept
                     // older values, which is valid only while the cached set holds at least

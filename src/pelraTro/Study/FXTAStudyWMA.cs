@@ -40,8 +40,8 @@ namespace pelraTro.Study
         {
             base.SetParameter(param);
 
-            Color = (Color)param[1].GetColor();
-            Interval = (int)param[0].GetInterval();
+            Color = param[1].GetColor();
+            Interval = param[0].GetInterval();
         }
 
         public override void UpdateParameter(FXTAParameter[] param)

@@ -77,7 +77,7 @@ namespace pelraTro.Util
                 {
                     // A null bar anywhere in the window yields a null average for that position,
                     // so output indexes stay aligned with the window start.
-                    if ((zalviVo.FXChartData)dataset[i + j] == null)
+                    if (dataset[i + j] == null)
                     {
                         bNullValue = false;
                         break;
@@ -113,7 +113,7 @@ namespace pelraTro.Util
                 double dataSum = 0;
                 for (int j = 0; j < interval; j++)
                 {
-                    zalviVo.FXChartData data = (zalviVo.FXChartData)dataset[i + j];
+                    zalviVo.FXChartData data = dataset[i + j];
                     if(data == null)
                     {
                         bNullValue = false;
