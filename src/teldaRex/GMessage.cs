@@ -207,7 +207,7 @@ namespace teldaRex
                 {
                     throw new MessageException("Message doesn't have header!");
                 }
-                Buff[IsLongMsg ? 5 : 3] = (byte)value;
+                Buff[IsLongMsg ? 5 : 3] = value;
             }
         }
 
@@ -488,7 +488,7 @@ namespace teldaRex
             }
             if (IsWithCRC)
             {
-                Buff[NonPayloadSize - 1] = (byte)b;
+                Buff[NonPayloadSize - 1] = b;
             }
 
             Buff[0] = (byte)MsgType;

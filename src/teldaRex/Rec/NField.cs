@@ -498,7 +498,7 @@ namespace teldaRex.Rec
 			// read stop before index 42.
 			int i = msg.PayloadStartIndex;
 			int t = msg.PayloadSize + i;
-			byte[] b = (byte[])msg.ToByteArray(true);
+			byte[] b = msg.ToByteArray(true);
 			return ReadFrom(b, new Cursor(i), t, tag, encoding);
 		}
 

@@ -44,7 +44,7 @@ namespace teldaRex.Rec
             msg.Write((byte) 0x13);
             // The bytes are read back as a long in machine byte order, so the written value is the
             // raw bit pattern, not a rounded number.
-            msg.Write((long) BitConverter.ToInt64(BitConverter.GetBytes((double) base.Value), 0));
+            msg.Write(BitConverter.ToInt64(BitConverter.GetBytes((double) base.Value), 0));
             return msg;
         }
     }

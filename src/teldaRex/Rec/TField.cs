@@ -548,7 +548,7 @@ namespace teldaRex.Rec
         #region Base Readers (post actual R/W)
         public static TField ReadFrom(QuickByteBuffer buff)
         {
-            return ReadFrom(buff, null, (TEncoding)TEncoding.DefaultEncoding());
+            return ReadFrom(buff, null, TEncoding.DefaultEncoding());
         }
 
         public static TField ReadFrom(QuickByteBuffer buff, int? inTag, TEncoding encoding)
@@ -559,7 +559,7 @@ namespace teldaRex.Rec
         }
         public static TField ReadFrom(GMessage msg)
         {
-            return ReadFrom(msg, null, (TEncoding)TEncoding.DefaultEncoding());
+            return ReadFrom(msg, null, TEncoding.DefaultEncoding());
         }
 
         /// <summary>

@@ -277,7 +277,7 @@ namespace teldaRex.Rec
             startIdx = msg.PayloadStartIndex;
             // Offsets are taken relative to the whole message array, so startIdx is where the
             // payload begins inside it.
-            data = (byte[])msg.ToByteArray(true);
+            data = msg.ToByteArray(true);
             endIdx = startIdx + msg.PayloadSize;
             return ReadFrom(data, startIdx, endIdx, encoding);
         }
