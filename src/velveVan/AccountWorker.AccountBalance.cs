@@ -39,10 +39,10 @@ namespace velveVan
             cbd.Add(1);
 
             GMessage gm = await controlMgr.SendRequestReply(cbd);
-            NResultSet rs = (NResultSet)ModelHelper.GetNResultSetResult(gm);
+            NResultSet rs = ModelHelper.GetNResultSetResult(gm);
             // Next must be called before Rec to move onto the first row.
             rs.Next();
-            FXClientAccountBackDate res = new FXClientAccountBackDate((NRecord)rs.Rec());
+            FXClientAccountBackDate res = new FXClientAccountBackDate(rs.Rec());
 
             controlMgr.Log(EventLogLevel.Debug, string.Format("Get Account Balance: {0}", res), null);
             return res;
@@ -57,7 +57,7 @@ namespace velveVan
             cbd.Add(nBranchCode);
 
             GMessage gm = await controlMgr.SendRequestReply(cbd);
-            NResultSet rs = (NResultSet)ModelHelper.GetNResultSetResult(gm);
+            NResultSet rs = ModelHelper.GetNResultSetResult(gm);
 
             controlMgr.Log(EventLogLevel.Debug, string.Format("Get Period Account Balance: {0}", rs), null);
             return rs;

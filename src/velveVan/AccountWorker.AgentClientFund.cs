@@ -25,7 +25,7 @@ namespace velveVan
             // before.
             cmd.Add((decimal?)numWithdraw);
             cmd.Add(sReference);
-            GMessage outmessage = await controlMgr.SendRequestReply((GMessage)cmd.GetCommand());
+            GMessage outmessage = await controlMgr.SendRequestReply(cmd.GetCommand());
             int nResult = ModelHelper.GetIntResult(outmessage);
             return nResult;
         }
@@ -41,7 +41,7 @@ namespace velveVan
             // withdrawal order.
             cmd.Add(sLinkedAccountType);
             cmd.Add((decimal?)numWithdraw);            
-            GMessage outmessage = await controlMgr.SendRequestReply((GMessage)cmd.GetCommand());
+            GMessage outmessage = await controlMgr.SendRequestReply(cmd.GetCommand());
             int nResult = ModelHelper.GetIntResult(outmessage);
             return nResult;
         }       
@@ -58,7 +58,7 @@ namespace velveVan
             cmd.Add("bit");
             cmd.Add(bEnable ? "1" : "0");
             cmd.Add("NA");                       
-            GMessage outmessage = await controlMgr.SendRequestReply((GMessage)cmd.GetCommand());
+            GMessage outmessage = await controlMgr.SendRequestReply(cmd.GetCommand());
             int nResult = ModelHelper.GetIntResult(outmessage);
             return nResult;
         }

@@ -31,7 +31,7 @@ namespace velveVan
             var gMsg = await controlMgr.SendRequestReply(oCommand);
             // The cast assumes the reply always holds a result set; any other result type throws
             // InvalidCastException here.
-            teldaRex.Rec.NResultSet nrs = (teldaRex.Rec.NResultSet)belriNo.ModelHelper.GetNResultSetResult(gMsg);
+            teldaRex.Rec.NResultSet nrs = belriNo.ModelHelper.GetNResultSetResult(gMsg);
 
             controlMgr.Log(jaldaNia.EventLogLevel.Debug, string.Format("Get Closed Positions: {0}", nrs), null);
             return nrs;
@@ -46,7 +46,7 @@ namespace velveVan
             oCommand.Add(nBranchCode);
 
             var gMsg = await controlMgr.SendRequestReply(oCommand);
-            teldaRex.Rec.NResultSet nrs = (teldaRex.Rec.NResultSet)belriNo.ModelHelper.GetNResultSetResult(gMsg);
+            teldaRex.Rec.NResultSet nrs = belriNo.ModelHelper.GetNResultSetResult(gMsg);
 
             controlMgr.Log(jaldaNia.EventLogLevel.Debug, string.Format("Get Closed Positions: {0}", nrs), null);
             return nrs;
@@ -65,7 +65,7 @@ namespace velveVan
             oCommand.Add(sSessionID);
 
             var gMsg = await controlMgr.SendRequestReply(oCommand);
-            teldaRex.Rec.NResultSet nrs = (teldaRex.Rec.NResultSet)belriNo.ModelHelper.GetNResultSetResult(gMsg);
+            teldaRex.Rec.NResultSet nrs = belriNo.ModelHelper.GetNResultSetResult(gMsg);
 
             controlMgr.Log(jaldaNia.EventLogLevel.Debug, string.Format("Get Product List: {0}", nrs), null);
             return nrs;

@@ -38,7 +38,7 @@ namespace velveVan
                 // null rather than throwing.
                 if (result.Header == 6)
                 {
-                    var record = (NRecord)NRecord.ReadFrom(result, new NEncoding());
+                    var record = NRecord.ReadFrom(result, new NEncoding());
                     var fxLogin = new FXLogin(record);
                     // Successful logins are logged at ERROR level, so they appear even when lower
                     // levels are filtered out.
@@ -79,7 +79,7 @@ namespace velveVan
             // anything else gives null.
             if (result.Header == 6)
             {
-                var record = (NRecord)NRecord.ReadFrom(result, new NEncoding());
+                var record = NRecord.ReadFrom(result, new NEncoding());
                 var fxLogin = new FXLogin(record);
                 return fxLogin;
             }

@@ -26,7 +26,7 @@ namespace velveVan
             // The second argument false is passed unchanged to SendRequestReply, unlike
             // VerifyUserOTP, which passes the builder without it.
             var grMsg = await controlMgr.SendRequestReply(cmd.GetCommand(), false);
-            var NRs = (NResultSet)ModelHelper.GetNResultSetResult(grMsg);
+            var NRs = ModelHelper.GetNResultSetResult(grMsg);
 
             return NRs;
         }

@@ -39,7 +39,7 @@ namespace velveVan
             // override and client list.
             if (gmRs.Header == 2)
             {
-                NResultSet nrs = (NResultSet)NResultSet.ReadFrom(gmRs, new NEncoding());
+                NResultSet nrs = NResultSet.ReadFrom(gmRs, new NEncoding());
                 NRecord nr = nrs.GetRecord(0);
 
                 // The reply holds either the login-override pair of tags or the client list, never
@@ -144,7 +144,7 @@ namespace velveVan
 
             GMessage gmRs = taskAsync.GetAwaiter().GetResult();
 
-            return (NResultSet)NResultSet.ReadFrom(gmRs, new NEncoding());
+            return NResultSet.ReadFrom(gmRs, new NEncoding());
         }
     }
 }

@@ -27,14 +27,14 @@ namespace velveVan
             command.Add(2);
             command.Add(controlMgr.SessionID);
             GMessage reply = await controlMgr.SendRequestReply(command);
-            NResultSet resultSet = (NResultSet)ModelHelper.GetNResultSetResult(reply);
+            NResultSet resultSet = ModelHelper.GetNResultSetResult(reply);
             controlMgr.Log(EventLogLevel.Information, string.Format("Get Opened Positions: {0}", resultSet), null);
             // Size only sets the initial capacity. An empty result set still yields an empty list,
             // never null.
             List<FXOrderConsolidate> orders = new List<FXOrderConsolidate>(resultSet.Size);
             while (resultSet.Next())
             {
-                orders.Add(new FXOrderConsolidate((NRecord)resultSet.Rec()));
+                orders.Add(new FXOrderConsolidate(resultSet.Rec()));
             }
             return orders;
         }
@@ -51,12 +51,12 @@ namespace velveVan
             command.Add(2);
             command.Add(controlMgr.SessionID);
             GMessage reply = await controlMgr.SendRequestReply(command);
-            NResultSet resultSet = (NResultSet)ModelHelper.GetNResultSetResult(reply);
+            NResultSet resultSet = ModelHelper.GetNResultSetResult(reply);
             controlMgr.Log(EventLogLevel.Information, string.Format("Get Opened Positions: {0}", resultSet), null);
             List<FXOrderOpen> orders = new List<FXOrderOpen>(resultSet.Size);
             while (resultSet.Next())
             {
-                orders.Add(new FXOrderOpen((NRecord)resultSet.Rec()));
+                orders.Add(new FXOrderOpen(resultSet.Rec()));
             }
             return orders;
         }
@@ -74,7 +74,7 @@ namespace velveVan
             command.Add(nBranchCode);
             command.Add(2);
             GMessage reply = await controlMgr.SendRequestReply(command);
-            NResultSet resultSet = (NResultSet)ModelHelper.GetNResultSetResult(reply);
+            NResultSet resultSet = ModelHelper.GetNResultSetResult(reply);
             controlMgr.Log(EventLogLevel.Information, string.Format("Get monthly Opened Positions: {0}", resultSet), null);
             return resultSet;
         }

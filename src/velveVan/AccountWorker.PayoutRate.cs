@@ -26,7 +26,7 @@ namespace velveVan
             cmdBuilder.Add(nSide);
 
             GMessage grMsg = await controlMgr.SendRequestReply(cmdBuilder.GetCommand(), false);
-            NResultSet NRs = (NResultSet)ModelHelper.GetNResultSetResult(grMsg);
+            NResultSet NRs = ModelHelper.GetNResultSetResult(grMsg);
 
             return NRs;
         }

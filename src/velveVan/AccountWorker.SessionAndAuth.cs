@@ -30,7 +30,7 @@ namespace velveVan
 
 			controlMgr.Log(EventLogLevel.Info, string.Format("Get user session override check by agent: {0}", response));
 
-			rs = (FXResultSet)ModelHelper.GetFXResultSetResult(response);
+			rs = ModelHelper.GetFXResultSetResult(response);
 
 			return rs;
 		}
@@ -42,7 +42,7 @@ namespace velveVan
 			cb.Add(controlMgr.UserInfo.bAgent);
 			// The command ends the current session, passing its own session ID and agent flag; the
 			// true argument differs from the false used by AuthUserEx.
-			GMessage response = await controlMgr.SendRequestReply((GMessage)cb.GetCommand(), true);
+			GMessage response = await controlMgr.SendRequestReply(cb.GetCommand(), true);
 			int nUserSession = ModelHelper.GetIntResult(response);
 
 			controlMgr.Log(EventLogLevel.Verbose, string.Format("Logout user: {0}", nUserSession));
@@ -61,7 +61,7 @@ namespace velveVan
 			cb.Add(sSessionID);
 			cb.Add(bAgent);
 			cb.Add(sLoginID);
-			GMessage response = await controlMgr.SendRequestReply((GMessage)cb.GetCommand(), false);
+			GMessage response = await controlMgr.SendRequestReply(cb.GetCommand(), false);
 			rs = ModelHelper.GetNResultSetResult(response);
 
 			controlMgr.Log(EventLogLevel.Info, string.Format("Auth User: {0}", rs));

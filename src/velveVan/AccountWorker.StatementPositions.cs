@@ -28,7 +28,7 @@ namespace velveVan
             cmb.Add(sClientCode);                 
             cmb.Add(nBranchCode);            
             GMessage gMsg = await controlMgr.SendRequestReply(cmb);
-            NResultSet rst = (NResultSet)ModelHelper.GetNResultSetResult(gMsg);
+            NResultSet rst = ModelHelper.GetNResultSetResult(gMsg);
             controlMgr.Log(EventLogLevel.Low, string.Format("Get monthly Opened Positions: {0}", rst));            
             return rst;
         }
@@ -47,7 +47,7 @@ namespace velveVan
             cmb.Add(2);
             cmb.Add(controlMgr.SessionID);
             GMessage gMsg = await controlMgr.SendRequestReply(cmb);
-            NResultSet rst = (NResultSet)ModelHelper.GetNResultSetResult(gMsg);
+            NResultSet rst = ModelHelper.GetNResultSetResult(gMsg);
             controlMgr.Log(EventLogLevel.Low, string.Format("Get Closed Positions: {0}", rst));
             // The capacity comes from rst.Size, and an empty result gives an empty list rather
             // than null.
@@ -68,7 +68,7 @@ namespace velveVan
             cmb.Add(2);
             cmb.Add(controlMgr.SessionID);
             GMessage gMsg = await controlMgr.SendRequestReply(cmb);
-            NResultSet rst = (NResultSet)ModelHelper.GetNResultSetResult(gMsg);
+            NResultSet rst = ModelHelper.GetNResultSetResult(gMsg);
             // This message text is the same as in GetClosedPosition, so the log alone cannot tell
             // the two queries apart.
             controlMgr.Log(EventLogLevel.Low, string.Format("Get Closed Positions: {0}", rst));

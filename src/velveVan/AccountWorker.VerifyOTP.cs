@@ -21,7 +21,7 @@ namespace velveVan
             cmdBuilder.Add(sOTPSecret);
             cmdBuilder.Add(sOTP);
             var grMsg = await controlMgr.SendRequestReply(cmdBuilder);
-            var NRs = (NResultSet)ModelHelper.GetNResultSetResult(grMsg);
+            var NRs = ModelHelper.GetNResultSetResult(grMsg);
             // The log records only the returned result, never the login ID, secret or code sent.
             controlMgr.Log(EventLogLevel.Debug, String.Format("Verify User OTP. Return: {0}", NRs), null);
 

@@ -35,9 +35,9 @@ namespace velveVan {
                     cmdBuilder.Add(0);
 
                     GMessage gmsg = await SendRequestReplyInternal(cmdBuilder);
-                    NResultSet rss = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+                    NResultSet rss = ModelHelper.GetNResultSetResult(gmsg);
                     if (rss != null && rss.Next()) {
-                        NRecord nr = (NRecord)rss.Rec();
+                        NRecord nr = rss.Rec();
                         m_mmMode = (int)nr.GetIntValueByTag("nMMMode");
                     }
 
@@ -46,7 +46,7 @@ namespace velveVan {
                         cmdBuilder.Add(SessionID);
                         cmdBuilder.Add(0);
                         gmsg = await SendRequestReplyInternal(cmdBuilder);
-                        NResultSet NrsMmModeList = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+                        NResultSet NrsMmModeList = ModelHelper.GetNResultSetResult(gmsg);
 
                         // Cleared only when the mode is positive; with mode 0 the old list stays
                         // but is still re-sorted below.
@@ -55,7 +55,7 @@ namespace velveVan {
                         if (NrsMmModeList != null) {
                             m_mmModeList.Capacity = NrsMmModeList.RecordCount;
                             foreach (NRecord mmModeRec in NrsMmModeList.Records) {
-                                String ClientCode = (String)mmModeRec.GetStringValueByTag("sClientCode");
+                                String ClientCode = mmModeRec.GetStringValueByTag("sClientCode");
                                 int? ClientActive = mmModeRec.GetIntValueByTag("nClientActive");
                                 FXPAMM MmMode = new FXPAMM(
                                                   ClientCode,
@@ -96,7 +96,7 @@ namespace velveVan {
                     cmdBuilder.Add(strStatus);
                     cmdBuilder.Add(strActive);
                     GMessage gmsg = await SendRequestReplyInternal(cmdBuilder);
-                    NResultSet rss = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+                    NResultSet rss = ModelHelper.GetNResultSetResult(gmsg);
                     if (rss != null && rss.Next())
                         nRet = (int)rss.Rec().GetValueByIndex(0);
 

@@ -41,12 +41,12 @@ namespace velveVan
                 // headers carry a single reply string.
                 if (respMsg.Header == 2)
                 {
-                    Rec.NResultSet NResultSet = (Rec.NResultSet)Rec.NResultSet.ReadFrom(respMsg, Rec.NEncoding.DefaultEncoding());
+                    Rec.NResultSet NResultSet = Rec.NResultSet.ReadFrom(respMsg, Rec.NEncoding.DefaultEncoding());
 
                     if (NResultSet.Next())
                     {
                         // Login Override Case
-                        Rec.NRecord NRecord = (Rec.NRecord)NResultSet.Rec();
+                        Rec.NRecord NRecord = NResultSet.Rec();
                         // Records with both tags are override status, not client rows.
                         if (NRecord.ContainsTag("sReturn") && NRecord.ContainsTag("nLoginOverrideStatus"))
                         {
@@ -64,7 +64,7 @@ namespace velveVan
                         {
                             // The client list is loaded only on first login. A reconnect keeps the
                             // list the program already holds.
-                            if (!isReconnect) this.ClientList = ((List<object>)FXModel.ModelHelper.NResultSetToClientList(NResultSet)).Cast<FXModel.FXClient>().ToList();
+                            if (!isReconnect) this.ClientList = FXModel.ModelHelper.NResultSetToClientList(NResultSet).Cast<FXModel.FXClient>().ToList();
                         }
                     }
                     else if (isLogoutUser)

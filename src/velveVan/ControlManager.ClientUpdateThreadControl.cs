@@ -50,7 +50,7 @@ namespace velveVan
                 if (!this.m_ctsCancel.IsCancellationRequested)
                     this.m_ctsCancel.Cancel();
                 else
-                    ((ControlManager)this.m_ctrlMgr).Log(jaldaNia.EventLogLevel.INFO, "ClientUpdateThread stopped", null);
+                    this.m_ctrlMgr.Log(jaldaNia.EventLogLevel.INFO, "ClientUpdateThread stopped", null);
             }
 
             internal void WakeUp()

@@ -104,7 +104,7 @@ namespace velveVan
                         {
                             if (rateValues.Length > 1)
                             {
-                                string prevClosingPriceStr = ((string[])rateValues)[1];
+                                string prevClosingPriceStr = rateValues[1];
                                 if (prevClosingPriceStr != null)
                                 {
                                     decimal prevPriceClosing = 0;
@@ -191,7 +191,7 @@ namespace velveVan
                 {
                     if (m_closeExRateDictionary.ContainsKey(sMarketCode))
                     {
-                        closexRate = (CloseExRate)m_closeExRateDictionary[sMarketCode];
+                        closexRate = m_closeExRateDictionary[sMarketCode];
                     }
                 }
             }
@@ -213,7 +213,7 @@ namespace velveVan
                 return null;
             }
 
-            return (MatrixRebase)m_matrixRebaseMap[key];
+            return m_matrixRebaseMap[key];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -229,7 +229,7 @@ namespace velveVan
             {
                 if (m_matrixPLDictionary.ContainsKey(key))
                 {
-                    matrixPL = (MatrixPL)m_matrixPLDictionary[key];
+                    matrixPL = m_matrixPLDictionary[key];
                 }
             }
             finally

@@ -26,7 +26,7 @@ namespace velveVan
             {
                 // Encoding happens inside the try so a MessageException from GetCommand surfaces
                 // as FXProcessException instead.
-                var message = (GMessage)cmd.GetCommand();
+                var message = cmd.GetCommand();
                 return await SendRequestReply(message, false);
             }
             catch (MessageException e)
@@ -84,7 +84,7 @@ namespace velveVan
             try{
                 // This overload goes straight to the internal send, so the request flow control is
                 // not applied here.
-                return await SendRequestReplyInternal((GMessage)cmd.GetCommand(), false);
+                return await SendRequestReplyInternal(cmd.GetCommand(), false);
             }
             catch (MessageException e)
             {

@@ -699,7 +699,7 @@ namespace velveVan
                 StreamProductTrading quote = latestQuotes[i];
                 if (quote.nMarketCode == nMarketCode)
                 {
-                    QuotePriceUpdate currPrice = (QuotePriceUpdate)quote.currPrice;
+                    QuotePriceUpdate currPrice = quote.currPrice;
                     numBid = Decimal.Parse(currPrice.sBid);
                     numAsk = Decimal.Parse(currPrice.sAsk);
                     numPrice = nSide == 0 ? numAsk : numBid;
@@ -707,10 +707,10 @@ namespace velveVan
                 }
             }
 
-            decimal contractValue = GetMargin(nMarketCode, numSize, (decimal)numPrice, param, branchSetting, branchCurr,
+            decimal contractValue = GetMargin(nMarketCode, numSize, numPrice, param, branchSetting, branchCurr,
                                            latestQuotes, branchCurr.nCalcDecimal, -1, -1, true, true, controlMgr, isNumPriceRequired);
 
-            decimal contractValue_hedge = GetMargin(nMarketCode, numSize, (decimal)numAsk, param, branchSetting, branchCurr,
+            decimal contractValue_hedge = GetMargin(nMarketCode, numSize, numAsk, param, branchSetting, branchCurr,
                                            latestQuotes, branchCurr.nCalcDecimal, -1, -1, true, true, controlMgr, isNumPriceRequired);
 
             DecimalHelper.FXDecimalRoundingMode roundingType = DecimalHelper.FXDecimalRoundingMode.DEFAULT;
@@ -784,7 +784,7 @@ namespace velveVan
                     StreamProductTrading quote = latestQuotes[i];
                     if (quote.nMarketCode == nMarketCode)
                     {
-                        QuotePriceUpdate currPrice = (QuotePriceUpdate)quote.currPrice;
+                        QuotePriceUpdate currPrice = quote.currPrice;
                         numBid = Decimal.Parse(currPrice.sBid);
                         numAsk = Decimal.Parse(currPrice.sAsk);
                         numPrice = nSide == 0 ? numAsk : numBid;
@@ -804,12 +804,12 @@ namespace velveVan
             decimal productMargin_hedge = 0;
             if (param.nMarginType != null)
             {
-                productMargin = GetMargin(nMarketCode, numSize, (decimal)numPrice, param, branchSetting, branchCurr,
+                productMargin = GetMargin(nMarketCode, numSize, numPrice, param, branchSetting, branchCurr,
                                            latestQuotes, branchCurr.nCalcDecimal, -1, -1, true, true, controlMgr, isNumPriceRequired);
 
                 // The hedge leg uses the rebase matrix only for type 2 and the P/L matrix path
                 // otherwise. Both legs use the same price.
-                productMargin_hedge = GetMargin(nMarketCode, numSize, (decimal)numPrice, param, branchSetting, branchCurr,
+                productMargin_hedge = GetMargin(nMarketCode, numSize, numPrice, param, branchSetting, branchCurr,
                                            latestQuotes, branchCurr.nCalcDecimal, -1, -1, param.nMarginType == 2, true, controlMgr, isNumPriceRequired);
             }
 
@@ -1289,7 +1289,7 @@ namespace velveVan
         /// </summary>
         public static decimal GetPLByType(decimal numOpenPrice, decimal numSettlePrice, int nMarketCode, decimal nLotSize, int nSide, int nPLType)
         {
-            FXClientProductParam cpp = (FXClientProductParam)FEModule.FEModule.FEControlManager.GetProductParam((FEModule.FEModule.User.bAgent ? "" : FEModule.FEModule.User.sUserCode), nMarketCode);
+            FXClientProductParam cpp = FEModule.FEModule.FEControlManager.GetProductParam((FEModule.FEModule.User.bAgent ? "" : FEModule.FEModule.User.sUserCode), nMarketCode);
             numOpenPrice = DecimalHelper.RoundDecimal(numOpenPrice, cpp.nDecimal.Value, DecimalHelper.FXDecimalRoundingMode.DEFAULT);
             numSettlePrice = DecimalHelper.RoundDecimal(numSettlePrice, cpp.nDecimal.Value, DecimalHelper.FXDecimalRoundingMode.DEFAULT);
 
@@ -1310,7 +1310,7 @@ namespace velveVan
             // negated. For example, 12 pips * 2 lots * contract size 1000 gives 24000.
             decimal numTotalPL = numPLperLot * nLotSize * numContractSize * numPipetteInverse * ((nSide == 0 ? 1 : -1));
 
-            FXBranchCurrency baseCurr = (FXBranchCurrency)FEModule.FEModule.FEControlManager.BranchCurrency;
+            FXBranchCurrency baseCurr = FEModule.FEModule.FEControlManager.BranchCurrency;
             return DecimalHelper.RoundDecimal(numTotalPL, baseCurr.nCalcDecimal, DecimalHelper.FXDecimalRoundingMode.BANKERS_ROUNDING);
         }
 
@@ -1457,7 +1457,7 @@ namespace velveVan
         {
             int nConversion = product.nConversionType == null ? 0 : product.nConversionType.Value;
             int nCurrency = product.nCurrencyType == null ? 0 : product.nCurrencyType.Value;
-            FEControlManager controlMgr = (FEControlManager)FEModule.FEModule.FEControlManager;
+            FEControlManager controlMgr = FEModule.FEModule.FEControlManager;
             int nBranchCurrency = controlMgr.BranchSetting.nBranchCurrencyType.Value;
             controlMgr.GetMatrixRebase(nBranchCurrency, nConversion == 1 ? nCurrency : 0, nConversion == 1 ? 0 : product.nMarketCode.Value);
 

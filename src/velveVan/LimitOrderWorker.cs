@@ -63,7 +63,7 @@ namespace velveVan
             }
 
             GMessage msg = await controlMgr.SendRequestReply(builder);
-            NResultSet rslt = (NResultSet)ModelHelper.GetNResultSetResult(msg);
+            NResultSet rslt = ModelHelper.GetNResultSetResult(msg);
 
             controlMgr.Log(EventLogLevel.Info, string.Format("Set Limit Open: {0}", rslt));
             return rslt;
@@ -130,7 +130,7 @@ namespace velveVan
             }
 
             GMessage msg = await controlMgr.SendRequestReply(builder);
-            NResultSet rslt = (NResultSet)ModelHelper.GetNResultSetResult(msg);
+            NResultSet rslt = ModelHelper.GetNResultSetResult(msg);
 
             controlMgr.Log(EventLogLevel.Info, string.Format("Set Limit Settle: {0}", rslt));
 
@@ -167,7 +167,7 @@ namespace velveVan
             builder.Add(bAgent);
 
             GMessage msg = await controlMgr.SendRequestReply(builder);
-            NResultSet rslt = (NResultSet)ModelHelper.GetNResultSetResult(msg);
+            NResultSet rslt = ModelHelper.GetNResultSetResult(msg);
 
             // Listing calls log at Verbose, while changes to orders log at Info.
             controlMgr.Log(EventLogLevel.Verbose, string.Format("Get Limit Open: {0}", rslt));
@@ -183,7 +183,7 @@ namespace velveVan
             builder.Add("1;8;430");
 
             GMessage msg = await controlMgr.SendRequestReply(builder);
-            NResultSet rslt = (NResultSet)ModelHelper.GetNResultSetResult(msg);
+            NResultSet rslt = ModelHelper.GetNResultSetResult(msg);
 
             controlMgr.Log(EventLogLevel.Verbose, "Get Limit Settle " + rslt);
             return rslt;

@@ -35,7 +35,7 @@ namespace velveVan {
             // (from == to) covers that whole day up to that time.
             cmd.Add(sDateTo.ToString(SERVER_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture) + TIME_END);
             GMessage objMsg = await controlMgr.SendRequestReply(cmd);//API: send to api server
-            NResultSet nRSet = (NResultSet)ModelHelper.GetNResultSetResult(objMsg);
+            NResultSet nRSet = ModelHelper.GetNResultSetResult(objMsg);
             controlMgr.Log(EventLogLevel.DEBUG, string.Format("Get Historical Order: {0}", nRSet));//API:log server
             return nRSet;
         }
@@ -53,7 +53,7 @@ namespace velveVan {
             cmd.Add(nBranchCode);
             cmd.Add(nID);
             GMessage objMsg = await controlMgr.SendRequestReply(cmd);//API: send to api server
-            NResultSet nRSet = (NResultSet)ModelHelper.GetNResultSetResult(objMsg);
+            NResultSet nRSet = ModelHelper.GetNResultSetResult(objMsg);
             controlMgr.Log(EventLogLevel.DEBUG, string.Format("Get Historical Order by nID: {0}", nRSet));//API:log server
             return nRSet;
         }
@@ -68,7 +68,7 @@ namespace velveVan {
             cmd.Add(sDateFrom.ToString(SERVER_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture) + TIME_START);
             cmd.Add(sDateTo.ToString(SERVER_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture) + TIME_END);
             GMessage objMsg = await controlMgr.SendRequestReply(cmd);//API: send to api server
-            NResultSet nRSet = (NResultSet)ModelHelper.GetNResultSetResult(objMsg);
+            NResultSet nRSet = ModelHelper.GetNResultSetResult(objMsg);
             controlMgr.Log(EventLogLevel.DEBUG, string.Format("Get Limit Open Order Log: {0}", nRSet));//API:log server
             return nRSet;
         }
@@ -81,7 +81,7 @@ namespace velveVan {
             cmd.Add(sDateFrom.ToString(SERVER_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture) + TIME_START);
             cmd.Add(sDateTo.ToString(SERVER_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture) + TIME_END);
             GMessage objMsg = await controlMgr.SendRequestReply(cmd);//API: send to api server
-            NResultSet nRSet = (NResultSet)ModelHelper.GetNResultSetResult(objMsg);
+            NResultSet nRSet = ModelHelper.GetNResultSetResult(objMsg);
             controlMgr.Log(EventLogLevel.DEBUG, "Get Limit Stop Order Log" + nRSet);//API:log server
             return nRSet;
         }
@@ -98,7 +98,7 @@ namespace velveVan {
             cmd.Add(nBranchCode);
 
             GMessage objMsg = await controlMgr.SendRequestReply(cmd);//API: send to api server
-            NResultSet nRSet = (NResultSet)ModelHelper.GetNResultSetResult(objMsg);
+            NResultSet nRSet = ModelHelper.GetNResultSetResult(objMsg);
             return nRSet;
         }
 
@@ -112,7 +112,7 @@ namespace velveVan {
             cmd.Add(controlMgr.SessionID);
 
             GMessage objMsg = await controlMgr.SendRequestReply(cmd);//API: send to api server
-            NResultSet nRSet = (NResultSet)ModelHelper.GetNResultSetResult(objMsg);
+            NResultSet nRSet = ModelHelper.GetNResultSetResult(objMsg);
 
             return nRSet;
         }
@@ -130,7 +130,7 @@ namespace velveVan {
             cmd.Add(dtDateTo.Add(ts));
 
             GMessage objMsg = await controlMgr.SendRequestReply(cmd);
-            NResultSet nRSet = (NResultSet)ModelHelper.GetNResultSetResult(objMsg);
+            NResultSet nRSet = ModelHelper.GetNResultSetResult(objMsg);
             return nRSet;
         }
     }

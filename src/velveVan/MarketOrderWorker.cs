@@ -87,7 +87,7 @@ namespace velveVan
             GMessage gmsg = await controlMgr.SendRequestReply(cb);
             // The reply is cast directly to a result set. If the result is not a result set, the
             // cast throws an InvalidCastException.
-            NResultSet nrs = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+            NResultSet nrs = ModelHelper.GetNResultSetResult(gmsg);
             controlMgr.Log(EventLogLevel.Information, string.Format("Open Market Order: {0}", nrs));
             return nrs;
         }
@@ -104,7 +104,7 @@ namespace velveVan
                                                                nSide, nSettleSize, numSettlePrice, bLimitStopCancel, sLimitStopIDs, 
                                                                sReduceToSizes, sRefID, nPriceDev, nPriceType, nSourceOrderType, sRemark);
             GMessage gmsg = await controlMgr.SendRequestReply(cb);
-            NResultSet nrs = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+            NResultSet nrs = ModelHelper.GetNResultSetResult(gmsg);
             controlMgr.Log(EventLogLevel.Information, string.Format("Close Market Order: {0}", nrs));
             return nrs;
         }
@@ -172,7 +172,7 @@ namespace velveVan
                                                                      numSettleBidPrice, numSettleAskPrice, nIDs, sSettleSizes, 
                                                                      sLimitStopCancels, sAllLimitStopIDs, sAllReduceToSizes, nSourceType, sRemark);
             GMessage gmsg = await controlMgr.SendRequestReply(cb);
-            NResultSet nrs = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+            NResultSet nrs = ModelHelper.GetNResultSetResult(gmsg);
             controlMgr.Log(EventLogLevel.Information, string.Format("Combine Hedge Settle Market Order: {0}", nrs));
             return nrs;
         }
@@ -234,7 +234,7 @@ namespace velveVan
             cb.Add(sCutDate);
 
             GMessage gmsg = await controlMgr.SendRequestReply(cb);
-            NResultSet nrs = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+            NResultSet nrs = ModelHelper.GetNResultSetResult(gmsg);
             // This reply is logged at Debug level, while the other order replies are logged at
             // Information.
             controlMgr.Log(EventLogLevel.Debug, string.Format("Open Option Order: {0}", nrs));
@@ -287,7 +287,7 @@ namespace velveVan
                                                                       sLimitStopIDs, sReduceToSizes, nBatchID, sDealerSessionID, 
                                                                       nMaxDevRange, nPriceType);
             GMessage gmsg = await controlMgr.SendRequestReply(cb);
-            NResultSet nrs = (NResultSet)ModelHelper.GetNResultSetResult(gmsg);
+            NResultSet nrs = ModelHelper.GetNResultSetResult(gmsg);
             controlMgr.Log(EventLogLevel.Information, string.Format("Combine Settle Market Order: {0}", nrs));
             return nrs;
         }

@@ -35,7 +35,7 @@ namespace velveVan
                 // This request is built with Priority.Urgent, unlike the product setting and price
                 // requests, which use Priority.Normal.
                 GMessage reply = await controlMgr.SendRequestReplyInternal(cmd); // Should be Urgent
-                NRecord recMsg = (NRecord)ModelHelper.GetNRecordResult(reply) ;
+                NRecord recMsg = ModelHelper.GetNRecordResult(reply) ;
 
                 //Since server time is returned in every communication, we return it as an item in the Map
                 //This is used to sync the application with server
@@ -65,61 +65,61 @@ namespace velveVan
                 if (recMsg.ContainsTag("branchSetting"))
                 {
                     byte[] sBranchSetting = (byte[])recMsg.GetValueByTag("branchSetting");
-                    FXBranchSetting branchSetting = new FXBranchSetting((NRecord)ModelHelper.CompressByteToNRecord(sBranchSetting));
+                    FXBranchSetting branchSetting = new FXBranchSetting(ModelHelper.CompressByteToNRecord(sBranchSetting));
                     replyMap.Add("branchSetting", branchSetting);
                 }
 
                 if (recMsg.ContainsTag("clientList"))
                 {
-                    List<object> reloadedClientList = ModelHelper.NResultSetToClientList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientList")));
+                    List<object> reloadedClientList = ModelHelper.NResultSetToClientList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientList")));
                     replyMap.Add("clientList", reloadedClientList);
                 }
 
                 if (recMsg.ContainsTag("clientAccountList"))
                 {
-                    List<object> reloadedClientAccountList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientAccountList")));
+                    List<object> reloadedClientAccountList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientAccountList")));
                     replyMap.Add("clientAccountList", reloadedClientAccountList);
                 }
 
                 if (recMsg.ContainsTag("clientDiscountList"))
                 {
-                    List<object> reloadedClientDiscountList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientDiscountList")));
+                    List<object> reloadedClientDiscountList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientDiscountList")));
                     replyMap.Add("clientDiscountList", reloadedClientDiscountList);
                 }
 
                 if (recMsg.ContainsTag("clientProductParamList"))
                 {
-                    List<object> reloadedClientProductParamList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientProductParamList")));
+                    List<object> reloadedClientProductParamList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("clientProductParamList")));
                     replyMap.Add("clientProductParamList", reloadedClientProductParamList);
                 }
 
                 if (recMsg.ContainsTag("outstandingOrderList"))
                 {
-                    List<object> reloadedOutstandingOrderList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("outstandingOrderList")));
+                    List<object> reloadedOutstandingOrderList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("outstandingOrderList")));
                     replyMap.Add("outstandingOrderList", reloadedOutstandingOrderList);
                 }
 
                 if (recMsg.ContainsTag("dailyOrderList"))
                 {
-                    List<object> reloadedDailyOrderList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("dailyOrderList")));
+                    List<object> reloadedDailyOrderList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("dailyOrderList")));
                     replyMap.Add("dailyOrderList", reloadedDailyOrderList);
                 }
 
                 if (recMsg.ContainsTag("dailyOrderSettleList"))
                 {
-                    List<object> reloadedDailyOrderSettleList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("dailyOrderSettleList")));
+                    List<object> reloadedDailyOrderSettleList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("dailyOrderSettleList")));
                     replyMap.Add("dailyOrderSettleList", reloadedDailyOrderSettleList);
                 }
 
                 if (recMsg.ContainsTag("limitOpenList"))
                 {
-                    List<object> reloadedLimitOpenList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("limitOpenList")));
+                    List<object> reloadedLimitOpenList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("limitOpenList")));
                     replyMap.Add("limitOpenList", reloadedLimitOpenList);
                 }
 
                 if (recMsg.ContainsTag("limitSettleList"))
                 {
-                    List<object> reloadedLimitSettleList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("limitSettleList")));
+                    List<object> reloadedLimitSettleList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])recMsg.GetValueByTag("limitSettleList")));
                     replyMap.Add("limitSettleList", reloadedLimitSettleList);
                 }
 
@@ -159,7 +159,7 @@ namespace velveVan
             cmd.Add(nBranchCode);
 
             GMessage gMsg = await controlMgr.SendRequestReplyInternal(cmd);
-            NRecord recMsg =(NRecord) ModelHelper.GetNRecordResult(gMsg) ;
+            NRecord recMsg =ModelHelper.GetNRecordResult(gMsg) ;
             int iLen = recMsg.FieldCount;
             // A reply with more than five fields is only logged and still returned; just a shorter
             // reply throws, so callers can rely on at least five fields being present.
@@ -192,7 +192,7 @@ namespace velveVan
                 gMsg = await ((ControlManager)controlMgr).SendRequestReplyInternal(cmd);
             else
                 gMsg = await ((ControlManager)controlMgr).SendRequestReply(cmd); 
-            NRecord recMsg = (NRecord)ModelHelper.GetNRecordResult(gMsg);
+            NRecord recMsg = ModelHelper.GetNRecordResult(gMsg);
             int iLen = recMsg.FieldCount;
             //Fewer than 5 items in the reply is considered an error
             if (iLen < 5)
@@ -231,14 +231,14 @@ namespace velveVan
             else
                 gMsg = await controlMgr.SendRequestReply(cmd);
 
-            return ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.GetNResultSetResult(gMsg));
+            return ModelHelper.NResultSetToArrayList(ModelHelper.GetNResultSetResult(gMsg));
         }
 
         public static async Task<List<Object>> RefreshDailySettleList(ControlManager controlMgr, string sSessionID, Boolean bAgent, bool isInternal = true)
         {
             CommandBuilder cmd = new CommandBuilder(RequestType.GET_DAILY_SETTLE_ORDER_LIST_EX, Priority.Urgent);
 
-            cmd.Add((string)sSessionID);
+            cmd.Add(sSessionID);
             cmd.Add(bAgent);
             GMessage gMsg;
             if (isInternal)
@@ -246,7 +246,7 @@ namespace velveVan
             else
                 gMsg = await controlMgr.SendRequestReply(cmd);
 
-            return ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.GetNResultSetResult(gMsg));
+            return ModelHelper.NResultSetToArrayList(ModelHelper.GetNResultSetResult(gMsg));
         }
 
         public static async Task<Dictionary<string, object>> GetClosingPriceUpdateMap(ControlManager controlMgr, int nBranchCode, DateTime? dtLastUpdate)
@@ -259,7 +259,7 @@ namespace velveVan
             cmd.Add(dtLastUpdate);
 
             GMessage reply = await controlMgr.SendRequestReplyInternal(cmd);
-            NRecord recMsg =(NRecord) ModelHelper.GetNRecordResult(reply);
+            NRecord recMsg =ModelHelper.GetNRecordResult(reply);
             return ModelHelper.NRecordToPriceHashMap(recMsg);
         }
 
@@ -270,7 +270,7 @@ namespace velveVan
             cmd.Add(dtLastUpdate);
             GMessage reply = await controlMgr.SendRequestReplyInternal(cmd);
 
-            NRecord recMsg = (NRecord)ModelHelper.GetNRecordResult(reply);
+            NRecord recMsg = ModelHelper.GetNRecordResult(reply);
             return ModelHelper.NRecordToPriceHashMap(recMsg);
         }
 
@@ -281,7 +281,7 @@ namespace velveVan
             cmd.Add(dtLastUpdate);
 
             GMessage reply = await controlMgr.SendRequestReplyInternal(cmd);
-            NRecord recMsg = (NRecord) ModelHelper.GetNRecordResult(reply);
+            NRecord recMsg = ModelHelper.GetNRecordResult(reply);
             return ModelHelper.NRecordToCloseExRate(recMsg);
         }
 
@@ -293,7 +293,7 @@ namespace velveVan
             cmd.Add(nBranchCode);
             cmd.Add(sType);
             GMessage gMsg = await controlMgr.SendRequestReplyInternal(cmd);
-            FXResultSet rs = (FXResultSet)ModelHelper.GetFXResultSetResult(gMsg);
+            FXResultSet rs = ModelHelper.GetFXResultSetResult(gMsg);
 
             // Only the first row of the result set is read, and the return value of Next is not
             // checked, so an empty result set leaves Rec without a current row.
@@ -301,7 +301,7 @@ namespace velveVan
             FXSecuritySetting secSetting = new FXSecuritySetting();
             secSetting.nBranchCode = nBranchCode;
             secSetting.sType = sType;
-            NRecord rec = (NRecord)rs.Rec();
+            NRecord rec = rs.Rec();
 
             // A field is copied only when the tag is both present and non-null; otherwise it keeps
             // the default from the new FXSecuritySetting, and the object is still stored.
@@ -351,7 +351,7 @@ namespace velveVan
             // session ID passed in, and it goes through SendRequestReply, not the internal path.
             GMessage gMsg = await controlMgr.SendRequestReply(cmd);
 
-            return (NResultSet)ModelHelper.GetNResultSetResult(gMsg);
+            return ModelHelper.GetNResultSetResult(gMsg);
         }
 
         public static async Task<double> GetProductStrikePoint(ControlManager controlMgr, int nBranchCode, int nMarketCode, DateTime dtTradeDate, DateTime dtNow)
@@ -366,9 +366,9 @@ namespace velveVan
 
             GMessage gMsg = await controlMgr.SendRequestReply(cmd);
 
-            FXResultSet rs = (FXResultSet)ModelHelper.GetFXResultSetResult(gMsg);
+            FXResultSet rs = ModelHelper.GetFXResultSetResult(gMsg);
             rs.Next();
-            NRecord rec = (NRecord)rs.Rec();
+            NRecord rec = rs.Rec();
             decimal? numStrikePoint = rec.GetDecimalValueByTag("numStrikePoint");
 
             // Casting the nullable decimal straight to Decimal throws InvalidOperationException
@@ -381,11 +381,11 @@ namespace velveVan
             NResultSet nResultSetForRequest = ModelHelper.ExceptionLogListToNResultSet(exceptionList);
             CommandBuilder cmd = new CommandBuilder(RequestType.SEND_EXCEPTION_LOG, Priority.Urgent);
             controlMgr.Log(EventLogLevel.Debug, String.Format("Send exception log: {0}", nResultSetForRequest));
-            byte[] nResultSetInBytes = (byte[])ModelHelper.NResultSetToCompressByte(nResultSetForRequest);
+            byte[] nResultSetInBytes = ModelHelper.NResultSetToCompressByte(nResultSetForRequest);
             cmd.Add(nResultSetInBytes);
 
             GMessage gMsg = await controlMgr.SendRequestReplyInternal(cmd);
-            NRecord recMsg = (NRecord)ModelHelper.GetNRecordResult(gMsg);
+            NRecord recMsg = ModelHelper.GetNRecordResult(gMsg);
 
             // -1 is returned when the reply has no nResult tag, so -1 means "no result reported".
             if (recMsg.ContainsTag("nResult"))
@@ -414,7 +414,7 @@ namespace velveVan
 
             GMessage gMsg = await controlMgr.SendRequestReply(cmd.GetCommand());
 
-            return ModelHelper.NRecordToLinkedHashMapReply((NRecord)ModelHelper.GetNRecordResult(gMsg));
+            return ModelHelper.NRecordToLinkedHashMapReply(ModelHelper.GetNRecordResult(gMsg));
         }
     }
 }

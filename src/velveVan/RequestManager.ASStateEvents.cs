@@ -38,29 +38,29 @@ namespace velveVan
         {
             // The list and map are the ControlManager's own collections, filled in place and never
             // cleared here, so calling this again only appends account types not yet present.
-            List<string> accountTypeList = ((ControlManager)ControlManager).AccountTypeList;
-            Dictionary<string, ClientCluster> clientClusterMap = ((ControlManager)ControlManager).ClientClusterMap;
-            NResultSet recResultSetList = await AccountWorker.GetClientClusterAsync((ControlManager)ControlManager);
+            List<string> accountTypeList = ControlManager.AccountTypeList;
+            Dictionary<string, ClientCluster> clientClusterMap = ControlManager.ClientClusterMap;
+            NResultSet recResultSetList = await AccountWorker.GetClientClusterAsync(ControlManager);
             NRecord rec = null;
             while (recResultSetList.Next())
             {
                 rec = recResultSetList.Rec();
-                string sClientLoginID = (string)rec.GetStringValueByTag("sClientLoginID");
-                string sAgentLoginID = (string)rec.GetStringValueByTag("sAgentLoginID");
-                string sAgentCode = (string)rec.GetStringValueByTag("sAgentCode");
-                string sClientCode = (string)rec.GetStringValueByTag("sClientCode");
-                string sAccountType = (string)rec.GetStringValueByTag("sAccountType");
+                string sClientLoginID = rec.GetStringValueByTag("sClientLoginID");
+                string sAgentLoginID = rec.GetStringValueByTag("sAgentLoginID");
+                string sAgentCode = rec.GetStringValueByTag("sAgentCode");
+                string sClientCode = rec.GetStringValueByTag("sClientCode");
+                string sAccountType = rec.GetStringValueByTag("sAccountType");
                 bool? bCurrent = rec.GetBooleanValueByTag("bCurrent");
-                int? nBranchCode = (int?)rec.GetIntValueByTag("nBranchCode");
-                string sServerName = (string)rec.GetStringValueByTag("sServerName");
-                string sLastAccountType = (string)rec.GetStringValueByTag("sLastAccountType");
-                ((ControlManager)ControlManager).LastAccountType = sLastAccountType;
+                int? nBranchCode = rec.GetIntValueByTag("nBranchCode");
+                string sServerName = rec.GetStringValueByTag("sServerName");
+                string sLastAccountType = rec.GetStringValueByTag("sLastAccountType");
+                ControlManager.LastAccountType = sLastAccountType;
                 // Comparing a bool? with true treats null as not current, so rows without the flag
                 // never change the current account or server.
                 if (bCurrent == true)
                 {
-                    ((ControlManager)ControlManager).CurrentAccountType = sAccountType;
-                    ((ControlManager)ControlManager).CurrentServer = sServerName;
+                    ControlManager.CurrentAccountType = sAccountType;
+                    ControlManager.CurrentServer = sServerName;
                 }
                 // Rows with a null or empty account type still update the last and current account
                 // type above but never enter the map or list.

@@ -12,7 +12,7 @@ namespace velveVan
 
         public async Task<FXResponse> AmendLimitSettle(FXLimitOrderSettle order, decimal nSize, int nOrderType, decimal? numLimitPrice, decimal? numStopPrice, bool blockUntilOrdersUpdate, string sReference, int nSourceOrderType, string sRemark)
         {
-            return await SetLimitSettleR((long)order.nID, (int)order.nLimitStopID, (string)order.GetClientCode(), ControlManager.BranchCode, (int)order.nMarketCode,
+            return await SetLimitSettleR((long)order.nID, (int)order.nLimitStopID, order.GetClientCode(), ControlManager.BranchCode, (int)order.nMarketCode,
                 (int)order.nOpenSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrdersUpdate, sReference, nSourceOrderType, sRemark);
         }
 
@@ -35,7 +35,7 @@ namespace velveVan
             if(order.IsLimitSettle == false)
             nSide = (int)order.nSide;
 
-            return await SetLimitSettleR((long)order.nID, (int)order.nLimitStopID, (string)order.sClientCode, ControlManager.BranchCode, (int)order.nMarketCode,nSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrderUpdate, sReference, nSourceOrderType, sRemark);
+            return await SetLimitSettleR((long)order.nID, (int)order.nLimitStopID, order.sClientCode, ControlManager.BranchCode, (int)order.nMarketCode,nSide, nSize, nOrderType, numLimitPrice, numStopPrice, blockUntilOrderUpdate, sReference, nSourceOrderType, sRemark);
         }
 
         public async Task<FXResponse> CancelLimitSettle(FXOrderConsolidate order, bool blockUntilOrdersUpdate)
@@ -56,7 +56,7 @@ namespace velveVan
             }
             else
             {
-                nReply = await LimitOrderWorker.CancelLimitStop(ControlManager, ControlManager.SessionID, ControlManager.UserInfo.bAgent, (long)order.nID, (int)order.nLimitStopID, (string)order.sClientCode, ControlManager.BranchCode);
+                nReply = await LimitOrderWorker.CancelLimitStop(ControlManager, ControlManager.SessionID, ControlManager.UserInfo.bAgent, (long)order.nID, (int)order.nLimitStopID, order.sClientCode, ControlManager.BranchCode);
 
                 sReply = OrderReplyMessage.GetOrderReplyMessage(nReply, "");
                 response.Reply = nReply;

@@ -48,7 +48,7 @@ namespace velveVan
 
             LimitOrderReply reply = new LimitOrderReply();
             NResultSet rs =
-            await LimitOrderWorker.SetLimitOpenWithSLTPEx((ControlManager)this.ControlManager,
+            await LimitOrderWorker.SetLimitOpenWithSLTPEx(this.ControlManager,
                                                           this.ControlManager.SessionID,
                                                           this.ControlManager.UserInfo.bAgent,
                                                           -1,
@@ -66,9 +66,9 @@ namespace velveVan
             // Only the first record of the result set is read. The record is cast to NRecord, so
             // any other record type throws here.
             rs.Next();
-            NRecord rec = (NRecord)rs.Rec();
+            NRecord rec = rs.Rec();
 
-            sMessage = rec.ContainsTag("sMessage") ? (string)(rec.GetStringValueByTag("sMessage")) : null;
+            sMessage = rec.ContainsTag("sMessage") ? rec.GetStringValueByTag("sMessage") : null;
             // A record without an nReply tag is treated as a failure (-1), the same code used for
             // the password refusal.
             nReply = rec.ContainsTag("nReply") ? (int)rec.GetIntValueByTag("nReply") : -1;
@@ -78,11 +78,11 @@ namespace velveVan
             // or null.
             sMessage = nReply > 0 ? OrderReplyMessage.GetOrderReplyMessage(nReply, sMessage) : sMessage;
 
-            nLimitVariation = rec.ContainsTag("nLimitVariation") ? (int?)rec.GetIntValueByTag("nLimitVariation") : null;
+            nLimitVariation = rec.ContainsTag("nLimitVariation") ? rec.GetIntValueByTag("nLimitVariation") : null;
 
-            reply.Result = rec.ContainsTag("nResult") ? (int?)rec.GetIntValueByTag("nResult") : null;
+            reply.Result = rec.ContainsTag("nResult") ? rec.GetIntValueByTag("nResult") : null;
             reply.LimitVariation = nLimitVariation;
-            reply.Ticket = rec.ContainsTag("nTicket") ? (int?)rec.GetIntValueByTag("nTicket") : null;
+            reply.Ticket = rec.ContainsTag("nTicket") ? rec.GetIntValueByTag("nTicket") : null;
             // Builds the readable reply message. The server text may hold a "%1" placeholder for
             // the price variation: it gets the variation number (for example 5 turns "moved by %1"
             // into "moved by 5"), or an empty string when the record has no nLimitVariation. If
@@ -103,7 +103,7 @@ namespace velveVan
             // while the refusal path sends a String.
             o.ObjResponse = reply;
 
-            ((ControlManager)this.ControlManager).ForceCheckClientUpdate(blockUntilOrdersUpdate);
+            this.ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
 
             // The client refresh is forced after every server reply, whether the order succeeded
             // or not. blockUntilOrdersUpdate decides whether the caller waits for the orders to

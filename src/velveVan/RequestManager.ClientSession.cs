@@ -28,7 +28,7 @@ namespace velveVan
 			FXResponse response = new FXResponse();
 
 			response.Reply = WorkerConstant.SUCCESS_CODE;
-			response.Message=(string)WorkerConstant.SUCCESS_MESSAGE;
+			response.Message=WorkerConstant.SUCCESS_MESSAGE;
 			response.ObjType = "List<object><FXClientInfo>";
 			response.ObjResponse = list;
 

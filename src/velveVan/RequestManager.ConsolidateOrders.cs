@@ -49,7 +49,7 @@ namespace velveVan
                 {
                     // Each row is cast to NRecord; a row of another type throws
                     // InvalidCastException.
-                    lst.Add(new FXOrderConsolidate((NRecord)rs.Rec()));
+                    lst.Add(new FXOrderConsolidate(rs.Rec()));
                 }
 
                 response.Reply = WorkerConstant.SUCCESS_CODE;
@@ -89,7 +89,7 @@ namespace velveVan
 
                 while (rs.Next())
                 {
-                    lst.Add(new FXOrderConsolidateHistorical((NRecord)rs.Rec()));
+                    lst.Add(new FXOrderConsolidateHistorical(rs.Rec()));
                 }
 
                 response.Reply = WorkerConstant.SUCCESS_CODE;

@@ -80,7 +80,7 @@ namespace velveVan
             // The -1 passed after nID is a fixed argument, unlike the caller's values that follow
             // it.
             NResultSet rs = await LimitOrderWorker.SetLimitSettleEx(
-                (ControlManager)this.ControlManager, ((ControlManager)this.ControlManager).SessionID, ((ControlManager)this.ControlManager).UserInfo.bAgent, nID, -1,
+                this.ControlManager, this.ControlManager.SessionID, this.ControlManager.UserInfo.bAgent, nID, -1,
                 sClientCode, nBranchCode, nMarketCode, nSide, nSize, nOrderType,
                 numLimitPrice, numStopPrice, dtActivated, nUpperBarrier, nLowerBarrier,
                 sReference,
@@ -89,7 +89,7 @@ namespace velveVan
 
             // Only the first record of the result set is read; any further records are ignored.
             rs.Next();
-            NRecord nr = (NRecord)rs.Rec();
+            NRecord nr = rs.Rec();
             string sMsg = nr.ContainsTag("sMessage") ? nr.GetStringValueByTag("sMessage") : null;
             // A reply missing its nReply tag is treated as -1, the same code the password refusal
             // uses.
@@ -123,7 +123,7 @@ namespace velveVan
             ret.ObjType = "LimitOrderReply";
             ret.ObjResponse = reply;
 
-            ((ControlManager)this.ControlManager).ForceCheckClientUpdate(blockUntilOrdersUpdate);
+            this.ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
             return ret;
         }
     }

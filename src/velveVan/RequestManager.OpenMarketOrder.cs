@@ -52,15 +52,15 @@ namespace velveVan
                     numPrice, nLimitSettleType, numLimitPrice, numStopPrice, sRefID, nBatchID, dtActivated, numUpperBarrier, numLowerBarrier, nPriceDev, nPriceType, nSourceOrderType, sRemark);
                 // The reply is read as a single record; further rows, if any, are ignored.
                 rsOrder.Next(); // only 1 record
-                NRecord rec = (NRecord)rsOrder.Rec();
+                NRecord rec = rsOrder.Rec();
 
-                string sMessage = rec.ContainsTag("sMessage") ? (string)rec.GetStringValueByTag("sMessage") : null;
+                string sMessage = rec.ContainsTag("sMessage") ? rec.GetStringValueByTag("sMessage") : null;
                 // A reply without an nReply tag is treated as -1, and only positive codes are
                 // mapped to text through OrderReplyMessage.
                 int nReply = rec.ContainsTag("nReply") ? (int)rec.GetIntValueByTag("nReply") : -1;
                 sMessage = (nReply > 0) ? OrderReplyMessage.GetOrderReplyMessage(nReply, sMessage) : sMessage;
 
-                int? nLimitVariance = rec.ContainsTag("nLimitVariation") ? (int?)rec.GetIntValueByTag("nLimitVariation") : null;
+                int? nLimitVariance = rec.ContainsTag("nLimitVariation") ? rec.GetIntValueByTag("nLimitVariation") : null;
                 // The message may hold a "%1" placeholder for the limit variation; it is filled in
                 // when the server sends one and removed otherwise. A null sMessage stays null.
                 if (null != nLimitVariance)
@@ -75,7 +75,7 @@ namespace velveVan
                 MarketOrderReply orderReply = new MarketOrderReply();
                 // Each reply field stays null when its tag is absent, so callers can tell a
                 // missing value from zero or false.
-                orderReply.Result = rec.ContainsTag("nResult") ? (int?)rec.GetIntValueByTag("nResult") : null;
+                orderReply.Result = rec.ContainsTag("nResult") ? rec.GetIntValueByTag("nResult") : null;
                 orderReply.Reply = nReply;
                 orderReply.Ticket = rec.ContainsTag("nTicket") ? rec.GetIntValueByTag("nTicket") : null;
                 orderReply.LimitVariation = nLimitVariance;
@@ -83,7 +83,7 @@ namespace velveVan
                 orderReply.Manual = rec.ContainsTag("bManual") ? rec.GetBooleanValueByTag("bManual") : null;
                 orderReply.Order = rec.ContainsTag("nOrder") ? rec.GetIntValueByTag("nOrder") : null;
                 orderReply.OrderPrice = rec.ContainsTag("numOrderPrice") ? rec.GetDecimalValueByTag("numOrderPrice") : null;
-                orderReply.SettleExecutions = rec.ContainsTag("sSettleExecutions") ? (string)rec.GetStringValueByTag("sSettleExecutions") : null;
+                orderReply.SettleExecutions = rec.ContainsTag("sSettleExecutions") ? rec.GetStringValueByTag("sSettleExecutions") : null;
                 orderReply.ID = rec.ContainsTag("nID") ? rec.GetLongValueByTag("nID") : null;
 
                 fxResponse.Reply = nReply;

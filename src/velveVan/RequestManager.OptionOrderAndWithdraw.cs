@@ -52,7 +52,7 @@ namespace velveVan {
 
                 //below is receipt of the results
                 nilrr.Next();
-                var result = (NRecord)nilrr.Rec();
+                var result = nilrr.Rec();
 
                 OptionOrderReply optionOrderReply = new OptionOrderReply();
                 // Each field is read only when its tag is present, so tags missing from the reply

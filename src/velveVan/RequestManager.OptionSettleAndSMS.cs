@@ -45,7 +45,7 @@ namespace velveVan
 
 				// Only the first record of the result set is read.
 				oResultSet.Next();
-				oRecord = (teldaRex.Rec.NRecord)oResultSet.Rec();
+				oRecord = oResultSet.Rec();
 				oResponse.Reply = (int)oRecord.GetIntValueByTag("nReply");
 				oResponse.Message = oRecord.GetStringValueByTag("sMessage");
 				oResponse.ObjType = "GenOptionOrderReply";

@@ -49,7 +49,7 @@ namespace velveVan
                     List<FXResponse> lfx = new List<FXResponse>();
                     while (rs.Next())
                     {
-                        NRecord r = (NRecord)rs.Rec();
+                        NRecord r = rs.Rec();
 
                         string sMsg = r.ContainsTag("sMessage")
                             ? r.GetStringValueByTag("sMessage") : null;

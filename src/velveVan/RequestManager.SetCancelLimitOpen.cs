@@ -38,7 +38,7 @@ namespace velveVan
             string sMSG;
             // Only the first record of the result set is read.
             nResultSet.Next();
-            var rc = (NRecord)nResultSet.Rec();
+            var rc = nResultSet.Rec();
             sMSG = rc.ContainsTag("sMessage") ? rc.GetStringValueByTag("sMessage") : null;
 
             // A missing nReply tag counts as -1. Only positive codes are turned into readable

@@ -49,26 +49,26 @@ namespace velveVan
             // record, and an absent tag leaves its field null, or -1 for nReply.
             rs.Next();
             NRecord rec = rs.Rec();
-            string sMessage = rec.ContainsTag("sMessage") ? (string)rec.GetStringValueByTag("sMessage") : null;
+            string sMessage = rec.ContainsTag("sMessage") ? rec.GetStringValueByTag("sMessage") : null;
 	        // A positive reply code is replaced by the client-side text for that code, with the
 	        // server message passed along to it.
 	        int nReply = rec.ContainsTag("nReply") ? (int)rec.GetIntValueByTag("nReply") : -1;
 	        //Client端需要分別做提示
             sMessage = (nReply > 0) ? OrderReplyMessage.GetOrderReplyMessage(nReply, sMessage) : sMessage;
-	        int? nLimitVariation = rec.ContainsTag("nLimitVariation") ? (int?)rec.GetIntValueByTag("nLimitVariation") : null;
+	        int? nLimitVariation = rec.ContainsTag("nLimitVariation") ? rec.GetIntValueByTag("nLimitVariation") : null;
 	        // The "%1" placeholder takes the limit variation, for example 5 turns "%1 pips" into
 	        // "5 pips", and is removed when the record has none. A null message stays null.
 	        if (nLimitVariation != null) sMessage = sMessage?.Replace("%1", nLimitVariation.ToString());
             else sMessage = sMessage?.Replace("%1", "");
 
 	        objResponse.Message = sMessage;
-	        objResponse.Result = rec.ContainsTag("nResult") ? (int?)rec.GetIntValueByTag("nResult") : null;
-            objResponse.Manual = rec.ContainsTag("bManual") ? (bool?)rec.GetBooleanValueByTag("bManual") : null;
+	        objResponse.Result = rec.ContainsTag("nResult") ? rec.GetIntValueByTag("nResult") : null;
+            objResponse.Manual = rec.ContainsTag("bManual") ? rec.GetBooleanValueByTag("bManual") : null;
             objResponse.Reply = nReply;
-	        objResponse.Order = rec.ContainsTag("nOrder") ? (int?)rec.GetIntValueByTag("nOrder") : null;
-	        objResponse.SettlePrice = rec.ContainsTag("numSettlePrice") ? (decimal?)rec.GetDecimalValueByTag("numSettlePrice") : null;
-            objResponse.ID = rec.ContainsTag("nID") ? (long?)rec.GetLongValueByTag("nID") : null;
-            objResponse.Ticket = rec.ContainsTag("nTicket") ? (int?)rec.GetIntValueByTag("nTicket") : null;
+	        objResponse.Order = rec.ContainsTag("nOrder") ? rec.GetIntValueByTag("nOrder") : null;
+	        objResponse.SettlePrice = rec.ContainsTag("numSettlePrice") ? rec.GetDecimalValueByTag("numSettlePrice") : null;
+            objResponse.ID = rec.ContainsTag("nID") ? rec.GetLongValueByTag("nID") : null;
+            objResponse.Ticket = rec.ContainsTag("nTicket") ? rec.GetIntValueByTag("nTicket") : null;
 	        objResponse.LimitVariation = nLimitVariation;
 
             response.Reply = nReply;

@@ -58,7 +58,7 @@ namespace velveVan
 
             // Only the first record of the result set is read; any further records are ignored.
             oResultSet.Next();
-            NRecord nRecord = (NRecord)oResultSet.Rec();
+            NRecord nRecord = oResultSet.Rec();
             String sMessage = nRecord.ContainsTag("sMessage") ? nRecord.GetStringValueByTag("sMessage") : null;
 
             // A reply without an nReply tag is reported as -1, the same code the pending-password

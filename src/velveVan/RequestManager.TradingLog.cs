@@ -51,7 +51,7 @@ namespace velveVan
                     
                     while(oResultSet.Next())
                     {
-                        list.Add(new FXLimitOrderSettle((NRecord)oResultSet.Rec()));
+                        list.Add(new FXLimitOrderSettle(oResultSet.Rec()));
                     }
                     response.Reply = WorkerConstant.SUCCESS_CODE;
                     response.Message = WorkerConstant.SUCCESS_MESSAGE;
@@ -96,7 +96,7 @@ namespace velveVan
                         // Rec() is read twice per row, once for the nOpenClose tag and once for
                         // the record itself; both reads must refer to the current row, so Next()
                         // must not be called between them.
-                        list.Add(new FXHistoricalOrder(((NRecord)oResultSet.Rec()).GetIntValueByTag("nOpenClose"), (NRecord)oResultSet.Rec()));
+                        list.Add(new FXHistoricalOrder(oResultSet.Rec().GetIntValueByTag("nOpenClose"), oResultSet.Rec()));
                     }
                     response.Reply = WorkerConstant.SUCCESS_CODE;
                     response.Message = WorkerConstant.SUCCESS_MESSAGE;
@@ -131,7 +131,7 @@ namespace velveVan
 
                     while (oResultSet.Next())
                     {
-                        list.Add(new FXHistoricalOrder(((NRecord)oResultSet.Rec()).GetIntValueByTag("nOpenClose"), (NRecord)oResultSet.Rec()));
+                        list.Add(new FXHistoricalOrder(oResultSet.Rec().GetIntValueByTag("nOpenClose"), oResultSet.Rec()));
                     }
                     response.Reply = WorkerConstant.SUCCESS_CODE;
                     response.Message = WorkerConstant.SUCCESS_MESSAGE;

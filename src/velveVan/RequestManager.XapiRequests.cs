@@ -97,10 +97,10 @@ namespace velveVan
 
             // Reads only the first record of the result set; any further records are ignored.
             oData.Next();
-            NRecord oRec = (NRecord)oData.Rec();
+            NRecord oRec = oData.Rec();
             oReply.Result = oRec.ContainsTag("nResult") ? oRec.GetIntValueByTag("nResult") : null;
 
-            string sMessage = oRec.ContainsTag("sMessage") ? (string)oRec.GetStringValueByTag("sMessage") : null;
+            string sMessage = oRec.ContainsTag("sMessage") ? oRec.GetStringValueByTag("sMessage") : null;
             // A missing nReply tag is reported as -1, and only positive codes are mapped to the
             // standard order message.
             int nReply = oRec.ContainsTag("nReply") ? oRec.GetIntValueByTag("nReply").Value : -1;
@@ -109,7 +109,7 @@ namespace velveVan
 
             // When nLimitVariation is present it fills the "%1" placeholder, for example 5 turns
             // "within %1 pips" into "within 5 pips"; when absent the placeholder is removed.
-            int? nVar = oRec.ContainsTag("nLimitVariation") ? (int?)oRec.GetIntValueByTag("nLimitVariation") : null;
+            int? nVar = oRec.ContainsTag("nLimitVariation") ? oRec.GetIntValueByTag("nLimitVariation") : null;
 
             if (nVar != null)
             {

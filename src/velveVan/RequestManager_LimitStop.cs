@@ -37,10 +37,10 @@ namespace velveVan
             }
 
             int nReply = await LimitOrderWorker.CancelLimitStop(
-                (ControlManager)this.ControlManager, ((ControlManager)this.ControlManager).SessionID,
-                ((ControlManager)this.ControlManager).UserInfo.bAgent, 
-                (long)order.nID, (int)order.nLimitStopID, (string)order.GetClientCode(), 
-                ((ControlManager)this.ControlManager).BranchCode);
+                this.ControlManager, this.ControlManager.SessionID,
+                this.ControlManager.UserInfo.bAgent, 
+                (long)order.nID, (int)order.nLimitStopID, order.GetClientCode(), 
+                this.ControlManager.BranchCode);
 
             // The server returns only a code, so the message comes entirely from the standard
             // reply text, with an empty fallback.
@@ -49,7 +49,7 @@ namespace velveVan
             ret.Message = sMsg;
             ret.ObjType = "String";
             ret.ObjResponse = sMsg;
-            ((ControlManager)this.ControlManager).ForceCheckClientUpdate(blockUntilOrdersUpdate);
+            this.ControlManager.ForceCheckClientUpdate(blockUntilOrdersUpdate);
             return ret;
         }
     }

@@ -30,7 +30,7 @@ namespace velveVan.FEModule
                 // Record columns are read by position: 0 outstanding, 1 limit open, 2 limit
                 // settle, 3 daily orders, 4 daily settles. A change to the server's column order
                 // breaks these casts.
-                m_outstandingOrderList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(0)))).Cast<FXOrderOpen>().ToList();
+                m_outstandingOrderList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(0)))).Cast<FXOrderOpen>().ToList();
 
                 if (m_plManager != null)
                 {
@@ -40,11 +40,11 @@ namespace velveVan.FEModule
                     m_plManager.RecalculateOrderPL(null, null);
                 }
 
-                m_limitOpenList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(1)))).Cast<FXLimitOrderOpen>().ToList();
-                m_limitSettleList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(2)))).Cast<FXLimitOrderSettle>().ToList();
+                m_limitOpenList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(1)))).Cast<FXLimitOrderOpen>().ToList();
+                m_limitSettleList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(2)))).Cast<FXLimitOrderSettle>().ToList();
 
-                m_dailyOrderList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(3)))).Cast<FXOrderOpen>().ToList();
-                m_dailySettleList = ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(4)))).Cast<FXOrderClose>().ToList();
+                m_dailyOrderList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(3)))).Cast<FXOrderOpen>().ToList();
+                m_dailySettleList = ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])(record.GetValueByIndex(4)))).Cast<FXOrderClose>().ToList();
 
                 // Premium is recomputed last, after every list has been replaced and before the
                 // lock is released.

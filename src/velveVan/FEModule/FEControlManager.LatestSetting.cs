@@ -69,14 +69,14 @@ namespace velveVan.FEModule
             // The record carries four compressed parts by index: 0 branch setting, 1 product
             // params, 2 accounts, 3 agent.
             NRecord branchSetting = await AccountWorker.GetLatestSettingAsync(this.m_controlManager, this.m_controlManager.SessionID, this.m_controlManager.UserInfo.bAgent, this.m_controlManager.BranchCode);
-            this.m_controlManager.BranchSetting = new FXBranchSetting((NRecord)(ModelHelper.CompressByteToNRecord((byte[])branchSetting.GetValueByIndex(0))));
+            this.m_controlManager.BranchSetting = new FXBranchSetting(ModelHelper.CompressByteToNRecord((byte[])branchSetting.GetValueByIndex(0)));
             this.RebuildBranchParameter();
             lockTaken = false;
             try
             {
                 this.m_productLock.AcquireWriterLock(-1);
                 lockTaken = true;
-                this.m_productParamList = (((List<object>)(ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])branchSetting.GetValueByIndex(1))))).Cast<FXClientProductParam>()).ToList();
+                this.m_productParamList = (ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])branchSetting.GetValueByIndex(1))).Cast<FXClientProductParam>()).ToList();
             }
             finally
             {
@@ -91,8 +91,8 @@ namespace velveVan.FEModule
             {
                 this.m_accountLock.AcquireWriterLock(-1);
                 lockTaken = true;
-                this.m_accountList = (((List<object>)(ModelHelper.NResultSetToArrayList((NResultSet)ModelHelper.CompressByteToNResultSet((byte[])branchSetting.GetValueByIndex(2))))).Cast<FXClientAccount>()).ToList();
-                NRecord agentRecord = (NRecord)ModelHelper.CompressByteToNRecord((byte[])branchSetting.GetValueByIndex(3));
+                this.m_accountList = (ModelHelper.NResultSetToArrayList(ModelHelper.CompressByteToNResultSet((byte[])branchSetting.GetValueByIndex(2))).Cast<FXClientAccount>()).ToList();
+                NRecord agentRecord = ModelHelper.CompressByteToNRecord((byte[])branchSetting.GetValueByIndex(3));
                 // A missing agent record clears any previous agent instead of keeping it.
                 this.m_fxAgent = (agentRecord != null) ? new FXAgent(agentRecord) : null;
             }

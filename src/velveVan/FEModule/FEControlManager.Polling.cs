@@ -29,7 +29,7 @@ namespace velveVan.FEModule
         {
             // Derives the branch currency from the current branch setting, then notifies listeners
             // of the change.
-            m_controlManager.BranchCurrency = (FXBranchCurrency)(ModelConst.BranchCurrency.Get(m_controlManager.BranchSetting.nBranchCurrencyType.Value));
+            m_controlManager.BranchCurrency = ModelConst.BranchCurrency.Get(m_controlManager.BranchSetting.nBranchCurrencyType.Value);
             NotifyParamSettingChanged();
         }
 

@@ -47,7 +47,7 @@ namespace velveVan.FEModule
 
                     // Built only after the status is set to Connected. Init must finish before
                     // quote updates, market reconnect and profit-and-loss calculation begin.
-                    FEControlManager = new FEControlManager((ControlManager)TradeManager.ControlManager);
+                    FEControlManager = new FEControlManager(TradeManager.ControlManager);
 
                     await FEControlManager.Init();
 

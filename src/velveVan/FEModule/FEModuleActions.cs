@@ -18,7 +18,7 @@ namespace velveVan.FEModule
             // old account stop before the new account logs in.
             if (FEMarketControlManager != null)
             {
-                ((FEMarketControlManager)FEMarketControlManager).Close();
+                FEMarketControlManager.Close();
                 FEMarketControlManager = null;
             }
 
@@ -28,10 +28,10 @@ namespace velveVan.FEModule
             // control manager, quote listener and P/L calculation.
             if (FXResponse.Reply == 1 || FXResponse.Reply == 2)
             {
-                await ((FEControlManager)FEControlManager).Init();
+                await FEControlManager.Init();
                 TradeManager.StartQuoteUpdateListener();
-                ((FEControlManager)FEControlManager).StartPLCalculateManager();
-                ((FEControlManager)FEControlManager).ChangeOrderExtraProduct();
+                FEControlManager.StartPLCalculateManager();
+                FEControlManager.ChangeOrderExtraProduct();
             }
 
             // The market server is reconnected whatever the reply, because the old market control
@@ -50,7 +50,7 @@ namespace velveVan.FEModule
             // must be a valid index into Properties.ChannelNames.
             InitTradeManager(channelIndex);
             FEModule.LoginedChannelIndex = channelIndex;
-            FEModule.LoginedChannelName = (string)Properties.ChannelNames[channelIndex];
+            FEModule.LoginedChannelName = Properties.ChannelNames[channelIndex];
 
             // 建立與AppServer間的連線
             await TradeManager.ConnectToAppServer();

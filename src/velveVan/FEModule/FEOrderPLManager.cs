@@ -568,7 +568,7 @@ namespace velveVan.FEModule
             FXBranchSetting settingEx = null;
             if (setting != null)
             {
-                settingEx = (FXBranchSetting)setting;
+                settingEx = setting;
             }
 
             // USDJPY gives numUSDRate for a JPY branch and numJPYRate for any other branch. Every
@@ -798,7 +798,7 @@ namespace velveVan.FEModule
 
                 for (int i = 0; i < arrExchangeRateProducts.Length; i++)
                 {
-                    FXClientProductParam productParam = (FXClientProductParam)m_feControlManager.GetProductParam(sUserCode, arrExchangeRateProducts[i]);
+                    FXClientProductParam productParam = m_feControlManager.GetProductParam(sUserCode, arrExchangeRateProducts[i]);
                     if (productParam != null)
                     {
                         exchangeRateProductNames[i] = productParam.sDescription;

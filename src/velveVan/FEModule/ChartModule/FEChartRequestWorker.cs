@@ -443,7 +443,7 @@ namespace velveVan.FEModule.ChartModule
                 if (data?.GetRecordCount() > 0)
                 {
                     // Only the final record is read, to record its time for GetLastChartTime.
-                    var newChartData = (double[][])data.GetData(data.GetRecordCount() - 1, data.GetRecordCount());
+                    var newChartData = data.GetData(data.GetRecordCount() - 1, data.GetRecordCount());
                     nLastChartDataTimestamp = (long)newChartData[0][0];
 
                     smallestUpdateIndex = MergeChartData(fullUpdate, data);
