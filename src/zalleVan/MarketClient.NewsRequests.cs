@@ -23,7 +23,7 @@ namespace zalleVan
             TRecord reqRecord;
             if (isConnected)
             {
-                reqRecord = (TRecord)CreateRecCmd(requestID);
+                reqRecord = CreateRecCmd(requestID);
                 // Field 1000 carries the language code in all three requests.
                 reqRecord.Add(1000, langCode);
                 tMessage = new GMessage(false, false, true, true, 128, 128, 128);
@@ -50,7 +50,7 @@ namespace zalleVan
             TRecord rec;
             if (isConnected)
             {
-                rec = (TRecord)CreateRecCmd(requestID);
+                rec = CreateRecCmd(requestID);
                 rec.Add(1000, langCode);
                 rec.Add(1001, newsID);
                 tMessage = new GMessage(false, false, true, true, 128, 128, 128);
@@ -75,7 +75,7 @@ namespace zalleVan
             TRecord rec;
             if (isConnected)
             {
-                rec = (TRecord)CreateRecCmd(requestID);
+                rec = CreateRecCmd(requestID);
                 rec.Add(1000, langCode);
                 rec.Add(1010, timeFrom);
                 rec.Add(1011, timeTo);

@@ -38,7 +38,7 @@ namespace zalleVan
                 // returned without that header.
                 try
                 {
-                    ((GMessage)newmsg).Header = header;
+                    newmsg.Header = header;
                 }
                 catch (MessageException)
                 {

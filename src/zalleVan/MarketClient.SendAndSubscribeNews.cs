@@ -69,7 +69,7 @@ namespace zalleVan
                 throw new System.IO.IOException("Fail to subscribeNews - not connected!");
             }
             
-            Rec.TRecord rec = (Rec.TRecord)CreateRecCmd(requestID);
+            Rec.TRecord rec = CreateRecCmd(requestID);
             rec.Add(NewsTag.LANG_CODE, langCode);
             rec.Add(NewsTag.HOUR_BEFORE, hourBefore);
             rec.Add(NewsTag.TIME_FROM, timeFrom);
