@@ -360,7 +360,7 @@ namespace zalviVo
                                 }
                                 else
                                 {
-                                    tempY = (int)(rect1.Top + (int)deferHeight);
+                                    tempY = rect1.Top + (int)deferHeight;
                                     chartAdjust.chartHeight = rect1.Bottom - tempY;
                                 }
                             }
@@ -381,7 +381,7 @@ namespace zalviVo
                             if (chartAdjust.chartHeight > 0)
                             {
                                 drawLayer.DrawRectangle("RectangleDrop", rect1.Left, tempY, rect1.Width,
-                                    (int)chartAdjust.chartHeight, c, true);
+                                    chartAdjust.chartHeight, c, true);
                             }
                             if (chartAdjust.chartIdentifier.Equals(ptChart.ChartIdentifier))
                             {
@@ -418,7 +418,7 @@ namespace zalviVo
 
                             if (yAxisValue != null)
                             {
-                                latestY = (string)yAxisValue;
+                                latestY = yAxisValue;
                             }
                         }
 

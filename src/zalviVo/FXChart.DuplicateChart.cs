@@ -22,7 +22,7 @@ namespace zalviVo
             chart.Width = (width);
             chart.Height = (height);
 
-            ChartArea mainChartArea = (ChartArea)GetMainChartDetail().ChartArea;
+            ChartArea mainChartArea = GetMainChartDetail().ChartArea;
             CustomLabelsCollection customLabels = mainChartArea.AxisX.CustomLabels;
 
             //Create Chart Area similar to Pervious Chart Area
@@ -164,7 +164,7 @@ namespace zalviVo
                 {
                     // Points are cloned so the copy does not share point objects with the live
                     // chart.
-                    series.Points.Add((DataPoint)dataPnt.Clone());
+                    series.Points.Add(dataPnt.Clone());
                 }
 
                 chart.Series.Add(series);

@@ -414,7 +414,7 @@ namespace zalviVo
                     {
                         // The detail of the drawing's own panel is used, so the price is converted
                         // on that panel's axis.
-                        chartDetail = this.GetChartDetailByIdentifier((string)objDrawing.ChartIdentifier);
+                        chartDetail = this.GetChartDetailByIdentifier(objDrawing.ChartIdentifier);
                         drawingTool = objDrawing.DrawingTool;
 
                         switch (drawingTool)

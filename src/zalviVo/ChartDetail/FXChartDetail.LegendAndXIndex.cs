@@ -258,7 +258,7 @@ namespace zalviVo.ChartDetail
             int xIndex=int.MinValue;
             if (ContainsX(x))
             {
-                Axis xAxis = (Axis)ChartArea.AxisX;
+                Axis xAxis = ChartArea.AxisX;
                 double xd = xAxis.PixelPositionToValue(x);
                 // The X axis is index based, so the pixel's axis value is rounded to the nearest
                 // data index.
@@ -335,8 +335,8 @@ namespace zalviVo.ChartDetail
             Point result = Point.Empty;
             try
             {
-                Axis axis = (Axis)ChartArea.AxisX;
-                Axis yAxis = (Axis)ChartArea.AxisY;
+                Axis axis = ChartArea.AxisX;
+                Axis yAxis = ChartArea.AxisY;
                 // Points on or beyond any axis bound give Point.Empty, which callers cannot tell
                 // apart from a real (0,0) pixel.
                 if (xIndex <= axis.Minimum || xIndex >= axis.Maximum ||

@@ -59,7 +59,7 @@ namespace zalviVo.ChartDrawing
         **/
         public override bool AddPoint(FXChartDrawingPoint drawingPoint)
         {
-            ChartIdentifier = (string) drawingPoint.ChartIdentifier;
+            ChartIdentifier = drawingPoint.ChartIdentifier;
             SelectedPoint.Add(drawingPoint);
             // Hot-spot names are the drawing id plus "P:" and the index. The first point is
             // "…P:0", and later lookups use SelectedPointName[0] for it.
@@ -270,7 +270,7 @@ namespace zalviVo.ChartDrawing
                 // Moves coming from a different chart pane are ignored, and IsDrawing is left as
                 // it was. Comparing the two identifiers as strings gives value equality rather
                 // than reference equality on the boxed objects.
-                if ((string)newMousePoint.ChartIdentifier != (string)shiftOriginPoint.ChartIdentifier)
+                if (newMousePoint.ChartIdentifier != shiftOriginPoint.ChartIdentifier)
                 {
                     return;
                 }
@@ -288,7 +288,7 @@ namespace zalviVo.ChartDrawing
                     // drag step, but the pixel X is kept from the old point. Only the pixel Y is
                     // shifted by yShift, so the arrow follows vertically on screen while its time
                     // value still carries the horizontal delta.
-                    newDrawPoint = new FXChartDrawingPoint(new Point(originPoint.X, SelectedPoint[0].Point.Y + yShift), SelectedPoint[0].XValue, SelectedPoint[0].Timestamp + xShiftValue, SelectedPoint[0].YValue + yShiftValue, (string)SelectedPoint[0].ChartIdentifier);
+                    newDrawPoint = new FXChartDrawingPoint(new Point(originPoint.X, SelectedPoint[0].Point.Y + yShift), SelectedPoint[0].XValue, SelectedPoint[0].Timestamp + xShiftValue, SelectedPoint[0].YValue + yShiftValue, SelectedPoint[0].ChartIdentifier);
                     drawingPoint = this.getPointFromChartDetail(newDrawPoint, cd);
                     // Resetting the origin to the current mouse point makes each drag step apply
                     // only the movement since the previous step. Without this, the deltas would
@@ -305,7 +305,7 @@ namespace zalviVo.ChartDrawing
             }
             else
             {
-                if ((string)newMousePoint.ChartIdentifier != (string)SelectedPoint[0].ChartIdentifier)
+                if (newMousePoint.ChartIdentifier != SelectedPoint[0].ChartIdentifier)
                 {
                     return;
                 }

@@ -395,8 +395,8 @@ namespace zalviVo.ChartDrawing
                             // point's x, so the lines spread out from point1.
                             drawLayer.DrawLine(DrawingIdentifierList[i], x1, y1, x2, ya, rect, fanDrawNow);
                             drawLayer.SetPen(DrawingIdentifierList[i], pengap[i - 1]);
-                            FXChartDrawingPoint tp = (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(x1, y1));
-                            FXChartDrawingPoint lp = (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(x2, ya));
+                            FXChartDrawingPoint tp = Chart.GetChartPointAtMousePoint(new Point(x1, y1));
+                            FXChartDrawingPoint lp = Chart.GetChartPointAtMousePoint(new Point(x2, ya));
                             // A fan's stored chart points are only added the first time and
                             // replaced after that. If either mouse-point lookup returns null, the
                             // previous pair is kept, and FindTimeStampFromPrice and
@@ -541,7 +541,7 @@ namespace zalviVo.ChartDrawing
             Point mousePixel = chartDetail.PixelPointAt(mouseIndex, mousePrice);
             int xIndex = chartDetail.FindXIndexForTimestamp(SelectedPoint[0].Timestamp);
             Point scrPrice_1 = chartDetail.PixelPointAt(xIndex, SelectedPoint[0].YValue);
-            FXChartDrawingPoint point = (FXChartDrawingPoint)getPointFromChartDetail(mousePoint, chartDetail);
+            FXChartDrawingPoint point = getPointFromChartDetail(mousePoint, chartDetail);
             int value = (int)(scrPrice_1.Y + slope * (scrPrice_1.X - point.Point.X));
             if (Double.IsNaN(slope))
             {
@@ -653,8 +653,8 @@ namespace zalviVo.ChartDrawing
                     IsDrawing = false;
                     return;
                 }
-                FXChartDrawingPoint tempPoint1 = (FXChartDrawingPoint)getPointFromChartDetail(p1, cd);
-                FXChartDrawingPoint tempPoint2 = (FXChartDrawingPoint)getPointFromChartDetail(p2, cd);
+                FXChartDrawingPoint tempPoint1 = getPointFromChartDetail(p1, cd);
+                FXChartDrawingPoint tempPoint2 = getPointFromChartDetail(p2, cd);
                 // The origin is advanced on every step, so w_gap and h_gap are increments since
                 // the last mouse move, not totals since the drag began.
                 shiftOriginPoint = newMousePoint;

@@ -69,7 +69,7 @@ namespace zalviVo.ChartDrawing
         }
         public override bool AddPoint(FXChartDrawingPoint drawingPoint)
         {
-            ChartIdentifier = (string)drawingPoint.ChartIdentifier;
+            ChartIdentifier = drawingPoint.ChartIdentifier;
 
             SelectedPoint.Add(drawingPoint);
             // Handle names are built from the drawing identifier and the point's index, so
@@ -124,7 +124,7 @@ namespace zalviVo.ChartDrawing
                 drawLayer.SetPen(DrawingIdentifier, drawPen);
 
                 // The label is anchored 5 pixels above the line so it does not sit on the stroke.
-                FXChartDrawingPoint lineTextPosition = (FXChartDrawingPoint)this.getPointFromChartDetail(new Point(x1, y1 - 5), cd);
+                FXChartDrawingPoint lineTextPosition = this.getPointFromChartDetail(new Point(x1, y1 - 5), cd);
 
                 if (SelectedPoint.Count > 0)
                 {

@@ -266,7 +266,7 @@ namespace zalviVo.ChartDrawing
 
                     // The pixel point is converted back to chart coordinates because
                     // DrawDescription takes a drawing point rather than a pixel.
-                    FXChartDrawingPoint point1 = (FXChartDrawingPoint)this.getPointFromChartDetail(textStart, cd);
+                    FXChartDrawingPoint point1 = this.getPointFromChartDetail(textStart, cd);
                     this.DrawDescription(drawLayer, this.DrawingIdentifier + "-Text", point1, rcSrc);
                 }
                 catch (Exception ex)
@@ -296,7 +296,7 @@ namespace zalviVo.ChartDrawing
                 int xIndex = cd.FindXIndexForTimestamp(timestamp);
 
                 Point p = cd.PixelPointAt(xIndex, price);
-                FXChartDrawingPoint point1 = new FXChartDrawingPoint(p, xIndex, timestamp, price, (string)cd.chartIdentifier);
+                FXChartDrawingPoint point1 = new FXChartDrawingPoint(p, xIndex, timestamp, price, cd.chartIdentifier);
 
                 // Only one point is kept: the first call adds it, which also registers its
                 // hot-spot name, and later calls replace it. Dragging therefore moves the marker
@@ -313,7 +313,7 @@ namespace zalviVo.ChartDrawing
 
                 Point textStart = new Point(p.X - width / 2 + width, p.Y - height);
 
-                point1 = (FXChartDrawingPoint)this.getPointFromChartDetail(textStart, cd);
+                point1 = this.getPointFromChartDetail(textStart, cd);
                 this.DrawDescription(drawLayer, this.DrawingIdentifier + "-Text", point1, rcSrc);
             }
             catch (Exception ex)

@@ -509,7 +509,7 @@ namespace zalviVo.ChartDrawing
             pointSecond = chartDetail.PixelPointAt(
                 yValue,
                 SelectedPoint[2].YValue);
-            tempPoint = (FXChartDrawingPoint)getPointFromChartDetail(mousePoint, chartDetail);
+            tempPoint = getPointFromChartDetail(mousePoint, chartDetail);
             // Expected pixel y on each line at the mouse's x, using the slope left by the last
             // computation.
             int yValueFirst = (int)(pointFirst.Y + slope * (pointFirst.X - tempPoint.Point.X));
@@ -667,10 +667,10 @@ namespace zalviVo.ChartDrawing
                     IsDrawing = false;
                     return;
                 }
-                temp[0] = (FXChartDrawingPoint)getPointFromChartDetail(tempPoint, cd);
-                temp[1] = (FXChartDrawingPoint)getPointFromChartDetail(tempPoint2, cd);
-                temp[2] = (FXChartDrawingPoint)getPointFromChartDetail(tempPoint3, cd);
-                temp[3] = (FXChartDrawingPoint)getPointFromChartDetail(tempPoint4, cd);
+                temp[0] = getPointFromChartDetail(tempPoint, cd);
+                temp[1] = getPointFromChartDetail(tempPoint2, cd);
+                temp[2] = getPointFromChartDetail(tempPoint3, cd);
+                temp[3] = getPointFromChartDetail(tempPoint4, cd);
                 // The origin follows the mouse, so each step shifts by the change since the last
                 // event.
                 shiftOriginPoint = newMousePoint;

@@ -219,7 +219,7 @@ namespace zalviVo.ChartDrawing
 			chartIndex = chartDetail.FindXIndexForTimestamp(this.SelectedPoint[0].Timestamp);
 			startPoint = chartDetail.PixelPointAt(chartIndex, this.SelectedPoint[0].YValue);
 
-			FXChartDrawingPoint cdp = (FXChartDrawingPoint)this.getPointFromChartDetail(mousePoint, chartDetail);
+			FXChartDrawingPoint cdp = this.getPointFromChartDetail(mousePoint, chartDetail);
 
 			// Y of the line at the mouse X, using the sign from UpdateMousePoint. With start
 			// (0,100) and slope 2, the line at mouse X 10 is at Y 100 + 2*(0-10) = 80.
@@ -356,8 +356,8 @@ namespace zalviVo.ChartDrawing
 				return;
 			}
 
-			FXChartDrawingPoint drawingPt = (FXChartDrawingPoint)this.getPointFromChartDetail(startPoint, cd);
-			FXChartDrawingPoint endDrawingpt = (FXChartDrawingPoint)this.getPointFromChartDetail(endPoint, cd);
+			FXChartDrawingPoint drawingPt = this.getPointFromChartDetail(startPoint, cd);
+			FXChartDrawingPoint endDrawingpt = this.getPointFromChartDetail(endPoint, cd);
 			// The origin moves with each accepted step, so the next delta is relative to this
 			// position.
 			this.shiftOriginPoint = newMousePoint;

@@ -458,8 +458,8 @@ namespace zalviVo.ChartDrawing
                         float textbox_y = OXname_point_two_y - textbox_height;
 
                         // Only y will change for each retracement line
-                        FXChartDrawingPoint aPoint = Chart != null ? (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(aX, OXname_point_two_y)) : null;
-                        FXChartDrawingPoint bPoint = Chart != null ? (FXChartDrawingPoint)Chart.GetChartPointAtMousePoint(new Point(bX, OXname_point_two_y)) : null;
+                        FXChartDrawingPoint aPoint = Chart != null ? Chart.GetChartPointAtMousePoint(new Point(aX, OXname_point_two_y)) : null;
+                        FXChartDrawingPoint bPoint = Chart != null ? Chart.GetChartPointAtMousePoint(new Point(bX, OXname_point_two_y)) : null;
 
                         // A level's stored points are set on the first draw and replaced on later
                         // draws. If either point cannot be resolved (null), the previous values
@@ -579,7 +579,7 @@ namespace zalviVo.ChartDrawing
             Point ptToChk = chartDetail.PixelPointAt(x, yPrice);
             int xIndex = chartDetail.FindXIndexForTimestamp(SelectedPoint[0].Timestamp);
             Point mp = chartDetail.PixelPointAt(xIndex, SelectedPoint[0].YValue);
-            FXChartDrawingPoint currentDetailPoint = (FXChartDrawingPoint)getPointFromChartDetail(mousePoint, chartDetail);
+            FXChartDrawingPoint currentDetailPoint = getPointFromChartDetail(mousePoint, chartDetail);
             // This is computed before the slope checks; with NaN slope the result is meaningless
             // and it is not used in that branch.
             int yLoc = (int)(mp.Y + slope * (mp.X - currentDetailPoint.Point.X));
@@ -738,8 +738,8 @@ namespace zalviVo.ChartDrawing
                     // from the same origin.
                     if (temp_chart_rect.Contains(startingPoint) && temp_chart_rect.Contains(endingPoint))
                     {
-                        FXChartDrawingPoint newStartPoint = (FXChartDrawingPoint)getPointFromChartDetail(startingPoint, cd);
-                        FXChartDrawingPoint newEndPoint = (FXChartDrawingPoint)getPointFromChartDetail(endingPoint, cd);
+                        FXChartDrawingPoint newStartPoint = getPointFromChartDetail(startingPoint, cd);
+                        FXChartDrawingPoint newEndPoint = getPointFromChartDetail(endingPoint, cd);
                         shiftOriginPoint = newMousePoint;
                         SelectedPoint[0] = newStartPoint;
                         SelectedPoint[1] = newEndPoint;

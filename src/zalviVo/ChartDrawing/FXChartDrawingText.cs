@@ -277,7 +277,7 @@ namespace zalviVo.ChartDrawing
                 Point ptDescripter = new Point(pt.X, pt.Y + 10);
                 // The description sits 10 pixels below the text's top-left corner, converted back
                 // to a chart point so it follows the date and price.
-                FXChartDrawingPoint dpDescripter = (FXChartDrawingPoint)this.getPointFromChartDetail(ptDescripter, cd);
+                FXChartDrawingPoint dpDescripter = this.getPointFromChartDetail(ptDescripter, cd);
                 // The description's layer name matches the suffix PrepareData appends, so these
                 // two names must stay in step.
                 this.DrawDescription(drawLayer, this.DrawingIdentifier + "-Text", dpDescripter, drawBound);
@@ -348,7 +348,7 @@ namespace zalviVo.ChartDrawing
                 {
                     //Draw text description...
                     Point ptDescripter = new Point(pt.X, pt.Y + 10);
-                    fxDrawingPoint = (FXChartDrawingPoint)this.getPointFromChartDetail(ptDescripter, cd);
+                    fxDrawingPoint = this.getPointFromChartDetail(ptDescripter, cd);
                     this.DrawDescription(drawLayer, this.DrawingIdentifier + "-Text", fxDrawingPoint, drawBound);
                 }
             }
@@ -410,7 +410,7 @@ namespace zalviVo.ChartDrawing
                 {
                     //Draw text description...
                     Point ptDescripter = new Point(pt.X, pt.Y + 10);
-                    fxDrawingPoint = (FXChartDrawingPoint)this.getPointFromChartDetail(ptDescripter, cd);
+                    fxDrawingPoint = this.getPointFromChartDetail(ptDescripter, cd);
                     this.DrawDescription(drawLayer, this.DrawingIdentifier + "-Text", fxDrawingPoint, drawBound);
                 }
             }
@@ -464,7 +464,7 @@ namespace zalviVo.ChartDrawing
                 {
                     //Draw text description...
                     Point ptDescripter = new Point(point.Point.X, point.Point.Y + 10);
-                    FXChartDrawingPoint fxDrawingPoint = (FXChartDrawingPoint)this.getPointFromChartDetail(ptDescripter, cd);
+                    FXChartDrawingPoint fxDrawingPoint = this.getPointFromChartDetail(ptDescripter, cd);
                     this.DrawDescription(drawLayer, this.DrawingIdentifier + "-Text", fxDrawingPoint, drawBound);
                 }
             }

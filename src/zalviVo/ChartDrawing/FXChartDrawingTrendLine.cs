@@ -181,7 +181,7 @@ namespace zalviVo.ChartDrawing
 
             Point p = chartDetail.PixelPointAt(x2, this.SelectedPoint[0].YValue);
 
-            FXChartDrawingPoint mPt = (FXChartDrawingPoint)this.getPointFromChartDetail(mousePoint, chartDetail);
+            FXChartDrawingPoint mPt = this.getPointFromChartDetail(mousePoint, chartDetail);
 
             // Expected pixel Y of the line at the mouse column, projected from anchor 0. Example:
             // anchor at (100,200), slope 0.5, mouse X 140 gives 200 + 0.5*(100-140) = 180.
@@ -359,8 +359,8 @@ namespace zalviVo.ChartDrawing
                 return;
             }
 
-            startPoint = (FXChartDrawingPoint)getPointFromChartDetail(p1, cd);
-            endPoint = (FXChartDrawingPoint)getPointFromChartDetail(p2, cd);
+            startPoint = getPointFromChartDetail(p1, cd);
+            endPoint = getPointFromChartDetail(p2, cd);
 
             // The origin advances each step, so x and y are deltas since the previous mouse event,
             // not since the drag began.

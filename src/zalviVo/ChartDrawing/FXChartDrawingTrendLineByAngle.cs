@@ -177,7 +177,7 @@ namespace zalviVo.ChartDrawing
 
             chartStartIndex = chartDetail.FindXIndexForTimestamp(SelectedPoint[0].Timestamp);
             Point kk = chartDetail.PixelPointAt(chartStartIndex, SelectedPoint[0].YValue);
-            newMousePoint = (FXChartDrawingPoint)getPointFromChartDetail(mousePoint, chartDetail);
+            newMousePoint = getPointFromChartDetail(mousePoint, chartDetail);
 
             // This is computed before the NaN check. For a vertical line it comes out as garbage,
             // but it is only used on the sloped path below.
@@ -228,7 +228,7 @@ namespace zalviVo.ChartDrawing
         {
             if (SelectedPoint.Count <= 0) return;
 
-            if (newMousePoint != null && (String)newMousePoint.ChartIdentifier != (String)SelectedPoint[0].ChartIdentifier) return;
+            if (newMousePoint != null && newMousePoint.ChartIdentifier != SelectedPoint[0].ChartIdentifier) return;
 
             IsDrawing = true;
 
@@ -266,7 +266,7 @@ namespace zalviVo.ChartDrawing
                 // The anchor point is the end that is not being edited. The drag is refused if it
                 // leaves the chart the anchor belongs to, or lands before the first bar (index <
                 // 1).
-                if (xIndex < 1 || (String)newMousePoint.ChartIdentifier != (String)SelectedPoint[EditingPoint == 0 ? 1 : 0].ChartIdentifier)
+                if (xIndex < 1 || newMousePoint.ChartIdentifier != SelectedPoint[EditingPoint == 0 ? 1 : 0].ChartIdentifier)
                 {
                     IsDrawing = false;
                     return;
@@ -288,7 +288,7 @@ namespace zalviVo.ChartDrawing
                     return;
                 }
 
-                if ((String)newMousePoint.ChartIdentifier != (String)shiftOriginPoint.ChartIdentifier)
+                if (newMousePoint.ChartIdentifier != shiftOriginPoint.ChartIdentifier)
                 {
                     return;
                 }
@@ -311,10 +311,10 @@ namespace zalviVo.ChartDrawing
                 mPoVal = newMousePoint.YValue - shiftOriginPoint.YValue;
 
                 xPoint = SelectedPoint[0].Point;
-                newStartPoint = new FXChartDrawingPoint(new Point(xPoint.X + mPoint.X, SelectedPoint[0].Point.Y + mPoint.Y), SelectedPoint[0].XValue + mXVal, SelectedPoint[0].Timestamp + mTimestamp, SelectedPoint[0].YValue + mPoVal, (String)SelectedPoint[0].ChartIdentifier);
+                newStartPoint = new FXChartDrawingPoint(new Point(xPoint.X + mPoint.X, SelectedPoint[0].Point.Y + mPoint.Y), SelectedPoint[0].XValue + mXVal, SelectedPoint[0].Timestamp + mTimestamp, SelectedPoint[0].YValue + mPoVal, SelectedPoint[0].ChartIdentifier);
 
                 sPoint = SelectedPoint[1].Point;
-                newEndPoint = new FXChartDrawingPoint(new Point(sPoint.X + mPoint.X, SelectedPoint[1].Point.Y + mPoint.Y), SelectedPoint[1].XValue + mXVal, SelectedPoint[1].Timestamp + mTimestamp, SelectedPoint[1].YValue + mPoVal, (String)SelectedPoint[1].ChartIdentifier);
+                newEndPoint = new FXChartDrawingPoint(new Point(sPoint.X + mPoint.X, SelectedPoint[1].Point.Y + mPoint.Y), SelectedPoint[1].XValue + mXVal, SelectedPoint[1].Timestamp + mTimestamp, SelectedPoint[1].YValue + mPoVal, SelectedPoint[1].ChartIdentifier);
 
                 fXval = cd.FindXIndexForTimestamp(newStartPoint.Timestamp);
                 sXval = cd.FindXIndexForTimestamp(newEndPoint.Timestamp);
@@ -435,7 +435,7 @@ namespace zalviVo.ChartDrawing
             // drag of the second end while the first end stays fixed.
             EditingPoint = 1;
 
-            mousePoint = new FXChartDrawingPoint(new Point((int)x, (int)y), x1, timestamp, y1, (string)SelectedPoint[1].ChartIdentifier);
+            mousePoint = new FXChartDrawingPoint(new Point((int)x, (int)y), x1, timestamp, y1, SelectedPoint[1].ChartIdentifier);
 
             DrawEditingLineOnDrawLayer(drawLayer, mousePoint, cd);
             // The slope and rectangle are recomputed from the stored points after the edit, so hit

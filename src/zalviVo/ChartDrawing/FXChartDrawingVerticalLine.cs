@@ -48,7 +48,7 @@ namespace zalviVo.ChartDrawing
             
             // The marker takes the chart identifier of the last point added; edits are later
             // rejected when the mouse is on another chart.
-            this.ChartIdentifier = (String)drawingPoint.ChartIdentifier;
+            this.ChartIdentifier = drawingPoint.ChartIdentifier;
             
             // Point names are the drawing identifier plus "P:" and the index before adding, so the
             // first point is "<id>P:0". These names key the hotspots drawn and removed later.
@@ -108,7 +108,7 @@ namespace zalviVo.ChartDrawing
                 drawLayer.SetPen(DrawingIdentifier, drawPen);
 
                 // The label is anchored 10 px to the right of the line at the point's pixel Y.
-                FXChartDrawingPoint labelChartPoint = (FXChartDrawingPoint) getPointFromChartDetail(new Point(x1 + 10, y1), cd);
+                FXChartDrawingPoint labelChartPoint = getPointFromChartDetail(new Point(x1 + 10, y1), cd);
 
                 DrawDescription(drawLayer, DrawingIdentifier + "-Text", labelChartPoint, drawRegion);
                 
@@ -183,7 +183,7 @@ namespace zalviVo.ChartDrawing
             {
                 // Ignore moves onto a different chart pane; the point must stay on the chart it
                 // was placed on.
-                if ((String)newMousePoint.ChartIdentifier != (String)SelectedPoint[0].ChartIdentifier)
+                if (newMousePoint.ChartIdentifier != SelectedPoint[0].ChartIdentifier)
                 {
                     return;
                 }
@@ -199,7 +199,7 @@ namespace zalviVo.ChartDrawing
             }
             else if (shiftOriginPoint != null)
             {
-                if ((String)newMousePoint.ChartIdentifier != (String)shiftOriginPoint.ChartIdentifier)
+                if (newMousePoint.ChartIdentifier != shiftOriginPoint.ChartIdentifier)
                 {
                     return;
                 }
@@ -222,7 +222,7 @@ namespace zalviVo.ChartDrawing
                         SelectedPoint[0].XValue + xValueDiff,
                         SelectedPoint[0].Timestamp + timeDiff,
                         SelectedPoint[0].YValue,
-                        (String)SelectedPoint[0].ChartIdentifier);
+                        SelectedPoint[0].ChartIdentifier);
 
                     Point drawingPoint = getPointFromChartDetail(shiftedPoint, cd);
                     // The origin advances to the current mouse point, so each later move is

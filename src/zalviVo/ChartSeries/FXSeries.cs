@@ -233,7 +233,7 @@ namespace zalviVo.ChartSeries
 
             // A colour with alpha 0, such as the Transparent default, counts as "not given", so
             // the theme's FgColor is used.
-            Color defaultColor = (Color)FXChartStyle.ColorForKey(theme, "FgColor");
+            Color defaultColor = FXChartStyle.ColorForKey(theme, "FgColor");
             if (color.A > 0)
             {
                 SeriesColor = color;

@@ -812,7 +812,7 @@ namespace zalviVo.Drawing
                 
                 if (hotspot.Contains(mousePoint))
                 {
-                    ret = (string)(rect.Identifier);
+                    ret = rect.Identifier;
                     break;
                 }
             }
@@ -1087,7 +1087,7 @@ namespace zalviVo.Drawing
                 // The current crosshair point is rebuilt from the vertical line's X and the
                 // horizontal line's Y, then redrawn in the new bound with the same label text.
                 Point pt = new Point(vertical.Point1.X, horizontal.Point1.Y);
-                DrawCrossHair(pt, bound, (string)(lblHorizontal.Text), (string)(lblVertical.Text), true);
+                DrawCrossHair(pt, bound, lblHorizontal.Text, lblVertical.Text, true);
             }
         }
         

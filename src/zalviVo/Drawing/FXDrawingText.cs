@@ -72,7 +72,7 @@ namespace zalviVo.Drawing
                 // TextRectangle at the side its alignment names.
                 PointF pointF = GetRotatePoint(newSizeF, TextRectangle, TextFormat);
                 GraphicsState state = g.Save();
-                Matrix matrix = (Matrix)g.Transform;
+                Matrix matrix = g.Transform;
                 // The Graphics.Transform getter returns a copy, so the rotated matrix must be
                 // assigned back on the next line to take effect.
                 matrix.RotateAt(TextAngle, pointF);
