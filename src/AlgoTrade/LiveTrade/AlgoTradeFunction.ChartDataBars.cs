@@ -37,8 +37,7 @@ namespace AlgoTrade.LiveTrade
                 // Bars come from the chart data service for another symbol or period. A null list
                 // means that series is not loaded, and that is reported as error 4066 with -1.
                 List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
-                bool flag2 = fXChartData == null;
-                if (flag2)
+                if (fXChartData == null)
                 {
                     this._LastError = 4066;
                     this.OnLogMessage(AlgoTradeHelper.GetCurrentMethod(1), "Data is different from pre-set data (" + this.GetProductDesc() + " " + this.ChartInterval + ")");
@@ -90,8 +89,7 @@ namespace AlgoTrade.LiveTrade
         {
             MDateTime[] array = null;
             this.ConvertProductAndPeriod(ref product, ref period);
-            bool flag = checkCommonParameters(product, period);
-            if (flag)
+            if (checkCommonParameters(product, period))
             {
                 array = this.Time;
             }
@@ -99,8 +97,7 @@ namespace AlgoTrade.LiveTrade
             {
                 int marketCodeBySymbol = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
-                bool flag2 = fXChartData == null;
-                if (flag2)
+                if (fXChartData == null)
                 {
                     this._LastError = 4066;
                     this.OnLogMessage(AlgoTradeHelper.GetCurrentMethod(1),  "Data is different from pre-set data (" + this.GetProductDesc() + " " + this.ChartInterval + ")");
@@ -115,8 +112,7 @@ namespace AlgoTrade.LiveTrade
             // The first element that is at or before the time is the newest such bar. The scan
             // depends on the array being sorted with the newest bar first.
             for (int i = 0; i < array.Length; i++){
-                bool flag3 = time >= array[i];
-                if (flag3)
+                if (time >= array[i])
                 {
                     time2 = array[i];
                     result = i;
@@ -133,8 +129,7 @@ namespace AlgoTrade.LiveTrade
             }
             else
             {
-                bool flag4 = exact != null;
-                if (flag4)
+                if (exact != null)
                 {
                     MBool? mBool = exact;
                     bool? v;
@@ -149,8 +144,7 @@ namespace AlgoTrade.LiveTrade
                     bool? flag5 = v;
                     // When exact is true and there is no exact match, the result is -1 and
                     // _LastError is still 0, so callers have to check the return value.
-                    bool flag6 = flag5.GetValueOrDefault() && flag5 != null;
-                    if (flag6)
+                    if (flag5.GetValueOrDefault() && flag5 != null)
                     {
                         this._LastError = 0;
                         return -1;
@@ -168,8 +162,7 @@ namespace AlgoTrade.LiveTrade
                 {
                     // A null exactMethod or -1 steps one index toward newer bars. For example, a
                     // match at shift 5 becomes 4, and a match at 0 stays 0.
-                    bool flag8 = exactMethod == null || exactMethod.Value == -1;
-                    if (flag8)
+                    if (exactMethod == null || exactMethod.Value == -1)
                     {
                         result = Math.Max((int)(result - 1), 0);
                     }
@@ -193,11 +186,10 @@ namespace AlgoTrade.LiveTrade
             {
                 int marketCode = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCode, (int)period);
-                bool flag = fXChartData == null;
                 // Unlike GetChartDataBars, this path subscribes to the series using
                 // AlgoProductMaxBars. A later call can then find the data, but this call still
                 // returns -1 with error 4066.
-                if (flag)
+                if (fXChartData == null)
                 {
                     FEChartRequestManager.Instance.SubscribeChart(this, marketCode, (int)period, AlgoProductMaxBars, true);
                     this._LastError = 4066;
@@ -210,11 +202,9 @@ namespace AlgoTrade.LiveTrade
             // A shift that is negative or past the last bar returns -1 with _LastError set to 0. A
             // -1 from this method can therefore mean no data or out of range, and only _LastError
             // tells them apart.
-            bool flag2 = num >= 0;
-            if (flag2)
+            if (num >= 0)
             {
-                bool flag3 = num < array.Length;
-                if (flag3)
+                if (num < array.Length)
                 {
                     this._LastError = 0;
                     return array[num];
@@ -238,10 +228,9 @@ namespace AlgoTrade.LiveTrade
             {
                 int marketCodeBySymbol = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
-                bool flag2 = fXChartData == null;
                 // If the series is missing, this subscribes to it so a later call can find the
                 // data, as GetChartDataClose does.
-                if (flag2)
+                if (fXChartData == null)
                 {
                     FEChartRequestManager.Instance.SubscribeChart(this, marketCodeBySymbol, (int)period, AlgoProductMaxBars, true);
                     this._LastError = 4066;
@@ -255,8 +244,7 @@ namespace AlgoTrade.LiveTrade
             MDouble result;
             if (flag3)
             {
-                bool flag4 = num < array.Length;
-                if (flag4)
+                if (num < array.Length)
                 {
                     this._LastError = 0;
                     result = array[num];
@@ -284,8 +272,7 @@ namespace AlgoTrade.LiveTrade
             {
                 int marketCodeBySymbol = AlgoTradeHelper.GetMarketCodeBySymbol((string)product);
                 List<FXChartData> fXChartData = FEChartRequestManager.Instance.GetFXChartData(marketCodeBySymbol, (int)period);
-                bool flag2 = fXChartData == null;
-                if (flag2)
+                if (fXChartData == null)
                 {
                     FEChartRequestManager.Instance.SubscribeChart(this, marketCodeBySymbol, (int)period, AlgoProductMaxBars, true);
 
@@ -321,8 +308,7 @@ namespace AlgoTrade.LiveTrade
                 int? num2 = value;
                 // A negative start, or a start past the end, returns -1. In this time branch
                 // _LastError is not changed on those paths.
-                bool flag5 = num2.GetValueOrDefault() < 0 && num2 != null;
-                if (flag5)
+                if (num2.GetValueOrDefault() < 0 && num2 != null)
                 {
                     result = num;
                 }
@@ -332,8 +318,7 @@ namespace AlgoTrade.LiveTrade
                     int? mInt3 = (mInt2 == null) ? default(int?) : new int?((int)mInt2.GetValueOrDefault());
                     int? num3 = mInt3;
                     int num4 = array.Length;
-                    bool flag6 = num3.GetValueOrDefault() >= num4 && num3 != null;
-                    if (flag6)
+                    if (num3.GetValueOrDefault() >= num4 && num3 != null)
                     {
                         result = num;
                     }
@@ -344,8 +329,7 @@ namespace AlgoTrade.LiveTrade
                         // when count goes past it.
                         for (int i0 = start == null ? 0 : (int)start.Value, i = i0; (count == null || i < i0 + (int)count.Value) && i < array.Length; i++)
                         {
-                            bool flag7 = array[i].csDatetime > t.csDatetime;
-                            if (flag7)
+                            if (array[i].csDatetime > t.csDatetime)
                             {
                                 t = array[i];
                                 num = i;
@@ -458,8 +442,7 @@ namespace AlgoTrade.LiveTrade
                     int? mInt8 = (mInt7 == null) ? default(int?) : new int?((int)mInt7.GetValueOrDefault());
                     int? num6 = mInt8;
                     int num7 = array2.Length;
-                    bool flag20 = num6.GetValueOrDefault() >= num7 && num6 != null;
-                    if (flag20)
+                    if (num6.GetValueOrDefault() >= num7 && num6 != null)
                     {
                         this._LastError = 0;
                         result = num;
@@ -468,8 +451,7 @@ namespace AlgoTrade.LiveTrade
                     {
                         for (int j0 = start == null ? 0 : (int)start.Value, j = j0; (count == null || j < j0 + (int)count.Value) && j < array2.Length; j++)
                         {
-                            bool flag21 = array2[j] > value2;
-                            if (flag21)
+                            if (array2[j] > value2)
                             {
                                 value2 = array2[j];
                                 num = j;
