@@ -56,15 +56,9 @@ namespace zalviVo.ChartSeries
                     this.xIndexValue = xIndex;
                     this.xIndexField = "Value";
                 }
-                else if (this.xIndexValue == null || ((IList)this.xIndexValue).Count != ((IList)this.xValue).Count)
+                else
                 {
-                    List<int> _x = new List<int>();
-                    for (int i = 0 ; i < ((IList)this.xValue).Count ; i++)
-                    {
-                        _x.Add(i);
-                    }
-                    this.xIndexValue = _x;
-                    this.xIndexField = "Value";
+                    UpdateXIndexToXValue();
                 }
                 Identifier = dataIdentifier;
                 //Set up series part
@@ -362,20 +356,29 @@ namespace zalviVo.ChartSeries
                     this.xValue = xValue;
                     this.xField = xField;
                     rawData = xValue as List<FXChartData>;
-                    if (xIndexValue == null || ((IList)xIndexValue).Count != ((IList)xValue).Count)
-                    {
-                        List<int> _x = new List<int>();
-                        for (int i = 0 ; i < ((IList)xValue).Count ; i++)
-                        {
-                            _x.Add(i);
-                        }
-                        this.xIndexValue = _x;
-                        this.xIndexField = "Value";
-                    }
+                    UpdateXIndexToXValue();
                 }
                 this.yValue = yValue;
                 this.yFields = yFields;
                 Series.Points.DataBindXY(xIndexValue, xIndexField, yValue, yFields);
+            }
+        }
+
+        /// <summary>
+        /// Numbers the points 0, 1, 2, ... as their X index when the index list is missing or no
+        /// longer as long as the X values.
+        /// </summary>
+        private void UpdateXIndexToXValue()
+        {
+            if (this.xIndexValue == null || ((IList)this.xIndexValue).Count != ((IList)this.xValue).Count)
+            {
+                List<int> _x = new List<int>();
+                for (int i = 0 ; i < ((IList)this.xValue).Count ; i++)
+                {
+                    _x.Add(i);
+                }
+                this.xIndexValue = _x;
+                this.xIndexField = "Value";
             }
         }
 
