@@ -148,7 +148,7 @@ namespace AlgoTrade
                         // At end of file ReadLine returns null, and that null is still stored and
                         // counted, so the return value is always count.
                         string value = reader.ReadLine();
-                        array.SetValue(value, i + start);
+                        array.SetValue((Program.MString)value, i + start);
                         read++;
                     }
                 }
@@ -156,8 +156,8 @@ namespace AlgoTrade
                 using (BinaryReader reader = GetBinaryReader(files[handle].Stream)) {
                     for (int i = 0; i < count; i++) {
                         // Any element type other than MString or MDouble is read as a 4-byte
-                        // integer.
-                        object obj = isDouble ? reader.ReadDouble() : reader.ReadInt32();
+                        // integer into an MInt, as FileWriteArray writes it.
+                        object obj = isDouble ? (object)(Program.MDouble)reader.ReadDouble() : (Program.MInt)reader.ReadInt32();
                         array.SetValue(obj, i + start);
                         read++;
                     }

@@ -105,6 +105,13 @@ namespace Lanvibex.Tests.AlgoTrade
                 handle = script.FileOpen("algo-test.txt", FILE_READ);
                 Assert.Equal("hello", (string)script.FileReadString(handle, 5));
                 script.FileClose(handle);
+
+                // Lines read into a script's string array arrive as its own string type.
+                var lines = new MString[1];
+                handle = script.FileOpen("algo-test.txt", FILE_READ);
+                Assert.Equal(1, (int)script.FileReadToArray(handle, lines, 0, 1));
+                script.FileClose(handle);
+                Assert.Equal("hello", (string)lines[0]);
             }
             finally
             {
@@ -131,6 +138,16 @@ namespace Lanvibex.Tests.AlgoTrade
                 Assert.True((bool)script.FileSeek(handle, 0, 0));
                 Assert.Equal(123456, (int)script.FileReadInt(handle));
                 script.FileClose(handle);
+
+                // An integer array written whole reads back into the script's integer array.
+                handle = script.FileOpen("algo-test.bin", FILE_WRITE | FILE_BIN);
+                script.FileWriteArray(handle, new MInt[] { 4, -5, 6 }, 0, 3);
+                script.FileClose(handle);
+                var back = new MInt[3];
+                handle = script.FileOpen("algo-test.bin", FILE_READ | FILE_BIN);
+                Assert.Equal(3, (int)script.FileReadToArray(handle, back, 0, 3));
+                script.FileClose(handle);
+                Assert.Equal(new[] { 4, -5, 6 }, back.Select(v => (int)v));
             }
             finally
             {

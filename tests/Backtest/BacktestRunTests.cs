@@ -154,6 +154,8 @@ namespace Lanvibex.Tests.Backtest
                 Assert.Equal(1.10300, function.GetChartDataClose("EURUSD", 0, 0).csDouble, 6);
                 Assert.Equal(2, (int)function.CopyClose("EURUSD", 0, (Program.MInt)0, 2, out Program.MDouble[] closes));
                 Assert.Equal(new[] { 1.10100, 1.10300 }, closes.Select(c => c.csDouble));
+                // A random number is there before any seed is set.
+                Assert.InRange(function.MathRand().csDouble, 0, 1);
 
                 // A buy limit is selected, and then cancelled, by the ticket it was given.
                 int ticket = function.SubmitOpenOrder("EURUSD", 2, 1, 1.09, 0, 0, 0, null, null, null, null);

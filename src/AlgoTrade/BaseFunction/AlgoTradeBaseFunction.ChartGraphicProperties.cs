@@ -201,10 +201,10 @@ namespace AlgoTrade.BaseFunction
 
             if (lResult) 
             {
-                _LastError = 3;
+                _LastError = 0;
                 return new Program.MBool(lResult);
             }
-            _LastError = 0;
+            _LastError = 3;
             return new Program.MBool(false);
         }
 
@@ -227,10 +227,10 @@ namespace AlgoTrade.BaseFunction
 
             if (lResult) 
             {
-                _LastError = 3;
+                _LastError = 0;
                 return new Program.MBool(lResult);
             }
-            _LastError = 0;
+            _LastError = 3;
             return new Program.MBool(lResult);
         }
 
@@ -274,11 +274,11 @@ namespace AlgoTrade.BaseFunction
 
             if (lResult)
             {
-                _LastError = 3;
+                _LastError = 0;
             }
             else
             {
-                _LastError = 0;
+                _LastError = 3;
             }
 
             return new Program.MBool(lResult);

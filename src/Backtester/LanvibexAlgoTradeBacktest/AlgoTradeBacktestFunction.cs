@@ -54,7 +54,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
         private string sLanvibexName = "BACKTEST_LANVIBEX";
         private MDouble numBid, numAsk, numLowBid, numHighBid, numTimeStamp;
         private MInt nHistoricalTimeInterval, nBacktestPLCalculationType;
-        private Random rand;
+        private Random rand = new Random();
         public MInt _RandomSeed;
         
         private int _LastError = 0;
@@ -825,8 +825,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
         /// </summary>
         public MDouble MathRand()
         {
-            // NextDouble returns a value in [0, 1). rand exists only after MathSrand has been
-            // called.
+            // NextDouble returns a value in [0, 1). Until MathSrand is called, rand has a
+            // time-based seed.
             return rand.NextDouble();
         }
 
