@@ -35,6 +35,8 @@ namespace zalviVo
             {
                 if (chartDetail.chartIdentifier.Equals(identifier))
                 {
+                    // The height slots follow the order of the chart areas, not the dictionary's.
+                    chartIndex = chartContainer.ChartAreas.IndexOf(chartDetail.ChartArea);
                     chartContainer.ChartAreas.Remove(chartDetail.ChartArea);
                     dictChartDetails.Remove(identifier);
                     drawLayer.RemoveLegend(chartDetail);
@@ -99,11 +101,10 @@ namespace zalviVo
                     // last pane absorbs the excess, so the four slots add up to 100.
                     if (totalChartH > 100f)
                     {
-                        initChartHeight[chartContainer.ChartAreas.Count - 1] = 100f - initChartHeight[0] - initChartHeight[1] - initChartHeight[2] - initChartHeight[3];
+                        initChartHeight[chartContainer.ChartAreas.Count - 1] -= totalChartH - 100f;
                     }
                     break;
                 }
-                chartIndex++;
             }
 
             //依照名稱排序

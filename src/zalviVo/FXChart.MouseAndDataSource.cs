@@ -540,7 +540,7 @@ namespace zalviVo
         {
             if (this.chartDidClick != null)
             {
-                chartDidClick(this, e, this.GetChartDetailAtMousePoint(((Control)sender).PointToClient(e.Location)));
+                chartDidClick(this, e, this.GetChartDetailAtMousePoint(e.Location));
             }
         }
 

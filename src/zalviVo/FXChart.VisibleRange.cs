@@ -294,7 +294,10 @@ namespace zalviVo
                     UpdateChartViewRange(chartDetail, (int)leftViewRange, (int)rightViewRange);
                 }
 
-                chartDetail.UpdateXAxis(ChartAreaBound(), this.DataSource.Count);
+                if (this.DataSource != null)
+                {
+                    chartDetail.UpdateXAxis(ChartAreaBound(), this.DataSource.Count);
+                }
                 chartDetail.UpdateSeries();
             }
 

@@ -256,6 +256,17 @@ namespace Lanvibex.Tests.Chart
             Assert.Equal("support", chart.GetChartGraphicString("trend", FXChartEnumEx.ENUM_OBJECT_PROPERTY_STRING.OBJPROP_TEXT));
             Assert.Equal(1.108, chart.GetChartGraphicDouble("trend", FXChartEnumEx.ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE, 1), 5);
 
+            // Through the script API a property set or read gives error 0, a missing object error 3.
+            var script = new global::AlgoTrade.LiveTrade.AlgoTradeFunction();
+            script.SetFXChart(chart);
+            Assert.True((bool)script.SetChartGraphicString(0, "trend", 2, "resistance"));
+            Assert.Equal(0, (int)script.GetLastExecuteError());
+            var price = new global::AlgoTrade.Program.MDouble();
+            Assert.True((bool)script.GetChartGraphicDouble(0, "trend", 12, 1, ref price));
+            Assert.Equal(0, (int)script.GetLastExecuteError());
+            Assert.False((bool)script.SetChartGraphicString(0, "none", 2, "x"));
+            Assert.Equal(3, (int)script.GetLastExecuteError());
+
             Assert.True(chart.MoveChartGraphic("trend", 1, Start.AddHours(90), 1.110));
             Assert.Equal(1.110, chart.GetChartGraphicDouble("trend", FXChartEnumEx.ENUM_OBJECT_PROPERTY_DOUBLE.OBJPROP_PRICE, 1), 3);
             Assert.Equal(new DateTime(1970, 1, 1).AddMilliseconds(bars[90].Timestamp).Ticks,
@@ -264,6 +275,34 @@ namespace Lanvibex.Tests.Chart
             Assert.True(chart.RemoveChartGraphic("trend"));
             Assert.Equal(1, chart.ObjectsTotal());
             Assert.True(chart.FindChartGraphic("trend") < 0);
+        }
+
+        [Fact]
+        public void T5b_RemovingAPaneGivesItsHeightToThePanesThatStay()
+        {
+            chart.AddNewChartDetail(FXChartConst.SUB_CHART2);
+            chart.AddNewChartDetail(FXChartConst.SUB_CHART3);
+            chart.RemoveChartDetail(FXChartConst.SUB_CHART1);
+            float main = Container.ChartAreas[0].Position.Height, second = Container.ChartAreas[1].Position.Height;
+
+            // The pane now named SubChart1 is the second area, whatever the order of the panes' table.
+            chart.RemoveChartDetail(FXChartConst.SUB_CHART1);
+            Assert.Equal(2, Container.ChartAreas.Count);
+            Assert.Equal(main + second / 2, Container.ChartAreas[0].Position.Height, 3);
+        }
+
+        [Fact]
+        public void T5c_ClickAndRedrawWithoutData()
+        {
+            zalviVo.ChartDetail.FXChartDetail clicked = null;
+            chart.ChartDidClick += (c, e, detail) => clicked = detail;
+            Mouse("MouseClick", PointOf(60, 1.106));
+            Assert.Same(chart.GetMainChartDetail(), clicked);
+
+            // Drawings stay when the main data is taken away, and redrawing them must not fail.
+            Assert.True(chart.CreateChartGraphic("level", FXChartEnumEx.ENUM_OBJECT.OBJ_HLINE, 0, Start.AddHours(20), 1.105));
+            chart.RemoveDataSource(FXChartConst.MAIN_CHART, "EURUSD");
+            chart.UpdateChartDrawingRange();
         }
 
         [Fact]
