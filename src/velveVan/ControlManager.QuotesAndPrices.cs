@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Collections.Generic;
@@ -108,7 +109,7 @@ namespace velveVan
                                 if (prevClosingPriceStr != null)
                                 {
                                     decimal prevPriceClosing = 0;
-                                    if (decimal.TryParse(prevClosingPriceStr, out prevPriceClosing))
+                                    if (decimal.TryParse(prevClosingPriceStr, NumberStyles.Number, CultureInfo.InvariantCulture, out prevPriceClosing))
                                     {
                                         closingPrice = prevPriceClosing;
                                     }
@@ -139,7 +140,7 @@ namespace velveVan
                 object openPriceObj;
                 if (m_openPriceDictionary.TryGetValue(nMarketCode.ToString(), out openPriceObj) && openPriceObj != null)
                 {
-                    openPrice = decimal.Parse((string)openPriceObj);
+                    openPrice = decimal.Parse((string)openPriceObj, CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception e)
@@ -167,7 +168,7 @@ namespace velveVan
 
                     if (todayClosingPriceStr != null)
                     {
-                        closingPrice = decimal.Parse(todayClosingPriceStr);
+                        closingPrice = decimal.Parse(todayClosingPriceStr, CultureInfo.InvariantCulture);
                     }
                 }
             }

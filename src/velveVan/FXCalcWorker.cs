@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using jaldaNia;
@@ -693,15 +694,15 @@ namespace velveVan
 
             // Side 0 uses the ask and side 1 the bid, and the hedge leg always uses the ask. When
             // no quote matches, the price stays 0, GetMargin returns 0 and both results stay 0.
-            // The bid and ask strings are parsed with the current culture.
+            // The bid and ask strings always use a dot, so they are parsed in the invariant culture.
             for (int i = 0; i < latestQuotes.Count; i++)
             {
                 StreamProductTrading quote = latestQuotes[i];
                 if (quote.nMarketCode == nMarketCode)
                 {
                     QuotePriceUpdate currPrice = quote.currPrice;
-                    numBid = Decimal.Parse(currPrice.sBid);
-                    numAsk = Decimal.Parse(currPrice.sAsk);
+                    numBid = Decimal.Parse(currPrice.sBid, CultureInfo.InvariantCulture);
+                    numAsk = Decimal.Parse(currPrice.sAsk, CultureInfo.InvariantCulture);
                     numPrice = nSide == 0 ? numAsk : numBid;
                     break;
                 }
@@ -785,8 +786,8 @@ namespace velveVan
                     if (quote.nMarketCode == nMarketCode)
                     {
                         QuotePriceUpdate currPrice = quote.currPrice;
-                        numBid = Decimal.Parse(currPrice.sBid);
-                        numAsk = Decimal.Parse(currPrice.sAsk);
+                        numBid = Decimal.Parse(currPrice.sBid, CultureInfo.InvariantCulture);
+                        numAsk = Decimal.Parse(currPrice.sAsk, CultureInfo.InvariantCulture);
                         numPrice = nSide == 0 ? numAsk : numBid;
                         break;
                     }
@@ -1035,7 +1036,7 @@ namespace velveVan
                     {
                         if (currQuote.sBid != null && currQuote.sBid.Length > 0)
                         {
-                            return Decimal.Parse(currQuote.sBid);
+                            return Decimal.Parse(currQuote.sBid, CultureInfo.InvariantCulture);
                         }
                         break;
                     }

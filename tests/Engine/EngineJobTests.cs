@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -127,15 +128,28 @@ namespace Lanvibex.Tests.Engine
                 // The P/L of the position is worked out on the client at each quote: it matches the
                 // bid of the moment and takes at least two values as the price moves.
                 var seen = new HashSet<decimal>();
-                bool follows = await StandInSession.WaitFor(() =>
+                Func<bool> plFollows = () =>
                 {
-                    decimal bid = decimal.Parse(fe.QSManager.GetFullQuotePriceUpdateMap()["EURUSD"].sBid);
+                    decimal bid = decimal.Parse(fe.QSManager.GetFullQuotePriceUpdateMap()["EURUSD"].sBid, CultureInfo.InvariantCulture);
                     decimal? pl = fe.GetOrderFloatingPL(position.nID.Value);
                     if (pl == null || pl != (bid - position.numOpenPrice) * position.nUnitContractSize || pl != fe.GetClientTotalFPL(client))
                         return false;
                     seen.Add(pl.Value);
                     return seen.Count > 1;
-                });
+                };
+                bool follows = await StandInSession.WaitFor(plFollows);
+
+                // Under a comma culture the feed's dot prices give the same P/L.
+                seen.Clear();
+                CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    follows &= await StandInSession.WaitFor(plFollows);
+                }
+                finally
+                {
+                    CultureInfo.DefaultThreadCurrentCulture = null;
+                }
                 await FEModule.TradeManager.CloseMarketOrder(updates.Opens[0], 1m, null, "settle-4", 0, PriceType.LATEST_PRICE, true);
                 Assert.True(follows);
             });

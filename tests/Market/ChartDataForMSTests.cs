@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using QuoteClient;
 using Xunit;
 using zalleVan.Common;
@@ -28,6 +30,20 @@ namespace Lanvibex.Tests.Market
             Assert.Equal(new double[] { t0, t0 + 300000 }, raw[ChartData.INDEX_TS]);
             Assert.Equal(new[] { 1.20, 1.24 }, raw[ChartData.INDEX_OPEN]);
             Assert.Equal(new[] { 1.26, 1.24 }, raw[ChartData.INDEX_CLOSE]);
+
+            // Under a comma culture the feed's dot prices keep their value.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            QuotePriceUpdate late = Quote(1.23, t0 + 302000);
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                chart.OnQuoteRefreshResult(t0 + 302000, t0, late);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(1.23, chart.GetRawData()[ChartData.INDEX_CLOSE][1]);
         }
 
         private static QuotePriceUpdate Quote(double bid, long timestamp)

@@ -12,6 +12,7 @@ using Microsoft.CSharp.RuntimeBinder;
 using static AlgoTrade.Program;
 using QuoteClient;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -44,7 +45,7 @@ namespace AlgoTrade.Helper
                 {
                     // Without chart data, the quote's text bid is parsed with double.Parse, which
                     // throws on a missing or non-numeric value.
-                    if (ChartData == null) return (MDouble)(double.Parse(QuoteData.sBid));
+                    if (ChartData == null) return (MDouble)(double.Parse(QuoteData.sBid, CultureInfo.InvariantCulture));
                     else return AlgoTradeHelper.GetBid(ChartData);
                 }
             }
@@ -52,7 +53,7 @@ namespace AlgoTrade.Helper
             {
                 get
                 {
-                    if (ChartData == null) return (MDouble)(double.Parse(QuoteData.sAsk));
+                    if (ChartData == null) return (MDouble)(double.Parse(QuoteData.sAsk, CultureInfo.InvariantCulture));
                     else return AlgoTradeHelper.GetAsk(ChartData);
                 }
             }

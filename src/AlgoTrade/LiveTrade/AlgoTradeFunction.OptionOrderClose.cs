@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -83,8 +84,8 @@ namespace AlgoTrade.LiveTrade
                     return MInt.Eval(-1);
                 }
 
-                isPriceNumeric = decimal.TryParse(quotePriceUpdate.Bid, out quotePrice);
-                isUnderlyingPriceNumeric = decimal.TryParse(quotePriceUpdate.Ask, out underlyingPrice);
+                isPriceNumeric = decimal.TryParse(quotePriceUpdate.Bid, NumberStyles.Number, CultureInfo.InvariantCulture, out quotePrice);
+                isUnderlyingPriceNumeric = decimal.TryParse(quotePriceUpdate.Ask, NumberStyles.Number, CultureInfo.InvariantCulture, out underlyingPrice);
 
                 // An unparseable quote or underlying price is passed as null rather than zero, so
                 // pricing is not asked to use a made-up price.

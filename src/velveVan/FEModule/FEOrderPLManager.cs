@@ -3,6 +3,7 @@ using belriNo;
 using jaldaNia;
 using QuoteClient;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -188,8 +189,12 @@ namespace velveVan.FEModule
                     else if (oUpdated is StreamProductTrading)
                     {
                         // A stream product contributes its current price. Any other element type
-                        // leaves quoteUpdated null.
+                        // leaves quoteUpdated null, and a pass without a price skips that quote.
                         quoteUpdated = ((StreamProductTrading)oUpdated).GetCurrPrice();
+                    }
+                    if (quoteUpdated == null)
+                    {
+                        continue;
                     }
 
                     foreach (FXOrderConsolidate orderItem in fxOrderList)
@@ -211,84 +216,84 @@ namespace velveVan.FEModule
                             decimal? numExRate1 = null;
                             decimal? numExRate2 = null;
 
-                            // -1 in a slot means no exchange rate product is configured for it.
-                            // CalculateOrderPL then receives null for that rate and GetFloatingPL
-                            // falls back to the configured or streamed rates.
-                            if (orderFPL.nExchangeRateProduct1 != -1 || orderFPL.nExchangeRateProduct2 != -1)
-                            {
-                                if (orderFPL.nExchangeRateProduct1 != -1)
-                                {
-                                    int marketCodeToCheck = orderFPL.nExchangeRateProduct1;
-                                    // 0 stands for the order's own pair. This matches
-                                    // DoMatrixCalculation, where currency 0 uses the settle price
-                                    // of the traded pair.
-                                    if (marketCodeToCheck == 0)
-                                    {
-                                        marketCodeToCheck = orderItem.nMarketCode.Value;
-                                    }
-                                    // On an "I" indicator quote, a close exchange rate is tried
-                                    // first. Its rate is used only when one of its two market
-                                    // codes matches the pair being checked. Otherwise the live bid
-                                    // from the full quote map is used.
-                                    if (quoteUpdated.sIndicator == "I")
-                                    {
-                                        CloseExRate closeEx = FEModule.FEControlManager.GetCloseExRate(orderItem.nMarketCode.Value);
-                                        if (closeEx != null && closeEx.nMarketCodeExRate == marketCodeToCheck)
-                                        {
-                                            numExRate1 = closeEx.numExchangeRate;
-                                        }
-                                        else if (closeEx != null && closeEx.nMarketCodeExRate2 == marketCodeToCheck)
-                                        {
-                                            numExRate1 = closeEx.numExchangeRate2;
-                                        }
-                                    }
-                                    if (!numExRate1.HasValue)
-                                    {
-                                        QuotePriceUpdate quotePriceUpdateEX1 = null;
-                                        // Exchange rates always come from the bid side of the rate
-                                        // pair, whatever side the order is on.
-                                        if (fullQuoteMap.TryGetValue(m_feControlManager.GetFXCurrencyPair(marketCodeToCheck).sQSDescription, out quotePriceUpdateEX1))
-                                        {
-                                            numExRate1 = decimal.Parse(quotePriceUpdateEX1.sBid);
-                                        }
-                                    }
-                                }
-                                if (orderFPL.nExchangeRateProduct2 != -1)
-                                {
-                                    int marketCodeToCheck = orderFPL.nExchangeRateProduct2;
-                                    if (marketCodeToCheck == 0)
-                                    {
-                                        marketCodeToCheck = orderItem.nMarketCode.Value;
-                                    }
-                                    if (quoteUpdated.sIndicator == "I")
-                                    {
-                                        CloseExRate closeEx = FEModule.FEControlManager.GetCloseExRate(marketCodeToCheck);
-                                        if (closeEx != null && closeEx.nMarketCodeExRate == marketCodeToCheck)
-                                        {
-                                            numExRate2 = closeEx.numExchangeRate;
-                                        }
-                                        else if (closeEx != null && closeEx.nMarketCodeExRate2 == marketCodeToCheck)
-                                        {
-                                            numExRate2 = closeEx.numExchangeRate2;
-                                        }
-                                    }
-                                    if (!numExRate2.HasValue)
-                                    {
-                                        QuotePriceUpdate quotePriceUpdateEX2 = null;
-                                        if (fullQuoteMap.TryGetValue(m_feControlManager.GetFXCurrencyPair(marketCodeToCheck).sQSDescription, out quotePriceUpdateEX2))
-                                        {
-                                            numExRate2 = decimal.Parse(quotePriceUpdateEX2.sBid);
-                                        }
-                                    }
-                                }
-                            }
-
                             try
                             {
+                                // -1 in a slot means no exchange rate product is configured for it.
+                                // CalculateOrderPL then receives null for that rate and GetFloatingPL
+                                // falls back to the configured or streamed rates.
+                                if (orderFPL.nExchangeRateProduct1 != -1 || orderFPL.nExchangeRateProduct2 != -1)
+                                {
+                                    if (orderFPL.nExchangeRateProduct1 != -1)
+                                    {
+                                        int marketCodeToCheck = orderFPL.nExchangeRateProduct1;
+                                        // 0 stands for the order's own pair. This matches
+                                        // DoMatrixCalculation, where currency 0 uses the settle price
+                                        // of the traded pair.
+                                        if (marketCodeToCheck == 0)
+                                        {
+                                            marketCodeToCheck = orderItem.nMarketCode.Value;
+                                        }
+                                        // On an "I" indicator quote, a close exchange rate is tried
+                                        // first. Its rate is used only when one of its two market
+                                        // codes matches the pair being checked. Otherwise the live bid
+                                        // from the full quote map is used.
+                                        if (quoteUpdated.sIndicator == "I")
+                                        {
+                                            CloseExRate closeEx = FEModule.FEControlManager.GetCloseExRate(orderItem.nMarketCode.Value);
+                                            if (closeEx != null && closeEx.nMarketCodeExRate == marketCodeToCheck)
+                                            {
+                                                numExRate1 = closeEx.numExchangeRate;
+                                            }
+                                            else if (closeEx != null && closeEx.nMarketCodeExRate2 == marketCodeToCheck)
+                                            {
+                                                numExRate1 = closeEx.numExchangeRate2;
+                                            }
+                                        }
+                                        if (!numExRate1.HasValue)
+                                        {
+                                            QuotePriceUpdate quotePriceUpdateEX1 = null;
+                                            // Exchange rates always come from the bid side of the rate
+                                            // pair, whatever side the order is on.
+                                            if (fullQuoteMap.TryGetValue(m_feControlManager.GetFXCurrencyPair(marketCodeToCheck).sQSDescription, out quotePriceUpdateEX1))
+                                            {
+                                                numExRate1 = decimal.Parse(quotePriceUpdateEX1.sBid, CultureInfo.InvariantCulture);
+                                            }
+                                        }
+                                    }
+                                    if (orderFPL.nExchangeRateProduct2 != -1)
+                                    {
+                                        int marketCodeToCheck = orderFPL.nExchangeRateProduct2;
+                                        if (marketCodeToCheck == 0)
+                                        {
+                                            marketCodeToCheck = orderItem.nMarketCode.Value;
+                                        }
+                                        if (quoteUpdated.sIndicator == "I")
+                                        {
+                                            CloseExRate closeEx = FEModule.FEControlManager.GetCloseExRate(orderItem.nMarketCode.Value);
+                                            if (closeEx != null && closeEx.nMarketCodeExRate == marketCodeToCheck)
+                                            {
+                                                numExRate2 = closeEx.numExchangeRate;
+                                            }
+                                            else if (closeEx != null && closeEx.nMarketCodeExRate2 == marketCodeToCheck)
+                                            {
+                                                numExRate2 = closeEx.numExchangeRate2;
+                                            }
+                                        }
+                                        if (!numExRate2.HasValue)
+                                        {
+                                            QuotePriceUpdate quotePriceUpdateEX2 = null;
+                                            if (fullQuoteMap.TryGetValue(m_feControlManager.GetFXCurrencyPair(marketCodeToCheck).sQSDescription, out quotePriceUpdateEX2))
+                                            {
+                                                numExRate2 = decimal.Parse(quotePriceUpdateEX2.sBid, CultureInfo.InvariantCulture);
+                                            }
+                                        }
+                                    }
+                                }
+
                                 // Bid and ask are parsed as decimals here. A malformed or empty
                                 // price string throws, and that is caught below together with a
                                 // missing exchange rate.
-                                bUpdated = CalculateOrderPL(orderItem, orderFPL, decimal.Parse(quoteUpdated.sBid), decimal.Parse(quoteUpdated.sAsk), numExRate1, numExRate2);
+                                bUpdated = CalculateOrderPL(orderItem, orderFPL, decimal.Parse(quoteUpdated.sBid, CultureInfo.InvariantCulture), decimal.Parse(quoteUpdated.sAsk, CultureInfo.InvariantCulture), numExRate1, numExRate2);
 
                                 if (bUpdated)
                                 {
@@ -558,7 +563,7 @@ namespace velveVan.FEModule
                     {
                         if (quoteExRate.sBid != null && quoteExRate.sBid.Length > 0)
                         {
-                            return decimal.Parse(quoteExRate.sBid);
+                            return decimal.Parse(quoteExRate.sBid, CultureInfo.InvariantCulture);
                         }
                         break;
                     }

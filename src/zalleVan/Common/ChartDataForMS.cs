@@ -277,9 +277,9 @@ namespace zalleVan.Common
 
             try
             {
-                // Parsing uses the current culture. A null or badly formatted bid is caught below
-                // and reported as NO_CHANGE.
-                newValue = Double.Parse(quote.Bid);
+                // The feed's prices always use a dot, so they are parsed in the invariant culture.
+                // A null or badly formatted bid is caught below and reported as NO_CHANGE.
+                newValue = Double.Parse(quote.Bid, CultureInfo.InvariantCulture);
                 if (IsTick())
                 {
                     long adjustTime = 0;
@@ -358,8 +358,8 @@ namespace zalleVan.Common
                         closeVals[lastDateIndex] = newValue;
                         if (nInterval == INTERVAL_DAY)
                         {
-                            highVals[lastDateIndex] = Double.Parse(quote.sHighBid);
-                            lowVals[lastDateIndex] = Double.Parse(quote.LowBid);
+                            highVals[lastDateIndex] = Double.Parse(quote.sHighBid, CultureInfo.InvariantCulture);
+                            lowVals[lastDateIndex] = Double.Parse(quote.LowBid, CultureInfo.InvariantCulture);
                         }
                         else
                         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -677,7 +678,7 @@ namespace velveVan.FEModule.ChartModule
                         QuotePriceUpdate quote;
                         if (dict.TryGetValue(prod.sQSDescription, out quote))
                         {
-                            price = double.Parse(quote.sBid);
+                            price = double.Parse(quote.sBid, CultureInfo.InvariantCulture);
                         }
                     }
 

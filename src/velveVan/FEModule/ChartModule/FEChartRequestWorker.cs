@@ -3,6 +3,7 @@ using zalleVan.Common;
 using belriNo;
 using jaldaNia;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -105,7 +106,7 @@ namespace velveVan.FEModule.ChartModule
             // When no quote exists yet for the product, the last bid stays 0 until the first tick.
             if (quoteMap.TryGetValue(productParam.sQSDescription, out var quote))
             {
-                numLastBid = double.Parse(quote.sBid);
+                numLastBid = double.Parse(quote.sBid, CultureInfo.InvariantCulture);
             }
         }
 
@@ -517,7 +518,7 @@ namespace velveVan.FEModule.ChartModule
                 int lastIndex = -1;
                 // The bid is parsed before the chart is touched. A malformed bid lands in the
                 // catch, and no notification is sent.
-                this.numLastBid = double.Parse(quotePriceUpdate.sBid);
+                this.numLastBid = double.Parse(quotePriceUpdate.sBid, CultureInfo.InvariantCulture);
                 int nDecimal = p.nDecimal.Value;
 
                 var currentServerTime = DateTimeHelper.MillisecondFromDateTime(FEModule.FEControlManager.CurrentServerTime);
