@@ -288,12 +288,6 @@ namespace zalleVan
                 serverOffset = (long)utcOffset.TotalMilliseconds - ServerTimeZone;
             }
 
-            // Daylight saving is checked once, for the current moment, and the same one-hour shift
-            // is added to every bar or tick in this reply, whatever its own date.
-            if (TimeZoneInfo.Local.IsDaylightSavingTime(DateTime.Now))
-            {
-                timeDiff = 3600000;
-            }
 
             double[] time = new double[resultLength];
             double[] open = new double[resultLength];
@@ -307,6 +301,10 @@ namespace zalleVan
                 // the result set and the last index holds the first. For ticks the price goes in
                 // open, as ChartDataForMS keeps it, and high, low and close stay 0.
                 var record2 = rs.GetRecord(resultLength - i - 1);
+                // Daylight saving is judged at each bar's or tick's own time, so bars from the other
+                // season get their own shift.
+                long stamp = (long)record2.GetValueByTag(period <= 0 ? RecordTags.TickTime : RecordTags.BarTime);
+                timeDiff = TimeZoneInfo.Local.IsDaylightSavingTime(DateTimeOffset.FromUnixTimeMilliseconds(stamp).UtcDateTime) ? 3600000 : 0;
                 if (period <= 0)
                 {
                     // Tick times never use serverOffset; they get only the local base offset plus

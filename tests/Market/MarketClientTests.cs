@@ -68,12 +68,39 @@ namespace Lanvibex.Tests.Market
             Assert.Equal(5, chart.GetInterval());
             double[][] raw = chart.GetRawData();
             double shift = TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds
-                + (TimeZoneInfo.Local.IsDaylightSavingTime(DateTime.Now) ? 3600000 : 0);
+                + (TimeZoneInfo.Local.IsDaylightSavingTime(DateTimeOffset.FromUnixTimeMilliseconds(t0).UtcDateTime) ? 3600000 : 0);
             Assert.Equal(new[] { t0 + shift, t0 + 300000 + shift, t0 + 600000 + shift }, raw[ChartData.INDEX_TS]);
             Assert.Equal(new[] { 1.05, 1.15, 1.25 }, Round(raw[ChartData.INDEX_OPEN]));
             Assert.Equal(new[] { 1.10, 1.20, 1.30 }, Round(raw[ChartData.INDEX_HIGH]));
             Assert.Equal(new[] { 1.00, 1.10, 1.20 }, Round(raw[ChartData.INDEX_LOW]));
             Assert.Equal(new[] { 1.08, 1.18, 1.28 }, Round(raw[ChartData.INDEX_CLOSE]));
+        }
+
+        [Fact]
+        public async Task ChartReply_AcrossADaylightSavingChange_ShiftsEachBarByItsOwnSeason()
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/London");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                await client.SubscribeChart(7, 101, 5, 2, 0L);
+                Receive(MarketConst.RequestHeader.BYTE_CHART_SUBSCRIBE);
+                // Noon UTC on 30 March 2024 is GMT, noon UTC on 1 April 2024 is BST.
+                long winter = 1711800000000L, summer = 1711972800000L;
+                var bars = new TResultSet();
+                bars.Add(Bar(summer, 1.20f, 1.10f, 1.15f, 1.18f));
+                bars.Add(Bar(winter, 1.10f, 1.00f, 1.05f, 1.08f));
+                Send(MarketConst.Header.BYTE_CHART_FULL, ChartReply(7, 1).Add(MarketConst.ChartTag.CHART_DATA, Blob(bars)));
+
+                var chart = (ChartDataForMS)events.Next()[3];
+                Assert.Equal(new double[] { winter, summer + 3600000 }, chart.GetRawData()[ChartData.INDEX_TS]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]
