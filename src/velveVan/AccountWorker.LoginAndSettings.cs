@@ -132,10 +132,7 @@ namespace velveVan
                 CommandBuilder("GET_USER_CLIENT_CLUSTER_VIEW_GET",
                 (byte)2);
 
-            // The session ID and full grouping are sent twice, so the command carries four
-            // arguments.
-            cb.Add(controlMgr.SessionID);
-            cb.Add(GMessage.GROUPING_FULL);
+            // The command carries the session ID and the full grouping.
             cb.Add(controlMgr.SessionID);
             cb.Add(GMessage.GROUPING_FULL);
 

@@ -41,7 +41,7 @@ namespace velveVan
 
                 response.Reply = WorkerConstant.SUCCESS_CODE;
                 response.Message = WorkerConstant.SUCCESS_MESSAGE;
-                response.ObjType = "List<object><FXOrderConsolidate>";
+                response.ObjType = "List<object><FXOrderOpen>";
                 response.ObjResponse = outstanding;
             }
             return response;
@@ -114,7 +114,7 @@ namespace velveVan
 
                 response.Reply = WorkerConstant.SUCCESS_CODE;
                 response.Message = WorkerConstant.SUCCESS_MESSAGE;
-                response.ObjType = "List<object><FXOrderOpen>";
+                response.ObjType = "List<object><FXOrderConsolidate>";
                 response.ObjResponse = outstanding;
             }
             return response;

@@ -66,9 +66,9 @@ namespace velveVan
 					// A negative order number marks a reply that carried only a ticket; the order
 					// is still being processed, not yet filled.
 					if (oOrderReply.Order < 0)
-						Localization.Localizer.T("Processing");
+						oOrderReply.Message = Localization.Localizer.T("Processing");
 					else
-						Localization.Localizer.T("Sucess");
+						oOrderReply.Message = Localization.Localizer.T("Sucess");
 				}
 				else
 				{
