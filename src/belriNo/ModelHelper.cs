@@ -158,26 +158,17 @@ namespace belriNo
                 {
                 	String value = (String)nf.Value;
                 	
-                	bool hasSeparator = false;
-                	for(int ii=0; ii<SEPARATOR.Length; ii++)
-                	{
-                		if(value.Contains(SEPARATOR[ii].ToString()))
-                		{
-                			hasSeparator = true;
-                		}
-                	}
+                	// Only '^', the separator PriceHashMapToNRecord writes, marks an array.
+                	bool hasSeparator = value.Contains(SEPARATOR[0].ToString());
                 	
                 	// A string with no separator stays a String, so a one-element array written as
                 	// "x" returns as the plain string "x", and an empty array written as ""
                 	// returns as "".
                 	if(hasSeparator) 
                 	{
-                		// Any of the six separator characters splits the value, not only '^' used
-                		// when writing, so a plain string value that happens to contain '@', '*',
-                		// '+', '<' or '>' comes back as a String[] instead of a String.
-                		// RemoveEmptyEntries drops empty elements, so "a^^b" yields two elements
-                		// and an empty string element written by PriceHashMapToNRecord is lost.
-                		String[] nValue = value.Split(SEPARATOR, StringSplitOptions.RemoveEmptyEntries);
+                		// Empty elements are kept, so "a^^b" yields three elements and each one
+                		// stays at its position.
+                		String[] nValue = value.Split(SEPARATOR[0]);
                 		
                 		for(int ii=0; ii<nValue.Length; ii++) {
 						    if(nValue[ii].Equals("null")) {

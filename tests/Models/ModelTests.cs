@@ -96,6 +96,18 @@ namespace Lanvibex.Tests.Models
         }
 
         [Fact]
+        public void PriceMap_ReadBack_KeepsEmptyElementsInPlaceAndPlainStringsWhole()
+        {
+            // Product 1 has no closing price today yet; the previous one stays second.
+            var map = new Dictionary<object, object> { { "1", new[] { "", "1.08520" } }, { "note", "10:00+08:00" } };
+
+            Dictionary<string, object> back = ModelHelper.CompressByteToPriceHashMap(ModelHelper.PriceHashMapToCompressByte(map));
+
+            Assert.Equal(new[] { "", "1.08520" }, (string[])back["1"]);
+            Assert.Equal("10:00+08:00", back["note"]);
+        }
+
+        [Fact]
         public void Command_PackedAndReadBack_KeepsNameReturnTypeAndParameters()
         {
             var cb = new CommandBuilder("OPEN_MARKET_ORDER", CommandBuilder.VERSION_2);
