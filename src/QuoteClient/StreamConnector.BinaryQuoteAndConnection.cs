@@ -318,9 +318,9 @@ namespace QuoteClient
 								{
 										IPAddress[] ips = Dns.GetHostAddresses(usingIP);
 
-										// The option level follows the address family of the first
-										// resolved address only.
-										var optionLevel = ips[0].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork ? SocketOptionLevel.IP : SocketOptionLevel.IPv6;
+										// DontLinger is a socket-level option, whatever the
+										// address family of the first resolved address.
+										var optionLevel = SocketOptionLevel.Socket;
 
 										this.socketConnection = new System.Net.Sockets.Socket(ips[0].AddressFamily, System.Net.Sockets.SocketType.Stream,
 											System.Net.Sockets.ProtocolType.Tcp);

@@ -192,6 +192,29 @@ namespace Lanvibex.Tests.Quotes
             }
         }
 
+        [Fact]
+        public void BuildSocket_ConnectsToTheChosenHost()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var connector = new StreamConnector(new Listener(), new[] { "127.0.0.1" }, new[] { 0 }, new[] { 0 }, true, "C", "S1", 7, 500);
+            try
+            {
+                var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                typeof(StreamConnector).GetField("usingIP", flags).SetValue(connector, "127.0.0.1");
+                typeof(StreamConnector).GetField("usingPort", flags).SetValue(connector, ((IPEndPoint)server.LocalEndpoint).Port);
+                ((System.Threading.Tasks.Task)typeof(StreamConnector).GetMethod("BuildSocket", flags).Invoke(connector, null)).Wait(10000);
+
+                var socket = (Socket)typeof(StreamConnector).GetField("socketConnection", flags).GetValue(connector);
+                Assert.True(socket != null && socket.Connected);
+                socket.Close();
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
         private static byte[] Combine(byte[] a, byte[] b)
         {
             var all = new byte[a.Length + b.Length];
