@@ -49,8 +49,8 @@ namespace zalviVo
                         while (!finished)
                         {
                             // The list is read through a 1-based counter. After each removal the
-                            // counter goes back to 0, so the scan starts over and never indexes
-                            // past a list that may have shrunk. The scan ends when the counter
+                            // counter goes back to 0 and the scan starts over on the list that
+                            // RemoveDrawingDetails put in place. The scan ends when the counter
                             // reaches the list's count.
                             drawingIndex++;
                             FXChartDrawing drawing = lCDrawings[drawingIndex - 1];
@@ -63,6 +63,7 @@ namespace zalviVo
                                 }
                                 RemoveDrawingDetails(drawing);
                                 drawingIndex = 0;
+                                lCDrawings = listChartDrawing;
                             }
 
                             if (drawingIndex == lCDrawings.Count)
@@ -143,11 +144,13 @@ namespace zalviVo
                 }
 
                 // The main pane keeps its key. The others become SubChart1, SubChart2, and so on,
-                // with no gaps. The drawings tied to each old name are moved to the new one.
+                // with no gaps. Their legends come back under the new name, and the drawings
+                // tied to each old name are moved to the new one.
                 if (cd.chartIdentifier != "MainChart")
                 {
                     cd.UpdateChartIdentifier(lName);
                     dictChartDetails.Add(lName, cd);
+                    cd.AddLegendSource();
                     valueDetails = dictChartDetails[lName];
                     UpdateDrawingChartIdentifier(oldName, valueDetails.chartIdentifier);
                 }

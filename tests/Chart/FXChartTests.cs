@@ -280,9 +280,15 @@ namespace Lanvibex.Tests.Chart
         [Fact]
         public void T5b_RemovingAPaneGivesItsHeightToThePanesThatStay()
         {
-            chart.AddNewChartDetail(FXChartConst.SUB_CHART2);
+            chart.SetDataSource(FXChartConst.SUB_CHART2, "HIGH", bars, "Timestamp", 5, true, 4, Color.Empty, "High", 1, true, false);
             chart.AddNewChartDetail(FXChartConst.SUB_CHART3);
-            chart.RemoveChartDetail(FXChartConst.SUB_CHART1);
+            // A drawing on the pane that goes goes with it, and the pane behind keeps its legend.
+            Assert.True(chart.CreateChartGraphic("sub", FXChartEnumEx.ENUM_OBJECT.OBJ_HLINE, 1, Start.AddHours(20), 1.105));
+            Assert.True(System.Threading.Tasks.Task.Run(() => chart.RemoveChartDetail(FXChartConst.SUB_CHART1)).Wait(5000));
+            Assert.Equal(0, chart.ObjectsTotal());
+            object layer = typeof(FXChart).GetField("drawLayer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chart);
+            var legends = (System.Collections.IDictionary)layer.GetType().GetField("dictLegends", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(layer);
+            Assert.True(legends.Contains(FXChartConst.SUB_CHART1));
             float main = Container.ChartAreas[0].Position.Height, second = Container.ChartAreas[1].Position.Height;
 
             // The pane now named SubChart1 is the second area, whatever the order of the panes' table.
