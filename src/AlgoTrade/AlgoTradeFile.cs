@@ -26,7 +26,8 @@ namespace AlgoTrade
             historyDirectory = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "history"));
         }
 
-        public int HandleCount { get { return files.Count; } }
+        // Files still open: FileClose closes the stream but keeps its entry.
+        public int HandleCount { get { return files.Values.Count(f => f.Stream.CanRead || f.Stream.CanWrite); } }
 
         /// <summary>
         /// key: handle, INVALID_HANDLE(-1) not include

@@ -106,6 +106,14 @@ namespace Lanvibex.Tests.AlgoTrade
                 Assert.Equal("hello", (string)script.FileReadString(handle, 5));
                 script.FileClose(handle);
 
+                // Closed files do not count towards the 32 open at once.
+                for (int i = 0; i < 40; i++)
+                {
+                    handle = script.FileOpen("algo-test.txt", FILE_READ);
+                    Assert.True(handle >= 0);
+                    script.FileClose(handle);
+                }
+
                 // Lines read into a script's string array arrive as its own string type.
                 var lines = new MString[1];
                 handle = script.FileOpen("algo-test.txt", FILE_READ);

@@ -156,6 +156,11 @@ namespace Lanvibex.Tests.Backtest
                 Assert.Equal(new[] { 1.10100, 1.10300 }, closes.Select(c => c.csDouble));
                 // A random number is there before any seed is set.
                 Assert.InRange(function.MathRand().csDouble, 0, 1);
+                // A file in the sandbox opens in a backtest as it does live.
+                int handle = function.FileOpen("backtest-test.txt", 2, ';');
+                Assert.True(handle >= 0);
+                function.FileClose(handle);
+                File.Delete(Path.Combine(AlgoTradeFile.directory.FullName, "backtest-test.txt"));
 
                 // A buy limit is selected, and then cancelled, by the ticket it was given.
                 int ticket = function.SubmitOpenOrder("EURUSD", 2, 1, 1.09, 0, 0, 0, null, null, null, null);

@@ -84,15 +84,19 @@ namespace AlgoTrade.LiveTrade
                 case 2: // MODE_KIJUNSEN
                     taBufferOffset = 1;
                     break;
-                case 3: // MODE_SENKOUSPANB
-                    taBufferOffset = 2;
-                    break;
-                case 4: // MODE_CHIKOUSPAN
+                case 3: // MODE_SENKOUSPANA
                     taBufferOffset = 3;
+                    break;
+                case 4: // MODE_SENKOUSPANB
+                    taBufferOffset = 4;
+                    break;
+                case 5: // MODE_CHIKOUSPAN
+                    taBufferOffset = 2;
                     break;
             }
 
-            // Buffer offsets 0 to 3 follow mode minus one, so mode 4 reads buffer 3.
+            // The study keeps its lines as tenkan, kijun, chikou, span A and span B, so the
+            // modes do not follow the line order.
             return this.GetSpecificTimeTAResult(resultStudy, taBufferOffset, shift);
         }
 

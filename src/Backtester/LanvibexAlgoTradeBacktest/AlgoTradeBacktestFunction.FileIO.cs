@@ -90,9 +90,9 @@ namespace Backtester.LanvibexAlgoTradeBacktest
         #region File
         public override MInt FileOpen(MString filename, MInt mode, char delimiter)
         {
-            // A true result from CheckFileAccess rejects the name with 4101 before the handle
-            // limit is checked.
-            if (AlgoTradeFile.CheckFileAccess(filename, AlgoTradeFile.directory))
+            // A name outside the sandbox is rejected with 4101 before the handle limit is
+            // checked.
+            if (!AlgoTradeFile.CheckFileAccess(filename, AlgoTradeFile.directory))
             {
                 _LastError = 4101;
                 return (-1);
@@ -123,7 +123,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
 
         public override MInt FileOpenHistory_NotSupport(MString filename, MInt mode, char delimiter)
         {
-            if (AlgoTradeFile.CheckFileAccess(filename, AlgoTradeFile.historyDirectory))
+            if (!AlgoTradeFile.CheckFileAccess(filename, AlgoTradeFile.historyDirectory))
             {
                 _LastError = 4101;
                 return (-1);
