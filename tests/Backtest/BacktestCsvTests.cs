@@ -21,7 +21,8 @@ namespace Lanvibex.Tests.Backtest
         {
             var wrapper = new AlgoTradeBacktestWrapper(null, AlgoTradeProgramType.BACKTEST, typeof(IdleStrategy));
             Type formatType = typeof(AlgoTradeBacktestWrapper).GetNestedType("DataParsingFormat", BindingFlags.NonPublic);
-            object[] args = { "EURUSD", Enum.Parse(formatType, format), line, 0, null };
+            // A tick file's interval 0 is not a chart interval, so LoadHistorical passes index -1.
+            object[] args = { "EURUSD", Enum.Parse(formatType, format), line, method == "ParseTickData" ? -1 : 0, null };
             var candle = (QuoteCandle)typeof(AlgoTradeBacktestWrapper).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wrapper, args);
             error = (string)args[4];
             return candle;

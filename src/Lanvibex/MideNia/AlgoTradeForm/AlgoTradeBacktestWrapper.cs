@@ -121,6 +121,8 @@ namespace Lanvibex.MideNia.AlgoTradeForm
         {
             Backtester.QuoteCandle tick = null;
             errorMsg = null;
+            // A tick file's interval is not in the chart intervals, so its index is -1.
+            string intervalDesc = chartIntervalIndex >= 0 ? FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex] : "Tick";
             string[] ss = sLine.Split(new char[] { ',' });
             switch (format)
             {
@@ -128,7 +130,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     if (ss.Length != 4)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0} - the format must be TICKER,DATE,BID,ASK",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
                     string tmpTicker = ss[0];
@@ -146,7 +148,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid date",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
 
@@ -160,7 +162,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid bid",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
 
@@ -172,7 +174,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid ask",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
                     tick = new Backtester.QuoteCandle(sProduct, date.Value, bid.Value, ask.Value, 0, 0);
@@ -182,7 +184,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     if (ss.Length != 5)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0} - the format must be TICKER,DATE,BID,ASK",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
                     tmpDate = ss[0];
@@ -201,7 +203,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid date",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
 
@@ -212,7 +214,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid bid",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
 
@@ -223,7 +225,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid ask",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
 
@@ -235,7 +237,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid bid vol",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
 
@@ -247,7 +249,7 @@ namespace Lanvibex.MideNia.AlgoTradeForm
                     catch (Exception e)
                     {
                         errorMsg = String.Format("Invalid file format encountered for {0}  - invalid ask vol",
-                                                             FEMarketControlManager.CHART_INTERVAL_DESC_VALUES[chartIntervalIndex]);
+                                                             intervalDesc);
                         return tick;
                     }
                     tick = new Backtester.QuoteCandle(sProduct, date.Value, bid.Value, ask.Value, bidVol.Value, askVol.Value);
