@@ -76,6 +76,11 @@ namespace QuoteClient
 								}
 								else if (processBuff[pointer] == 1)
 								{
+										if (pointer + 2 > readBuff.Size)
+										{
+												//not enough bytes in process buffer, shift the current pointer to 0, modify the buffers
+												break;
+										}
 										NotifyHeartBeat();
 										// A heartbeat takes exactly two bytes, and nothing else is
 										// read from it.

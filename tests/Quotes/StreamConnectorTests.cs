@@ -114,6 +114,13 @@ namespace Lanvibex.Tests.Quotes
                         events.Add(e);
                     Assert.Contains("heartbeat", events);
                     Assert.Contains("resume", events);
+
+                    // A heartbeat split over two reads keeps the link and the quote after it.
+                    Send(stream, new byte[] { 1 });
+                    System.Threading.Thread.Sleep(300);
+                    Send(stream, new byte[] { 0 }, Frame(Quote(1, "EUR/USD", 1123460, 1123510, true)));
+                    Assert.True(listener.Quotes.TryTake(out first, 10000));
+                    Assert.DoesNotContain("lost", listener.Events);
                 }
             }
             finally
