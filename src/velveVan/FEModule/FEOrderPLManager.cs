@@ -140,6 +140,12 @@ namespace velveVan.FEModule
             m_refreshingLock.AcquireWriterLock(-1);
             try
             {
+                // Checked again under the writer lock, so two passes that both saw false above
+                // cannot both start.
+                if (m_bRefreshing)
+                {
+                    return;
+                }
                 m_bRefreshing = true;
             }
             finally
