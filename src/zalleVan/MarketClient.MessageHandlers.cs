@@ -309,14 +309,14 @@ namespace zalleVan
                 {
                     // Tick times never use serverOffset; they get only the local base offset plus
                     // the daylight hour.
-                    time[i] = (long)record2.GetValueByTag(RecordTags.TickTime) + TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds + timeDiff;
+                    time[i] = stamp + TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds + timeDiff;
                     // Unboxing requires the stored value to be a boxed float; it is widened to
                     // double here.
                     open[i] = (float)record2.GetValueByTag(RecordTags.TickPrice);
                 }
                 else
                 {
-                    double barTime = (long)record2.GetValueByTag(RecordTags.BarTime);
+                    double barTime = stamp;
                     time[i] = barTime + TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds - serverOffset + timeDiff;
                     open[i] = (float)record2.GetValueByTag(RecordTags.BarOpen);
                     high[i] = (float)record2.GetValueByTag(RecordTags.BarHigh);
