@@ -274,14 +274,15 @@ namespace jaldaNia
             
             if(FXDecimalRoundingMode.ROUND_UP == roundingMode)
             {
-                // Up and down scale by 10^(digits-1) whatever the magnitude, so they keep digits-1
-                // decimal places. For example, 1234.567 with 3 and ROUND_UP gives 1234.57.
-                double pow = Math.Pow(10, digits - 1);
+                // Up and down scale by the value's magnitude, as the default branch does, so they
+                // keep the requested significant digits. For example, 1234.567 with 3 and ROUND_UP
+                // gives 1240.
+                double pow = Math.Pow(10, digits - 1 - Math.Floor(Math.Log10(Math.Abs(d))));
                 return Math.Ceiling(d * pow) / pow;
             }
             else if(FXDecimalRoundingMode.ROUND_DOWN == roundingMode)
             {
-                double pow = Math.Pow(10, digits - 1);
+                double pow = Math.Pow(10, digits - 1 - Math.Floor(Math.Log10(Math.Abs(d))));
                 return Math.Floor(d * pow) / pow;
             }
             else

@@ -24,6 +24,13 @@ namespace Lanvibex.Tests.Base
         }
 
         [Fact]
+        public void SignificantDigits_AreKeptWhateverTheMagnitude_InEachRoundingMode()
+        {
+            Assert.Equal(1240, DecimalHelper.RoundToSignificantDigits(1234.567, 3, DecimalHelper.FXDecimalRoundingMode.ROUND_UP), 9);
+            Assert.Equal(1230, DecimalHelper.RoundToSignificantDigits(1234.567, 3, DecimalHelper.FXDecimalRoundingMode.ROUND_DOWN), 9);
+        }
+
+        [Fact]
         public void Logger_WritesToTheFirstFreeFile_AndReusesTheOldestWhenAllAreFull()
         {
             CloseLog();
