@@ -154,6 +154,8 @@ namespace Lanvibex.Tests.Backtest
                 Assert.Equal(1.10300, function.GetChartDataClose("EURUSD", 0, 0).csDouble, 6);
                 Assert.Equal(2, (int)function.CopyClose("EURUSD", 0, (Program.MInt)0, 2, out Program.MDouble[] closes));
                 Assert.Equal(new[] { 1.10100, 1.10300 }, closes.Select(c => c.csDouble));
+                // A 2-bar average moved on by ma_shift 1 reads, at this bar, the previous bar's average.
+                Assert.Equal(1.10050, function.GetStudyMA("EURUSD", 0, 2, 1, 0, 0, 0).csDouble, 6);
                 // A random number is there before any seed is set.
                 Assert.InRange(function.MathRand().csDouble, 0, 1);
                 // A file in the sandbox opens in a backtest as it does live.

@@ -149,6 +149,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 {
                     return 0;
                 }
+                // All three bands move by bands_shift before caching, as in the live iBands.
+                result.Shift(FXTAStudyResult.FXTAResultType.BOL_MIDDLE_BAND, -1, bands_shift);
                 studyResultCache.Add(studyKey, result);
             }
 
@@ -188,6 +190,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             {
                 return 0;
             }
+            result.Shift(FXTAStudyResult.FXTAResultType.BOL_MIDDLE_BAND, -1, bands_shift);
 
             // The lookup differs from the chart-based methods: it uses GetSpecificTimeTAResult,
             // not GetTAResultByIndex.
@@ -377,6 +380,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 {
                     return 0;
                 }
+                // ma_shift moves both lines before caching, as in the live iEnvelopes.
+                result.Shift(FXTAStudyResult.FXTAResultType.Foundation, -1, ma_shift);
                 studyResultCache.Add(studyKey, result);
             }
 
@@ -408,6 +413,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
             }
             FXTAStudy.StudyMovingAverageMethod studyMAType = AlgoTradeHelper.MQLMovingAverageModeToIFXStudyMovingAverageMove(ma_method);
             FXTAResult result = FXTAStudyEnvelopes.Compute(listData, ma_period, (float)(double)deviation, 0, FXTAStudy.StudyCalculationPrice.CLOSE, studyMAType);
+            result?.Shift(FXTAStudyResult.FXTAResultType.Foundation, -1, ma_shift);
 
             // This uses the same mode mapping as GetStudyEnvelopes, so array and chart calls
             // select lines alike.

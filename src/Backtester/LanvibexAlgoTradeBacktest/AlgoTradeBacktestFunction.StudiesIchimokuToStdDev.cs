@@ -221,6 +221,8 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 if (result == null)
                     return (MDouble)0;
 
+                // ma_shift moves the line before it is cached, as the live iMA does.
+                result.Shift(FXTAStudyResult.FXTAResultType.StudyResult0, -1, ma_shift.csInt);
                 studyResultCache.Add(studyKey, result);
             }
 
@@ -260,6 +262,7 @@ namespace Backtester.LanvibexAlgoTradeBacktest
                 return (MDouble)0;
             }
 
+            result.Shift(FXTAStudyResult.FXTAResultType.StudyResult0, -1, ma_shift.csInt);
             return GetSpecificTimeTAResult(result, 0, shift.csInt);
         }
 
