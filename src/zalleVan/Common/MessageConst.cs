@@ -1167,7 +1167,7 @@ namespace zalleVan.Common
                            new string[] {"Hourly", "60", "2 Month"}, 
                            new string[] {"4 Hourly", "240", "4 Month"},
                            new string[] {"Daily", "1440", "6 Month"},     
-                           new string[] {"Weekly", "32768", "52 Week"},       	
+                           new string[] {"Weekly", "32767", "52 Week"},       	
                            new string[] {"Year to date", "31", "1 Year"}         	
                         };
         }
