@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using System.Reflection;
 
 namespace AlgoTrade
@@ -59,8 +60,6 @@ namespace AlgoTrade
             // write throws ArgumentException instead of returning INVALID_HANDLE.
             FileMode mode = GetFileMode(open_flags);
             // No FileAccess is passed, so the stream opens with read/write access for every mode.
-            // FileMode.Append, however, only permits writing, so read+write flags open a stream
-            // that cannot be read.
             directory.Create();
             FileStream stream = new FileStream(Path.Combine(directory.FullName, file_Name), mode);
             AlgoTradeFileInfo fileInfo = new AlgoTradeFileInfo();
@@ -81,7 +80,8 @@ namespace AlgoTrade
         private static FileMode GetFileMode(int open_flags)
         {
             // Bit 1 means read and bit 2 means write. For example, flags 3 set both bits, which
-            // maps to Append.
+            // maps to OpenOrCreate: the content is kept and both reads and writes start at its
+            // beginning.
             bool read = (open_flags & 1) > 0;
             bool write = (open_flags & 2) > 0;
 
@@ -95,7 +95,7 @@ namespace AlgoTrade
                 if (!read) {
                     mode = FileMode.Create;
                 } else {
-                    mode = FileMode.Append;
+                    mode = FileMode.OpenOrCreate;
                 }
             }
 
@@ -141,14 +141,18 @@ namespace AlgoTrade
             bool isString = array.GetType().GetElementType().Equals(typeof(Program.MString));
             bool isDouble = array.GetType().GetElementType().Equals(typeof(Program.MDouble));
             if (isString) {
-                // The reader is disposed at the end of each call with leaveOpen set, but its
-                // read-ahead buffer may already have consumed bytes beyond the last line. Those
-                // bytes are lost to later calls on the same handle.
-                using (StreamReader reader = GetStreamReader(files[handle].Stream)) {
+                // Lines are read a character at a time, so no byte beyond the last line is taken
+                // from the stream and later calls on the same handle go on from there.
+                using (BinaryReader reader = GetBinaryReader(files[handle].Stream)) {
                     for (int i = 0; i < count; i++) {
-                        // At end of file ReadLine returns null, and that null is still stored and
+                        StringBuilder line = new StringBuilder();
+                        int character;
+                        while ((character = reader.Read()) != -1 && character != '\n') {
+                            line.Append((char)character);
+                        }
+                        // At end of file the line is null, and that null is still stored and
                         // counted, so the return value is always count.
-                        string value = reader.ReadLine();
+                        string value = character == -1 && line.Length == 0 ? null : line.ToString().TrimEnd('\r');
                         array.SetValue((Program.MString)value, i + start);
                         read++;
                     }
@@ -214,16 +218,17 @@ namespace AlgoTrade
                 builder.Append((char)value);
             }
 
-            // double.Parse uses the current culture, so a '.' decimal separator may fail to parse
-            // under some locales.
-            return double.Parse(builder.ToString());
+            // Numbers in files use '.' whatever the machine's culture.
+            return double.Parse(builder.ToString(), CultureInfo.InvariantCulture);
         }
 
         public virtual string FileReadString(int handle, int length)
         {
             AlgoTradeFileInfo fileInfo = files[handle];
 
-            using (StreamReader reader = GetStreamReader(fileInfo.Stream)) {
+            // A binary reader takes only the bytes of the characters it returns, so the next call
+            // on the handle goes on where this one stopped.
+            using (BinaryReader reader = GetBinaryReader(fileInfo.Stream)) {
                 // In CSV mode the length argument is ignored and the field runs up to the
                 // delimiter or end of file. The delimiter itself is consumed.
                 if (fileInfo.FileType == AlgoTradeFileType.FILE_CSV) {
@@ -240,9 +245,9 @@ namespace AlgoTrade
                 }
 
                 char[] value = new char[length];
-                // ReadBlock can return fewer than length characters near the end, so only the
+                // Read can return fewer than length characters near the end, so only the
                 // characters actually read go into the string.
-                int read = reader.ReadBlock(value, 0, length);
+                int read = reader.Read(value, 0, length);
                 string read_value = new string(value, 0, read);
                 return read_value;
             }
@@ -252,15 +257,16 @@ namespace AlgoTrade
         {
             AlgoTradeFileInfo fileInfo = files[handle];
             if (fileInfo.FileType == AlgoTradeFileType.FILE_CSV) {
-                using (StreamReader reader = GetStreamReader(fileInfo.Stream)) {
+                using (BinaryReader reader = GetBinaryReader(fileInfo.Stream)) {
                     // This reads Environment.NewLine.Length characters (2 on Windows) and consumes
-                    // them whether or not they match. A failed check therefore still advances the
-                    // stream.
+                    // them only when they match. A failed check puts the position back.
+                    long position = fileInfo.Stream.Position;
                     char[] newLine = Environment.NewLine.ToCharArray();
                     char[] crlf = new char[newLine.Length];
-                    if (reader.ReadBlock(crlf, 0, crlf.Length) == crlf.Length) {
-                        return crlf.SequenceEqual(newLine);
+                    if (reader.Read(crlf, 0, crlf.Length) == crlf.Length && crlf.SequenceEqual(newLine)) {
+                        return true;
                     } else {
+                        fileInfo.Stream.Position = position;
                         return false;
                     }
                 }

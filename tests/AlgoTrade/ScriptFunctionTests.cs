@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using AlgoTrade;
 using AlgoTrade.Interface;
 using Xunit;
@@ -120,6 +122,24 @@ namespace Lanvibex.Tests.AlgoTrade
                 Assert.Equal(1, (int)script.FileReadToArray(handle, lines, 0, 1));
                 script.FileClose(handle);
                 Assert.Equal("hello", (string)lines[0]);
+
+                // A CSV file read field by field: each read goes on where the last one stopped, a
+                // failed line-end check takes nothing, and a number reads with '.' in any culture.
+                File.WriteAllText(path, "1.5;b;" + Environment.NewLine + "c;");
+                handle = script.FileOpen("algo-test.txt", FILE_READ | FILE_CSV);
+                var culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try { Assert.Equal(1.5, (double)script.FileCSVReadDouble(handle)); }
+                finally { Thread.CurrentThread.CurrentCulture = culture; }
+                Assert.False((bool)script.FileIsEndOfLine(handle));
+                Assert.Equal("b", (string)script.FileReadString(handle));
+                Assert.True((bool)script.FileIsEndOfLine(handle));
+                Assert.Equal("c", (string)script.FileReadString(handle));
+                script.FileClose(handle);
+                // Read and write together keep the file, and it can be read.
+                handle = script.FileOpen("algo-test.txt", FILE_READ | FILE_WRITE | FILE_CSV);
+                Assert.Equal("1.5", (string)script.FileReadString(handle));
+                script.FileClose(handle);
             }
             finally
             {
