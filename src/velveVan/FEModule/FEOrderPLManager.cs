@@ -104,20 +104,36 @@ namespace velveVan.FEModule
 
         public decimal? GetClientTotalLongOptionFPL(string sClientCode)
         {
-            if (m_mapClientTotalLongOptionFPL.ContainsKey(sClientCode))
+            m_mapFPLLock.AcquireReaderLock(-1);
+            try
             {
-                return m_mapClientTotalLongOptionFPL[sClientCode];
+                if (m_mapClientTotalLongOptionFPL.ContainsKey(sClientCode))
+                {
+                    return m_mapClientTotalLongOptionFPL[sClientCode];
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                m_mapFPLLock.ReleaseReaderLock();
+            }
         }
 
         public decimal? GetClientTotalShortBinaryFPL(string sClientCode)
         {
-            if (m_mapClientTotalShortBinaryFPL.ContainsKey(sClientCode))
+            m_mapFPLLock.AcquireReaderLock(-1);
+            try
             {
-                return m_mapClientTotalShortBinaryFPL[sClientCode];
+                if (m_mapClientTotalShortBinaryFPL.ContainsKey(sClientCode))
+                {
+                    return m_mapClientTotalShortBinaryFPL[sClientCode];
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                m_mapFPLLock.ReleaseReaderLock();
+            }
         }
 
         public void RecalculateOrderPL(Dictionary<string, QuotePriceUpdate> fullQuoteMap, List<object> updatedQuoteList)
@@ -136,23 +152,6 @@ namespace velveVan.FEModule
             {
                 m_refreshingLock.ReleaseReaderLock();
             }
-
-            m_refreshingLock.AcquireWriterLock(-1);
-            try
-            {
-                // Checked again under the writer lock, so two passes that both saw false above
-                // cannot both start.
-                if (m_bRefreshing)
-                {
-                    return;
-                }
-                m_bRefreshing = true;
-            }
-            finally
-            {
-                m_refreshingLock.ReleaseReaderLock();
-            }
-
 
             List<FXOrderConsolidate> openOrderList = m_feControlManager.OpenOrderConsolidateList;
             List<FXOrderConsolidate> fxOrderList = FEModule.FEControlManager.OpenOrderFXList;
@@ -182,7 +181,27 @@ namespace velveVan.FEModule
                 return;
             }
 
-            m_mapFPLLock.AcquireReaderLock(-1);
+            // The flag is set only here, after the lists are fetched, so that the finally below
+            // clears it whatever is thrown later.
+            m_refreshingLock.AcquireWriterLock(-1);
+            try
+            {
+                // Checked again under the writer lock, so two passes that both saw false above
+                // cannot both start.
+                if (m_bRefreshing)
+                {
+                    return;
+                }
+                m_bRefreshing = true;
+            }
+            finally
+            {
+                m_refreshingLock.ReleaseReaderLock();
+            }
+
+            // The pass writes m_mapOpenFPL, so it holds the writer lock and no getter reads the
+            // map meanwhile.
+            m_mapFPLLock.AcquireWriterLock(-1);
             try
             {
                 foreach (object oUpdated in updatedQuoteList)
@@ -335,8 +354,9 @@ namespace velveVan.FEModule
 
                 if (bClientTotalUpdated)
                 {
-                    // Totals are only rewritten when at least one order changed. The upgrade keeps
-                    // this thread's reader lock across the rebuild. ResetClientTotalFloatingPLMap
+                    // Totals are only rewritten when at least one order changed. The pass already
+                    // holds the writer lock, so the upgrade only counts it once more.
+                    // ResetClientTotalFloatingPLMap
                     // takes the writer lock again, which ReaderWriterLock allows for the thread
                     // that already holds it.
                     LockCookie lock2 = m_mapFPLLock.UpgradeToWriterLock(-1);
@@ -403,8 +423,8 @@ namespace velveVan.FEModule
                     }
                     finally
                     {
-                        // Downgrading hands the reader lock back, so the single ReleaseReaderLock
-                        // in the outer finally balances both paths.
+                        // Downgrading gives back the pass's own writer lock, so the single
+                        // ReleaseWriterLock in the outer finally balances both paths.
                         m_mapFPLLock.DowngradeFromWriterLock(ref lock2);
                     }
                 }
@@ -415,7 +435,7 @@ namespace velveVan.FEModule
             }
             finally
             {
-                m_mapFPLLock.ReleaseReaderLock();
+                m_mapFPLLock.ReleaseWriterLock();
 
                 // The refreshing flag is cleared only after the map lock is released. A waiting
                 // caller can then start a new pass without blocking on the map.
@@ -1049,13 +1069,17 @@ namespace velveVan.FEModule
             {
                 // The second operator is only applied when the first one is set. A matrix with
                 // only operator 2 does no conversion.
+                // Supplied rates follow GetRelatedExchangeRateMarketCode: rate 1 is for the first
+                // positive matrix currency and rate 2 for currency 2 after it. An IDR branch's
+                // master type 0 products have USDIDR as rate 1 instead, so they use none here.
+                bool bMatrixRates = !(baseCurr.Equals(ModelConst.BranchCurrency.IDR) && nMasterType == 0);
                 if (matrix.nOperator1 > 0)
                 {
-                    numPLResult = DoMatrixCalculation(numPLResult, numSettlePrice, matrix.nOperator1.Value, matrix.nCurrency1.Value, setting, baseCurr, latestQuotes);
+                    numPLResult = DoMatrixCalculation(numPLResult, numSettlePrice, matrix.nOperator1.Value, matrix.nCurrency1.Value, setting, baseCurr, latestQuotes, null, bMatrixRates ? numExchangeRate1 : null);
                     if (matrix.nOperator2 > 0)
                     {
                         //Complex calculation
-                        numPLResult = DoMatrixCalculation(numPLResult, numSettlePrice, matrix.nOperator2.Value, matrix.nCurrency2.Value, setting, baseCurr, latestQuotes);
+                        numPLResult = DoMatrixCalculation(numPLResult, numSettlePrice, matrix.nOperator2.Value, matrix.nCurrency2.Value, setting, baseCurr, latestQuotes, null, !bMatrixRates ? null : matrix.nCurrency1 > 0 ? numExchangeRate2 : numExchangeRate1);
                     }
                 }
             }
@@ -1097,12 +1121,12 @@ namespace velveVan.FEModule
 
         /// <summary>
         /// Currency 0 converts at the settle price of the traded pair itself. Any other code is
-        /// looked up as an exchange rate and throws if none is found. Operator 1 multiplies and 2
-        /// divides. Any other value leaves the PL unchanged.
+        /// looked up as an exchange rate, unless one is supplied, and throws if none is found.
+        /// Operator 1 multiplies and 2 divides. Any other value leaves the PL unchanged.
         /// </summary>
-        private double DoMatrixCalculation(double numPL, double numSettlePrice, int nOperator, int nCurrency, FXBranchSetting setting, FXBranchCurrency baseCurr, List<StreamProductTrading> latestQuotes, CloseExRate closeEx)
+        private double DoMatrixCalculation(double numPL, double numSettlePrice, int nOperator, int nCurrency, FXBranchSetting setting, FXBranchCurrency baseCurr, List<StreamProductTrading> latestQuotes, CloseExRate closeEx, decimal? numExchangeRate = null)
         {
-            double exRate = nCurrency == 0 ? numSettlePrice
+            double exRate = nCurrency == 0 ? numSettlePrice : numExchangeRate.HasValue ? (double)numExchangeRate.Value
                 : (double)GetExchangeRate(setting, baseCurr, latestQuotes, nCurrency, closeEx).Value;
 
             if (nOperator == 1)
