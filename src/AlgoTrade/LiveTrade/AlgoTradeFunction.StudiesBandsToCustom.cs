@@ -236,12 +236,17 @@ namespace AlgoTrade.LiveTrade
             tempAlgoTradeFunction = new AlgoTradeFunction();
 
             // Reading the file into bytes and loading from memory keeps the library file on disk
-            // from being locked by the loaded assembly.
-            ldBytes = LoadAssemblyFile(selectedCustomIndicatorDll);
-            if (ldBytes == null)
-                return result2;
+            // from being locked by the loaded assembly. A rebuilt file is loaded anew.
+            string asmKey = selectedCustomIndicatorDll + "|" + File.GetLastWriteTimeUtc(selectedCustomIndicatorDll).Ticks;
+            if (!loadedCustomIndicators.TryGetValue(asmKey, out asm))
+            {
+                ldBytes = LoadAssemblyFile(selectedCustomIndicatorDll);
+                if (ldBytes == null)
+                    return result2;
 
-            asm = Assembly.Load(ldBytes);
+                asm = Assembly.Load(ldBytes);
+                loadedCustomIndicators[asmKey] = asm;
+            }
             // First throws if no type name contains "AlgoTrade"; the first match in GetTypes order
             // is used.
             type = asm.GetTypes().First(t => t.Name.Contains("AlgoTrade"));

@@ -44,6 +44,9 @@ namespace AlgoTrade.LiveTrade
         private string selectedCustomIndicatorDll;
         private Type type;
         private Program program;
+        // Custom indicator libraries by path and write time: an assembly is never unloaded, so
+        // each file version is loaded once.
+        private Dictionary<string, System.Reflection.Assembly> loadedCustomIndicators = new Dictionary<string, System.Reflection.Assembly>();
         private Dictionary<AlgoTradeStudyKey, FXTAResult>dictStudyResultCache = new Dictionary<AlgoTradeStudyKey,FXTAResult>();
         private FXConsolidateOrderModel SelectedOrder;
         private List<FXConsolidateOrderModel> _signalOrderList;
