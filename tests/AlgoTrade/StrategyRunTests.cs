@@ -200,6 +200,35 @@ namespace Lanvibex.Tests.AlgoTrade
         }
 
         [Fact]
+        public async Task ACustomIndicatorLibrary_IsLoadedOnceThoughCalledOnEachTick()
+        {
+            string dir = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "AlgoTrade");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "CountedIndicator.dll");
+            string source = "using AlgoTrade; using AlgoTrade.Interface;\n" +
+                "public class CountedAlgoTrade : Program { public CountedAlgoTrade(IAlgoTradeFunction f) : base(f) { } public override int Start() { return 0; } }\n";
+            var options = new CompilerParameters(new[] { "System.dll", "System.Drawing.dll", "System.Windows.Forms.dll", typeof(Program).Assembly.Location }, file);
+            Assert.False(new CSharpCodeProvider().CompileAssemblyFromSource(options, source).Errors.HasErrors);
+
+            await session.Login();
+            var host = new AlgoTradeFunction();
+            try
+            {
+                host.SetSelectedProduct(FEModule.FEControlManager.GetProductParam(FEModule.User.sUserCode, "EURUSD"));
+                host.SetChartDetails(50, 1);
+                for (int i = 0; i < 3; i++)
+                    await Task.Run(() => host.GetStudyCustom("EURUSD", 1, "CountedIndicator", 0, 0));
+                Assert.Equal(1, AppDomain.CurrentDomain.GetAssemblies().Count(a => a.GetName().Name == "CountedIndicator"));
+            }
+            finally
+            {
+                host.requireProductChartUnsubsciptionByEA();
+                await session.Logout();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public async Task AStrategyWithPrices_TicksPerQuote_AndPlacesAnOrderThroughTheEngine()
         {
             await session.Login();
