@@ -356,9 +356,8 @@ namespace velveVan.FEModule
                 {
                     // Totals are only rewritten when at least one order changed. The pass already
                     // holds the writer lock, so the upgrade only counts it once more.
-                    // ResetClientTotalFloatingPLMap
-                    // takes the writer lock again, which ReaderWriterLock allows for the thread
-                    // that already holds it.
+                    // ResetClientTotalFloatingPLMap takes the writer lock again, which
+                    // ReaderWriterLock allows for the thread that already holds it.
                     LockCookie lock2 = m_mapFPLLock.UpgradeToWriterLock(-1);
                     try
                     {
