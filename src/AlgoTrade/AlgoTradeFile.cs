@@ -472,15 +472,6 @@ namespace AlgoTrade
             return new BinaryWriter((Stream)output, new UTF8Encoding(false), true);
         }
 
-        static StreamReader GetStreamReader(object input)
-        {
-            // The overload with leaveOpen needs a buffer size: the framework's default, 1024.
-            var defaultBufferSize = 1024;
-            // Detecting a BOM or assuming UTF-8 on read goes with BOM-less UTF-8 on write, so a
-            // file written here reads back the same text.
-            return new StreamReader((Stream)input, Encoding.UTF8, true, defaultBufferSize, true);
-        }
-
         static StreamWriter GetStreamWriter(object output)
         {
             // The overload with leaveOpen needs a buffer size: the framework's default, 1024.
