@@ -196,7 +196,7 @@ namespace velveVan.FEModule
             }
             finally
             {
-                m_refreshingLock.ReleaseReaderLock();
+                m_refreshingLock.ReleaseWriterLock();
             }
 
             // The pass writes m_mapOpenFPL, so it holds the writer lock and no getter reads the
